@@ -1,0 +1,35 @@
+namespace JalmeTro.Mail.MIME {
+  internal class QPContentEncoding: ContentEncoding {
+    public readonly QPRules Rules;
+
+    internal QPContentEncoding(): base("quoted-printable") {
+      Rules = QPRules.Default;
+    }
+
+    public QPContentEncoding(QPRules rules, string name): base(name) {
+      Rules = rules;
+    }
+
+    /// <summary>
+    /// Encoders and decoders always use the default rules, not the Rules field.
+    /// </summary>
+    public override Transcoder CreateEncoder(int bufferSize) {
+      return new QPEncoder(QPRules.Default, bufferSize);
+    }
+
+    public override Transcoder CreateDecoder(int bufferSize) {
+      return new QPDecoder(QPRules.Default, bufferSize);
+    }
+
+    protected internal override bool HidesBoundaries {
+      get {
+        const byte dash = (byte) '-';
+        // If the dash is not a literal byte, the encoder escapes it, so encoded output cannot
+        // start a boundary line.
+        uint mask = Rules.LiteralTable[dash>>5] & (uint) (1<<(dash&0x1f));
+        bool ret = mask == 0;
+        return ret;
+      }
+    }
+  }
+}

@@ -1,0 +1,7 @@
+internal class ReportDSSecurityDividends
+{
+    public ReportDSSecurityDividends() 
+    {
+
+    }
+}

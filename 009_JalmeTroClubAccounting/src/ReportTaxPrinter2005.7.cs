@@ -1,0 +1,494 @@
+using System;
+using System.Data;
+using System.Collections;
+
+using JalmeTro.Util;
+using JalmeTro.Testing;
+using JalmeTro.Data;
+
+namespace JalmeTro.ClubAccounting
+{
+	#region "ReportTaxPrinter2005"
+	
+	public partial class ReportTaxPrinter2005 : Report
+	{
+
+		private int Insert565_CA(C565 i565)
+		{
+			// Id keeps the value 0 unless the identity query returns a row.
+			int Id = 0;
+			// One call writes one main row for the current club. The column list and the values
+			// list must stay in the same order and have the same count, because each value matches
+			// the column in its position.
+			IDbCommand cmd = club.DB.Cmd("insert into " + club.DB.Prefix + "ICA_TAX05_CA_565 (" +
+                            "       tca1_club,       tca1_f1_4  ,       tca1_f1_5  ,       tca1_f1_7  ," +
+                            "       tca1_f1_58 ,       tca1_f1_9  ,       tca1_f1_10 ,       tca1_f1_15 ," +
+                            "       tca1_f1_60 ,       tca1_f2_201,       tca1_f2_202,       tca1_f2_101," +
+                            "       tca1_f2_18 ,       tca1_f2_19 ,       tca1_f2_20 ,       tca1_f2_21 ," +
+                            "       tca1_f2_22 ,       tca1_f3_201,       tca1_f3_202,       tca1_f3_75 ," +
+                            "       tca1_f3_11 ,       tca1_f3_12 ,       tca1_f3_13 ,       tca1_f3_14 ," +
+                            "       tca1_f3_11c,       tca1_f3_12c,       tca1_f3_13c,       tca1_f3_14c," +
+                            "       tca1_f3_11t,       tca1_f3_12t,       tca1_f3_13t,       tca1_f3_14t," +
+                            "       tca1_f3_17 ,       tca1_f3_18 ,       tca1_f3_19 ,       tca1_f3_20 ," +
+                            "       tca1_f3_21 ,       tca1_f3_22 ,       tca1_f3_29 ,       tca1_f3_30 ," +
+                            "       tca1_f3_33 ,       tca1_f3_34 ,       tca1_f3_55 ,       tca1_f3_56 ," +
+                            "       tca1_f3_55c,       tca1_f3_56c,       tca1_f3_55t,       tca1_f3_56t," +
+                            "       tca1_f3_57 ,       tca1_f3_58 ,       tca1_f3_103,       tca1_f3_104," +
+                            "       tca1_f3_85 ,       tca1_f3_86 ,       tca1_f3_91 ,       tca1_f3_92 ," +
+                            "       tca1_f3_91c,       tca1_f3_92c,       tca1_f3_91t,       tca1_f3_92t," +
+                            "       tca1_f3_93c,       tca1_f3_94c,       tca1_f3_93t,       tca1_f3_94t," +
+                            "       tca1_f3_95 ,       tca1_f3_96 ,       tca1_f3_97 ,       tca1_f3_98 ," +
+                            "       tca1_f3_99 ,       tca1_f3_100,       tca1_f3_101,       tca1_f4_201," +
+                            "       tca1_f4_202,       tca1_f4_1  ,       tca1_f4_2  ,       tca1_f4_1c ," +
+                            "       tca1_f4_2c ,       tca1_f4_1t ,       tca1_f4_2t ,       tca1_f4_4  ," +
+                            "       tca1_f4_10 ,       tca1_c1_1  ,       tca1_c1_3  ,       tca1_c1_7  ," +
+                            "       tca1_c1_2  ,       tca1_c1_4  ,       tca1_c2_10 ,       tca1_c2_11 ," +
+                            "       tca1_c2_12 ,       tca1_c2_13 ,       tca1_c2_14 ,       tca1_c2_15 ," +
+                            "       tca1_c2_16 ,       tca1_c2_17 ,       tca1_c2_18 ,       tca1_c2_19 ," +
+                            "       tca1_c2_20 ,       tca1_c2_21 ,       tca1_c2_22 ,       tca1_c2_23 ," +
+                            "       tca1_c2_24 ,       tca1_c2_25 ,       tca1_c2_26 ,       tca1_c2_27 ," +
+                            "       tca1_c2_28 ,       tca1_c2_29 ,       tca1_c2_30 ,       tca1_c2_31 ," +
+                            "       tca1_c2_32 ,       tca1_c2_33 ,       tca1_c2_34 ,       tca1_c2_35 ," +
+                            "       tca1_c2_40 ,       tca1_c2_41 ,       tca1_c2_42 ,       tca1_c2_43 ," +
+                            "       tca1_c2_44 ,       tca1_c2_45 ,       tca1_c2_46 ,       tca1_c2_47 ," +
+                            "       tca1_c2_48 ,       tca1_c2_49 ,       tca1_c2_50 ,       tca1_c2_51 ," +
+                            "       tca1_c2_52 ,       tca1_c2_53 ,       tca1_c2_54 ,       tca1_c2_60 ," +
+                            "       tca1_c2_61 ,       tca1_c2_62 ,       tca1_c2_63 ,       tca1_c2_64 ," +
+                            "       tca1_c2_65 ,       tca1_c2_66 ,       tca1_c2_67 ,       tca1_c2_68 ," +
+                            "       tca1_c2_69 ,       tca1_c2_70 ,       tca1_c2_71 ,       tca1_c2_72 ," +
+                            "       tca1_c2_73 ,       tca1_c2_74 ,       tca1_c3_1  ," +
+                            "       tca1_tf_interest  ,       tca1_gov_interest ,       tca1_tf_dividend  ,       tca1_gov_dividend ) " +
+                            " values (" +
+                            "      @club,       @f1_4  ,       @f1_5  ,       @f1_7  ,       @f1_58 ," +
+                            "      @f1_9  ,       @f1_10 ,       @f1_15 ,       @f1_60 ,       @f2_201," +
+                            "      @f2_202,       @f2_101,       @f2_18 ,       @f2_19 ,       @f2_20 ," +
+                            "      @f2_21 ,       @f2_22 ,       @f3_201,       @f3_202,       @f3_75 ," +
+                            "      @f3_11 ,       @f3_12 ,       @f3_13 ,       @f3_14 ,       @f3_11c," +
+                            "      @f3_12c,       @f3_13c,       @f3_14c,       @f3_11t,       @f3_12t," +
+                            "      @f3_13t,       @f3_14t,       @f3_17 ,       @f3_18 ,       @f3_19 ," +
+                            "      @f3_20 ,       @f3_21 ,       @f3_22 ,       @f3_29 ,       @f3_30 ," +
+                            "      @f3_33 ,       @f3_34 ,       @f3_55 ,       @f3_56 ,       @f3_55c," +
+                            "      @f3_56c,       @f3_55t,       @f3_56t,       @f3_57 ,       @f3_58 ," +
+                            "      @f3_103,       @f3_104,       @f3_85 ,       @f3_86 ,       @f3_91 ," +
+                            "      @f3_92 ,       @f3_91c,       @f3_92c,       @f3_91t,       @f3_92t," +
+                            "      @f3_93c,       @f3_94c,       @f3_93t,       @f3_94t,       @f3_95 ," +
+                            "      @f3_96 ,       @f3_97 ,       @f3_98 ,       @f3_99 ,       @f3_100," +
+                            "      @f3_101,       @f4_201,       @f4_202,       @f4_1  ,       @f4_2  ," +
+                            "      @f4_1c ,       @f4_2c ,       @f4_1t ,       @f4_2t ,       @f4_4  ," +
+                            "      @f4_10 ,       @c1_1  ,       @c1_3  ,       @c1_7  ,       @c1_2  ," +
+                            "      @c1_4  ,       @c2_10 ,       @c2_11 ,       @c2_12 ,       @c2_13 ," +
+                            "      @c2_14 ,       @c2_15 ,       @c2_16 ,       @c2_17 ,       @c2_18 ," +
+                            "      @c2_19 ,       @c2_20 ,       @c2_21 ,       @c2_22 ,       @c2_23 ," +
+                            "      @c2_24 ,       @c2_25 ,       @c2_26 ,       @c2_27 ,       @c2_28 ," +
+                            "      @c2_29 ,       @c2_30 ,       @c2_31 ,       @c2_32 ,       @c2_33 ," +
+                            "      @c2_34 ,       @c2_35 ,       @c2_40 ,       @c2_41 ,       @c2_42 ," +
+                            "      @c2_43 ,       @c2_44 ,       @c2_45 ,       @c2_46 ,       @c2_47 ," +
+                            "      @c2_48 ,       @c2_49 ,       @c2_50 ,       @c2_51 ,       @c2_52 ," +
+                            "      @c2_53 ,       @c2_54 ,       @c2_60 ,       @c2_61 ,       @c2_62 ," +
+                            "      @c2_63 ,       @c2_64 ,       @c2_65 ,       @c2_66 ,       @c2_67 ," +
+                            "      @c2_68 ,       @c2_69 ,       @c2_70 ,       @c2_71 ,       @c2_72 ," +
+                            "      @c2_73 ,       @c2_74 ,       @c3_1  ," +
+                            "      @tf_interest  ,       @gov_interest ,       @tf_dividend  ,       @gov_dividend ) ");
+			
+            // The club id is bound without a width, so its type comes from the value itself.
+            club.DB.Param(cmd,"@club", club.ID);           
+            // The text fields in sections f1, f2, and lines 201 and 202 of f3 and f4, are bound
+            // with a width of 100.
+            club.DB.Param(cmd,"@f1_4", new StringFormat(100),        i565.f1_4);           
+            club.DB.Param(cmd,"@f1_5", new StringFormat(100),        i565.f1_5);           
+            club.DB.Param(cmd,"@f1_7", new StringFormat(100),        i565.f1_7);           
+            club.DB.Param(cmd,"@f1_58", new StringFormat(100),       i565.f1_58);          
+            club.DB.Param(cmd,"@f1_9", new StringFormat(100),        i565.f1_9);           
+            club.DB.Param(cmd,"@f1_10", new StringFormat(100),       i565.f1_10);          
+            club.DB.Param(cmd,"@f1_15", new StringFormat(100),       i565.f1_15);          
+            club.DB.Param(cmd,"@f1_60", new StringFormat(100),       i565.f1_60);          
+            club.DB.Param(cmd,"@f2_201", new StringFormat(100),      i565.f2_201);         
+            club.DB.Param(cmd,"@f2_202", new StringFormat(100),      i565.f2_202);         
+            club.DB.Param(cmd,"@f2_101", new StringFormat(100),      i565.f2_101);         
+            club.DB.Param(cmd,"@f2_18", new StringFormat(100),       i565.f2_18);          
+            club.DB.Param(cmd,"@f2_19", new StringFormat(100),       i565.f2_19);          
+            club.DB.Param(cmd,"@f2_20", new StringFormat(100),       i565.f2_20);          
+            club.DB.Param(cmd,"@f2_21", new StringFormat(100),       i565.f2_21);          
+            club.DB.Param(cmd,"@f2_22", new StringFormat(100),       i565.f2_22);          
+            club.DB.Param(cmd,"@f3_201", new StringFormat(100),      i565.f3_201);         
+            club.DB.Param(cmd,"@f3_202", new StringFormat(100),      i565.f3_202);         
+            // The amount-like fields in f3 and f4 are bound with a width of 15, so longer values
+            // must be kept out of these columns.
+            club.DB.Param(cmd,"@f3_75", new StringFormat(15),        i565.f3_75);          
+            club.DB.Param(cmd,"@f3_11", new StringFormat(15),        i565.f3_11);          
+            club.DB.Param(cmd,"@f3_12", new StringFormat(15),        i565.f3_12);          
+            club.DB.Param(cmd,"@f3_13", new StringFormat(15),        i565.f3_13);          
+            club.DB.Param(cmd,"@f3_14", new StringFormat(15),        i565.f3_14);          
+            club.DB.Param(cmd,"@f3_11c", new StringFormat(15),       i565.f3_11c);         
+            club.DB.Param(cmd,"@f3_12c", new StringFormat(15),       i565.f3_12c);         
+            club.DB.Param(cmd,"@f3_13c", new StringFormat(15),       i565.f3_13c);         
+            club.DB.Param(cmd,"@f3_14c", new StringFormat(15),       i565.f3_14c);         
+            club.DB.Param(cmd,"@f3_11t", new StringFormat(15),       i565.f3_11t);         
+            club.DB.Param(cmd,"@f3_12t", new StringFormat(15),       i565.f3_12t);         
+            club.DB.Param(cmd,"@f3_13t", new StringFormat(15),       i565.f3_13t);         
+            club.DB.Param(cmd,"@f3_14t", new StringFormat(15),       i565.f3_14t);         
+            club.DB.Param(cmd,"@f3_17", new StringFormat(15),        i565.f3_17);          
+            club.DB.Param(cmd,"@f3_18", new StringFormat(15),        i565.f3_18);          
+            club.DB.Param(cmd,"@f3_19", new StringFormat(15),        i565.f3_19);          
+            club.DB.Param(cmd,"@f3_20", new StringFormat(15),        i565.f3_20);          
+            club.DB.Param(cmd,"@f3_21", new StringFormat(15),        i565.f3_21);          
+            club.DB.Param(cmd,"@f3_22", new StringFormat(15),        i565.f3_22);          
+            club.DB.Param(cmd,"@f3_29", new StringFormat(15),        i565.f3_29);          
+            club.DB.Param(cmd,"@f3_30", new StringFormat(15),        i565.f3_30);          
+            club.DB.Param(cmd,"@f3_33", new StringFormat(15),        i565.f3_33);          
+            club.DB.Param(cmd,"@f3_34", new StringFormat(15),        i565.f3_34);          
+            club.DB.Param(cmd,"@f3_55", new StringFormat(15),        i565.f3_55);          
+            club.DB.Param(cmd,"@f3_56", new StringFormat(15),        i565.f3_56);          
+            club.DB.Param(cmd,"@f3_55c", new StringFormat(15),       i565.f3_55c);         
+            club.DB.Param(cmd,"@f3_56c", new StringFormat(15),       i565.f3_56c);         
+            club.DB.Param(cmd,"@f3_55t", new StringFormat(15),       i565.f3_55t);         
+            club.DB.Param(cmd,"@f3_56t", new StringFormat(15),       i565.f3_56t);         
+            club.DB.Param(cmd,"@f3_57", new StringFormat(15),        i565.f3_57);          
+            club.DB.Param(cmd,"@f3_58", new StringFormat(15),        i565.f3_58);          
+            club.DB.Param(cmd,"@f3_103", new StringFormat(15),       i565.f3_103);         
+            club.DB.Param(cmd,"@f3_104", new StringFormat(15),       i565.f3_104);         
+            club.DB.Param(cmd,"@f3_85", new StringFormat(15),        i565.f3_85);          
+            club.DB.Param(cmd,"@f3_86", new StringFormat(15),        i565.f3_86);          
+            club.DB.Param(cmd,"@f3_91", new StringFormat(15),        i565.f3_91);          
+            club.DB.Param(cmd,"@f3_92", new StringFormat(15),        i565.f3_92);          
+            club.DB.Param(cmd,"@f3_91c", new StringFormat(15),       i565.f3_91c);         
+            club.DB.Param(cmd,"@f3_92c", new StringFormat(15),       i565.f3_92c);         
+            club.DB.Param(cmd,"@f3_91t", new StringFormat(15),       i565.f3_91t);         
+            club.DB.Param(cmd,"@f3_92t", new StringFormat(15),       i565.f3_92t);         
+            club.DB.Param(cmd,"@f3_93c", new StringFormat(15),       i565.f3_93c);         
+            club.DB.Param(cmd,"@f3_94c", new StringFormat(15),       i565.f3_94c);         
+            club.DB.Param(cmd,"@f3_93t", new StringFormat(15),       i565.f3_93t);         
+            club.DB.Param(cmd,"@f3_94t", new StringFormat(15),       i565.f3_94t);         
+            club.DB.Param(cmd,"@f3_95", new StringFormat(15),        i565.f3_95);          
+            club.DB.Param(cmd,"@f3_96", new StringFormat(15),        i565.f3_96);          
+            club.DB.Param(cmd,"@f3_97", new StringFormat(15),        i565.f3_97);          
+            club.DB.Param(cmd,"@f3_98", new StringFormat(15),        i565.f3_98);          
+            club.DB.Param(cmd,"@f3_99", new StringFormat(15),        i565.f3_99);          
+            club.DB.Param(cmd,"@f3_100", new StringFormat(15),       i565.f3_100);         
+            club.DB.Param(cmd,"@f3_101", new StringFormat(15),       i565.f3_101);         
+            club.DB.Param(cmd,"@f4_201", new StringFormat(100),      i565.f4_201);         
+            club.DB.Param(cmd,"@f4_202", new StringFormat(100),      i565.f4_202);         
+            club.DB.Param(cmd,"@f4_1", new StringFormat(15),         i565.f4_1);           
+            club.DB.Param(cmd,"@f4_2", new StringFormat(15),         i565.f4_2);           
+            club.DB.Param(cmd,"@f4_1c", new StringFormat(15),        i565.f4_1c);          
+            club.DB.Param(cmd,"@f4_2c", new StringFormat(15),        i565.f4_2c);          
+            club.DB.Param(cmd,"@f4_1t", new StringFormat(15),        i565.f4_1t);          
+            club.DB.Param(cmd,"@f4_2t", new StringFormat(15),        i565.f4_2t);          
+            club.DB.Param(cmd,"@f4_4", new StringFormat(15),         i565.f4_4);           
+            club.DB.Param(cmd,"@f4_10", new StringFormat(15),        i565.f4_10);          
+            // The c1, c2 and c3 fields are bound without a width, so each one takes its type from
+            // the value.
+            club.DB.Param(cmd,"@c1_1",               i565.c1_1);           
+            club.DB.Param(cmd,"@c1_3",               i565.c1_3);           
+            club.DB.Param(cmd,"@c1_7",               i565.c1_7);           
+            club.DB.Param(cmd,"@c1_2",               i565.c1_2);           
+            club.DB.Param(cmd,"@c1_4",               i565.c1_4);           
+            club.DB.Param(cmd,"@c2_10",              i565.c2_10);          
+            club.DB.Param(cmd,"@c2_11",              i565.c2_11);          
+            club.DB.Param(cmd,"@c2_12",              i565.c2_12);          
+            club.DB.Param(cmd,"@c2_13",              i565.c2_13);          
+            club.DB.Param(cmd,"@c2_14",              i565.c2_14);          
+            club.DB.Param(cmd,"@c2_15",              i565.c2_15);          
+            club.DB.Param(cmd,"@c2_16",              i565.c2_16);          
+            club.DB.Param(cmd,"@c2_17",              i565.c2_17);          
+            club.DB.Param(cmd,"@c2_18",              i565.c2_18);          
+            club.DB.Param(cmd,"@c2_19",              i565.c2_19);          
+            club.DB.Param(cmd,"@c2_20",              i565.c2_20);          
+            club.DB.Param(cmd,"@c2_21",              i565.c2_21);          
+            club.DB.Param(cmd,"@c2_22",              i565.c2_22);          
+            club.DB.Param(cmd,"@c2_23",              i565.c2_23);          
+            club.DB.Param(cmd,"@c2_24",              i565.c2_24);          
+            club.DB.Param(cmd,"@c2_25",              i565.c2_25);          
+            club.DB.Param(cmd,"@c2_26",              i565.c2_26);          
+            club.DB.Param(cmd,"@c2_27",              i565.c2_27);          
+            club.DB.Param(cmd,"@c2_28",              i565.c2_28);          
+            club.DB.Param(cmd,"@c2_29",              i565.c2_29);          
+            club.DB.Param(cmd,"@c2_30",              i565.c2_30);          
+            club.DB.Param(cmd,"@c2_31",              i565.c2_31);          
+            club.DB.Param(cmd,"@c2_32",              i565.c2_32);          
+            club.DB.Param(cmd,"@c2_33",              i565.c2_33);          
+            club.DB.Param(cmd,"@c2_34",              i565.c2_34);          
+            club.DB.Param(cmd,"@c2_35",              i565.c2_35);          
+            club.DB.Param(cmd,"@c2_40",              i565.c2_40);          
+            club.DB.Param(cmd,"@c2_41",              i565.c2_41);          
+            club.DB.Param(cmd,"@c2_42",              i565.c2_42);          
+            club.DB.Param(cmd,"@c2_43",              i565.c2_43);          
+            club.DB.Param(cmd,"@c2_44",              i565.c2_44);          
+            club.DB.Param(cmd,"@c2_45",              i565.c2_45);          
+            club.DB.Param(cmd,"@c2_46",              i565.c2_46);          
+            club.DB.Param(cmd,"@c2_47",              i565.c2_47);          
+            club.DB.Param(cmd,"@c2_48",              i565.c2_48);          
+            club.DB.Param(cmd,"@c2_49",              i565.c2_49);          
+            club.DB.Param(cmd,"@c2_50",              i565.c2_50);          
+            club.DB.Param(cmd,"@c2_51",              i565.c2_51);          
+            club.DB.Param(cmd,"@c2_52",              i565.c2_52);          
+            club.DB.Param(cmd,"@c2_53",              i565.c2_53);          
+            club.DB.Param(cmd,"@c2_54",              i565.c2_54);          
+            club.DB.Param(cmd,"@c2_60",              i565.c2_60);          
+            club.DB.Param(cmd,"@c2_61",              i565.c2_61);          
+            club.DB.Param(cmd,"@c2_62",              i565.c2_62);          
+            club.DB.Param(cmd,"@c2_63",              i565.c2_63);          
+            club.DB.Param(cmd,"@c2_64",              i565.c2_64);          
+            club.DB.Param(cmd,"@c2_65",              i565.c2_65);          
+            club.DB.Param(cmd,"@c2_66",              i565.c2_66);          
+            club.DB.Param(cmd,"@c2_67",              i565.c2_67);          
+            club.DB.Param(cmd,"@c2_68",              i565.c2_68);          
+            club.DB.Param(cmd,"@c2_69",              i565.c2_69);          
+            club.DB.Param(cmd,"@c2_70",              i565.c2_70);          
+            club.DB.Param(cmd,"@c2_71",              i565.c2_71);          
+            club.DB.Param(cmd,"@c2_72",              i565.c2_72);          
+            club.DB.Param(cmd,"@c2_73",              i565.c2_73);          
+            club.DB.Param(cmd,"@c2_74",              i565.c2_74);          
+            club.DB.Param(cmd,"@c3_1",               i565.c3_1);           
+            // The four interest and dividend fields are bound with a width of 15, the same as the
+            // other amounts.
+            club.DB.Param(cmd,"@tf_interest", new StringFormat(15),  i565.tf_interest);    
+            club.DB.Param(cmd,"@tf_dividend", new StringFormat(15),  i565.tf_dividend);    
+            club.DB.Param(cmd,"@gov_interest", new StringFormat(15), i565.gov_interest);   
+            club.DB.Param(cmd,"@gov_dividend", new StringFormat(15), i565.gov_dividend);   
+
+			// The main row is written before any attachment, because the attachments are skipped
+			// when this row yields no id.
+			cmd.ExecuteNonQuery();
+
+			// get the new ID
+			using (IDataReader reader = club.DB.Cmd("select      @@IDENTITY").ExecuteReader())
+			{
+				// @@IDENTITY is read on the club's connection right after the insert, so the
+				// insert must stay the last statement before this query; any insert placed between
+				// them would change the value read back here.
+				if (reader.Read())
+					Id = int.Parse(reader[0].ToString());
+			}
+
+			// Zero is the failure value. When no identity comes back, no attachment rows are
+			// written, so a caller sees either 0 with no attachments or a real id with its
+			// attachments.
+			if (Id == 0)
+				return 0;
+
+			// insert the attachments - I4, I10 and I22 records
+			cmd = club.DB.Cmd("insert into " + club.DB.Prefix + "ICA_TAX05_CA_565_ATT1 (" +
+							  "    tca5_club," +
+							  "    tca5_type," +
+							  "    tca5_line," +
+							  "	tca5_a," +
+							  "	tca5_b," +
+							  "	tca5_c)" +
+							  "  values (" +
+							  "   @club," +
+							  "    @type," +
+							  "    @line," +
+							  "	@a," +
+							  "	@b," +
+							  "	@c) ");
+
+			C565aux1record r1 = null;
+			C565aux2record r2 = null;
+			for (int i = 0; i < i565.i4f.records.Count; i++)
+			{
+				// Each entry is cast, so the list may hold only C565aux1record items. Any other
+				// item throws, and by then the rows for earlier entries have already been
+				// inserted.
+				r1 = (C565aux1record)i565.i4f.records[i];
+
+				// The same command object is reused for every row, so its parameters must be
+				// cleared first. Without this, each pass would add a second set of parameters with
+				// the same names.
+				cmd.Parameters.Clear();
+				club.DB.Param(cmd,"@club", club.ID);
+				// The I4, I10 and I22 lists share one attachment table, and the type code tells
+				// them apart: 0 is I4, 1 is I10 and 2 is I22. Keep these codes in step with
+				// whatever reads the table back.
+				club.DB.Param(cmd,"@type", (byte)0);
+				// Line numbers restart at 1 for each type and follow list order. For example, two
+				// I4 records and one I10 record give (type 0, line 1), (type 0, line 2) and (type
+				// 1, line 1), so a row is identified by club, type and line.
+				club.DB.Param(cmd,"@line", i + 1);
+                // The column widths are 25, 50 and 50. These are the same for all three attachment
+                // types because they share one table.
+                club.DB.Param(cmd, "@a", new StringFormat(25), r1.a);
+                club.DB.Param(cmd, "@b", new StringFormat(50), r1.b);
+                club.DB.Param(cmd, "@c", new StringFormat(50), r1.c);
+				cmd.ExecuteNonQuery();
+
+			}
+			for (int i = 0; i < i565.i10.records.Count; i++)
+			{
+				r1 = (C565aux1record)i565.i10.records[i];
+
+				cmd.Parameters.Clear();
+				club.DB.Param(cmd, "@club", club.ID);
+				club.DB.Param(cmd, "@type", (byte)1);
+				club.DB.Param(cmd, "@line", i + 1);
+                club.DB.Param(cmd, "@a", new StringFormat(25), r1.a);
+                club.DB.Param(cmd, "@b", new StringFormat(50), r1.b);
+                club.DB.Param(cmd, "@c", new StringFormat(50), r1.c);
+				cmd.ExecuteNonQuery();
+
+			}
+			for (int i = 0; i < i565.i22.records.Count; i++)
+			{
+				r1 = (C565aux1record)i565.i22.records[i];
+
+				cmd.Parameters.Clear();
+				club.DB.Param(cmd, "@club", club.ID);
+				club.DB.Param(cmd, "@type", (byte)2);
+				club.DB.Param(cmd, "@line", i + 1);
+                club.DB.Param(cmd, "@a", new StringFormat(25), r1.a);
+                club.DB.Param(cmd, "@b", new StringFormat(50), r1.b);
+                club.DB.Param(cmd, "@c", new StringFormat(50), r1.c);
+				cmd.ExecuteNonQuery();
+
+			}
+
+			// insert the attachments - I23 records
+			cmd = club.DB.Cmd("insert into " + club.DB.Prefix + "ICA_TAX05_CA_565_ATT2 (" +
+							  "    tca6_club," +
+							  "    tca6_line," +
+							  "	tca6_a," +
+							  "	tca6_b," +
+							  "	tca6_c," +
+							  "	tca6_d," +
+							  "	tca6_e," +
+							  "	tca6_f)" +
+							  "  values (" +
+							  "   @club," +
+							  "    @line," +
+							  "	@a," +
+							  "	@b," +
+							  "	@c," +
+							  "	@d," +
+							  "	@e," +
+							  "	@f) ");
+			// An empty I23 list writes no rows, but the return value is still the main row's id.
+			for (int i = 0; i < i565.i23.records.Count; i++)
+			{
+				// Each I23 entry must be a C565aux2record. These rows use their own table, which
+				// has no type column, and they are numbered from 1 in list order.
+				r2 = (C565aux2record)i565.i23.records[i];
+
+				cmd.Parameters.Clear();
+				club.DB.Param(cmd, "@club", club.ID);
+				club.DB.Param(cmd, "@line", i + 1);
+                // The column widths are 15, 50, and then 30 for each of c through f.
+                club.DB.Param(cmd, "@a", new StringFormat(15), r2.a);
+                club.DB.Param(cmd, "@b", new StringFormat(50), r2.b);
+                club.DB.Param(cmd, "@c", new StringFormat(30), r2.c);
+                club.DB.Param(cmd, "@d", new StringFormat(30), r2.d);
+                club.DB.Param(cmd, "@e", new StringFormat(30), r2.e);
+                club.DB.Param(cmd, "@f", new StringFormat(30), r2.f);
+				cmd.ExecuteNonQuery();
+
+			}
+
+			// This is the identity of the main row. The attachment rows are written against the
+			// club, not against this id.
+			return Id;
+		}
+
+
+        /// <summary>
+        /// Returns the members of this club who have a California K-1 row. They appear in the order
+        /// the reader returns the rows.
+        /// </summary>
+        public ArrayList MembersWithK1s_CA()
+        {
+
+            // first get the K-1's ids from table 
+            IDbCommand cmd = club.DB.Cmd("select tca2_member" +
+                                         "   from " + club.DB.Prefix + "ICA_TAX05_CA_K1" +
+                                         "   where tca2_club =      @club");
+            // The rows are filtered by the current club only.
+            club.DB.Param(cmd, "@club", club.ID);
+
+            // All members are loaded once and then searched in a loop for each K-1 row. The cost
+            // grows with the number of K-1 rows times the number of members.
+            ArrayList cMembers = club.loadAllMembers();
+            ArrayList cMWithK1CA = new ArrayList();
+
+            using (IDataReader reader = cmd.ExecuteReader())
+            {
+                while (reader.Read())
+                {
+                    // The cast requires the column to hold a non-null int. A DBNull value here
+                    // throws an exception.
+                    int iMId = (int)reader["tca2_member"];
+
+                    // find it in the members array
+                    foreach (Member m in cMembers)
+                        if (m.ID == iMId)
+                        {
+                            // A K-1 whose member id is not in the loaded members is skipped
+                            // silently. If the same member appears in two K-1 rows, that member is
+                            // added twice.
+                            cMWithK1CA.Add(m);
+                            // Stop at the first match so that each K-1 row adds at most one
+                            // member.
+                            break;
+                        }
+                }
+            }
+            // The list is empty when the club has no California K-1 rows.
+            return cMWithK1CA;
+        }
+
+        /// <summary>
+        /// Recalculates the Arizona return for the current club and stores it in place of the saved
+        /// one. First the saved K-1 rows and the 165 row are deleted, then the values are
+        /// calculated, and then the new rows are inserted.
+        /// </summary>
+        public void CalculateReportAZ(string ClubName, string EIN, string Street, string City, string State, 
+			string Zip, DateTime FoundingDate, bool C1, string C2_Text, string C3_Text, bool C4, string C5_Text, 
+			bool C6, string C6_Text, string C7_Text, string C8_Text, string C9_Text, bool Amended, 
+			Hashtable ssnmembers, Hashtable residents)
+        {
+            // These values are replaced by the out arguments of the calculating overload.
+            C165AZ i165 = new C165AZ();
+            ArrayList iK1s = new ArrayList();
+
+			// delete the existing DB data:
+			// delete the K-1's
+			IDbCommand cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX05_AZ_K1" +
+										 "               where taz2_club =      @club" );
+			// The deletes are filtered by the club, so other clubs' Arizona data is left alone.
+			club.DB.Param(cmd,"@club", club.ID);
+			// The K-1 rows are deleted before the 165 row.
+			cmd.ExecuteNonQuery();
+						
+			// delete the I165
+			cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX05_AZ_165" +
+								"              where taz1_club =      @club" );
+			// Only the current club's 165 row is deleted.
+			club.DB.Param(cmd,"@club", club.ID);
+			cmd.ExecuteNonQuery();
+
+            // The overload fills in the 165 form and the K-1 list from the arguments. Nothing from
+            // the deleted rows is read back.
+            CalculateReportAZ(ClubName, EIN, Street, City, State, Zip, FoundingDate, C1, C2_Text, C3_Text, C4, C5_Text, C6, C6_Text, C7_Text,
+                C8_Text, C9_Text, Amended, ssnmembers, residents, out i165, out iK1s);
+		
+			// insert the data
+			// We'll use a transaction just in case
+			using (club.DB.BeginTran())
+			{
+				// The 165 row is inserted before the member K-1 rows.
+				Insert165_AZ(i165);
+				// Each item in the list must be a C165K1_AZ, or the loop throws before the commit
+				// is reached.
+				foreach (C165K1_AZ k in iK1s)
+					InsertK1_AZ(k);
+
+				// The commit is reached only if every insert returned without throwing.
+				club.DB.CommitTran();
+			}
+           
+        }
+
+
+
+    }
+
+	#endregion
+	
+}

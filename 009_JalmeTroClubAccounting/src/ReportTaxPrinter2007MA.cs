@@ -1,0 +1,529 @@
+using System;
+using System.Web;
+using System.Data;
+using System.Collections;
+using System.Xml.Serialization;
+using JalmeTro;
+using JalmeTro.Data;
+using System.Security.Cryptography;
+using JalmeTro.ClubAccounting;
+
+namespace JalmeTro.ClubAccounting
+{
+    public partial class ReportTaxPrinter2007 : Report
+    {
+        /// <summary>
+        /// Saves a New York partnership return and then one schedule row per partner. Returns the
+        /// new return's id, or 0 if no id could be read back, in which case no schedules are
+        /// written.
+        /// </summary>
+        private int Insert204_NY(C204NY i204 )
+        {
+            int m_204id = 0;
+            // The table name is built from the configured prefix. All values are passed as
+            // parameters, so the SQL text depends only on the prefix.
+            IDbCommand cmd=club.DB.Cmd(@"insert into " + club.DB.Prefix + @"ICA_TAX07_NY_204 (
+tny1_club        ,
+tny1_club_name   ,
+tny1_club_address,
+tny1_club_city   ,
+tny1_club_state  ,
+tny1_club_zip    ,
+tny1_club_ein    ,
+tny1_date_started,
+tny1_reason      ,
+tny1_p1_scan_line,
+tny1_p2_scan_line,
+tny1_p3_scan_line,
+tny1_p4_scan_line,
+tny1_p5_scan_line,
+tny1_p6_scan_line,
+tny1_p7_scan_line,
+tny1_p8_scan_line,
+tny1_patt_scan_line,
+tny1_c1_1        ,
+tny1_c1_2        ,
+tny1_c1_3        ,
+tny1_c1_4        ,
+tny1_c1_5        ,
+tny1_c2_1        ,
+tny1_c2_2        ,
+tny1_c2_3        ,
+tny1_c2_4        ,
+tny1_c3_1        ,
+tny1_c3_2        ,
+tny1_c3_3        ,
+tny1_c3_4        ,
+tny1_lineB1      ,
+tny1_lineG1      ,
+tny1_lineG2      ,
+tny1_lineH       ,
+tny1_lineI       ,
+tny1_lineJ       ,
+tny1_lineK       ,
+tny1_lineL       ,
+tny1_lineM       ,
+tny1_lineN       ,
+tny1_lineO       ,
+tny1_line117     ,
+tny1_line91      ,
+tny1_line92      ,
+tny1_line94      ,
+tny1_line95      ,
+tny1_line97      ,
+tny1_line99      ,
+tny1_line102     ,
+tny1_line103     ,
+tny1_line104     ,
+tny1_line106     ,
+tny1_line106b_1  ,
+tny1_line106b_2  ,
+tny1_line106f_1  ,
+tny1_line106f_2  ,
+tny1_line107a    ,
+tny1_line107b    ,
+tny1_line108     ,
+tny1_line109a    ,
+tny1_line109b    ,
+tny1_line110     ,
+tny1_line107_num ,
+tny1_line109_num ,
+tny1_a3          ,
+tny1_s3          
+)  values (
+@club           ,
+@club_name   ,
+@club_address,
+@club_city   ,
+@club_state  ,
+@club_zip    ,
+@club_ein    ,
+@date_started,
+@reason      ,
+@p1_scan_line,
+@p2_scan_line,
+@p3_scan_line,
+@p4_scan_line,
+@p5_scan_line,
+@p6_scan_line,
+@p7_scan_line,
+@p8_scan_line,
+@patt_scan_line,
+
+@c1_1        ,  
+@c1_2        ,  
+@c1_3        ,  
+@c1_4        ,  
+@c1_5        , 
+@c2_1        , 
+@c2_2        , 
+@c2_3        ,
+@c2_4        ,
+@c3_1        ,
+@c3_2        ,
+@c3_3        ,
+@c3_4        ,
+@lineB1      ,
+@lineG1      ,
+@lineG2      ,
+@lineH       ,
+@lineI       ,
+@lineJ       ,
+@lineK       ,
+@lineL       ,
+@lineM       ,
+@lineN       ,
+@lineO       ,
+@line117     ,
+@line91      ,
+@line92      ,
+@line94      ,
+@line95      ,
+@line97      ,
+@line99      ,
+@line102     ,
+@line103     ,
+@line104     ,
+@line106     ,
+@line106b_1  ,
+@line106b_2  ,
+@line106f_1  ,
+@line106f_2  ,
+@line107a    ,
+@line107b    ,
+@line108     ,
+@line109a    ,
+@line109b    ,
+@line110     ,
+@line107_num ,
+@line109_num ,
+@a3          ,
+@s3          ) ");
+
+            // The return is keyed to the current club, not to a value carried on the passed-in
+            // object.
+            club.DB.Param(cmd,"@club",club.ID);
+            // String parameters carry a maximum length. Name, address and city allow 100, state
+            // and zip 10, EIN and start date 20, and scan lines 30.
+            club.DB.Param(cmd,"@club_name   ",new StringFormat( 100),i204.club_name);
+            club.DB.Param(cmd,"@club_address",new StringFormat( 100),i204.club_address);
+            club.DB.Param(cmd,"@club_city   ",new StringFormat( 100),i204.club_city);
+            club.DB.Param(cmd,"@club_state  ",new StringFormat( 10),i204.club_state);
+            club.DB.Param(cmd,"@club_zip    ",new StringFormat( 10),i204.club_zip);
+            club.DB.Param(cmd,"@club_ein    ",new StringFormat( 20),i204.club_ein);
+            club.DB.Param(cmd,"@date_started",new StringFormat( 20),i204.date_started);
+            club.DB.Param(cmd,"@reason      ",new StringFormat(100),i204.reason);
+            club.DB.Param(cmd,"@p1_scan_line",new StringFormat( 30),i204.p1_scan_line);
+            club.DB.Param(cmd,"@p2_scan_line",new StringFormat( 30),i204.p2_scan_line);
+            club.DB.Param(cmd,"@p3_scan_line",new StringFormat( 30),i204.p3_scan_line);
+            club.DB.Param(cmd,"@p4_scan_line",new StringFormat( 30),i204.p4_scan_line);
+            club.DB.Param(cmd,"@p5_scan_line",new StringFormat( 30),i204.p5_scan_line);
+            club.DB.Param(cmd,"@p6_scan_line",new StringFormat( 30),i204.p6_scan_line);
+            club.DB.Param(cmd,"@p7_scan_line",new StringFormat( 30),i204.p7_scan_line);
+            club.DB.Param(cmd,"@p8_scan_line",new StringFormat( 30),i204.p8_scan_line);
+            club.DB.Param(cmd,"@patt_scan_line",new StringFormat( 30),i204.patt_scan_line);
+
+            // These values are passed without an explicit format, so their database type is left
+            // to the Param overload for the value's own type.
+            club.DB.Param(cmd,"@c1_1        ",i204.c1_1);
+            club.DB.Param(cmd,"@c1_2        ",i204.c1_2);
+            club.DB.Param(cmd,"@c1_3        ",i204.c1_2);
+            club.DB.Param(cmd,"@c1_4        ",i204.c1_2);
+            club.DB.Param(cmd,"@c1_5        ",i204.c1_2);
+            club.DB.Param(cmd,"@c2_1        ",i204.c2_1);
+            club.DB.Param(cmd,"@c2_2        ",i204.c2_2);
+            club.DB.Param(cmd,"@c2_3        ",i204.c2_3);
+            club.DB.Param(cmd,"@c2_4        ",i204.c2_4);
+            club.DB.Param(cmd,"@c3_1        ",i204.c3_1);
+            club.DB.Param(cmd,"@c3_2        ",i204.c3_2);
+            club.DB.Param(cmd,"@c3_3        ",i204.c3_3);
+            club.DB.Param(cmd,"@c3_4        ",i204.c3_4);
+            club.DB.Param(cmd,"@lineB1      ",i204.lineB1);
+            club.DB.Param(cmd,"@lineG1      ",i204.lineG1);
+            club.DB.Param(cmd,"@lineG2      ",i204.lineG2);
+            club.DB.Param(cmd,"@lineH       ",i204.lineH);
+            club.DB.Param(cmd,"@lineI       ",i204.lineI);
+            club.DB.Param(cmd,"@lineJ       ",i204.lineJ);
+            club.DB.Param(cmd,"@lineK       ",i204.lineK);
+            club.DB.Param(cmd,"@lineL       ",i204.lineL);
+            club.DB.Param(cmd,"@lineM       ",i204.lineM);
+            club.DB.Param(cmd,"@lineN       ",i204.lineN);
+            club.DB.Param(cmd,"@lineO       ",i204.lineO);
+            club.DB.Param(cmd,"@line117     ",i204.line117);
+            // Money amounts are sent as decimal with 19 digits and 6 after the point. Each source
+            // value is cast to decimal first, and a value outside decimal range throws before the
+            // insert runs.
+            club.DB.Param(cmd,"@line91            ",new DecimalFormat(19,6),(decimal)i204.line91);
+            club.DB.Param(cmd,"@line92            ",new DecimalFormat(19,6),(decimal)i204.line92);
+            club.DB.Param(cmd,"@line94            ",new DecimalFormat(19,6),(decimal)i204.line94);
+            club.DB.Param(cmd,"@line95            ",new DecimalFormat(19,6),(decimal)i204.line95);
+            club.DB.Param(cmd,"@line97            ",new DecimalFormat(19,6),(decimal)i204.line97);
+            club.DB.Param(cmd,"@line99            ",new DecimalFormat(19,6),(decimal)i204.line99);
+            club.DB.Param(cmd,"@line102           ",new DecimalFormat(19,6),(decimal)i204.line102);
+            club.DB.Param(cmd,"@line103           ",new DecimalFormat(19,6),(decimal)i204.line103);
+            club.DB.Param(cmd,"@line104           ",new DecimalFormat(19,6),(decimal)i204.line104);
+            club.DB.Param(cmd,"@line106           ",new DecimalFormat(19,6),(decimal)i204.line106);
+            club.DB.Param(cmd,"@line106b_1        ",new DecimalFormat(19,6),(decimal)i204.line106b_1);
+            club.DB.Param(cmd,"@line106b_2        ",new DecimalFormat(19,6),(decimal)i204.line106b_2);
+            club.DB.Param(cmd,"@line106f_1        ",i204.line106f_1);
+            club.DB.Param(cmd,"@line106f_2        ",i204.line106f_2);
+            club.DB.Param(cmd,"@line107a          ",new DecimalFormat(19,6),(decimal)i204.line107a);
+            club.DB.Param(cmd,"@line107b          ",new StringFormat( 20),i204.line107b);
+            club.DB.Param(cmd,"@line108           ",new DecimalFormat(19,6),(decimal)i204.line108);
+            club.DB.Param(cmd,"@line109a          ",new DecimalFormat(19,6),(decimal)i204.line109a);
+            club.DB.Param(cmd,"@line109b          ",new StringFormat( 20),i204.line109b);
+            club.DB.Param(cmd,"@line110           ",new DecimalFormat(19,6),(decimal)i204.line110);
+            club.DB.Param(cmd,"@line107_num",new StringFormat( 20),i204.line107_num);
+            club.DB.Param(cmd,"@line109_num",new StringFormat( 20),i204.line109_num);
+            club.DB.Param(cmd,"@a3          ",new DecimalFormat(19,6),(decimal)i204.a3   );
+            club.DB.Param(cmd,"@s3          ",new DecimalFormat(19,6),(decimal)i204.s3   );
+            cmd.ExecuteNonQuery();
+
+            // Reads back the identity value generated by the insert above on the same connection.
+            // The value is parsed from its string form, so any numeric column type yields an int.
+            using(IDataReader r=club.DB.Cmd(@"select @@IDENTITY").ExecuteReader())
+                if(r.Read())
+                    m_204id=int.Parse(r[0].ToString());
+
+            // Zero means no identity value was read back. The partner schedules are then not
+            // written, and the caller gets 0 instead of a return id.
+            if( m_204id==0 )
+                return 0;
+
+            // One parameterised insert is built for the partner schedules and reused for every
+            // partner below.
+            cmd=club.DB.Cmd(@"insert into " + club.DB.Prefix + @"ICA_TAX07_NY_204_ATT1 (	tny2_club,
+	tny2_member,
+	tny2_line,
+	tny2_name,
+	tny2_address1,
+	tny2_address2,
+	tny2_city,
+	tny2_state,
+	tny2_zip,
+	tny2_ssn,
+    " 
+	+@"tny2_p1_scan_line,
+	tny2_p2_scan_line,
+	tny2_p3_scan_line,
+	tny2_p4_scan_line,
+	" 
+	+@"tny2_percent,
+	tny2_d1_1,
+	tny2_d1_2,
+	tny2_d1_3,
+	tny2_d2_1,
+	tny2_d2_2,
+	tny2_d2_3,
+	tny2_line_5,
+	tny2_line_6,
+	tny2_line_8,
+	tny2_line_9,
+	tny2_line_11,
+	tny2_line_13,
+	tny2_line_16,
+	tny2_line_17,
+	tny2_line_18,
+	tny2_line_20a,
+	tny2_line_20b,
+	tny2_line_21,
+	tny2_line_22a,
+	tny2_line_22b,
+	tny2_line_23,
+	tny2_line_20_num,
+	tny2_line_22_num,
+	tny2_start_date,
+	tny2_end_date,
+	tny2_final,
+	tny2_amended
+	"
+	+@",	tny2_lineA_investment
+	,	tny2_lineD_general
+	,	tny2_lineD_limited
+	,	tny2_lineE_individual
+	,	tny2_lineG
+	" 
+	+@",tny2_nys_nonres,
+tny2_yonkers_nonres,
+	tny2_nys_part,
+	tny2_nyc_part,
+tny2_yonkers_part,
+
+	tny2_nys_full,
+	tny2_nyc_full,
+tny2_yonkers_full
+) values (	" 
+	+@"@club,
+	@member,
+	@line,
+	@name,
+	@address1,
+	@address2,
+	@city,
+	@state,
+	@zip,
+	@ssn,
+"
+	+@"	@p1_scan_line,
+	@p2_scan_line,
+	@p3_scan_line,
+	@p4_scan_line,
+"
+	+@"	@percent,
+	@d1_1,
+	@d1_2,
+	@d1_3,
+	@d2_1,
+	@d2_2,
+	@d2_3,
+	@line_5,
+	@line_6,
+	@line_8,
+	@line_9,
+	@line_11,
+	@line_13,
+	@line_16,
+	@line_17,
+	@line_18,
+	@line_20a,
+	@line_20b,
+	@line_21,
+	@line_22a,
+	@line_22b,
+	@line_23,
+	@line_20_num,
+	@line_22_num,
+	@start_date,
+	@end_date,
+	@final,
+	@amended
+"
+	+@"		    ,	@lineA_investment
+		    ,	@lineD_general
+		    ,	@lineD_limited
+		    ,	@lineE_individual
+		    ,	@lineG
+" 
+	+@"		    ,@nys_nonres,
+@yonkers_nonres,
+	@nys_part,
+	@nyc_part,
+@yonkers_part,
+	@nys_full,
+	@nyc_full,
+@yonkers_full
+)");
+
+            // One schedule row goes out per partner, all through a single command. Its parameters
+            // are cleared each time so the names can be added again without duplicates.
+            for(int i=0;i<i204.getNumOfPartners();i++)
+            {
+                C204record_NY p=i204.getPartner(i);
+                cmd.Parameters.Clear();
+                club.DB.Param(cmd,"@club",club.ID);
+                club.DB.Param(cmd,"@member",p.id);
+                // The loop index is stored as the line number, so partners keep the order in which
+                // the return lists them, starting at 0.
+                club.DB.Param(cmd,"@line",i);
+                club.DB.Param(cmd,"@name",new StringFormat( 100),p.name);
+                club.DB.Param(cmd,"@address1",new StringFormat( 100),p.address1);
+                club.DB.Param(cmd,"@address2",new StringFormat( 100),p.address2);
+                club.DB.Param(cmd,"@city",new StringFormat( 100),p.city);
+                club.DB.Param(cmd,"@state",new StringFormat( 100),p.state);
+                club.DB.Param(cmd,"@zip",new StringFormat( 100),p.zip);
+                club.DB.Param(cmd,"@ssn",new StringFormat( 20),p.ssn);
+                // Partner scan lines allow 20 characters, unlike the 30 allowed on the return
+                // itself.
+                club.DB.Param(cmd,"@p1_scan_line",new StringFormat( 20),p.p1_scan_line);
+                club.DB.Param(cmd,"@p2_scan_line",new StringFormat( 20),p.p2_scan_line);
+                club.DB.Param(cmd,"@p3_scan_line",new StringFormat( 20),p.p3_scan_line);
+                club.DB.Param(cmd,"@p4_scan_line",new StringFormat( 20),p.p4_scan_line);
+                club.DB.Param(cmd,"@percent",new DecimalFormat(19,6),(decimal)p.percent );
+                club.DB.Param(cmd,"@d1_1",new DecimalFormat(19,6),(decimal)p.d1_1     );
+                club.DB.Param(cmd,"@d1_2",new DecimalFormat(19,6),(decimal)p.d1_2     );
+                club.DB.Param(cmd,"@d1_3",new DecimalFormat(19,6),(decimal)p.d1_3     );
+                club.DB.Param(cmd,"@d2_1",new DecimalFormat(19,6),(decimal)p.d2_1     );
+                club.DB.Param(cmd,"@d2_2",new DecimalFormat(19,6),(decimal)p.d2_2     );
+                club.DB.Param(cmd,"@d2_3",new DecimalFormat(19,6),(decimal)p.d2_3     );
+                club.DB.Param(cmd,"@line_5",new DecimalFormat(19,6),(decimal)p.line_5   );
+                club.DB.Param(cmd,"@line_6",new DecimalFormat(19,6),(decimal)p.line_6   );
+                club.DB.Param(cmd,"@line_8",new DecimalFormat(19,6),(decimal)p.line_8   );
+                club.DB.Param(cmd,"@line_9",new DecimalFormat(19,6),(decimal)p.line_9   );
+                club.DB.Param(cmd,"@line_11",new DecimalFormat(19,6),(decimal)p.line_11  );
+                club.DB.Param(cmd,"@line_13",new DecimalFormat(19,6),(decimal)p.line_13  );
+                club.DB.Param(cmd,"@line_16",new DecimalFormat(19,6),(decimal)p.line_16  );
+                club.DB.Param(cmd,"@line_17",new DecimalFormat(19,6),(decimal)p.line_17  );
+                club.DB.Param(cmd,"@line_18",new DecimalFormat(19,6),(decimal)p.line_18  );
+                club.DB.Param(cmd,"@line_20a",new DecimalFormat(19,6),(decimal)p.line_20a );
+                // These entries are stored as text of up to 20 characters, not as amounts.
+                club.DB.Param(cmd,"@line_20b",new StringFormat( 20),p.line_20b );
+                club.DB.Param(cmd,"@line_21",new DecimalFormat(19,6),(decimal)p.line_21  );
+                club.DB.Param(cmd,"@line_22a",new DecimalFormat(19,6),(decimal)p.line_22a );
+                club.DB.Param(cmd,"@line_22b",new StringFormat(20),p.line_22b );
+                club.DB.Param(cmd,"@line_23",new DecimalFormat(19,6),(decimal)p.line_23  );
+                club.DB.Param(cmd,"@line_20_num",new StringFormat(20),p.line_20_num);
+                club.DB.Param(cmd,"@line_22_num",new StringFormat(20),p.line_22_num);
+                club.DB.Param(cmd,"@start_date",new StringFormat( 20),p.start_date );
+                club.DB.Param(cmd,"@end_date",new StringFormat(20),p.end_date   );
+                club.DB.Param(cmd,"@final",p.final    );
+                club.DB.Param(cmd,"@amended",p.amended  );
+                club.DB.Param(cmd,"@lineA_investment",p.lineA_investment);
+                club.DB.Param(cmd,"@lineD_general"   ,p.lineD_general   );
+                club.DB.Param(cmd,"@lineD_limited"   ,p.lineD_limited   );
+                club.DB.Param(cmd,"@lineE_individual",p.lineE_individual);
+                club.DB.Param(cmd,"@lineG"           ,p.lineG           );
+                club.DB.Param(cmd,"@nys_nonres"   ,p.nys_nonres    );
+                club.DB.Param(cmd,"@yonkers_nonres",p.yonkers_nonres    );
+                club.DB.Param(cmd,"@nys_part"     ,p.nys_part      );
+                club.DB.Param(cmd,"@nyc_part"     ,p.nyc_part      );
+                club.DB.Param(cmd,"@yonkers_part",p.yonkers_part    );
+                club.DB.Param(cmd,"@nys_full"     ,p.nys_full      );
+                club.DB.Param(cmd,"@nyc_full"     ,p.nyc_full      );
+                club.DB.Param(cmd,"@yonkers_full",p.yonkers_full   );
+                cmd.ExecuteNonQuery();
+            }
+
+            // This is the id of the return row; the schedule rows do not change it.
+            return m_204id;
+        }
+        /// <summary>
+        /// Returns the members that have a New York partner schedule on file for this club, in the
+        /// order the rows are read. An empty list means none are stored or none match a loaded
+        /// member.
+        /// </summary>
+        public ArrayList MembersWithK1s_NY()
+        {
+            IDbCommand cmd=club.DB.Cmd(@"select tny2_member 
+  from " + club.DB.Prefix + @"ICA_TAX07_NY_204_ATT1 
+ where tny2_club =      @club");
+            club.DB.Param(cmd,"@club",club.ID);
+            // All members are loaded once up front rather than queried per row. Matching then
+            // costs rows times members comparisons.
+            ArrayList members=club.loadAllMembers();
+            ArrayList ret=new ArrayList();
+
+            using(IDataReader r=cmd.ExecuteReader())
+            {
+                while( r.Read() )
+                {
+                    // The cast expects the column to come back as a boxed int. A different integer
+                    // type in the table would throw here.
+                    int id=(int)r["tny2_member"];
+                    // Each schedule row is matched against the full member list by id. A row whose
+                    // member is no longer loaded is skipped, and a member with several rows is
+                    // added once per row.
+                    foreach(Member m in members)
+                    {
+                        if( m.ID==id )
+                        {
+                            ret.Add(m);
+                            break;
+                        }
+                    }
+                }
+            }
+            return ret;
+        }
+        /// <summary>
+        /// Recalculates the Massachusetts partnership return and partner schedules for this club.
+        /// It removes the earlier results, computes new ones, and saves them.
+        /// </summary>
+        public bool CalculateReportMA(string ClubName, string EIN, string Street, string City, string State, string Zip, bool Amended, bool Final, bool Initial, bool NameChange, bool AddressChange, string MAInterest, string GovInterest, string NonMAInterest, Hashtable ssnmembers, Hashtable residents)
+        {
+            CF3MA F3ma = new CF3MA();
+            ArrayList K1ma = new ArrayList();
+
+            // Earlier results are cleared before recalculating, schedules first and then the
+            // return, so each run leaves only one return and one set of schedules per club.
+            IDbCommand cmd=club.DB.Cmd(@"delete from " + club.DB.Prefix + @"ICA_TAX07_MA_K1 
+              where tma2_club =      @club");
+            club.DB.Param(cmd,"@club",club.ID);
+            cmd.ExecuteNonQuery();
+
+            cmd=club.DB.Cmd(@"delete from " + club.DB.Prefix + @"ICA_TAX07_MA_F3 
+              where tma1_club =      @club");
+            club.DB.Param(cmd,"@club",club.ID);
+            cmd.ExecuteNonQuery();
+
+            // This overload fills the return and the schedule list through out parameters. The
+            // objects created above are replaced, so the initial values are only placeholders. Its
+            // result is passed back unchanged even though the rows below are written regardless.
+            bool ret=CalculateReportMA(ClubName,EIN, Street, City,  State,  Zip, Amended, Final, Initial, NameChange, AddressChange, MAInterest, GovInterest, NonMAInterest, ssnmembers, residents, out F3ma, out K1ma);
+
+            // The new return and its schedules are written in one transaction so that a failure
+            // part way leaves no partial set. The deletes above run before it and are not part of
+            // it, so earlier results are already gone if the inserts fail.
+            using( IDisposable t=club.DB.BeginTran() )
+            {
+                // The return is inserted before its schedules, in the order the calculation
+                // produced them.
+                InsertF3_MA(F3ma);
+                foreach( CK1_MA k1ma in K1ma )
+                    InsertK1_MA(k1ma);
+                club.DB.CommitTran();
+            }
+
+            return ret;
+        }
+    }
+}

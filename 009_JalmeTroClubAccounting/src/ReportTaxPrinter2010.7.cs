@@ -1,0 +1,216 @@
+using System.Data;
+using System.IO.Compression;
+using JalmeTro.Data;
+using JalmeTro.Util;
+namespace JalmeTro.ClubAccounting {
+public partial class ReportTaxPrinter2010 : Report
+{
+        /// <summary>
+        /// Inserts one row per call into the prefixed ICA_TAX10_CA_K1 table for this club and
+        /// k1.memId, with one column per K-1 form line, the preparer's user name and the checkbox
+        /// values. It never checks whether a row already exists, so calling it twice for the same
+        /// member adds a second row unless the table itself rejects it. Any failure from the
+        /// database surfaces as an exception from ExecuteNonQuery, and nothing is written.
+        /// </summary>
+        private void InsertK1_CA(C565K1 k1)
+        {
+            // The member id is read once from the form object so the @member parameter holds the
+            // value the form carried when the insert was built.
+            int _member = k1.memId;
+            // Only the table prefix is concatenated into the SQL. Every value goes in as a named
+            // parameter, so quotes or other text in a form line cannot change the statement. A
+            // column added here needs a matching placeholder in the values list, in the same
+            // position, and a Param call below.
+            IDbCommand cmd = club.DB.Cmd(@"insert into " + club.DB.Prefix +
+                @"ICA_TAX10_CA_K1 (
+                    tca2_club   , 	tca2_member ,
+                    tca2_f1_4   ,
+                    tca2_f1_5   ,
+                    tca2_f1_6   ,
+                    tca2_f1_7   ,
+                    tca2_f1_8   ,
+                    tca2_f1_9   ,
+                    tca2_f1_10  ,
+                    tca2_f1_11  ,
+                    tca2_f1_12  ,
+                    tca2_f1_13  ,
+                    tca2_f1_14  ,
+                    tca2_f1_15  ,
+                    tca2_f1_16  ,
+                    tca2_f1_17  ,
+                    tca2_f1_18  ,
+                    tca2_f1_33  ,
+                    tca2_f1_34  ,
+                    tca2_f1_33c ,
+                    tca2_f1_34c ,
+                    tca2_f1_33t ,
+                    tca2_f1_34t ,
+                    tca2_f1_36  ,
+                    tca2_f1_37  ,
+                    tca2_f1_38  ,
+                    tca2_f1_39  ,
+                    tca2_f1_43  ,
+                    tca2_f1_45  ,
+                    tca2_f1_47  ,
+                    tca2_f2_2   ,
+                    tca2_f2_2c  ,
+                    tca2_f2_2t  ,
+                    tca2_f2_3   ,
+                    tca2_f2_15  ,
+                    tca2_f2_14  ,
+                    tca2_f2_23  ,
+                    tca2_f2_27  ,
+                    tca2_f2_27c ,
+                    tca2_f2_27t ,
+                    tca2_f2_28c ,
+                    tca2_f2_28t ,
+                    tca2_f2_29  ,
+                    tca2_f2_30  ,
+                    tca2_f2_31  ,
+                    tca2_username  ,
+                    tca2_c1_1   ,
+                    tca2_c1_2   ,
+                    tca2_c1_3   ,
+                    tca2_c1_4   ,
+                    tca2_c1_5   ,
+                    tca2_c1_7   ,
+                    tca2_c1_8   ,
+                    tca2_c1_9   ,
+                    tca2_c1_10   ,
+                    tca2_c2_1   ) 
+                values 
+                    (
+                        @club, 	@member, 
+                        @f1_4  , 
+                        @f1_5  , 
+                        @f1_6  , 
+                        @f1_7  , 
+                        @f1_8  , 
+                        @f1_9  , 
+                        @f1_10 , 
+                        @f1_11 , 
+                        @f1_12 , 
+                        @f1_13  , 
+                        @f1_14  , 
+                        @f1_15  , 
+                        @f1_16  , 
+                        @f1_17  , 
+                        @f1_18  , 
+                        @f1_33  , 
+                        @f1_34  , 
+                        @f1_33c , 
+                        @f1_34c , 
+                        @f1_33t , 
+                        @f1_34t , 
+                        @f1_36  , 
+                        @f1_37  , 
+                        @f1_38  , 
+                        @f1_39  , 
+                        @f1_43  , 
+                        @f1_45  , 
+                        @f1_47  , 
+                        @f2_2   , 
+                        @f2_2c  , 
+                        @f2_2t  , 
+                        @f2_3   , 
+                        @f2_15  , 
+                        @f2_14  , 
+                        @f2_23  , 
+                        @f2_27  , 
+                        @f2_27c , 
+                        @f2_27t,
+                        @f2_28c,
+                        @f2_28t,
+                        @f2_29 ,
+                        @f2_30 ,
+                        @f2_31 ,
+                        @username , 
+                        @c1_1  , 
+                        @c1_2  , 
+                        @c1_3  , 
+                        @c1_4  , 
+                        @c1_5  , 
+                        @c1_7  , 
+                        @c1_8  , 
+                        @c1_9  , 
+                        @c1_10  , 
+                        @c2_1  ) 
+                ");
+            // Parameters are bound by name, not position, so the order of these calls need not
+            // follow the column list. A placeholder without a Param call, or a misspelled name,
+            // only fails when the command runs.
+            club.DB.Param(cmd, "@club", club.ID);
+            club.DB.Param(cmd, "@member", _member);
+            // The number given to StringFormat is the length limit for that text parameter. Most
+            // amount lines use 15 and the longer descriptive lines 6 to 12 use up to 200. A length
+            // change here should match the width of the column it fills.
+            club.DB.Param(cmd, "@f1_4", new StringFormat(30), k1.f1_4);
+            club.DB.Param(cmd, "@f1_5", new StringFormat(30), k1.f1_5);
+            club.DB.Param(cmd, "@f1_6", new StringFormat(50), k1.f1_6);
+            club.DB.Param(cmd, "@f1_7", new StringFormat(200), k1.f1_7);
+            club.DB.Param(cmd, "@f1_8", new StringFormat(200), k1.f1_8);
+            club.DB.Param(cmd, "@f1_9", new StringFormat(200), k1.f1_9);
+            club.DB.Param(cmd, "@f1_10", new StringFormat(200), k1.f1_10);
+            club.DB.Param(cmd, "@f1_11", new StringFormat(200), k1.f1_11);
+            club.DB.Param(cmd, "@f1_12", new StringFormat(200), k1.f1_12);
+            club.DB.Param(cmd, "@f1_13", new StringFormat(15), k1.f1_13);
+            club.DB.Param(cmd, "@f1_14", new StringFormat(15), k1.f1_14);
+            club.DB.Param(cmd, "@f1_15", new StringFormat(15), k1.f1_15);
+            club.DB.Param(cmd, "@f1_16", new StringFormat(15), k1.f1_16);
+            club.DB.Param(cmd, "@f1_17", new StringFormat(15), k1.f1_17);
+            club.DB.Param(cmd, "@f1_18", new StringFormat(15), k1.f1_18);
+            club.DB.Param(cmd, "@f1_33", new StringFormat(15), k1.f1_33);
+            club.DB.Param(cmd, "@f1_34", new StringFormat(15), k1.f1_34);
+            club.DB.Param(cmd, "@f1_33c", new StringFormat(15), k1.f1_33c);
+            club.DB.Param(cmd, "@f1_34c", new StringFormat(15), k1.f1_34c);
+            club.DB.Param(cmd, "@f1_33t", new StringFormat(15), k1.f1_33t);
+            club.DB.Param(cmd, "@f1_34t", new StringFormat(15), k1.f1_34t);
+            club.DB.Param(cmd, "@f1_36", new StringFormat(15), k1.f1_36);
+            club.DB.Param(cmd, "@f1_37", new StringFormat(15), k1.f1_37);
+            club.DB.Param(cmd, "@f1_38", new StringFormat(15), k1.f1_38);
+            club.DB.Param(cmd, "@f1_39", new StringFormat(15), k1.f1_39);
+            club.DB.Param(cmd, "@f1_43", new StringFormat(15), k1.f1_43);
+            club.DB.Param(cmd, "@f1_45", new StringFormat(15), k1.f1_45);
+            club.DB.Param(cmd, "@f1_47", new StringFormat(15), k1.f1_47);
+            club.DB.Param(cmd, "@f2_2", new StringFormat(15), k1.f2_2);
+            club.DB.Param(cmd, "@f2_2c", new StringFormat(15), k1.f2_2c);
+            club.DB.Param(cmd, "@f2_2t", new StringFormat(15), k1.f2_2t);
+            club.DB.Param(cmd, "@f2_3", new StringFormat(15), k1.f2_3);
+            club.DB.Param(cmd, "@f2_15", new StringFormat(15), k1.f2_15);
+            // Line 15 is bound before line 14 here, while the column list names tca2_f2_15 before
+            // tca2_f2_14 as well. Matching is by name, so each value still lands in its own
+            // column.
+            club.DB.Param(cmd, "@f2_14", new StringFormat(15), k1.f2_14);
+            club.DB.Param(cmd, "@f2_23", new StringFormat(15), k1.f2_23);
+            club.DB.Param(cmd, "@f2_27", new StringFormat(15), k1.f2_27);
+            club.DB.Param(cmd, "@f2_27c", new StringFormat(15), k1.f2_27c);
+            club.DB.Param(cmd, "@f2_27t", new StringFormat(15), k1.f2_27t);
+            club.DB.Param(cmd, "@f2_28c", new StringFormat(15), k1.f2_28c);
+            club.DB.Param(cmd, "@f2_28t", new StringFormat(15), k1.f2_28t);
+            club.DB.Param(cmd, "@f2_29", new StringFormat(15), k1.f2_29);
+            club.DB.Param(cmd, "@f2_30", new StringFormat(15), k1.f2_30);
+            club.DB.Param(cmd, "@f2_31", new StringFormat(15), k1.f2_31);
+            // The preparer's name takes the longest short limit, 100 characters, separate from the
+            // form lines.
+            club.DB.Param(cmd, "@username", new StringFormat(100), k1.userName);
+            // The checkbox values are bound without a StringFormat, so their database type follows
+            // the type of each k1 field. The numbering skips c1_6, and only c2_1 is stored from
+            // the second checkbox group.
+            club.DB.Param(cmd, "@c1_1", k1.c1_1);
+            club.DB.Param(cmd, "@c1_2", k1.c1_2);
+            club.DB.Param(cmd, "@c1_3", k1.c1_3);
+            club.DB.Param(cmd, "@c1_4", k1.c1_4);
+            club.DB.Param(cmd, "@c1_5", k1.c1_5);
+            club.DB.Param(cmd, "@c1_7", k1.c1_7);
+            club.DB.Param(cmd, "@c1_8", k1.c1_8);
+            club.DB.Param(cmd, "@c1_9", k1.c1_9);
+            club.DB.Param(cmd, "@c1_10", k1.c1_10);
+            club.DB.Param(cmd, "@c2_1", k1.c2_1);
+
+
+            // Runs on whatever connection club.DB.Cmd attached, and takes part in any transaction
+            // already open on it. The returned row count is ignored.
+            cmd.ExecuteNonQuery();
+        }
+    }
+}
