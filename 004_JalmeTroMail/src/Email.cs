@@ -1260,7 +1260,7 @@ namespace JalmeTro.Mail {
                     }
                     // A domain literal is taken as one token. Otherwise the dotted atoms are
                     // collected below.
-                    if(lexer.Expect(Tokens.DomainLiteral)) {
+                    if(lexer.Token == Tokens.DomainLiteral) {
                         domain.CopyOneToken(lexer);
                     }
                     else {

@@ -124,10 +124,9 @@ namespace JalmeTro.Mail {
                 long total = 0L;
                 RingBuffer buffer = new RingBuffer();
                 while (buffer.ReadFrom(stream)) {
-                    buffer.WriteTo(output);
-                    // Length is read after WriteTo, so this relies on WriteTo leaving the buffer's
-                    // Length as it was after ReadFrom.
+                    // Counted before WriteTo, which empties the buffer.
                     total += buffer.Length;
+                    buffer.WriteTo(output);
                 }
                 return total;
             }

@@ -115,6 +115,11 @@ namespace JalmeTro.Mail {
 		Dot					= 0x100000,	
 
 		/// <summary>
+		/// A left parenthesis.
+		/// </summary>
+		LeftParenthesis		= 0x200000,
+
+		/// <summary>
 		/// Any RFC 822 token type.
 		/// </summary>
 		RFC822 =	Whitespace |

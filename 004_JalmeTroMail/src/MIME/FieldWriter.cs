@@ -72,6 +72,7 @@ namespace JalmeTro.Mail.MIME {
             case Tokens.Slash: c = '/'; break;
             case Tokens.Que: c = '?'; break;
             case Tokens.Equals: c = '='; break;
+            case Tokens.Dot: c = '.'; break;
             default: throw new InvalidOperationException();
             }
             _WriteWhitespace(token);
@@ -96,10 +97,21 @@ namespace JalmeTro.Mail.MIME {
         }
 
         public void WriteWord(string word) {
+            if (IsAtom(word)) {
+                WriteToken(word);
+            }
+            else {
+                WriteQuotedString(word);
+            }
+        }
+
+        /// <summary>
+        /// True when the word can be written bare; otherwise WriteWord quotes it.
+        /// </summary>
+        internal static bool IsAtom(string word) {
             // An empty word cannot be written as a token, so it is written as "" instead.
             if (word.Length == 0) {
-                WriteQuotedString(word);
-                return;
+                return false;
             }
             // Any control character, space, DEL or special character forces quoting. '/', '?' and
             // '=' are not in this list and stay unquoted.
@@ -113,11 +125,10 @@ namespace JalmeTro.Mail.MIME {
                 case '\x1c': case '\x1d': case '\x1e': case '\x1f': case ' ': case '"':
                 case '(': case ')': case ',': case '.': case ':': case ';': case '<':
                 case '>': case '@': case '[': case '\\': case ']': case (char) 127:
-                    WriteQuotedString(word);
-                    return;
+                    return false;
                 }
             }
-            WriteToken(word);
+            return true;
         }
 
         public void WriteToken(string tokenText) {
@@ -155,7 +166,9 @@ namespace JalmeTro.Mail.MIME {
                 _lastToken != Tokens.Slash &&
                 _lastToken != Tokens.Backwhack &&
                 _lastToken != Tokens.Equals &&
+                _lastToken != Tokens.Dot &&
                 token != Tokens.Equals &&
+                token != Tokens.Dot &&
                 token != Tokens.Que &&
                 token != Tokens.Backwhack &&
                 token != Tokens.Slash &&

@@ -534,7 +534,7 @@ namespace JalmeTro.Mail.RFC822 {
                 Encoding.GetEncoding(new string(_data, charsetname, charsetnameEnd));
             }
             #pragma warning disable 168
-            catch (System.NotSupportedException ex)
+            catch (System.ArgumentException ex)
             {
                 return false;
             }
