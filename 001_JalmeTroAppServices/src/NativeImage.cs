@@ -120,6 +120,7 @@ namespace JalmeTro.AppServices
 				// only once.
 				if (seen.Contains(n.FullName))
 					continue;
+				seen.Add(n.FullName);
 
 				Assembly asm = Assembly.Load(n);
 

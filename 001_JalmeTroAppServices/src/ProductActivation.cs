@@ -11,6 +11,7 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using Microsoft.Win32;
 
+using JalmeTro.Testing;
 using JalmeTro.Util;
 
 namespace JalmeTro.AppServices {

@@ -1,6 +1,7 @@
 using System; 
 using System.Collections;
 using System.ComponentModel; 
+using System.Configuration;
 using System.IO;
 using System.Windows.Forms;
 using JalmeTro.IO.Records;
@@ -85,11 +86,13 @@ namespace JalmeTro.AppServices
 
 		/// <summary>
 		/// Override to supply a different registration. It is called once, on first access to
-		/// Registration.
+		/// Registration. The service address is read from the appSettings key named after the class.
 		/// </summary>
 		protected virtual OnlineRegistration CreateRegistration()
 		{
-			return new OnlineRegistration();
+			OnlineRegistration registration = new OnlineRegistration();
+			registration.ServiceURL = ConfigurationSettings.AppSettings["JalmeTro.AppServices.OnlineRegistration"];
+			return registration;
 		}
 
 		public OnlineRegistration Registration

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using System.Threading;
 using System.Diagnostics;
+using System.IO;
 using System.Runtime.CompilerServices;
 
 using JalmeTro.Testing;
@@ -77,6 +78,7 @@ namespace JalmeTro.AppServices
 		Mutex _mutex;
 		string _mutexName = null;
 		bool _locked = false;
+		int _lockFile = -1;
 
 		[DllImport("user32.dll", SetLastError=true)]
 		static extern bool ShowWindow(IntPtr hWnd, int nCmdShow);
@@ -86,6 +88,19 @@ namespace JalmeTro.AppServices
 
 		[DllImport("user32.dll", SetLastError=true)]
 		private static extern bool GetWindowPlacement(IntPtr hWnd, [In] [Out] ManagedWindowPlacement lpwndpl);
+
+		// O_RDWR | O_CREAT and LOCK_EX | LOCK_NB, as Linux numbers them.
+		const int O_RDWR_CREAT = 0x42;
+		const int LOCK_EX_NB = 6;
+
+		[DllImport("libc", SetLastError=true)]
+		static extern int open(string path, int flags, int mode);
+
+		[DllImport("libc", SetLastError=true)]
+		static extern int flock(int fd, int operation);
+
+		[DllImport("libc")]
+		static extern int close(int fd);
 
 		public SingleInstance() {
 		}
@@ -124,7 +139,7 @@ namespace JalmeTro.AppServices
 					
 					// A zero timeout tests ownership without blocking; holding the mutex is what
 					// marks this copy as the first one.
-					if (!_mutex.WaitOne(TimeSpan.Zero, false)) {
+					if (!_mutex.WaitOne(TimeSpan.Zero, false) || !LockFile()) {
 						ActivateExistingCopy();
 						// The process ends here, so Lock only returns to the caller in the copy
 						// that owns the mutex.
@@ -135,6 +150,19 @@ namespace JalmeTro.AppServices
 					}
 				}
 			}
+		}
+
+		/// <summary>
+		/// Mono's named mutexes are not seen by other processes, so on Unix an exclusive lock on a
+		/// file named after the mutex marks the first copy too. The lock ends with the process.
+		/// </summary>
+		private bool LockFile() {
+			if (Environment.OSVersion.Platform != PlatformID.Unix)
+				return true;
+			string folder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+			Directory.CreateDirectory(folder);
+			_lockFile = open(Path.Combine(folder, _mutexName + ".lock"), O_RDWR_CREAT, 0x180);
+			return _lockFile >= 0 && flock(_lockFile, LOCK_EX_NB) == 0;
 		}
 
 		private void ActivateExistingCopy() {
@@ -186,6 +214,10 @@ namespace JalmeTro.AppServices
 						
 						_mutex.Close();
 						_mutex = null;
+					}
+					if (_lockFile >= 0) {
+						close(_lockFile);
+						_lockFile = -1;
 					}
 				}
 			}

@@ -18,6 +18,9 @@ namespace JalmeTro.AppServices {
 		Error,
 		/// <include file='Extern.xml' path='docs/doc[@for="UpdateResult.Cancelled"]/*' />
 		Cancelled,
+		// The names the products test for Success: updates found by the check, then downloaded.
+		Downloaded = Success,
+		Updated = Success,
 	}
 
 	/// <include file='Extern.xml' path='docs/doc[@for="UpdateStatus"]/*' />

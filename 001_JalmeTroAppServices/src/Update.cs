@@ -451,7 +451,7 @@ namespace JalmeTro.AppServices {
                 string path;
                 int subfolder = 1;
                 while (true) {
-                    path = downloadFolder.FullName + '\\' + subfolder.ToString(CultureInfo.InvariantCulture);
+                    path = System.IO.Path.Combine(downloadFolder.FullName, subfolder.ToString(CultureInfo.InvariantCulture));
                     try {
                         if (!Directory.Exists(path)) {
                             Directory.CreateDirectory(path);
@@ -488,11 +488,13 @@ namespace JalmeTro.AppServices {
                 bool success = false;
                 Patch patch = (Patch)patches[version];
                 int patchNumber = 1;
+                int bytesDownloaded = 0;
 
                 try {
                     while (patch != null) {
 
                         Result = UpdateResult.Error;
+                        success = false;
 
                         NameValueCollection parameterCollection = new NameValueCollection();
                         parameterCollection["product"]        = product;
@@ -521,11 +523,9 @@ namespace JalmeTro.AppServices {
                             } else {
                                 byte[] buf = new byte[40 * 1024];
                                 string file = System.IO.Path.Combine(downloadFolder.FullName, "patch" + patchNumber++.ToString() + ".msp");
-                                int bytesDownloaded;
                                 int bytesRead;
 
                                 using (Stream file1 = File.Create(file), stream = response.GetResponseStream()) {
-                                    bytesDownloaded = 0;
                                     while ((bytesRead = stream.Read(buf, 0, buf.Length)) != 0) {
                                         bytesDownloaded = checked(bytesDownloaded + bytesRead);
                                         if (synchronize) {
@@ -573,7 +573,7 @@ namespace JalmeTro.AppServices {
                     try {
                         if (success) {
                             Result = UpdateResult.Success;
-                        } else {
+                        } else if (Message == null && (Result == UpdateResult.Error || Result == UpdateResult.None)) {
                             Result      = UpdateResult.Error;
                             Message     = "Download failed.";
                         }

@@ -149,7 +149,7 @@ namespace JalmeTro.AppServices {
 					// this executable's path and runs hidden in the download folder.
 					this.cancelButton.Enabled = false;
 					Process p = new Process();
-					p.StartInfo.FileName = Path.Combine(Application.StartupPath, "bin\\Bootstrapper.exe");
+					p.StartInfo.FileName = Path.Combine(Path.Combine(Application.StartupPath, "bin"), "Bootstrapper.exe");
 					p.StartInfo.Arguments = "\"" + Application.ExecutablePath + "\"";
 					p.StartInfo.WorkingDirectory = update.DownloadFolder;
 					p.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Diagnostics;
 using System.IO;
 
@@ -16,12 +17,12 @@ namespace Bootstrapper
             string updater = args [0];
             string updaterName = Path.GetFileNameWithoutExtension(updater);
 
-            Process[] processes = Process.GetProcessesByName (updaterName);
+            Process[] processes = GetProcessesByName (updaterName);
             // Query again after each exit, because several instances may run or a new one may
             // start; patching begins only once no process with this name remains.
             while (processes.Length > 0) {
                 processes [0].WaitForExit ();
-                processes = Process.GetProcessesByName (updaterName);
+                processes = GetProcessesByName (updaterName);
             }
 
             int i = 1;
@@ -43,6 +44,29 @@ namespace Bootstrapper
             }
 
             Process.Start (updater);
+        }
+
+        // Under Mono a program runs as the runtime's process ("mono"), so it is also looked for by
+        // the first .exe on each such process's command line.
+        static Process[] GetProcessesByName (string name)
+        {
+            ArrayList found = new ArrayList (Process.GetProcessesByName (name));
+            foreach (Process process in Process.GetProcesses ()) {
+                try {
+                    if (!process.ProcessName.StartsWith ("mono"))
+                        continue;
+                    foreach (string arg in File.ReadAllText ("/proc/" + process.Id + "/cmdline").Split ('\0')) {
+                        if (arg.EndsWith (".exe")) {
+                            if (Path.GetFileNameWithoutExtension (arg) == name)
+                                found.Add (process);
+                            break;
+                        }
+                    }
+                } catch (InvalidOperationException) {
+                } catch (IOException) {
+                }
+            }
+            return (Process[]) found.ToArray (typeof (Process));
         }
     }
 }

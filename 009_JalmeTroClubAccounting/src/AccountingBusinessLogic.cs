@@ -634,8 +634,8 @@ namespace JalmeTro.ClubAccounting
 			{
 				// Only securities that are both a brokerage account and of mutual-fund subtype are
 				// skipped. Either condition alone still includes the security.
-				if(security.cse_type != (int) SecurityType.BROKERAGE_ACCOUNT || 
-					security.cse_subtype != (int) SecurityType.MUTUAL_FUND)
+				if(security.cse_type != (int) MainSecurityType.FixedCashInvestment || 
+					security.cse_subtype != (int) MainSecurityType.MutualFund)
 				{
 					dividends = 0;
 					gains = 0;

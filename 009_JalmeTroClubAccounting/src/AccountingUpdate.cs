@@ -152,9 +152,9 @@ namespace JalmeTro.ClubAccounting {
 				// capital-distribution row inside a larger transaction goes through the cash-back
 				// or return-of-capital logic. WholeTransactionType keeps the type read from the
 				// database.
-				if (ce.Type == (int) TxRowType.FRACTIONAL_SALE) {
+				if (ce.Type == (int) SecurityEntryType.CashbackForFraction) {
 					ce.TransactionType = TAccount.CASHBACK_FOR_FRACTION;
-				} else if (ce.Type == (int) TxRowType.CAPITAL_DIS) {
+				} else if (ce.Type == (int) SecurityEntryType.ReturnOfCapital) {
 					ce.TransactionType = TAccount.RETURN_OF_CAPITAL;
 				}
 				
@@ -238,9 +238,9 @@ namespace JalmeTro.ClubAccounting {
 					ce1.SharesSold = 0;
 					foreach(CEntry ce2 in table) {
 						if (ce2.Transaction == ce1.Transaction) {
-							if (ce2.Type == (int) TxRowType.PRINCIPAL) {
+							if (ce2.Type == (int) SecurityEntryType.Normal) {
 								ce1.SharesReceived += ce2.Shares;
-							} else if (ce2.Type == (int) TxRowType.FRACTIONAL_SALE) {
+							} else if (ce2.Type == (int) SecurityEntryType.CashbackForFraction) {
 								ce1.SharesSold += ce2.Shares;
 							}
 						}
@@ -972,9 +972,9 @@ namespace JalmeTro.ClubAccounting {
 				ce.Transaction = entry_rec.Transaction;
 				ce.TransactionType = entry_rec.TransactionType;
 				if (ce.TransactionType == TAccount.CASHBACK_FOR_FRACTION) {
-					ce.Type = (int) TxRowType.FRACTIONAL_SALE;
+					ce.Type = (int) SecurityEntryType.CashbackForFraction;
 				} else if (ce.TransactionType == TAccount.RETURN_OF_CAPITAL) {
-					ce.Type = (int) TxRowType.CAPITAL_DIS;
+					ce.Type = (int) SecurityEntryType.ReturnOfCapital;
 				}
 				ce.TaxLot = Lot;
 				ce.CostBasis = New_Delta_Cost_Basis;
@@ -1069,7 +1069,7 @@ namespace JalmeTro.ClubAccounting {
 
 				// Fractional shares SALE transaction
 				ce2.TransactionType = TAccount.CASHBACK_FOR_FRACTION;
-				ce2.Type = (int) TxRowType.FRACTIONAL_SALE;
+				ce2.Type = (int) SecurityEntryType.CashbackForFraction;
 
 				ce2.TaxLot = Lot;
 
@@ -1129,7 +1129,7 @@ namespace JalmeTro.ClubAccounting {
 				ce.Security = entry_rec.Security;
 				ce.Transaction = entry_rec.Transaction;
 				ce.TransactionType = TAccount.CASHBACK_FOR_FRACTION;
-				ce.Type = (int) TxRowType.FRACTIONAL_SALE;
+				ce.Type = (int) SecurityEntryType.CashbackForFraction;
 				ce.TaxLot = Lot;
 				ce.CashAccount = entry_rec.CashAccount;
 				ce.CostBasis = New_Delta_Cost_Basis;
@@ -1202,7 +1202,7 @@ namespace JalmeTro.ClubAccounting {
                     ce2.Security = LotSecurity;
                     ce2.Transaction = entry_rec.Transaction;
                     ce2.TransactionType = TAccount.CASHBACK_FOR_FRACTION;
-                    ce2.Type = (int) TxRowType.FRACTIONAL_SALE;
+                    ce2.Type = (int) SecurityEntryType.CashbackForFraction;
                     ce2.TaxLot = Lot;
                     ce2.DateStamp = entry_rec.DateStamp;					
                 }

@@ -227,7 +227,7 @@ namespace JalmeTro.ClubAccounting {
                " WHERE " +
                "       (SL.csl_club = @club) AND " +
                "       (SL.csl_date <= @date) AND " +
-               "       (SL.csl_type=" + (int)SLType.SECURITY +
+               "       (SL.csl_type=" + (int)SecurityEntryType.Normal +
                " AND T.ctx_type IN (" + TAccount.BUY_SECURITY + "," + TAccount.DRIP_BUY
 										+ "," + TAccount.OPENING_BALANCE_SECURITY + "))" +
                "  GROUP BY " +
@@ -257,7 +257,7 @@ namespace JalmeTro.ClubAccounting {
 
                " WHERE " +
                "       (SL.csl_club = @club) AND " +
-               "        (SL.csl_type=" + (int)SLType.SECURITY +
+               "        (SL.csl_type=" + (int)SecurityEntryType.Normal +
                " AND T.ctx_type IN (" + TAccount.BUY_SECURITY + "," + TAccount.SELL_SECURITY + "," + TAccount.DRIP_BUY + ")) AND " +
                "       (SL.csl_date < @date2001 OR TR.ctr_service_charge_is_expense <> 0) " +
 
@@ -285,7 +285,7 @@ namespace JalmeTro.ClubAccounting {
                " WHERE " +
                "       (SL.csl_club = @club) AND " +
                "       (SL.csl_date <= @date) AND " +
-               "       (SL.csl_type=" + (int)SLType.SECURITY +
+               "       (SL.csl_type=" + (int)SecurityEntryType.Normal +
                " AND T.ctx_type IN (" + TAccount.WITHDRAWAL + "," + TAccount.SELL_SECURITY + "," + TAccount.WITHDRAWAL_PAYMENT + ")) " +
 
                "  GROUP BY " +
@@ -532,7 +532,7 @@ namespace JalmeTro.ClubAccounting {
                         int subtype = (byte)dr["SubType"];
                         // A gain/loss unit entry is relabelled so it falls through to a zero flow
                         // instead of counting as a deposit or withdrawal.
-                        if (subtype == (byte)LedgerType.GAIN_LOSS) {
+                        if (subtype == (byte)UnitEntryType.RealizedGain) {
                             _type = TAccount.REALIZED_GAIN;
                         }
                         if (_type == TAccount.WITHDRAWAL || _type == TAccount.WITHDRAWAL_PAYMENT) {

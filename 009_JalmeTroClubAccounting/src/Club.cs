@@ -47,6 +47,7 @@ namespace JalmeTro.ClubAccounting
 
 		public abstract StreamingLoader MakeStreamingLoader();
 		public abstract StreamingBuilder MakeStreamingBuilder();
+		public abstract void Insert();
 
 		public abstract CountryCollection Countries
 		{
@@ -604,7 +605,7 @@ namespace JalmeTro.ClubAccounting
 							"update " + DB.Prefix + "ica_security set cse_quote_id=@quote_id"+
 							", cse_exchange=@exchange where cse_club=@club and cse_id=@id;");
 						DB.Param(cmd, "@quote_id", updated.cse_quote_id);
-						DB.Param(cmd, "@exchange", updated.Exchange);
+						DB.Param(cmd, "@exchange", Security.ExchangeFormat, updated.Exchange);
 						DB.Param(cmd, "@club", ID);
 						DB.Param(cmd, "@id", updated.ID);
 						cmd.ExecuteNonQuery();
@@ -849,8 +850,8 @@ namespace JalmeTro.ClubAccounting
 					 "");
 			
 			DB.Param(cmd, "@dividend_type", TAccount.DIST_DIVIDEND);
-			DB.Param(cmd, "@capgain_type", TAccount.DIST_US_STCG);
 			DB.Param(cmd, "@club", ID);
+			DB.Param(cmd, "@capgain_type", TAccount.DIST_US_STCG);
 			DB.Param(cmd, "@start_date", new DateTime(Year, 1, 1));
 			DB.Param(cmd, "@end_date", new DateTime(Year+1, 1, 1));
 			cmd.ExecuteNonQuery();

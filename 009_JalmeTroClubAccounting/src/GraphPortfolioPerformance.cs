@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Data;
 
-using JalmeTro.Data.Costs;
-using JalmeTro.Data.Valuation;
 using JalmeTro.Data;
 
 namespace JalmeTro.ClubAccounting {

@@ -3,7 +3,6 @@ using System.Data;
 using JalmeTro.Data;
 using System.Collections;
 
-using JalmeTro.TestingUtil;
 
 namespace JalmeTro.ClubAccounting {
     public class ReportMemberStatus : Report {

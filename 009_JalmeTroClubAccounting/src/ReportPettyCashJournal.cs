@@ -2,10 +2,7 @@ using System;
 using System.Collections;
 
 using JalmeTro.Util;
-using JalmeTro.Util.Diagnostics;
-using JalmeTro.Data.Diagnostics;
 using JalmeTro.Data;
-using JalmeTro.Delegates;
 
 
 namespace JalmeTro.ClubAccounting {
@@ -13,7 +10,6 @@ namespace JalmeTro.ClubAccounting {
 	using System.Data;
 	using System.Collections;
 
-	using JalmeTro.Delegates;
 
 	/// <summary>
 	/// The petty cash journal: an opening balance in Total and the petty cash ledger lines between

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Data;
 using JalmeTro.Data;
-using JalmeTro.Exceptions;
 using JalmeTro.Util;
 
 namespace JalmeTro.ClubAccounting {
@@ -310,8 +309,6 @@ values (
       @gov_interest ,
       @tf_dividend  ,
       @gov_dividend ) ");
-			// The parameters are bound by name, so their order here does not have to match the
-			// column list, as the tf/gov pair shows.
 			club.DB.Param(cmd, "@club", club.ID);
 			// Text fields on the first, second and fourth pages and the 201/202 fields take up to
 			// 100 characters, while most third and fourth page amounts take up to 15.
@@ -460,8 +457,8 @@ values (
 			club.DB.Param(cmd, "@c2_74", i565.c2_74);
 			club.DB.Param(cmd, "@c3_1", i565.c3_1);
 			club.DB.Param(cmd, "@tf_interest", new StringFormat(15), i565.tf_interest);
-			club.DB.Param(cmd, "@tf_dividend", new StringFormat(15), i565.tf_dividend);
 			club.DB.Param(cmd, "@gov_interest", new StringFormat(15), i565.gov_interest);
+			club.DB.Param(cmd, "@tf_dividend", new StringFormat(15), i565.tf_dividend);
 			club.DB.Param(cmd, "@gov_dividend", new StringFormat(15), i565.gov_dividend);
 			cmd.ExecuteNonQuery();
 			//GET GENERATED ID
@@ -653,7 +650,7 @@ values (
 			//calculate report
 			CalculateReportAZ(ClubName, EIN, Street, City, State, Zip, FoundingDate, C1, C2_Text, C3_Text, C4, C5_Text, C6, C6_Text, C7_Text, C8_Text, C9_Text, Amended, ssnmembers, residents, out i165, out k1s);
 			//INSERT REPORT
-			using (IDbTransaction tn = this.club.DB.BeginTran()) {
+			using (IDisposable tn = this.club.DB.BeginTran()) {
 				// The 165 row and every statement row are written under one transaction, so they
 				// are committed together by CommitTran; leaving the using block without that
 				// commit covers the case where any insert throws.

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Data;
 using System.Web;
 using JalmeTro.Data;
-using JalmeTro.Security;
 using icluba = JalmeTro.ClubAccounting;
 
 namespace JalmeTro.ClubAccounting {
@@ -364,7 +363,7 @@ public partial class ReportTaxPrinter2005:JalmeTro.ClubAccounting.Report {
 
 		// Only the inserts are in the transaction, so the header and its partner rows are
 		// committed together.
-		using(IDbTransaction trans = club.DB.BeginTran()){
+		using(IDisposable trans = club.DB.BeginTran()){
 			Insert204_NY(i204);
 			club.DB.CommitTran();
 		}
@@ -692,7 +691,7 @@ public partial class ReportTaxPrinter2005:JalmeTro.ClubAccounting.Report {
 
 		// The F3 header and every K1 are committed together. The return value of CalculateReportMA
 		// is passed on whether or not anything was inserted.
-		using(IDbTransaction trans = club.DB.BeginTran()){
+		using(IDisposable trans = club.DB.BeginTran()){
 			InsertF3_MA(i3);
 			foreach(JalmeTro.ClubAccounting.ReportTaxPrinter2005.CK1_MA k1 in k1s){
 				InsertK1_MA(k1);

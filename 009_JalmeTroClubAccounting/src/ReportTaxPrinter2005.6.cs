@@ -3,7 +3,6 @@ using System.Web;
 using System.Data;
 
 
-using SystemBase;
 
 using System.Xml.XPath;
 

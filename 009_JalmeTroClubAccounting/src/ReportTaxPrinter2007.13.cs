@@ -369,7 +369,7 @@ namespace JalmeTro.ClubAccounting
             // The 106 row is inserted before the partner rows, and everything commits in one
             // CommitTran call. If an exception escapes before CommitTran, nothing from this block
             // is committed.
-            using (IDbTransaction tran = club.DB.BeginTran())
+            using (IDisposable tran = club.DB.BeginTran())
             {
                 Insert106_CO(i106);
 
@@ -785,7 +785,7 @@ namespace JalmeTro.ClubAccounting
             this.CalculateReportNJ(
                 ClubName, EIN, Street, City, State, Zip, ClubStartDate, PartnershipType, Amended, Final, Initial, Hedge, InterestUS, InterestNJ, Gain, Payment, DisbandVote, FinalWithdrawal, GainAfterVote, ssnmembers, residents, out i1065, out k1list);
 
-            using (IDbTransaction tran = club.DB.BeginTran())
+            using (IDisposable tran = club.DB.BeginTran())
             {
                 Insert1065_NJ(i1065);
 

@@ -1,13 +1,8 @@
 using System;
 using System.Data;
 using System.Web;
-using JalmeTro.App;
-using JalmeTro.App.HTML;
 using JalmeTro.Data;
-using JalmeTro.Auth;
-using JalmeTro.RemoteServer;
 using JalmeTro.Util;
-using JalmeTro.Util.Collections;
 using System.Data.SqlClient;
 
 namespace JalmeTro.ClubAccounting {
@@ -15,47 +10,48 @@ namespace JalmeTro.ClubAccounting {
 
 		/******************************************* START NJ ROUTINES ************************************************/
 
-		public struct CK1_NJ {
+		public class CK1_NJ {
 			/// <summary>
 			/// Matches the key column tnj2_member used when the statement is saved. getK1_NJ does
 			/// not set it.
 			/// </summary>
 			public int memId;
-			public string name;
-			public string ssn;
-			public string address;
-			public string city;
-			public string state;
-			public string zip;
-			public string club_name;
-			public string club_ein;
-			public string club_address;
-			public string club_city;
-			public string club_state;
-			public string club_zip;
-			public string res_status;
+			public string name = "";
+			public string ssn = "";
+			public string address = "";
+			public string city = "";
+			public string state = "";
+			public string zip = "";
+			public string club_name = "";
+			public string club_ein = "";
+			public string club_address = "";
+			public string club_city = "";
+			public string club_state = "";
+			public string club_zip = "";
+			public string res_status = "";
 			public DateTime start_date;
-			public string d1_1;
-			public string d1_2;
-			public string d2_1; 
-			public string d2_2;
-			public string d3_1;
-			public string d3_2;
-			public string line1;
-			public string line1b;
-			public string line4;
-			public string line4b;
-			public string line6;
-			public string line6b;
+			public string d1_1 = "";
+			public string d1_2 = "";
+			public string d2_1 = ""; 
+			public string d2_2 = "";
+			public string d3_1 = "";
+			public string d3_2 = "";
+			public string line1 = "";
+			public string line1b = "";
+			public string line4 = "";
+			public string line4b = "";
+			public string line6 = "";
+			public string line6b = "";
 			public bool c1;
 			public bool c2;
 			public bool c3;
+			public bool print = true;
 		}
 
 
 		/// <summary>
-		/// Loads the saved share statement for one member of this club. If no row matches, the
-		/// default struct is returned: strings null, bools false, start_date DateTime.MinValue and
+		/// Loads the saved share statement for one member of this club. If no row matches, a
+		/// new CK1_NJ is returned: strings empty, bools false, start_date DateTime.MinValue and
 		/// memId 0. A caller cannot tell "not saved" from a real row by the return value alone.
 		/// </summary>
 		public CK1_NJ getK1_NJ(int MemberID) {
@@ -114,43 +110,39 @@ namespace JalmeTro.ClubAccounting {
 		/// Field names follow the tnj1_ columns of the return table one to one. p100_ and schL_
 		/// fields are read from the same row.
 		/// </summary>
-		public struct C1065NJ {
-			/// <summary>
-			/// The struct is a value type, so passing or returning it copies all fields. Changes
-			/// made to a copy do not reach the caller's copy.
-			/// </summary>
+		public class C1065NJ {
 			public bool online;
-			public string club_ein;
-			public string club_factor;
-			public string club_activity;
-			public string club_start_date;
-			public string club_name;
-			public string club_address;
-			public string club_city;
-			public string club_state;
-			public string club_zip;
+			public string club_ein = "";
+			public string club_factor = "0";
+			public string club_activity = "Finance";
+			public string club_start_date = "";
+			public string club_name = "";
+			public string club_address = "";
+			public string club_city = "";
+			public string club_state = "";
+			public string club_zip = "";
 			public int num_res;
 			public int num_with;
 			public int num_without;
-			public string line5;
-			public string line6;
-			public string line8;
-			public string line10;
-			public string line11;
-			public string line12;
-			public string line13b;
-			public string line13c;
-			public string line14;
-			public string interest_us;
-			public string interest_nj;
-			public string line15g;
-			public string line15h;
-			public string line16;
-			public string line16b;
-			public string line19;
-			public string line19b;
-			public string line21;
-			public string line21b;
+			public string line5 = "";
+			public string line6 = "";
+			public string line8 = "";
+			public string line10 = "";
+			public string line11 = "";
+			public string line12 = "";
+			public string line13b = "";
+			public string line13c = "";
+			public string line14 = "";
+			public string interest_us = "";
+			public string interest_nj = "";
+			public string line15g = "";
+			public string line15h = "";
+			public string line16 = "";
+			public string line16b = "";
+			public string line19 = "";
+			public string line19b = "";
+			public string line21 = "";
+			public string line21b = "";
 			public bool c1;
 			public bool c2;
 			public bool c3;
@@ -170,11 +162,11 @@ namespace JalmeTro.ClubAccounting {
 			public double p100_money_without;
 			public int p100_corporate_factor;
 			public double p100_total_fee;
-			public string p100_club_name;
-			public string p100_club_address;
-			public string p100_club_city;
-			public string p100_club_state;
-			public string p100_club_zip;
+			public string p100_club_name = "";
+			public string p100_club_address = "";
+			public string p100_club_city = "";
+			public string p100_club_state = "";
+			public string p100_club_zip = "";
 			public double p100_line1;
 			public double p100_line2;
 			public double p100_line3;
@@ -184,18 +176,18 @@ namespace JalmeTro.ClubAccounting {
 			public double p100_line7;
 			public double p100_line8;
 			public double p100_line9;
-			public string p100_vendor_id;
-			public string p100_scanband_line;
-			public string p100_ein;
+			public string p100_vendor_id = "";
+			public string p100_scanband_line = "";
+			public string p100_ein = "";
 			public bool p100_amended;
 			public double p100_refund;
 			// Schedule L 
-			public string schL_c1_date_1;
-			public string schL_c1_date_2;
-			public string schL_c1_date_3;
-			public string schL_c2_date_1;
-			public string schL_c2_date_2;
-			public string schL_c2_date_3;
+			public string schL_c1_date_1 = "";
+			public string schL_c1_date_2 = "";
+			public string schL_c1_date_3 = "";
+			public string schL_c2_date_1 = "";
+			public string schL_c2_date_2 = "";
+			public string schL_c2_date_3 = "";
 			public double schL_line5a;
 			public double schL_line6a;
 			public double schL_line8a;
@@ -213,8 +205,8 @@ namespace JalmeTro.ClubAccounting {
 			public bool schL_c3;
 		}
 		/// <summary>
-		/// Loads this club's saved return as one struct. With no saved row, every field keeps its
-		/// default: null strings, zero numbers, false flags.
+		/// Loads this club's saved return. With no saved row, every field keeps its
+		/// default: empty strings, zero numbers, false flags.
 		/// </summary>
 		public C1065NJ get1065_NJ() {
 			C1065NJ a = new C1065NJ();
@@ -354,7 +346,7 @@ namespace JalmeTro.ClubAccounting {
 		/// another row. getK1_NJ reads only the first row it gets back.
 		/// </summary>
 		void InsertK1_NJ(CK1_NJ k1) {
-			// memId must be set by the caller. getK1_NJ never fills it, so a struct loaded from
+			// memId must be set by the caller. getK1_NJ never fills it, so a CK1_NJ loaded from
 			// the database still has memId 0 until it is assigned.
 			int id = k1.memId;
 
@@ -383,7 +375,7 @@ namespace JalmeTro.ClubAccounting {
 			club.DB.Param(updateJ1, "@club_state", new StringFormat(100), k1.club_state);
 			club.DB.Param(updateJ1, "@club_zip", new StringFormat(100), k1.club_zip);
 			club.DB.Param(updateJ1, "@res_status", new StringFormat(50), k1.res_status);
-			// The date is sent as is. A struct that was never loaded carries DateTime.MinValue,
+			// The date is sent as is. A CK1_NJ that was never loaded carries DateTime.MinValue,
 			// which some SQL date types cannot store.
 			club.DB.Param(updateJ1, "@start_date", k1.start_date);
 			club.DB.Param(updateJ1, "@d1_1", new StringFormat(50), k1.d1_1);

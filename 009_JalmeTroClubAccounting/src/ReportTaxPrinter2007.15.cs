@@ -3,7 +3,6 @@ using System.Collections;
 using System.Data;
 using JalmeTro.Util;
 using JalmeTro.Data;
-using JalmeTro.Pages;
 
 namespace JalmeTro.ClubAccounting 
 {

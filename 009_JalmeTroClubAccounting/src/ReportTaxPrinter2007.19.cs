@@ -4,7 +4,6 @@
 
 using System.Data;
 
-using JalmeTro.Cryptography;
 using JalmeTro.Data;
 using JalmeTro.Util;
 

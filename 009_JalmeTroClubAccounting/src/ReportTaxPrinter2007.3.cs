@@ -6,7 +6,6 @@ namespace JalmeTro.ClubAccounting {
 	using System.Collections;
 	using System.Configuration.Assemblies;
 	using JalmeTro.Util;
-	using JalmeTro.Shared;
 	
 	public partial class ReportTaxPrinter2007 : Report {
 

@@ -1,6 +1,5 @@
 using System.Data;
 
-using JalmeTro.Security;
 using JalmeTro.Data;
 
 

@@ -118,8 +118,6 @@ namespace JalmeTro.ClubAccounting
 			return found;
 		}
 
-		private Hashtable Members;
-
 		private void InsertK1_GA(C700K1_GA k1)
 		{
 			int memId = k1.memId;

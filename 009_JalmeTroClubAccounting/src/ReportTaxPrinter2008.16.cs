@@ -1,10 +1,8 @@
 using System;
 using JalmeTro.ClubAccounting;
 using JalmeTro.Data;
-using JalmeTro.Security;
 using JalmeTro.Util;
 using System.Data;
-using JalmeTro.Transactions;
 
 namespace JalmeTro.ClubAccounting
 {

@@ -7,7 +7,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using JalmeTro;
 using JalmeTro.Util;
-using club = JalmeTro.Util.Common;
 
 namespace JalmeTro.ClubAccounting
 {

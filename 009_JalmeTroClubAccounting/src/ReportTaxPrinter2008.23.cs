@@ -14,7 +14,7 @@ namespace JalmeTro.ClubAccounting
         {
             ReportTaxPrinter2008.C65IN c65IN = new ReportTaxPrinter2008.C65IN();
             IDbCommand dbCommand = this.club.DB.Cmd("select *   from " + this.club.DB.Prefix + "ICA_TAX08_IN_1065   where tin1_club =      @club");
-            this.club.DB.Param(dbCommand, "@club", (object)this.club.ID);
+            this.club.DB.Param(dbCommand, "@club", this.club.ID);
             using (IDataReader dataReader = dbCommand.ExecuteReader())
             {
                 // Only the first matching row is read. When the club has no stored return, the
@@ -71,7 +71,7 @@ namespace JalmeTro.ClubAccounting
         public bool AlreadyGenerated_IN()
         {
             IDbCommand dbCommand = this.club.DB.Cmd("select *   from " + this.club.DB.Prefix + "ICA_TAX08_IN_1065   where tin1_club =      @club");
-            this.club.DB.Param(dbCommand, "@club", (object)this.club.ID);
+            this.club.DB.Param(dbCommand, "@club", this.club.ID);
             using (IDataReader dataReader = dbCommand.ExecuteReader())
             {
                 if (dataReader.Read())
@@ -103,36 +103,36 @@ namespace JalmeTro.ClubAccounting
                 "t_name \t  ,    @last_name   ,    @state   ,    @tax_withheld   ,    @resident   ,   " +
                 " @percentage \t\t  ,    @line5 \t  ,    @line6 \t  ,    @line8 \t\t  ,    @line9a \t\t  ," +
                 "    @line11  ,    @line14  ,    @line15_2e   ,    @line15a \t\t  ) ");
-            this.club.DB.Param(dbCommand, "@club", (object)this.club.ID);
-            this.club.DB.Param(dbCommand, "@member", (object)memId);
+            this.club.DB.Param(dbCommand, "@club", this.club.ID);
+            this.club.DB.Param(dbCommand, "@member", memId);
             // Text values are bound with a StringFormat of 100. The numeric lines below use a
             // DecimalFormat of 19 and 6, which should agree with the column definitions.
-            this.club.DB.Param(dbCommand, "@year_start_month", (object)new JalmeTro.Data.StringFormat((byte)100), (object)k1.year_start_month);
-            this.club.DB.Param(dbCommand, "@year_start_day", (object)new JalmeTro.Data.StringFormat((byte)100), (object)k1.year_start_day);
-            this.club.DB.Param(dbCommand, "@year_end_month", (object)new JalmeTro.Data.StringFormat((byte)100), (object)k1.year_end_month);
-            this.club.DB.Param(dbCommand, "@year_end_day", (object)new JalmeTro.Data.StringFormat((byte)100), (object)k1.year_end_day);
-            this.club.DB.Param(dbCommand, "@year_end_year", (object)new JalmeTro.Data.StringFormat((byte)100), (object)k1.year_end_year);
-            this.club.DB.Param(dbCommand, "@club_ein", (object)new JalmeTro.Data.StringFormat((byte)100), (object)k1.club_ein);
-            this.club.DB.Param(dbCommand, "@club_name", (object)new JalmeTro.Data.StringFormat((byte)100), (object)k1.club_name);
-            this.club.DB.Param(dbCommand, "@ssn", (object)new JalmeTro.Data.StringFormat((byte)100), (object)k1.ssn);
-            this.club.DB.Param(dbCommand, "@first_name", (object)new JalmeTro.Data.StringFormat((byte)100), (object)k1.first_name);
-            this.club.DB.Param(dbCommand, "@last_name", (object)new JalmeTro.Data.StringFormat((byte)100), (object)k1.last_name);
-            this.club.DB.Param(dbCommand, "@state", (object)new JalmeTro.Data.StringFormat((byte)100), (object)k1.state);
-            this.club.DB.Param(dbCommand, "@tax_withheld", (object)new JalmeTro.Data.StringFormat((byte)100), (object)k1.tax_withheld);
+            this.club.DB.Param(dbCommand, "@year_start_month", new JalmeTro.Data.StringFormat((byte)100), k1.year_start_month);
+            this.club.DB.Param(dbCommand, "@year_start_day", new JalmeTro.Data.StringFormat((byte)100), k1.year_start_day);
+            this.club.DB.Param(dbCommand, "@year_end_month", new JalmeTro.Data.StringFormat((byte)100), k1.year_end_month);
+            this.club.DB.Param(dbCommand, "@year_end_day", new JalmeTro.Data.StringFormat((byte)100), k1.year_end_day);
+            this.club.DB.Param(dbCommand, "@year_end_year", new JalmeTro.Data.StringFormat((byte)100), k1.year_end_year);
+            this.club.DB.Param(dbCommand, "@club_ein", new JalmeTro.Data.StringFormat((byte)100), k1.club_ein);
+            this.club.DB.Param(dbCommand, "@club_name", new JalmeTro.Data.StringFormat((byte)100), k1.club_name);
+            this.club.DB.Param(dbCommand, "@ssn", new JalmeTro.Data.StringFormat((byte)100), k1.ssn);
+            this.club.DB.Param(dbCommand, "@first_name", new JalmeTro.Data.StringFormat((byte)100), k1.first_name);
+            this.club.DB.Param(dbCommand, "@last_name", new JalmeTro.Data.StringFormat((byte)100), k1.last_name);
+            this.club.DB.Param(dbCommand, "@state", new JalmeTro.Data.StringFormat((byte)100), k1.state);
+            this.club.DB.Param(dbCommand, "@tax_withheld", new JalmeTro.Data.StringFormat((byte)100), k1.tax_withheld);
             // The resident flag is bound as a plain bool without a format, like the check-box
             // flags in Insert65_IN.
-            this.club.DB.Param(dbCommand, "@resident", (object)k1.resident);
+            this.club.DB.Param(dbCommand, "@resident", k1.resident);
             // Each double is cast to Decimal before it is bound. NaN, infinity, or a magnitude
             // beyond Decimal's range throws OverflowException here, before the insert runs.
-            this.club.DB.Param(dbCommand, "@percentage", (object)new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (object)(Decimal)k1.percentage);
-            this.club.DB.Param(dbCommand, "@line5", (object)new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (object)(Decimal)k1.line5);
-            this.club.DB.Param(dbCommand, "@line6", (object)new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (object)(Decimal)k1.line6);
-            this.club.DB.Param(dbCommand, "@line8", (object)new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (object)(Decimal)k1.line8);
-            this.club.DB.Param(dbCommand, "@line9a", (object)new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (object)(Decimal)k1.line9a);
-            this.club.DB.Param(dbCommand, "@line11", (object)new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (object)(Decimal)k1.line11);
-            this.club.DB.Param(dbCommand, "@line14", (object)new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (object)(Decimal)k1.line14);
-            this.club.DB.Param(dbCommand, "@line15_2e", (object)new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (object)(Decimal)k1.line15_2e);
-            this.club.DB.Param(dbCommand, "@line15a", (object)new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (object)(Decimal)k1.line15a);
+            this.club.DB.Param(dbCommand, "@percentage", new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (Decimal)k1.percentage);
+            this.club.DB.Param(dbCommand, "@line5", new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (Decimal)k1.line5);
+            this.club.DB.Param(dbCommand, "@line6", new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (Decimal)k1.line6);
+            this.club.DB.Param(dbCommand, "@line8", new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (Decimal)k1.line8);
+            this.club.DB.Param(dbCommand, "@line9a", new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (Decimal)k1.line9a);
+            this.club.DB.Param(dbCommand, "@line11", new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (Decimal)k1.line11);
+            this.club.DB.Param(dbCommand, "@line14", new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (Decimal)k1.line14);
+            this.club.DB.Param(dbCommand, "@line15_2e", new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (Decimal)k1.line15_2e);
+            this.club.DB.Param(dbCommand, "@line15a", new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (Decimal)k1.line15a);
             dbCommand.ExecuteNonQuery();
         }
 
@@ -165,40 +165,40 @@ namespace JalmeTro.ClubAccounting
                 "2g    ,       @line3    ,       @line4    )");
             // The club key is taken from this.club, not from i1065, so the stored row always
             // belongs to the club this report was built for.
-            this.club.DB.Param(dbCommand, "@club", (object)this.club.ID);
-            this.club.DB.Param(dbCommand, "@club_name", (object)new JalmeTro.Data.StringFormat((byte)100), (object)i1065.club_name);
-            this.club.DB.Param(dbCommand, "@club_ein", (object)new JalmeTro.Data.StringFormat((byte)100), (object)i1065.club_ein);
-            this.club.DB.Param(dbCommand, "@club_address", (object)new JalmeTro.Data.StringFormat((byte)100), (object)i1065.club_address);
-            this.club.DB.Param(dbCommand, "@club_business_code", (object)new JalmeTro.Data.StringFormat((byte)100), (object)i1065.club_business_code);
-            this.club.DB.Param(dbCommand, "@club_city", (object)new JalmeTro.Data.StringFormat((byte)100), (object)i1065.club_city);
-            this.club.DB.Param(dbCommand, "@club_state", (object)new JalmeTro.Data.StringFormat((byte)100), (object)i1065.club_state);
-            this.club.DB.Param(dbCommand, "@club_zip", (object)new JalmeTro.Data.StringFormat((byte)100), (object)i1065.club_zip);
-            this.club.DB.Param(dbCommand, "@club_phone", (object)new JalmeTro.Data.StringFormat((byte)100), (object)i1065.club_phone);
-            this.club.DB.Param(dbCommand, "@club_county", (object)new JalmeTro.Data.StringFormat((byte)100), (object)i1065.club_county);
-            this.club.DB.Param(dbCommand, "@club_founding_state", (object)new JalmeTro.Data.StringFormat((byte)100), (object)i1065.club_founding_state);
-            this.club.DB.Param(dbCommand, "@club_founding_year", (object)new JalmeTro.Data.StringFormat((byte)100), (object)i1065.club_founding_year);
-            this.club.DB.Param(dbCommand, "@initial_return_year", (object)new JalmeTro.Data.StringFormat((byte)100), (object)i1065.initial_return_year);
-            this.club.DB.Param(dbCommand, "@year_start_month", (object)new JalmeTro.Data.StringFormat((byte)100), (object)i1065.year_start_month);
-            this.club.DB.Param(dbCommand, "@year_start_day", (object)new JalmeTro.Data.StringFormat((byte)100), (object)i1065.year_start_day);
-            this.club.DB.Param(dbCommand, "@year_end_month", (object)new JalmeTro.Data.StringFormat((byte)100), (object)i1065.year_end_month);
-            this.club.DB.Param(dbCommand, "@year_end_day", (object)new JalmeTro.Data.StringFormat((byte)100), (object)i1065.year_end_day);
-            this.club.DB.Param(dbCommand, "@year_end_year", (object)new JalmeTro.Data.StringFormat((byte)100), (object)i1065.year_end_year);
-            this.club.DB.Param(dbCommand, "@c_llc", (object)i1065.c_llc);
-            this.club.DB.Param(dbCommand, "@c_amended", (object)i1065.c_amended);
-            this.club.DB.Param(dbCommand, "@c_final", (object)i1065.c_final);
-            this.club.DB.Param(dbCommand, "@c_initial", (object)i1065.c_initial);
-            this.club.DB.Param(dbCommand, "@c_cash", (object)i1065.c_cash);
-            this.club.DB.Param(dbCommand, "@c_extension", (object)i1065.c_extension);
-            this.club.DB.Param(dbCommand, "@c_member_of_other", (object)i1065.c_member_of_other);
-            this.club.DB.Param(dbCommand, "@num_partners", (object)i1065.num_partners);
-            this.club.DB.Param(dbCommand, "@num_nonres_partners", (object)i1065.num_nonres_partners);
+            this.club.DB.Param(dbCommand, "@club", this.club.ID);
+            this.club.DB.Param(dbCommand, "@club_name", new JalmeTro.Data.StringFormat((byte)100), i1065.club_name);
+            this.club.DB.Param(dbCommand, "@club_ein", new JalmeTro.Data.StringFormat((byte)100), i1065.club_ein);
+            this.club.DB.Param(dbCommand, "@club_address", new JalmeTro.Data.StringFormat((byte)100), i1065.club_address);
+            this.club.DB.Param(dbCommand, "@club_business_code", new JalmeTro.Data.StringFormat((byte)100), i1065.club_business_code);
+            this.club.DB.Param(dbCommand, "@club_city", new JalmeTro.Data.StringFormat((byte)100), i1065.club_city);
+            this.club.DB.Param(dbCommand, "@club_state", new JalmeTro.Data.StringFormat((byte)100), i1065.club_state);
+            this.club.DB.Param(dbCommand, "@club_zip", new JalmeTro.Data.StringFormat((byte)100), i1065.club_zip);
+            this.club.DB.Param(dbCommand, "@club_phone", new JalmeTro.Data.StringFormat((byte)100), i1065.club_phone);
+            this.club.DB.Param(dbCommand, "@club_county", new JalmeTro.Data.StringFormat((byte)100), i1065.club_county);
+            this.club.DB.Param(dbCommand, "@club_founding_state", new JalmeTro.Data.StringFormat((byte)100), i1065.club_founding_state);
+            this.club.DB.Param(dbCommand, "@club_founding_year", new JalmeTro.Data.StringFormat((byte)100), i1065.club_founding_year);
+            this.club.DB.Param(dbCommand, "@initial_return_year", new JalmeTro.Data.StringFormat((byte)100), i1065.initial_return_year);
+            this.club.DB.Param(dbCommand, "@year_start_month", new JalmeTro.Data.StringFormat((byte)100), i1065.year_start_month);
+            this.club.DB.Param(dbCommand, "@year_start_day", new JalmeTro.Data.StringFormat((byte)100), i1065.year_start_day);
+            this.club.DB.Param(dbCommand, "@year_end_month", new JalmeTro.Data.StringFormat((byte)100), i1065.year_end_month);
+            this.club.DB.Param(dbCommand, "@year_end_day", new JalmeTro.Data.StringFormat((byte)100), i1065.year_end_day);
+            this.club.DB.Param(dbCommand, "@year_end_year", new JalmeTro.Data.StringFormat((byte)100), i1065.year_end_year);
+            this.club.DB.Param(dbCommand, "@c_llc", i1065.c_llc);
+            this.club.DB.Param(dbCommand, "@c_amended", i1065.c_amended);
+            this.club.DB.Param(dbCommand, "@c_final", i1065.c_final);
+            this.club.DB.Param(dbCommand, "@c_initial", i1065.c_initial);
+            this.club.DB.Param(dbCommand, "@c_cash", i1065.c_cash);
+            this.club.DB.Param(dbCommand, "@c_extension", i1065.c_extension);
+            this.club.DB.Param(dbCommand, "@c_member_of_other", i1065.c_member_of_other);
+            this.club.DB.Param(dbCommand, "@num_partners", i1065.num_partners);
+            this.club.DB.Param(dbCommand, "@num_nonres_partners", i1065.num_nonres_partners);
             // The same double-to-Decimal conversion as the member schedule applies here. A NaN or
             // infinite line value stops the insert with OverflowException, and no row is written.
-            this.club.DB.Param(dbCommand, "@line1", (object)new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (object)(Decimal)i1065.line1);
-            this.club.DB.Param(dbCommand, "@line2e", (object)new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (object)(Decimal)i1065.line2e);
-            this.club.DB.Param(dbCommand, "@line2g", (object)new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (object)(Decimal)i1065.line2g);
-            this.club.DB.Param(dbCommand, "@line3", (object)new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (object)(Decimal)i1065.line3);
-            this.club.DB.Param(dbCommand, "@line4", (object)new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (object)(Decimal)i1065.line4);
+            this.club.DB.Param(dbCommand, "@line1", new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (Decimal)i1065.line1);
+            this.club.DB.Param(dbCommand, "@line2e", new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (Decimal)i1065.line2e);
+            this.club.DB.Param(dbCommand, "@line2g", new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (Decimal)i1065.line2g);
+            this.club.DB.Param(dbCommand, "@line3", new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (Decimal)i1065.line3);
+            this.club.DB.Param(dbCommand, "@line4", new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (Decimal)i1065.line4);
             dbCommand.ExecuteNonQuery();
             // The new key is read with a second command after the insert has run. If the reader
             // returns no row, the method returns 0. If the row holds a database null, ToString
@@ -218,7 +218,7 @@ namespace JalmeTro.ClubAccounting
         public System.Collections.ArrayList MembersWithK1s_IN()
         {
             IDbCommand dbCommand = this.club.DB.Cmd("select tin2_member   from " + this.club.DB.Prefix + "ICA_TAX08_IN_K1   where tin2_club =      @club");
-            this.club.DB.Param(dbCommand, "@club", (object)this.club.ID);
+            this.club.DB.Param(dbCommand, "@club", this.club.ID);
             // All members are loaded before the reader opens, so the scan below compares against a
             // fixed snapshot of the club's members.
             System.Collections.ArrayList arrayList1 = this.club.loadAllMembers();

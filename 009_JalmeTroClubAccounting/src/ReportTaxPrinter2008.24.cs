@@ -2,19 +2,14 @@
 using System;
 using System.Collections;
 using System.Resources;
-using JalmeTro.Accounting.Control;
 using JalmeTro.Testing;
-using JalmeTro.Security;
-using JalmeTro.ClubAccounting.Report;
-using JalmeTro.ClubAccounting.Message;
-using JalmeTro.Constants;
 #endregion
 
 namespace JalmeTro.ClubAccounting
 {
     public partial class ReportTaxPrinter2008 : Report
     {
-        public class C565
+        public partial class C565
         {
             public C565()
             {

@@ -2,17 +2,8 @@
 
 using System.Data;
 
-using JalmeTro.Security;
 using JalmeTro.Util;
 using JalmeTro.Data;
-using JalmeTro.Model;
-using JalmeTro.Web.Club;
-using JalmeTro.Web.Compliance;
-using JalmeTro.ClubAdmin;
-using JalmeTro.ClubAdmin.Investments;
-using JalmeTro.ClubAdmin.Profile;
-using JalmeTro.ClubTax.Form1065;
-using JalmeTro.ClubAccounting.Grid;
 
 #endregion
 

@@ -9,39 +9,6 @@ namespace JalmeTro.ClubAccounting {
 		
 
 		/// <summary>
-		/// Missouri return fields as stored. Amounts are kept as text exactly as entered.
-		/// </summary>
-		public class  C1065MO {
-			public bool is_amended, is_final, is_name_change;
-			public bool c4, c5, c6, c7;
-			public bool addition, subtraction;
-			public string club_name, club_addr1, club_addr2, club_ein;
-			public string line4, line6, line10, line11, line13, line17, line18, line19;
-			public ArrayList partners = new ArrayList();
-
-			/// <summary>
-			/// Partners keep the order in which they were added. That order becomes their saved
-			/// line number.
-			/// </summary>
-			public void addPartner(string name, bool resident, string ssn, string share, string adjustment) {
-				C1065record_MO record = new C1065record_MO();
-				record.name = name;
-				record.resident = resident;
-				record.ssn = ssn;
-				record.share = share;
-				record.adjustment = adjustment;
-				partners.Add(record);
-			}
-			public int getNumOfPartners() {
-				return partners.Count;
-			}
-			public C1065record_MO getPartner(int i) {
-				return (C1065record_MO) partners[i];
-			}
-		}
-
-
-		/// <summary>
 		/// Loads the saved Missouri return and its partner rows for the club. With no return row
 		/// the fields keep their defaults, but partner rows are still read. A NULL column makes its
 		/// cast throw.

@@ -14,7 +14,7 @@ namespace JalmeTro.ClubAccounting {
         public bool CalculateReportMA(string ClubName, string EIN, string Street, string City, string State, string Zip, int Type, bool Audit, bool Amended, bool Final, bool Initial, bool NameChange, bool AddressChange, string MAInterest, string GovInterest, string NonMAInterest, Hashtable ssnmembers, Hashtable residents, out CF3MA iF3, out ArrayList K1s) {
 			C1065 defined = new C1065();
 			CSchedD defineK = new CSchedD();
-			base.Load(defined,defineK);
+			Load(defined,defineK);
 			//------------
 			iF3  = new CF3MA();
 

@@ -1,8 +1,6 @@
 using System;
 using System.Data;
 using JalmeTro.Testing;
-using JalmeTro.Portfolio;
-using JalmeTro.Misc;
 using System.Xml.Schema;
 using System.Collections;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Collections;
 using JalmeTro.Data;
-using JalmeTro.Locale;
 namespace JalmeTro.ClubAccounting {
 	public partial class ReportTaxPrinter2010:Report
 		{	

@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Data;
 using JalmeTro.Data;
-using JalmeTro.Json;
 
 public partial class ReportTaxPrinter2010 : Report
 {

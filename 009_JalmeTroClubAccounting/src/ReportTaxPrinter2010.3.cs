@@ -4,11 +4,8 @@ using System.Data.SqlClient;
 using System.Collections;
 
 using JalmeTro.Util;
-using JalmeTro.FromCYVENO;
 using JalmeTro.Testing;
-using JalmeTro.AtomFeeds;
 
-using JalmeTro.Validation;
 
 namespace JalmeTro.ClubAccounting
 {

@@ -1,11 +1,7 @@
 using JalmeTro.Data;
-using Solutions.JalmeTro;
 using System;
 using System.Collections;
 using System.Data;
-using JalmeTro.Forms.SecurityTransactions.Services;
-using JalmeTro.Forms.SecurityTransactions.ValueObjects;
-using JalmeTro.Services.Transactions.ValueObjects;
 
 namespace JalmeTro.ClubAccounting
 {

@@ -3,7 +3,6 @@ using System.Xml.Xsl;
 using System.Xml.XPath;
 using JalmeTro.Data;
 using JalmeTro.Util;
-using JalmeTro.Util.File;
 
 namespace JalmeTro.ClubAccounting
 {

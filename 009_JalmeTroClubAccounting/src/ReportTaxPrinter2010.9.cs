@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using JalmeTro.Data;
 using JalmeTro.Util;
-using JalmeTro.ClubAccounting.Data;
 namespace JalmeTro.ClubAccounting
 {
 	public partial class ReportTaxPrinter2010 : Report

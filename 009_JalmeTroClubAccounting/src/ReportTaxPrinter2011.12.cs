@@ -5,12 +5,7 @@ using System.Data;
 
 using JalmeTro.Util;
 using JalmeTro.Data;
-using JalmeTro.HTML;
-using JalmeTro.Model;
-using JalmeTro.Constants;
-using JalmeTro.Exceptions;
 
-using JalmeTro.ClubAccounting.Constants;
 
 namespace JalmeTro.ClubAccounting
 {

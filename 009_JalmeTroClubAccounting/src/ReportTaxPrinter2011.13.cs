@@ -3,12 +3,8 @@ using System.Data;
 using System.Collections;
 using JalmeTro;
 using JalmeTro.Data;
-using JalmeTro.Accounting;
 using JalmeTro.Util;
-using JalmeTro.Statistics;
-using JalmeTro.Communication;
 using Microsoft.Win32;
-using JalmeTro.Financial;
 
 namespace JalmeTro.ClubAccounting
 {

@@ -3,10 +3,6 @@ using System.Data;
 using JalmeTro.Util;
 using System.Collections;
 using JalmeTro.Data;
-using JalmeTro.Constants;
-using JalmeTro.Calculations;
-using JalmeTro.BusinessLogic.AccountingBusinessLogic_;
-using JalmeTro.BusinessLogic.AccountingBusinessLogic_.Reporting;
 
 namespace JalmeTro.ClubAccounting
 {

@@ -1,4 +1,3 @@
-using club;
 using System.Data;
 using System.Data.OleDb;
 

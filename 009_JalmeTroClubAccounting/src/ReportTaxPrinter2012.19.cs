@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Data;
 using JalmeTro.Data;
-using JalmeTro.Management;
 namespace JalmeTro.ClubAccounting
 {
  public partial class ReportTaxPrinter2012:Report

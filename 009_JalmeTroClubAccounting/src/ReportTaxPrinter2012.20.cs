@@ -1,9 +1,6 @@
 using System.Data;
 using System.Web;
 using JalmeTro.Data;
-using JalmeTro.Security;
-using JalmeTro.Systems.Emails;
-using JalmeTro.UI;
 using JalmeTro.Util;
 
 namespace JalmeTro.ClubAccounting {

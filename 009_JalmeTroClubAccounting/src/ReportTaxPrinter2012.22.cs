@@ -2,7 +2,7 @@ using JalmeTro.Util;
 
 namespace JalmeTro.ClubAccounting
 {
-    public class ReportTaxPrinter2012 : Report
+    public partial class ReportTaxPrinter2012 : Report
     {
 
         /// <summary>

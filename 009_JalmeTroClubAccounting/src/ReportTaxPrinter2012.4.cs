@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Data;
 using JalmeTro.Data;
-using JalmeTro.ClubAccounting.Business;
 
 namespace JalmeTro.ClubAccounting
 {

@@ -1,13 +1,10 @@
 using System.Data;
 using System.Web;
 using System.Security.Principal;
-using JalmeTro.Security;
 using JalmeTro.Data;
-using JalmeTro.Diagnostic;
 using JalmeTro.Util;
 
 
-using acct=JalmeTro.Security.Club.Account;
 
 namespace JalmeTro.ClubAccounting
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Data;
 using JalmeTro.Data;
-using JalmeTro.Data.Database;
-using JalmeTro.DL;
 using JalmeTro.Util;
 
 namespace JalmeTro.ClubAccounting

@@ -1,19 +1,13 @@
 using System;
 
 using JalmeTro.Util;
-using JalmeTro.Util.Diagnostics;
-using JalmeTro.Data.Diagnostics;
 using JalmeTro.Data;
-using JalmeTro.Delegates;
 
 namespace JalmeTro.ClubAccounting {
 	using System;
 
 	using JalmeTro.Util;
-	using JalmeTro.Util.Diagnostics;
-	using JalmeTro.Data.Diagnostics;
 	using JalmeTro.Data;
-	using JalmeTro.Delegates;
 
 	/// <summary>
 	/// One posting of an amount against a cash account within a transaction, with the account

@@ -1006,19 +1006,19 @@ namespace JalmeTro.ClubAccounting {
 					// instrument types are treated as stocks.
 					switch (row["instrument_type"].ToString()) {
 						case "STOCK":
-							mainType = (byte)MainSecurityType.Stock;
+							mainType = (byte)MainSecurityType.Security;
 							break;
 						case "FIXED_CASH":
-							mainType = (byte)MainSecurityType.CashFund;
+							mainType = (byte)MainSecurityType.FixedCashInvestment;
 							break;
 						case "MUTUAL_FUND":
 							mainType = (byte)MainSecurityType.MutualFund;
 							break;
 						default:
-							mainType = (byte)MainSecurityType.Stock;
+							mainType = (byte)MainSecurityType.Security;
 							break;
 					}
-					subType = (byte)SecuritySubtype.Stock;
+					subType = (byte)SecuritySubtype.None;
 					
 					_security.Type = SecurityType.Get((MainSecurityType) mainType, (SecuritySubtype) subType);
 					

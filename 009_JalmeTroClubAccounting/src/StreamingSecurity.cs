@@ -1,19 +1,13 @@
 using System;
 
 using JalmeTro.Util;
-using JalmeTro.Util.Diagnostics;
-using JalmeTro.Data.Diagnostics;
 using JalmeTro.Data;
-using JalmeTro.Delegates;
 
 namespace JalmeTro.ClubAccounting {
 	using System;
 
 	using JalmeTro.Util;
-	using JalmeTro.Util.Diagnostics;
-	using JalmeTro.Data.Diagnostics;
 	using JalmeTro.Data;
-	using JalmeTro.Delegates;
 
 	/// <summary>
 	/// A security held by one club. The club and the non-zero id come from the constructor; all

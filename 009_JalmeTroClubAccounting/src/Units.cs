@@ -1,15 +1,9 @@
 using JalmeTro.Util;
-using JalmeTro.Util.Diagnostics;
-using JalmeTro.Data.Diagnostics;
 using JalmeTro.Data;
-using JalmeTro.Delegates;
 
 namespace JalmeTro.ClubAccounting {
 	using JalmeTro.Util;
-	using JalmeTro.Util.Diagnostics;
-	using JalmeTro.Data.Diagnostics;
 	using JalmeTro.Data;
-	using JalmeTro.Delegates;
 
 	public sealed class Units {
 		private Units () {}

@@ -1,7 +1,6 @@
 using com.lowagie.text;
 using com.lowagie.text.pdf;
 
-using JalmeTro.ClubAccounting.TaxPrinter2007IRSPDF;
 
 namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF {
     public partial class PDFGenerator {

@@ -4,10 +4,7 @@ using java.io;
 using com.lowagie.text;
 using com.lowagie.text.pdf;
 using System.Data;
-using com.ms.win32;
 using JalmeTro.ClubAccounting;
-using JalmeTro.ClubAccounting.Core;
-using JalmeTro.ClubAccounting.Utils;
 using JalmeTro.ClubAccounting.TaxPrinter2007StatePDF;
 
 namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF

@@ -5,7 +5,6 @@ using com.lowagie.text;
 using com.lowagie.text.pdf;
 using java.io;
 
-using JalmeTro.Main;
 using JalmeTro.Util;
 
 namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF

@@ -18,7 +18,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF
 
 	using JalmeTro.Util;
 	
-	using ReportTaxPrinter2007;
+	using static JalmeTro.ClubAccounting.ReportTaxPrinter2007;
 
 	
 	public partial class PDFGenerator

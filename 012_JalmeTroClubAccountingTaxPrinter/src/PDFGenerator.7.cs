@@ -1,5 +1,5 @@
 using System;
-using divrandomobjs;
+using Filer = JalmeTro.Data.DataSource;
 using com.lowagie.text;
 using com.lowagie.text.pdf;
 using System.Collections;

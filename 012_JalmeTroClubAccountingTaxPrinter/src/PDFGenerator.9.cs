@@ -1,7 +1,6 @@
 using System;
-using JalmeTro.ClubAccounting.ReportTaxPrinter2007;
+using static JalmeTro.ClubAccounting.ReportTaxPrinter2007;
 using java.io;
-using java.net;
 using com.lowagie.text.pdf;
 using com.lowagie.text;
 using System.Collections;

@@ -1,19 +1,14 @@
 using System.Data;
 using System.Collections;
-using iTextSharp.text;
-using iTextSharp.text.pdf;
-
-using JalmeTro.ClubAccounting.TaxPrinter2007StatePDF.Forms;
 
 namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF
 {
 	/// <summary>
 	/// A PDF generator using iTextSharp
 	/// </summary>
-	public partial class PDFGenerator
+	public partial class PDFGenerator : PDFGeneratorBase
 	{
 		private Club club;
-		private Hashtable locations = new Hashtable();
 
         public PDFGenerator(Club club)
 		{

@@ -924,7 +924,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011State
                 chbAmended.Checked, chbFinal.Checked, chbInitial.Checked, chbAddressChange.Checked, interest_us.Text, interest_pa.Text,
                 dividend_us.Text, dividend_pa.Text, gains.Text,
                 c2.Checked, c3.Checked, c4.Checked, c5.Checked, c6.Checked, c7.Checked, c8.Checked, c9.Checked, c10.Checked, c11.Checked,
-                ssn.Text, new Hashtable(), residents, ref fInfo, ref allMembersList);
+                ssn.Text, new Hashtable(), residents, out fInfo, out allMembersList);
 
             PDFGenerator pdf = new PDFGenerator((Club)club);
             java.io.ByteArrayOutputStream stream = new ByteArrayOutputStream();

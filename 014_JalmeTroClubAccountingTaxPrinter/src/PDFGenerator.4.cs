@@ -1,5 +1,4 @@
 using System.Collections;
-using java.awt.geom;
 using com.lowagie.text;
 using com.lowagie.text.pdf;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-using ReportTaxPrinter2011;
+using static JalmeTro.ClubAccounting.ReportTaxPrinter2011;
 
 namespace JalmeTro.ClubAccounting.TaxPrinter2011StatePDF
 {

@@ -1,6 +1,6 @@
 namespace JalmeTro.ClubAccounting.TaxPrinter2011StatePDF
 {
-    public partial class PDFGenerator {
+    public partial class PDFGenerator : PDFGeneratorBase {
         private Club club;
 
         /// <summary>
@@ -41,8 +41,6 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011StatePDF
         public static bool UseGridsForPA;
 
         public static bool UseGridsForNY;
-
-        private System.Collections.Hashtable locations = new System.Collections.Hashtable();
 
         public PDFGenerator(Club club) {
             this.club = club;

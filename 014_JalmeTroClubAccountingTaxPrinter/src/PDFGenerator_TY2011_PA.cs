@@ -8,8 +8,6 @@ using com.lowagie.text;
 using com.lowagie.text.pdf;
 
 using JalmeTro.ClubAccounting;
-using JalmeTro.ClubAccounting.Reports;
-using JalmeTro.ClubAccounting.Reports.TaxPrinter2011;
 
 namespace JalmeTro.ClubAccounting.TaxPrinter2011StatePDF {
 	public partial class PDFGenerator {

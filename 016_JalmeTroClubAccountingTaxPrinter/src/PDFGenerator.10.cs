@@ -5,7 +5,7 @@ using System.IO;
 using com.lowagie.text;
 using com.lowagie.text.pdf;
 
-using ReportTaxPrinter2012;
+using static JalmeTro.ClubAccounting.ReportTaxPrinter2012;
 
 namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
 {
@@ -101,7 +101,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 }
 
                 cb.beginText();
-                if (this.IsDraftNJ)
+                if (IsDraftNJ)
                 {
                     this.ShowDraftText(ref cb);
                 }
@@ -278,7 +278,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 // the form's.
                 cb.addTemplate(pNJ_SCHA, 0, 1, -1, 0, rNJ_1065.getPageSizeWithRotation(24).width(), 0);
                 cb.beginText();
-                if (this.IsDraftNJ)
+                if (IsDraftNJ)
                 {
                     this.ShowDraftText(ref cb);
                 }
@@ -372,7 +372,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                         cb.addTemplate(pNJ_SCHA_2, 0, 1, -1, 0, rNJ_1065.getPageSizeWithRotation(24).width(), 0);
 
                         cb.beginText();
-                        if (this.IsDraftNJ)
+                        if (IsDraftNJ)
                         {
                             this.ShowDraftText(ref cb);
                         }
@@ -448,7 +448,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 cb.addTemplate(pNJ_SCHA_3, 0, 1, -1, 0, rNJ_1065.getPageSizeWithRotation(24).width(), 0);
 
                 cb.beginText();
-                if (this.IsDraftNJ)
+                if (IsDraftNJ)
                 {
                     this.ShowDraftText(ref cb);
                 }
@@ -547,7 +547,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 cb.addTemplate(pNJ_PART100_1, 0, 0);
 
                 cb.beginText();
-                if (this.IsDraftNJ)
+                if (IsDraftNJ)
                 {
                     this.ShowDraftText(ref cb);
                 }
@@ -640,7 +640,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 cb.addTemplate(pNJ_PART100_2, 0, 0);
 
                 cb.beginText();
-                if (this.IsDraftNJ)
+                if (IsDraftNJ)
                 {
                     this.ShowDraftText(ref cb);
                 }
@@ -692,7 +692,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                     cb.addTemplate(pNJ_K1, 0, 0);
 
                     cb.beginText();
-                    if (this.IsDraftNJ)
+                    if (IsDraftNJ)
                     {
                         this.ShowDraftText(ref cb);
                     }

@@ -3,7 +3,7 @@ using System.IO;
 using com.lowagie.text;
 using com.lowagie.text.pdf;
 using System.Collections;
-using ReportTaxPrinter2012;
+using static JalmeTro.ClubAccounting.ReportTaxPrinter2012;
 
 namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
 {

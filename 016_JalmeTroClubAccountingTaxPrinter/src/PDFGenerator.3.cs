@@ -5,7 +5,6 @@ using System.Collections;
 using System.Data;
 using com.lowagie.text;
 using JalmeTro.Util;
-using JalmeTro.ClubAccounting.TaxPrinter2012.Domain;
 
 namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
 {

@@ -1,11 +1,9 @@
 using System;
 using System.Collections;
 using System.Data;
-using JalmeTro.ClubAccounting.Reports;
 using com.lowagie.text;
 using com.lowagie.text.pdf;
 using java.io;
-using com.lowagie.text.pdf.events;
 
 namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF {
     public partial class PDFGenerator {

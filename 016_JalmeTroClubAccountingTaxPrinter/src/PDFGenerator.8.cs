@@ -1,5 +1,5 @@
 using System;
-using ReportTaxPrinter2012;
+using static JalmeTro.ClubAccounting.ReportTaxPrinter2012;
 using com.lowagie.text;
 using com.lowagie.text.pdf;
 using java.io;

@@ -1,5 +1,4 @@
 using java.io;
-using JalmeTro.Util.Logging;
 using System;
 using System.Data;
 using System.Collections;

@@ -6,7 +6,7 @@ using JalmeTro.ClubAccounting;
 using System.Data.SqlClient;
 
 namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF {
-    public partial class PDFGenerator {
+    public partial class PDFGenerator : PDFGeneratorBase {
         private Club club;
 
         public static bool IsDraftAZ = false;
@@ -29,8 +29,6 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF {
         public static bool UseGridsForPA = false;
         public static bool UseGridsForNY = false;
 
-        private Hashtable locations = new Hashtable();
-
         public PDFGenerator(Club club) {
             this.club = club;
         }
@@ -46,10 +44,10 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF {
         }
 
         public void GenerateCA(bool Generate565, bool GenerateSchedD, bool GenerateK1s, ArrayList members, ref java.io.ByteArrayOutputStream os) {
-            JalmeTro.ClubAccounting.TaxPrinter2012StatePDF.ReportTaxPrinter2012 report = new JalmeTro.ClubAccounting.TaxPrinter2012StatePDF.ReportTaxPrinter2012(club);
+            JalmeTro.ClubAccounting.ReportTaxPrinter2012 report = new JalmeTro.ClubAccounting.ReportTaxPrinter2012(club);
             // Forms not asked for stay null, and the overload below receives them as null.
-            JalmeTro.ClubAccounting.TaxPrinter2012StatePDF.ReportTaxPrinter2012.C565 Form565 = Generate565 ? report.get565_CA() : null;
-            JalmeTro.ClubAccounting.TaxPrinter2012StatePDF.ReportTaxPrinter2012.CSchedD SchedD = GenerateSchedD ? report.getSchedD_CA() : null;
+            JalmeTro.ClubAccounting.ReportTaxPrinter2012.C565 Form565 = Generate565 ? report.get565_CA() : null;
+            JalmeTro.ClubAccounting.ReportTaxPrinter2012.CSchedD SchedD = GenerateSchedD ? report.getSchedD_CA() : null;
             if (GenerateK1s) {
                 // An empty list means every member with a CA K1 row for this club; the found IDs
                 // are added to the caller's list.

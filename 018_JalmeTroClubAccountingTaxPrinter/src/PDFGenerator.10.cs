@@ -4,7 +4,7 @@ using System.Collections;
 using com.lowagie.text;
 using com.lowagie.text.pdf;
 using JalmeTro.ClubAccounting;
-using ReportTaxPrinter2008;
+using static JalmeTro.ClubAccounting.ReportTaxPrinter2008;
 
 namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF
 {

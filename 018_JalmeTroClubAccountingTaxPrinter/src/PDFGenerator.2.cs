@@ -81,7 +81,7 @@ public partial class PDFGenerator
 		
             // The draft stamp is drawn inside the open text block. The font is set again right
             // after it, so the fields that follow use 9 pt whatever font the stamp leaves active.
-            if(this.IsDraftCA) this.ShowDraftText(ref cb);
+            if(IsDraftCA) this.ShowDraftText(ref cb);
 
             cb.setFontAndSize(arialFont, 9F);
 
@@ -116,7 +116,7 @@ public partial class PDFGenerator
             cb.setFontAndSize(normalCourier, 12F);
 	        cb.showTextAligned(0,"131", LocationX("iclubid_p2"),LocationY("iclubid_p2"),0);
 		
-            if(this.IsDraftCA) this.ShowDraftText(ref cb);
+            if(IsDraftCA) this.ShowDraftText(ref cb);
 
             cb.setFontAndSize(arialFont, 9F);
 
@@ -188,7 +188,7 @@ public partial class PDFGenerator
             cb.setFontAndSize(normalCourier, 12F);
 	        cb.showTextAligned(0,"131", LocationX("iclubid_p3"),LocationY("iclubid_p3"),0);
 		
-            if(this.IsDraftCA) this.ShowDraftText(ref cb);
+            if(IsDraftCA) this.ShowDraftText(ref cb);
 
             cb.setFontAndSize(arialFont, 9F);
 
@@ -284,7 +284,7 @@ public partial class PDFGenerator
             cb.setFontAndSize(normalCourier, 12F);
 	        cb.showTextAligned(0,"131", LocationX("iclubid_p4"),LocationY("iclubid_p4"),0);
 		
-            if(this.IsDraftCA) this.ShowDraftText(ref cb);
+            if(IsDraftCA) this.ShowDraftText(ref cb);
 
             cb.setFontAndSize(arialFont, 9F);
 
@@ -304,7 +304,7 @@ public partial class PDFGenerator
 			
 	        cb.showTextAligned(0,"131", LocationX("iclubid_d"),LocationY("iclubid_d"),0);
 				
-            if(this.IsDraftCA) this.ShowDraftText(ref cb);
+            if(IsDraftCA) this.ShowDraftText(ref cb);
 
             cb.setFontAndSize(arialFont, 12F);
             cb.showTextAligned(0,iSchedD.club_name,40,695 ,0);
@@ -341,7 +341,7 @@ public partial class PDFGenerator
             cb.setFontAndSize(normalCourier, 12F);
 	        cb.showTextAligned(0,"131", LocationX("iclubid_k1_p1"),LocationY("iclubid_k1_p1"),0);
 				
-            if(this.IsDraftCA) this.ShowDraftText(ref cb);
+            if(IsDraftCA) this.ShowDraftText(ref cb);
 			
             cb.setFontAndSize(arialFont, 9F);
 
@@ -420,7 +420,7 @@ public partial class PDFGenerator
             cb.setFontAndSize(normalCourier, 12F);
 	        cb.showTextAligned(0,"131", LocationX("iclubid_k1_p2"),LocationY("iclubid_k1_p2"),0);
 			
-            if(this.IsDraftCA) this.ShowDraftText(ref cb);
+            if(IsDraftCA) this.ShowDraftText(ref cb);
 
             cb.setFontAndSize(arialFont, 9F);
             // Page 2 moves its rows down by 2 points. For example, f1_43 is drawn at y = 663 - 2 =
@@ -479,7 +479,7 @@ public partial class PDFGenerator
 				
             cb.showTextAligned(0,"131", LocationX("iclubid_k1_p3"),LocationY("iclubid_k1_p3"),0);
 			
-            if(this.IsDraftCA) this.ShowDraftText(ref cb);
+            if(IsDraftCA) this.ShowDraftText(ref cb);
 				
             cb.setFontAndSize(arialFont, 9F);
             cb.showTextAligned(0,k1.userName, 330,765 ,0);

@@ -6,7 +6,6 @@ using com.lowagie.text;
 using com.lowagie.text.pdf;
 using JalmeTro.Util;
 using JalmeTro.ClubAccounting;
-using JalmeTro.ClubAccounting.ReportFlow;
 
 namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF
 {

@@ -5,11 +5,9 @@ using System.Collections;
 using com.lowagie.text;
 using com.lowagie.text.pdf;
 
-using ReportTaxPrinter2008;
+using static JalmeTro.ClubAccounting.ReportTaxPrinter2008;
 using JalmeTro.Util;
 using java.io;
-using com.iLib;
-using JalmeTro.ClubAccounting.Util;
 
 namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF
 {

@@ -6,7 +6,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF
 	/// <summary>
 	/// Generates PDFs with state tax forms 2008
 	/// </summary>
-	public partial class PDFGenerator
+	public partial class PDFGenerator : PDFGeneratorBase
 	{
 		private Club				club;
 
@@ -28,8 +28,6 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF
         public static bool UseGridsForMA = false;
         public static bool UseGridsForPA = false;
         public static bool UseGridsForNY = false;
-
-		private Hashtable			locations = new Hashtable( );
 
 		public PDFGenerator( Club club )
 		{

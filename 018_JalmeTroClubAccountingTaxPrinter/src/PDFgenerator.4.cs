@@ -5,7 +5,6 @@ using System.Data;
 
 
 using JalmeTro.Util;
-using JalmeTro.ClubAccounting.Tax08;
 using com.lowagie.text.pdf;
 using com.lowagie.text;
 

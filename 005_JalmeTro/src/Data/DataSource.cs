@@ -351,7 +351,7 @@ namespace JalmeTro.Data
 
 		public void Close()
 		{
-			if (_CurrentState != null) CurrentState.Dispose();
+			_CurrentState = null;
 		}
 
 		private State CurrentState
@@ -869,7 +869,7 @@ namespace JalmeTro.Data
 		protected override IDataParameter AddDecimalParam(IDbCommand command, string name, DbType type, byte precision, byte scale, 
 			Object value, ParameterDirection direction)
 		{
-			System.Data.SqlClient.SqlParameter fld = (System.Data.SqlClient.SqlParameter) (object)base.AddDecimalParam(command, name, type, scale, precision, value, direction);
+			System.Data.SqlClient.SqlParameter fld = (System.Data.SqlClient.SqlParameter) (object)base.AddDecimalParam(command, name, type, precision, scale, value, direction);
 			fld.Scale = scale;
 			fld.Precision = precision;
 			return fld;

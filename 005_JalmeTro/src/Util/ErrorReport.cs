@@ -203,7 +203,7 @@ namespace JalmeTro.Util {
             writer.WriteLine("p { margin-top: 0; }");
             writer.WriteLine("</style>");
             writer.Write("<title>");
-            writer.Write(HTML.Escape(this.Subject));
+            writer.Write(XML.Escape(this.Subject));
             writer.WriteLine("</title>");
             writer.WriteLine("</head>");
 
@@ -225,12 +225,12 @@ namespace JalmeTro.Util {
 
             Exception e = this.Error;
             writer.Write("<h1>");
-            writer.Write(HTML.Escape(e == null ? "Unmanaged Exception" : e.GetType().FullName));
+            writer.Write(XML.Escape(e == null ? "Unmanaged Exception" : e.GetType().FullName));
             writer.WriteLine("</h1>");
 
             while (e != null) {
                 writer.Write("<p>");
-                using (StringReader sr = new StringReader(HTML.Escape(e.Message))) {
+                using (StringReader sr = new StringReader(XML.Escape(e.Message))) {
                     for (string line; (line = sr.ReadLine()) != null; ) {
                         writer.Write(line);
                         writer.WriteLine("<br />");
@@ -248,7 +248,7 @@ namespace JalmeTro.Util {
                     writer.Write("<p>");
                     // Putting each " in " on its own line keeps the file path apart from the
                     // method in the HTML trace.
-                    using (StringReader sr = new StringReader(HTML.Escape(e.StackTrace.Replace(" in ", Environment.NewLine + "   in ")))) {
+                    using (StringReader sr = new StringReader(XML.Escape(e.StackTrace.Replace(" in ", Environment.NewLine + "   in ")))) {
                         for (string line; (line = sr.ReadLine()) != null; ) {
                             writer.Write(line);
                             writer.WriteLine("<br />");
@@ -260,7 +260,7 @@ namespace JalmeTro.Util {
 
                 if (e != null) {
                     writer.Write("<h2>Caused by ");
-                    writer.Write(HTML.Escape(e.GetType().FullName));
+                    writer.Write(XML.Escape(e.GetType().FullName));
                     writer.WriteLine("</h2>");
                 }
             }

@@ -281,8 +281,9 @@ namespace JalmeTro.Util
 					state.Pos++;
 					rightSpaces++;
 				}
-				// The space loop can stop at end of text, so this index can run past the array
-				// when a field has trailing spaces but no "}".
+				if (state.Pos == state.Text.Length) {
+					throw new TemplateFormatException("Unexpected EOF. Expected '}' following '${'.", state.Pos);
+				}
 				if (state.Text[state.Pos] != '}') {
 					throw new TemplateFormatException("Illegal character '" + state.Text[state.Pos] +
 													  "' in substitution.", state.Pos);

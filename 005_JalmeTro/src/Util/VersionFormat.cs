@@ -886,13 +886,13 @@ namespace JalmeTro.Util {
                     s.ErrorMessage = "Unterminated escape sequence.";
                     return false;
                 }
-                // This tests the backslash itself, not the escaped character, so the check never
-                // rejects anything.
+                c = s.Text[s.Pos];
                 if (Char.IsLetterOrDigit(c) || c == '_') {
+                    s.Pos--;
                     s.ErrorMessage = "Unrecognized escape sequence, “\\" + c + "”. (Do not escape alphanumerics.)";
                     return false;
                 }
-                c = s.Text[s.Pos++];
+                s.Pos++;
                 return true;
             }
             s.Pos--;

@@ -204,7 +204,7 @@ namespace JalmeTro.ClubAccounting.Desktop
 
 		public void DeleteClub(DesktopClub club) {
 			// When the current club is deleted, the first other club in the list becomes current
-			// before the removal.
+			// before the removal; when it was the only club, there is no current club.
 			if(club == CurrentClub) {
 				DesktopClub newClub = null;
 
@@ -215,6 +215,7 @@ namespace JalmeTro.ClubAccounting.Desktop
 					}
 				}
 
+				currentClub = null;
 				CurrentClub = newClub;
 			}
 

@@ -202,7 +202,7 @@ namespace JalmeTro.ClubAccounting.Desktop {
 			if (Directory.Exists(DatabasePath)) {
 				throw new ClubDatabaseException(
 					String.Format(CultureInfo.InvariantCulture, "“{0}” is a directory.", DatabasePath),
-					ClubDatabaseExceptionReason.NotDatabase);
+					ClubDatabaseExceptionReason.FileIsNotDatabase);
 			}
 
 			bool exists;
@@ -258,7 +258,6 @@ namespace JalmeTro.ClubAccounting.Desktop {
 		#region Variables
 
 		private string _databasePath;
-		private DataSet _dataset = null;
 
 		#endregion
 
@@ -342,7 +341,7 @@ namespace JalmeTro.ClubAccounting.Desktop {
 		#region Disposal
 
 		protected override void Dispose(bool disposing) {
-			if (DB != null) {
+			if (disposing && DB != null) {
 				DB.Conn.Close();
 			}
 			if (_isTemp) {
@@ -422,7 +421,7 @@ namespace JalmeTro.ClubAccounting.Desktop {
 				try {
 					Open(temporaryFilename, FileMode.Open).Dispose();
 				} catch (ClubDatabaseException e) {
-					caught = e.Reason == ClubDatabaseExceptionReason.JetVersion;
+					caught = e.Reason == ClubDatabaseExceptionReason.DatabaseTooNew;
 				}
 				Test.OK(caught, "DB_SCHEMA.sch_version = 9999 should raise 'database too new' exception");
 			} finally {
@@ -466,7 +465,7 @@ namespace JalmeTro.ClubAccounting.Desktop {
 			if (schemaVersion > CurrentSchemaVersion) {
 				throw new ClubDatabaseException(
 					"The club accounting database is stored in a new format which cannot be opened by this version.",
-					ClubDatabaseExceptionReason.JetVersion);
+					ClubDatabaseExceptionReason.DatabaseTooNew);
 			} else if (schemaVersion < CurrentSchemaVersion) {
 				string tmpFilename = Path.GetTempFileName();
 				try {
@@ -554,7 +553,7 @@ namespace JalmeTro.ClubAccounting.Desktop {
 						cmd.ExecuteNonQuery();
 					}
 				} catch (OleDbException e) {
-					throw new ClubDatabaseException("Couldn't update database.", e, ClubDatabaseExceptionReason.Database);
+					throw new ClubDatabaseException("Couldn't update database.", e, ClubDatabaseExceptionReason.InternalError);
 				}
 			}
 		}
@@ -598,7 +597,7 @@ namespace JalmeTro.ClubAccounting.Desktop {
 								String.Format(CultureInfo.InvariantCulture,
 									"Couldn't initialize database. Failed at {0} line {1} on command:\r\n{2}",
 										resourceName, lineNum, command),
-								e, ClubDatabaseExceptionReason.Database);
+								e, ClubDatabaseExceptionReason.InternalError);
 						}
 						line = line.Substring(i + 1);
 					}
@@ -611,7 +610,7 @@ namespace JalmeTro.ClubAccounting.Desktop {
 					throw new ClubDatabaseException(
 						String.Format(CultureInfo.InvariantCulture,
 							"Couldn't initialize database. Missing ';' in {0} is missing.", resourceName),
-						ClubDatabaseExceptionReason.Database);
+						ClubDatabaseExceptionReason.InternalError);
 				}
 			}
 		}
@@ -627,7 +626,7 @@ namespace JalmeTro.ClubAccounting.Desktop {
 				try {
 					DesktopClubAccountingFactory.OpenBackupFile(path).Dispose();
 				} catch (ClubDatabaseException e) {
-					caught = e.Reason == ClubDatabaseExceptionReason.NotDatabase;
+					caught = e.Reason == ClubDatabaseExceptionReason.FileIsNotDatabase;
 				}
 				Test.OK(caught, "empty file should raise 'file is not database' exception");
 				using (StreamWriter tfs = File.CreateText(path)) {
@@ -637,7 +636,7 @@ namespace JalmeTro.ClubAccounting.Desktop {
 				try {
 					DesktopClubAccountingFactory.OpenBackupFile(path).Dispose();
 				} catch (ClubDatabaseException e) {
-					caught = e.Reason == ClubDatabaseExceptionReason.NotDatabase;
+					caught = e.Reason == ClubDatabaseExceptionReason.FileIsNotDatabase;
 				}
 				Test.OK(caught, "garbage text should raise 'file is not database' exception");
 				using (StreamWriter tfs = File.CreateText(path)) {
@@ -661,7 +660,7 @@ namespace JalmeTro.ClubAccounting.Desktop {
 				try {
 					DesktopClubAccountingFactory.OpenBackupFile(path).Dispose();
 				} catch (ClubDatabaseException e) {
-					caught = e.Reason == ClubDatabaseExceptionReason.JetVersion;
+					caught = e.Reason == ClubDatabaseExceptionReason.DatabaseTooNew;
 				}
 				Test.OK(caught, "missing db.1.mdb ZIP entry should raise 'database too new' exception");
 			} finally {
@@ -742,7 +741,7 @@ namespace JalmeTro.ClubAccounting.Desktop {
 				}
 				++numRetries;
 			} while (numRetries < 5);
-			throw new ClubDatabaseException("Could not access MDB file contents for backup.", lastError, ClubDatabaseExceptionReason.Database);
+			throw new ClubDatabaseException("Could not access MDB file contents for backup.", lastError, ClubDatabaseExceptionReason.InternalError);
 		}
 
 		[TestCase(2)]
@@ -862,7 +861,7 @@ namespace JalmeTro.ClubAccounting.Desktop {
 
 			throw new ClubDatabaseException(
 				"The club accounting database is stored in a new format which cannot be opened by this version.",
-				ClubDatabaseExceptionReason.JetVersion);
+				ClubDatabaseExceptionReason.DatabaseTooNew);
 		}
 
 		private static void WriteFileSignature(Stream stream) {
@@ -892,7 +891,7 @@ namespace JalmeTro.ClubAccounting.Desktop {
 			}
 			// failure
 			throw new ClubDatabaseException("This is not a Club Accounting 3 backup file.",
-				ClubDatabaseExceptionReason.NotDatabase);
+				ClubDatabaseExceptionReason.FileIsNotDatabase);
 		}
 
 		/// <summary>

@@ -65,6 +65,14 @@ namespace JalmeTro.ClubAccounting.Desktop
       return true;
     }
 
+    /// <summary>
+    /// The e-mail address is written with the rest of the profile.
+    /// </summary>
+    public override bool updateEmail() {
+      string error;
+      return updateProfile(out error, 0);
+    }
+
     public override void InsertProfile()
     {
       ExecuteProfileCommand
@@ -424,7 +432,7 @@ namespace JalmeTro.ClubAccounting.Desktop
       Club.DB.Param(cmd, "@home_phone", HomePhoneFormat, HomePh);
       Club.DB.Param(cmd, "@work_phone", WorkPhoneFormat, WorkPh);
       Club.DB.Param(cmd, "@fax", FaxFormat, Fax);
-      Club.DB.Param(cmd, "@assoc_no", AssociationNoFormat, OBVERELNo);
+      Club.DB.Param(cmd, "@assoc_no", AssociationNoFormat, NAICNo);
       Club.DB.Param(cmd, "@position", PositionFormat, Role);
       // dmp_contact_name is filled from the inherited Contact value. The ContactName property is
       // not written here.

@@ -963,12 +963,14 @@ namespace JalmeTro.ClubAccounting.JALVEFEN {
 			row["Net"]		= totalDist;
 			itemTable.Rows.Add( row );
 
-			row = adjTable.NewRow();
-			row["Gain"]		= (decimal) 10.00;
-			row["Date"]		= System.DateTime.Now;
-			row["FName"]	= "Jane";
-			row["LName"]	= "Doe";
-			adjTable.Rows.Add( row );
+			foreach (ReportDistributions.CYEAdj entry in report.YEAdj.Values) {
+				row = adjTable.NewRow();
+				row["Gain"]		= entry.Gain;
+				row["Date"]		= entry.Date;
+				row["FName"]	= entry.FirstName;
+				row["LName"]	= entry.LastName;
+				adjTable.Rows.Add( row );
+			}
 
 			if (showProgress) {
 				progressForm.Progress(0.05, "Finalizing Allocation Report ...");

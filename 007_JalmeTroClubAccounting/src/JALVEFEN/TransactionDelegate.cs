@@ -40,7 +40,7 @@ namespace JalmeTro.ClubAccounting.JALVEFEN
 			return club.GetMemberData(id).Name;
 		}
 
-		public void SaveToClub(JalmeTro.Util.UIHelper.IProgressHandler progressDialog) {
+		public void SaveToClub(IProgressHandler progressDialog) {
 			// Reports 5% before handing off, so the dialog shows movement while the club does the
 			// bulk of the save.
 			progressDialog.Progress(0.05, "Initializing save data ...");

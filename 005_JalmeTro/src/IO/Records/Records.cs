@@ -52,11 +52,6 @@ namespace JalmeTro.IO.Records {
 			set { _cleanupThreadDelegate = value; }
 		}
   
-		/// <summary>
-		/// Cancel sets this field, but the thread methods decide between finish and cancel by
-		/// reading _loader.Cancelled instead.
-		/// </summary>
-		int _cancelled;
 		FileLoader _loader;
 		/// <summary>
 		/// Only one argument slot exists, so starting a second load before the first thread has
@@ -85,7 +80,7 @@ namespace JalmeTro.IO.Records {
     
 		public void LoadFileAsync(string filename) {
 			_argString = filename;
-			_cancelled = 0;
+			_loader.Cancelled = false;
 			new Thread(new ThreadStart(_LoadFileThreadStart)).Start();
 		}
     
@@ -133,7 +128,7 @@ namespace JalmeTro.IO.Records {
     
 		public void LoadURLAsync(string url) {
 			_argString = url;
-			_cancelled = 0;
+			_loader.Cancelled = false;
 			new Thread(new ThreadStart(_LoadURLThreadStart)).Start();
 		}
 
@@ -162,7 +157,7 @@ namespace JalmeTro.IO.Records {
     
 		public void LoadStreamAsync(Stream stream) {
 			_argStream = stream;
-			_cancelled = 0;
+			_loader.Cancelled = false;
 			new Thread(new ThreadStart(_LoadStreamThreadStart)).Start();
 		}
     
@@ -190,10 +185,10 @@ namespace JalmeTro.IO.Records {
 		}
     
 		/// <summary>
-		/// Interlocked makes the write visible to the loader thread without taking a lock.
+		/// The loader stops before its next line, and the thread then calls CancelDelegate.
 		/// </summary>
 		public void Cancel() {
-			Interlocked.Exchange(ref _cancelled,1);
+			_loader.Cancelled = true;
 		}
 	}
 }

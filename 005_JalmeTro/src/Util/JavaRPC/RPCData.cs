@@ -298,9 +298,7 @@ namespace JalmeTro.Util.JavaRPC {
                                             st.scratch.Append('\\');
                                             break;
                                         default:
-                                            // The message reports the backslash at curr - 1, not
-                                            // the unknown escape letter itself.
-                                            throw new RPCProtocolException("Unknown escape sequence: " + st.data[st.curr - 1]);
+                                            throw new RPCProtocolException("Unknown escape sequence: " + st.data[st.curr]);
                                     }
                                 } 
                                 else {
