@@ -309,6 +309,8 @@ values (
       @gov_interest ,
       @tf_dividend  ,
       @gov_dividend ) ");
+			// The parameters are bound by name, so their order here does not have to match the
+			// column list, as the tf/gov pair shows.
 			club.DB.Param(cmd, "@club", club.ID);
 			// Text fields on the first, second and fourth pages and the 201/202 fields take up to
 			// 100 characters, while most third and fourth page amounts take up to 15.
@@ -457,8 +459,8 @@ values (
 			club.DB.Param(cmd, "@c2_74", i565.c2_74);
 			club.DB.Param(cmd, "@c3_1", i565.c3_1);
 			club.DB.Param(cmd, "@tf_interest", new StringFormat(15), i565.tf_interest);
-			club.DB.Param(cmd, "@gov_interest", new StringFormat(15), i565.gov_interest);
 			club.DB.Param(cmd, "@tf_dividend", new StringFormat(15), i565.tf_dividend);
+			club.DB.Param(cmd, "@gov_interest", new StringFormat(15), i565.gov_interest);
 			club.DB.Param(cmd, "@gov_dividend", new StringFormat(15), i565.gov_dividend);
 			cmd.ExecuteNonQuery();
 			//GET GENERATED ID

@@ -16,11 +16,6 @@ namespace JalmeTro.ClubAccounting
 	{
 
         /// <summary>
-        /// Start date handed to the PA calculation in place of the ClubStartDate parameter.
-        /// </summary>
-        private DateTime StartDate;
-
-        /// <summary>
         /// Saves one member's NJ K-1 for the current club, keyed by club and member id. Each column
         /// has a parameter of the same name without the tnj2_ prefix, and the two lists must stay
         /// in the same order with the same count. This method does not check whether a row already
@@ -448,15 +443,14 @@ namespace JalmeTro.ClubAccounting
 
             // The full parameter list is handed on, with the two out arguments added, to the
             // overload that works out the return and the K-1s; the fresh objects made above are
-            // replaced by what it returns. The field StartDate, not the ClubStartDate parameter,
-            // is what goes in as the start date.
+            // replaced by what it returns.
             CalculateReportPA( ClubName,
                                EIN,
                                Street,            
                                City,              
                                State,             
                                Zip,               
-                               StartDate,       
+                               ClubStartDate,       
                                PartnershipType,      
                                AccountNum,
                                Amended,

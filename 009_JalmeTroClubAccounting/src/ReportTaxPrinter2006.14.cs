@@ -10,13 +10,13 @@ namespace JalmeTro.ClubAccounting
 	/// plain public fields. Printing code fills these fields and reads them back, so none of them
 	/// are checked or recalculated here.
 	/// </summary>
-	public class ReportTaxPrinter2006 : Report
+	public partial class ReportTaxPrinter2006 : Report
 	{
 		/// <summary>
 		/// Federal partnership return. Fields start out empty or at fixed defaults, so a field the
 		/// printing code never sets still prints with that default.
 		/// </summary>
-		public class C565
+		public partial class C565
 		{
 			public string f1_1 = "Finance";
 			public string f1_2 = "Investment Club";

@@ -3,7 +3,6 @@ using System.Data;
 using System.Collections;
 using JalmeTro.Data;
 using JalmeTro.Util;
-using JalmeTro.Resources;
 
 namespace JalmeTro.ClubAccounting
 {

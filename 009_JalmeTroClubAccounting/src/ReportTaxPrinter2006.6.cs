@@ -3,11 +3,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Collections;
 
-using JalmeTro.Security;
-using JalmeTro.Configuration;
 using JalmeTro.ClubAccounting;
-using JalmeTro.Security.MembersProxy;
-using JalmeTro.Security.ClubsProxy;
 using JalmeTro.Util;
 using JalmeTro.Data;
 

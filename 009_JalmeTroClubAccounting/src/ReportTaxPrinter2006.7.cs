@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Collections;
-using JalmeTro.Printing;
 using JalmeTro.Data;
 
 namespace JalmeTro.ClubAccounting

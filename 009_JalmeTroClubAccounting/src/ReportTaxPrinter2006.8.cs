@@ -3,7 +3,6 @@ using System.Collections;
 using System.Globalization;
 using System.Data;
 using JalmeTro.Data;
-using JalmeTro.Security;
 
 namespace JalmeTro.ClubAccounting
 {

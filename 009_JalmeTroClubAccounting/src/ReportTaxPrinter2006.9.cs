@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Collections;
-using JalmeTro.Security;
 using JalmeTro;
 using JalmeTro.Util;
 

@@ -196,6 +196,8 @@ namespace JalmeTro.ClubAccounting
 				"		@f3_107) "
 				);
 
+			// Parameters are matched by name, not by position. For example, @f3_107 is bound here
+			// before @f3_55, although it comes last in the column list.
 			club.DB.Param(cmd,"@club", club.ID);
 			// The number passed to StringFormat is the width given for that parameter. It should
 			// stay in step with the column it feeds.
@@ -277,6 +279,7 @@ namespace JalmeTro.ClubAccounting
 			club.DB.Param(cmd,"@f3_86",new StringFormat(15),i1065.f3_86);
 			club.DB.Param(cmd,"@f3_201",new StringFormat(200),i1065.f3_201);
 			club.DB.Param(cmd,"@f3_202",new StringFormat(30),i1065.f3_202);
+			club.DB.Param(cmd,"@f3_107",new StringFormat(15),i1065.f3_107);
 			club.DB.Param(cmd,"@f3_55",new StringFormat(15),i1065.f3_55);
 			club.DB.Param(cmd,"@f3_56",new StringFormat(15),i1065.f3_56);
 			club.DB.Param(cmd,"@f3_57",new StringFormat(15),i1065.f3_57);
@@ -287,7 +290,6 @@ namespace JalmeTro.ClubAccounting
 			club.DB.Param(cmd,"@f4_2",new StringFormat(15),i1065.f4_2);
 			club.DB.Param(cmd,"@f4_4",new StringFormat(15),i1065.f4_4);
 			club.DB.Param(cmd,"@f4_10",new StringFormat(15),i1065.f4_10);
-			club.DB.Param(cmd,"@f3_107",new StringFormat(15),i1065.f3_107);
 			cmd.ExecuteNonQuery();
 			// The new row's key is read with a second command straight after the insert, before
 			// any other insert runs on this connection. Moving other inserts between the two would

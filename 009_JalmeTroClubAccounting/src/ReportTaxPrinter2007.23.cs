@@ -68,8 +68,7 @@ namespace JalmeTro.ClubAccounting {
 			return true;
 		}
 
-		private void Insert1065_WI(C1065WI i1065)
-		{
+		private void Insert1065_WI(C1065WI i1065) {
 			IDbCommand cmd = club.DB.Cmd(
 				"insert into "+ club.DB.Prefix+"ICA_TAX07_WI_1065 "+
 						" (" + 

@@ -414,11 +414,11 @@ namespace JalmeTro.ClubAccounting {
 				+ "      @member"
 			);
 			club.DB.Param(cmd, "@club", club.ID);
+			club.DB.Param(cmd, "@member", MemberID);
 			// This window is built from the flag, not from StartDate/EndDate. Both ends are
 			// inclusive, 1 January through 31 December of the selected year.
 			club.DB.Param(cmd, "@start_date", new DateTime(2007 + (calculateNextYearShortReturn ? 1 : 0), 1, 1));
 			club.DB.Param(cmd, "@end_date", new DateTime(2007 + (calculateNextYearShortReturn ? 1 : 0), 12, 31));
-			club.DB.Param(cmd, "@member", MemberID);
 			ArrayList ret = new ArrayList();
 			using (IDataReader dr = cmd.ExecuteReader()) {
 				while (dr.Read()) {

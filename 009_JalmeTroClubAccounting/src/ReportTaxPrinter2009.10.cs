@@ -1,7 +1,6 @@
 using System.Data;
 using System.Collections;
 using JalmeTro.Data;
-using CORE=JalmeTro.Constants;
 namespace JalmeTro.ClubAccounting
 {
     // Tax Printer

@@ -1,5 +1,4 @@
 using JalmeTro.Data;
-using JalmeTro.ClubAccounting.etaxfilingwebservice;
 using System;
 using System.Data;
 using System.Web;

@@ -601,12 +601,12 @@ namespace JalmeTro.ClubAccounting {
 			if (NoCurrentUnits) {
 				DateTime valuationDate = DateTime.Now;
 
-				if (ValuationDate.MostRecent(club, out valuationDate)) {
+				if (ValuationDate.MostRecent(club, ref valuationDate)) {
 					foreach (CK1_IN k1 in K1s) {
 						double units = 0;
 						double unitsTotal = 0;
 						AccountingBusinessLogic.GetValuationUnitRatio(club, k1.memId, valuationDate,
-							out units, out unitsTotal);
+							ref units, ref unitsTotal);
 						// A member is left at its current percentage when the valuation's unit
 						// total is within 0.01 of zero, which keeps the division below from
 						// running on an empty valuation.

@@ -10,7 +10,7 @@ namespace JalmeTro.ClubAccounting
 {
 	public partial class ReportTaxPrinter2009 : Report
 	{
-		public class C565
+		public partial class C565
 		{
 			
 			/// <summary>

@@ -1,6 +1,6 @@
 namespace JalmeTro.ClubAccounting
 {
-	public class ReportTaxPrinter2009 : Report
+	public partial class ReportTaxPrinter2009 : Report
 	{
 		/// <summary>
 		/// Figures and details for one club's return, in the first state's form. The line names

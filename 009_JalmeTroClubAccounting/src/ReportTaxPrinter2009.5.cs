@@ -59,7 +59,7 @@ namespace JalmeTro.ClubAccounting
         public static bool ClubDissolvedNextYear(Club club)
         {
             bool ZeroBalance = true;
-            IEnumerable<Member> members2009 = club.loadAllMembers(new DateTime(2009, 12, 31));
+            ArrayList members2009 = club.loadAllMembers(new DateTime(2009, 12, 31));
             foreach (Member m in members2009)
             {
                 // Balances at or below 0.0001 count as zero, so rounding residue does not make the
@@ -71,7 +71,7 @@ namespace JalmeTro.ClubAccounting
             if (ZeroBalance)
                 return false;
 
-            IEnumerable<Member> members2010 = club.loadAllMembers(new DateTime(2010, 12, 31));
+            ArrayList members2010 = club.loadAllMembers(new DateTime(2010, 12, 31));
             foreach (Member m in members2010)
             {
                 // The first member with a 2010 balance ends the check, because one balance is
@@ -382,7 +382,7 @@ namespace JalmeTro.ClubAccounting
             i565.c1_3 = true; // initially ...
             // The final-year box stays set only if no member has a balance above 0.001 at EndDate.
             // This threshold differs from the 0.0001 used in ClubDissolvedNextYear.
-            IEnumerable<Member> members2009 = club.loadAllMembers(EndDate);
+            ArrayList members2009 = club.loadAllMembers(EndDate);
             foreach (Member m in members2009)
             {
                 if (m.Balance > 0.001)

@@ -3,7 +3,6 @@ using System.Data;
 using System.Collections;
 using JalmeTro.Util;
 using JalmeTro.Data;
-using JalmeTro.Security;
 
 namespace JalmeTro.ClubAccounting
 {

@@ -420,7 +420,7 @@ namespace JalmeTro.ClubAccounting
             CalculateReportNY(ClubName, EIN, Street, City, State, Zip, FoundingDate, NewAddress,
                 C1, Amended, Final, y2003, y2004, Reason, Audit, TFInterest, GovInterest,
                 ssnmembers, residents, residents2, residents3, partner_status, out i204);
-            using (IDbTransaction tn = club.DB.BeginTran())
+            using (IDisposable tn = club.DB.BeginTran())
             {
                 Insert204_NY(i204);
                 club.DB.CommitTran();

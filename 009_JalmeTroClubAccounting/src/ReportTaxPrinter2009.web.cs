@@ -1,8 +1,6 @@
 using System.Data;
 using JalmeTro.Data;
-using JalmeTro.Security;
 using JalmeTro.Util;
-using JalmeTro.Util.Xml;
 using System.Security.Cryptography.X509Certificates;
 
 namespace JalmeTro.ClubAccounting

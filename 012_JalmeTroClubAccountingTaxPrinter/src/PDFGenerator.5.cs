@@ -238,12 +238,12 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF
 						setCheckbox( cb, 270, (645-j) );
 					}
 
-					// Reopened so the next row, the page break or the closing endText is matched;
-					// after the loop one text block is still open until the next page starts.
+					// Reopened so the next row, the page break or the closing endText is matched.
 					cb.beginText();
 			
 					count++;
 				}
+				cb.endText();
 
 				// Attachment A is added only when line 4 has a value, and attachment B only when
 				// line 11 has one; an empty string skips the page, a null line throws.

@@ -778,7 +778,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 			// this step.
 			if( !calculateShortYearReturn )
 			{
-				using( DistributeEarnings distributeEarnings = new DistributeEarnings( club ) )
+				using( Desktop.DistributeEarnings distributeEarnings = new Desktop.DistributeEarnings( club, Config.TaxYear ) )
 				{
 					if( !distributeEarnings.Distribute() )
 					{

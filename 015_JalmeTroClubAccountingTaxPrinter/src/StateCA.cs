@@ -797,7 +797,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
             // stops.
             if (!calculateShortYearReturn)
             {
-                using (JalmeTro.ClubAccounting.TaxPrinter2012State.DistributeEarnings DE = new DistributeEarnings(club))
+                using (DistributeEarnings DE = new DistributeEarnings(club, Config.TaxYear))
                 {
                     if (!DE.Distribute())
                     {

@@ -603,7 +603,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 			// dialog is cancelled.
 			if (! calculateShortYearReturn)
 			{
-				using (DistributeEarnings de = new DistributeEarnings(this.club))
+				using (DistributeEarnings de = new DistributeEarnings(this.club, Config.TaxYear))
 				{
 					if (!de.Distribute())
 					{

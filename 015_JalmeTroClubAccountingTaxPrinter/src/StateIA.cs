@@ -703,7 +703,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 		// launch.
 		if (!calculateShortYearReturn)
 		{
-			DistributeEarnings df = new DistributeEarnings(this.club);
+			DistributeEarnings df = new DistributeEarnings(this.club, Config.TaxYear);
 			try
 			{
 				if (!df.Distribute()) 

@@ -647,7 +647,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State {
 			}
 
 			if (!calculateShortYearReturn) {
-				using (DistributeEarnings form = new DistributeEarnings(club)) {
+				using (DistributeEarnings form = new DistributeEarnings(club, Config.TaxYear)) {
 					if (!form.Distribute())
 						return false;
 				} // using

@@ -690,7 +690,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 			if(!calculateShortYearReturn)
 			{
 				// Distribute partnership earnings - only for non-final returns
-				using(DistributeEarnings earnings = new DistributeEarnings(this.club))
+				using(DistributeEarnings earnings = new DistributeEarnings(this.club, Config.TaxYear))
 				{
 					if(!earnings.Distribute())
 					{

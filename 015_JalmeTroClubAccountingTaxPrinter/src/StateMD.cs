@@ -649,7 +649,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 			// A short-year return skips earnings distribution entirely.
 			if ( !calculateShortYearReturn )
 			{
-				using ( DistributeEarnings de = new DistributeEarnings(club) )
+				using ( DistributeEarnings de = new DistributeEarnings(club, Config.TaxYear) )
 				{
 					if ( !de.Distribute() )
 					{

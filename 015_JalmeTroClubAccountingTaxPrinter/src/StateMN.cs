@@ -625,7 +625,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 			// plug-in does not launch.
 			if (!calculateShortYearReturn)
 			{
-				using (DistributeEarnings distributeEarnings = new DistributeEarnings(club))
+				using (DistributeEarnings distributeEarnings = new DistributeEarnings(club, Config.TaxYear))
 				{
 					if (!distributeEarnings.Distribute()) { return false; }
 				}

@@ -745,7 +745,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 			// Earnings are distributed only for a regular return; a short-year return uses the
 			// distributions already on record.
 			if ( ! calculateShortYearReturn )
-		      using(DistributeEarnings de = new DistributeEarnings(club))
+		      using(DistributeEarnings de = new DistributeEarnings(club, Config.TaxYear))
 		         if(!de.Distribute())
 		            return false;
 

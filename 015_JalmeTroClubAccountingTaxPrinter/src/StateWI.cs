@@ -751,7 +751,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 			{
 				// Earnings are distributed only for a normal-year return. If the distribution
 				// fails, launch is aborted.
-				using ( DistributeEarnings de = new DistributeEarnings( this.club ) ) 
+				using ( DistributeEarnings de = new DistributeEarnings( this.club, Config.TaxYear ) ) 
 				{
 					if ( ! de.Distribute() ) 
 					{

@@ -148,6 +148,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
 
                     line_no++;
                 }
+                cb.endText();
 
                 if (i1065.line4.Length > 0)
                 {

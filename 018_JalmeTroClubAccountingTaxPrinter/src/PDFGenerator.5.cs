@@ -446,6 +446,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF
 
 
                 }
+                cb.endText();
 
                 // Attachment A is added only when line4 is non-empty, and B only when line11 is.
                 // Both strings must be non-null whenever i1065 is given, since Length is read on

@@ -1,13 +1,21 @@
 using System;
 using System.Collections;
-using System.IO;
 using JalmeTro.ClubAccounting;
 using JalmeTro.ClubAccounting.Desktop;
 using Xunit;
 
 namespace JalmeTro.Tests {
+    /// <summary>
+    /// Tax year 2007 (ReportTaxPrinter2007) on a club database made by the library's own calls:
+    /// Ann deposits 1000 and Bob 3000 on 10 Jan 2007 (units at 10.00: 100 and 300), the club earns
+    /// 200 interest on 30 Jun 2007, and the year's earnings are distributed, so Ann gets 50 and
+    /// Bob 150, and they hold 25% and 75% of the units at year end. Ann lives in the state of each
+    /// state return, Bob does not. The state returns are stored by the calculation and read back
+    /// through the loaders the 2007 state PDF generators use.
+    /// </summary>
     public class TaxYear2007Tests {
         private const string EIN = "12-3456789";
+        private static readonly DateTime Start = new DateTime(2007, 1, 1);
 
         private static DesktopClub NewClub(DesktopClubAccountingFactory db, out DesktopMember ann, out DesktopMember bob, out int account) {
             DesktopClub club = db.MakeClub();
@@ -34,84 +42,357 @@ namespace JalmeTro.Tests {
             return club;
         }
 
-        static void Dump(TextWriter w, string title, object o) {
-            w.WriteLine("== " + title);
-            foreach (var f in o.GetType().GetFields()) {
-                object v = f.GetValue(o);
-                if (v is string && (string)v == "") continue;
-                if (v is bool && !(bool)v) continue;
-                if (v is double && (double)v == 0) continue;
-                if (v is int && (int)v == 0) continue;
-                w.WriteLine("  " + f.Name + " = [" + v + "]");
-            }
+        private static Hashtable Residents(params object[] memberAndValue) {
+            Hashtable residents = new Hashtable();
+            for (int i = 0; i < memberAndValue.Length; i += 2)
+                residents[memberAndValue[i]] = memberAndValue[i + 1];
+            return residents;
+        }
+
+        // The call of 010's Finish: Schedule B type 1, no other answers.
+        private static ArrayList Federal(Club club, bool shortYear, out ReportTaxPrinter2007.C1065 f1065, out ReportTaxPrinter2007.CSchedD schedD) {
+            ArrayList k1s;
+            new ReportTaxPrinter2007(club, shortYear).CalculateReport(club.Name, EIN, "1 Main St", "Lancaster", "", "", Start,
+                1, "", false, false, false, "", "", "", "", "", "", false, false, false, false, "", false, false, "Ogden", false, 0,
+                new Hashtable(), out f1065, out schedD, out k1s);
+            return k1s;
+        }
+
+        private static ReportTaxPrinter2007.C1065K1 K1Of(ArrayList k1s, int memId) {
+            foreach (ReportTaxPrinter2007.C1065K1 k1 in k1s)
+                if (k1.memId == memId) return k1;
+            return null;
         }
 
         [Fact]
-        public void Explore() {
-            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary())
-            using (StreamWriter w = new StreamWriter("/tmp/y7/explore.txt")) {
+        public void FederalReturn_SplitsTheYearsInterestByUnits() {
+            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
                 DesktopMember ann, bob;
                 int account;
                 DesktopClub club = NewClub(db, out ann, out bob, out account);
+
                 ReportTaxPrinter2007.C1065 f1065;
                 ReportTaxPrinter2007.CSchedD schedD;
-                ArrayList k1s;
-                new ReportTaxPrinter2007(club, false).CalculateReport(club.Name, EIN, "1 Main St", "Lancaster", "", "", new DateTime(2007, 1, 1),
-                    1, "", false, false, false, "", "", "", "", "", "", false, false, false, false, "", false, false, "Ogden", false, 0,
-                    new Hashtable(), out f1065, out schedD, out k1s);
-                Dump(w, "1065", f1065);
-                Dump(w, "SchedD", schedD);
-                foreach (object k in k1s) Dump(w, "K1", k);
+                ArrayList k1s = Federal(club, false, out f1065, out schedD);
+                Assert.Equal("200", f1065.f3_11);
+                Assert.Equal("00", f1065.f3_12);
+                Assert.Equal("2", f1065.f1_15);
+                Assert.True(f1065.c1_1);
+                Assert.False(f1065.c1_3);
+                Assert.Equal("3456789", schedD.tin1);
+                Assert.Equal(2, k1s.Count);
+                ReportTaxPrinter2007.C1065K1 annK1 = K1Of(k1s, ann.ID), bobK1 = K1Of(k1s, bob.ID);
+                Assert.Equal("50.00 ", annK1.f1_33);
+                Assert.Equal("25.00", annK1.f1_16);
+                Assert.Equal("123456789", annK1.f1_6);
+                Assert.Equal("150.00 ", bobK1.f1_33);
+                Assert.Equal("75.00", bobK1.f1_16);
+
+                // The stored return, as the loaders read it back.
+                new ReportTaxPrinter2007(club).CalculateReport(club.Name, EIN, "1 Main St", "Lancaster", "", "", Start,
+                    1, "", false, false, false, "", "", "", "", "", "", false, false, false, false, "", false, false, "Ogden", false, 0, new Hashtable());
+                ReportTaxPrinter2007 stored = new ReportTaxPrinter2007(club);
+                Assert.True(stored.AlreadyGenerated());
+                Assert.Equal("200", stored.get1065().f3_55);
+                Assert.Equal("200", stored.get1065().f3_11);
+                Assert.Equal("50.00 ", stored.get1065K1(ann.ID).f1_33);
             }
         }
 
-        static void Run(TextWriter w, string st, Action a) {
-            try { a(); } catch (Exception e) { w.WriteLine("!! " + st + " " + e); }
-        }
-
         [Fact]
-        public void ExploreStates() {
-            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary())
-            using (StreamWriter w = new StreamWriter("/tmp/y7/states.txt")) {
+        public void WithdrawalThisYear_IsSeenInItsOwnYearOnly() {
+            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
                 DesktopMember ann, bob;
                 int account;
                 DesktopClub club = NewClub(db, out ann, out bob, out account);
-                Hashtable res = new Hashtable(); res[ann.ID] = true;
-                Hashtable none = new Hashtable();
-                DateTime start = new DateTime(2007, 1, 1);
-                ReportTaxPrinter2007 r = new ReportTaxPrinter2007(club, false);
-                ReportTaxPrinter2007 g = new ReportTaxPrinter2007(club);
-                Run(w, "AZ", () => { new ReportTaxPrinter2007(club, false).CalculateReportAZ(club.Name, EIN, "1 Main St", "Phoenix", "AZ", "85001", start, false, "", "", false, "", false, "", "", "", "", false, none, res);
-                    Dump(w, "AZ", g.get165_AZ()); Dump(w, "AZ ann", g.get165K1_AZ(ann.ID)); Dump(w, "AZ bob", g.get165K1_AZ(bob.ID)); });
-                Run(w, "CO", () => { new ReportTaxPrinter2007(club, false).CalculateReportCO(club.Name, EIN, "1 Main St", "Denver", "CO", "80201", "123", start, false, false, false, "", "", "", none);
-                    Dump(w, "CO", g.get106_CO()); Dump(w, "CO ann", g.get106record_CO(ann.ID)); });
-                Run(w, "GA", () => { new ReportTaxPrinter2007(club, false).CalculateReportGA(club.Name, EIN, "1 Main St", "Atlanta", "GA", "30301", "060", "Fulton", "", false, false, "", "", "", "555", false, res, none);
-                    Dump(w, "GA", g.get700_GA()); Dump(w, "GA ann", g.get700K1_GA(ann.ID)); Dump(w, "GA bob", g.get700K1_GA(bob.ID)); });
-                Run(w, "IA", () => { new ReportTaxPrinter2007(club, false).CalculateReportIA(club.Name, EIN, "1 Main St", "Ames", "IA", "50010", start, 1, "", "", "", "", "", none, res);
-                    Dump(w, "IA", g.get1065_IA()); Dump(w, "IA ann", g.get1065record_IA(ann.ID)); Dump(w, "IA bob", g.get1065record_IA(bob.ID)); });
-                Run(w, "MA", () => { new ReportTaxPrinter2007(club, false).CalculateReportMA(club.Name, EIN, "1 Main St", "Boston", "MA", "02101", false, false, false, false, false, "", "", "", none, res);
-                    Dump(w, "MA", g.getF3_MA()); Dump(w, "MA ann", g.getK1_MA(ann.ID)); Dump(w, "MA bob", g.getK1_MA(bob.ID)); });
-                Run(w, "MD", () => { new ReportTaxPrinter2007(club, false).CalculateReportMD(club.Name, EIN, "1 Main St", "Baltimore", "MD", "21201", start, false, 1, false, false, "555", "1", false, "", "", none, res);
-                    Dump(w, "MD", g.get510_MD()); Dump(w, "MD ann", g.get510record_MD(ann.ID)); Dump(w, "MD bob", g.get510record_MD(bob.ID)); });
-                Run(w, "MN", () => { new ReportTaxPrinter2007(club, false).CalculateReportMN(club.Name, EIN, "1 Main St", "Duluth", "MN", "55801", start, "", "123", false, false, false, "", "", none);
-                    Dump(w, "MN", g.getM3_MN()); Dump(w, "MN ann", g.getKPI_MN(ann.ID)); });
-                Run(w, "MO", () => { new ReportTaxPrinter2007(club, false).CalculateReportMO(club.Name, EIN, "1 Main St", "Joplin", "MO", "64801", false, false, false, "", "", none, res);
-                    Dump(w, "MO", g.get1065_MO()); Dump(w, "MO ann", g.getK1_MO(ann.ID)); Dump(w, "MO bob", g.getK1_MO(bob.ID)); });
-                Run(w, "dbg", () => {
-                    foreach (string q in new string[] { "SELECT min(cul_date) AS StartDate FROM ICA_UNIT_LEDGER WHERE (cul_member = @member) AND (cul_club = @club)" }) {
-                        System.Data.IDbCommand c = club.DB.Cmd(q); club.DB.Param(c, "@member", ann.ID); club.DB.Param(c, "@club", club.ID);
-                        using (System.Data.IDataReader d = c.ExecuteReader()) { while (d.Read()) for (int i = 0; i < d.FieldCount; i++) w.WriteLine("dbg " + d.GetName(i) + " " + d.GetValue(i).GetType() + " " + d.GetValue(i)); }
-                    }
-                });
-                Hashtable resNJ = new Hashtable(); resNJ[ann.ID] = "1"; resNJ[bob.ID] = "3";
-                Run(w, "NJ", () => { new ReportTaxPrinter2007(club, false).CalculateReportNJ(club.Name, EIN, "1 Main St", "Newark", "NJ", "07101", start, 1, false, false, false, true, "", "", "", "", "", "", "", none, resNJ);
-                    Dump(w, "NJ", g.get1065_NJ()); Dump(w, "NJ ann", g.getK1_NJ(ann.ID)); Dump(w, "NJ bob", g.getK1_NJ(bob.ID)); });
-                Run(w, "NY", () => { new ReportTaxPrinter2007(club, false).CalculateReportNY(club.Name, EIN, "1 Main St", "Albany", "NY", "12201", start, false, 1, false, false, false, false, "", false, "", "", none, res, none, none, none);
-                    ReportTaxPrinter2007.C204NY ny = g.get204_NY(); Dump(w, "NY", ny); for (int i = 0; i < ny.getNumOfPartners(); i++) Dump(w, "NY p", ny.getPartner(i)); });
-                Run(w, "PA", () => { new ReportTaxPrinter2007(club, false).CalculateReportPA(club.Name, EIN, "1 Main St", "Lancaster", "PA", "17601", start, 1, "9999", false, false, false, false, "", "", "", "", "", false, false, false, false, false, false, false, false, false, false, none, res);
-                    Dump(w, "PA", g.get1065_PA()); Dump(w, "PA ann", g.getK1_PA(ann.ID)); Dump(w, "PA bob", g.getK1_PA(bob.ID)); });
-                Run(w, "WI", () => { new ReportTaxPrinter2007(club, false).CalculateReportWI(club.Name, EIN, "1 Main St", "Madison", "WI", "53701", start, 1, false, false, "", "", "Ann", "555", "", none, none, none);
-                    Dump(w, "WI", g.get1065_WI()); Dump(w, "WI ann", g.getK1_WI(ann.ID)); Dump(w, "WI bob", g.getK1_WI(bob.ID)); });
+                Assert.False(new ReportTaxPrinter2007(club, false).IsThereAWithdrawalThisYear());
+                Assert.Equal("", new ReportTaxPrinter2007(club).LastWithdrawal());
+
+                // Bob takes out 50 units at 10.50 on 30 Sep 2007.
+                MemberTransactions.RecordWithdrawal(club, new DateTime(2007, 9, 30), bob.ID, account, 525.0,
+                    new Hashtable(), 0, 0, false, false, 50, "", new DateTime(2007, 9, 30));
+                Assert.True(new ReportTaxPrinter2007(club, false).IsThereAWithdrawalThisYear());
+                Assert.False(new ReportTaxPrinter2007(club, true).IsThereAWithdrawalThisYear());
+                Assert.Equal(new DateTime(2007, 9, 30).ToShortDateString(), new ReportTaxPrinter2007(club).LastWithdrawal());
+                Assert.False(ReportTaxPrinter2007.ClubDissolvedNextYear(club));
+            }
+        }
+
+        [Fact]
+        public void ClubDissolvedNextYear_GetsAShortYearFinalReturn() {
+            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
+                DesktopMember ann, bob;
+                int account;
+                DesktopClub club = NewClub(db, out ann, out bob, out account);
+                AccountIncome.RecordAccountIncome(club, 100, new DateTime(2008, 3, 31), account, "", TAccount.DIST_INTEREST);
+                Assert.False(ReportTaxPrinter2007.ClubDissolvedNextYear(club));
+
+                // Both members take out their whole value (1075 and 3225) on 30 Jun 2008.
+                foreach (Member member in club.loadAllMembers(new DateTime(2008, 6, 1)))
+                    MemberTransactions.RecordWithdrawal(club, new DateTime(2008, 6, 30), member.ID, account, member.ID == ann.ID ? 1075.0 : 3225.0,
+                        new Hashtable(), 0, 0, true, false, member.Balance, "", new DateTime(2008, 6, 30));
+                club.Distribute(2008, new Hashtable(), new Hashtable(), 0, null);
+                Assert.True(ReportTaxPrinter2007.ClubDissolvedNextYear(club));
+
+                ReportTaxPrinter2007.C1065 f1065;
+                ReportTaxPrinter2007.CSchedD schedD;
+                ArrayList k1s = Federal(club, true, out f1065, out schedD);
+                Assert.Equal("100", f1065.f3_11);
+                Assert.True(f1065.c1_3);
+                Assert.False(f1065.c1_1);
+                ReportTaxPrinter2007.C1065K1 annK1 = K1Of(k1s, ann.ID);
+                Assert.Equal("25.00 ", annK1.f1_33);
+                Assert.Equal("1,075.00 ", annK1.f2_30);
+                Assert.True(annK1.c1_7);
+
+                k1s = Federal(club, false, out f1065, out schedD);
+                Assert.Equal("200", f1065.f3_11);
+                Assert.False(f1065.c1_3);
+                Assert.Equal("", K1Of(k1s, ann.ID).f2_30);
+            }
+        }
+
+        [Fact]
+        public void ArizonaReturn_CountsResidentsAndSharesThePartners() {
+            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
+                DesktopMember ann, bob;
+                int account;
+                DesktopClub club = NewClub(db, out ann, out bob, out account);
+                new ReportTaxPrinter2007(club, false).CalculateReportAZ(club.Name, EIN, "1 Main St", "Phoenix", "AZ", "85001", Start,
+                    false, "", "", false, "", false, "", "", "", "", false, new Hashtable(), Residents(ann.ID, true));
+
+                ReportTaxPrinter2007 report = new ReportTaxPrinter2007(club);
+                ReportTaxPrinter2007.C165AZ az = report.get165_AZ();
+                Assert.Equal(1, az.num_of_partners_r);
+                Assert.Equal(1, az.num_of_partners_nr);
+                Assert.Equal("12/31/07", az.end_date);
+                Assert.Equal("25.00", report.get165K1_AZ(ann.ID).ppa);
+                Assert.True(report.get165K1_AZ(ann.ID).resident);
+                Assert.Equal("75.00", report.get165K1_AZ(bob.ID).ppa);
+                Assert.False(report.get165K1_AZ(bob.ID).resident);
+            }
+        }
+
+        [Fact]
+        public void ColoradoReturn_ListsThePartnersShares() {
+            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
+                DesktopMember ann, bob;
+                int account;
+                DesktopClub club = NewClub(db, out ann, out bob, out account);
+                new ReportTaxPrinter2007(club, false).CalculateReportCO(club.Name, EIN, "1 Main St", "Denver", "CO", "80201", "123", Start,
+                    false, false, false, "", "", "", new Hashtable());
+
+                ReportTaxPrinter2007 report = new ReportTaxPrinter2007(club);
+                Assert.Equal(200, report.get106_CO().f1_2);
+                Assert.Equal("123", report.get106_CO().colorado_id);
+                Assert.Equal(25, report.get106record_CO(ann.ID).percent);
+                Assert.Equal(75, report.get106record_CO(bob.ID).percent);
+            }
+        }
+
+        [Fact]
+        public void GeorgiaReturn_SplitsTheIncome() {
+            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
+                DesktopMember ann, bob;
+                int account;
+                DesktopClub club = NewClub(db, out ann, out bob, out account);
+                new ReportTaxPrinter2007(club, false).CalculateReportGA(club.Name, EIN, "1 Main St", "Atlanta", "GA", "30301", "060", "Fulton", "",
+                    false, false, "", "", "", "555", false, Residents(ann.ID, true), new Hashtable());
+
+                ReportTaxPrinter2007 report = new ReportTaxPrinter2007(club);
+                ReportTaxPrinter2007.C700GA ga = report.get700_GA();
+                Assert.Equal("200", ga.f1_13);
+                Assert.Equal("Fulton", ga.f1_8);
+                Assert.Equal("25", report.get700K1_GA(ann.ID).f5);
+                Assert.Equal("123456789", report.get700K1_GA(ann.ID).f4);
+                Assert.Equal("75", report.get700K1_GA(bob.ID).f5);
+            }
+        }
+
+        [Fact]
+        public void IowaReturn_ShowsTheResidentsIncome() {
+            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
+                DesktopMember ann, bob;
+                int account;
+                DesktopClub club = NewClub(db, out ann, out bob, out account);
+                new ReportTaxPrinter2007(club, false).CalculateReportIA(club.Name, EIN, "1 Main St", "Ames", "IA", "50010", Start,
+                    1, "", "", "", "", "", new Hashtable(), Residents(ann.ID, true));
+
+                ReportTaxPrinter2007 report = new ReportTaxPrinter2007(club);
+                ReportTaxPrinter2007.C1065IA ia = report.get1065_IA();
+                Assert.Equal(200, ia.line1);
+                Assert.Equal(1, ia.residents);
+                Assert.Equal(50, ia.col7_sum);
+                Assert.Equal(50, report.get1065record_IA(ann.ID).col7);
+                Assert.Equal(0, report.get1065record_IA(bob.ID).col7);
+                Assert.Equal(150, report.get1065record_IA(bob.ID).col6);
+            }
+        }
+
+        [Fact]
+        public void MassachusettsReturn_GivesEachPartnerHisShare() {
+            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
+                DesktopMember ann, bob;
+                int account;
+                DesktopClub club = NewClub(db, out ann, out bob, out account);
+                new ReportTaxPrinter2007(club, false).CalculateReportMA(club.Name, EIN, "1 Main St", "Boston", "MA", "02101",
+                    false, false, false, false, false, "", "", "", new Hashtable(), Residents(ann.ID, true));
+
+                ReportTaxPrinter2007 report = new ReportTaxPrinter2007(club);
+                Assert.Equal(2, report.getF3_MA().num_of_partners);
+                Assert.Equal("20000", report.getF3_MA().gross_income);
+                ReportTaxPrinter2007.CK1_MA annK1 = report.getK1_MA(ann.ID), bobK1 = report.getK1_MA(bob.ID);
+                Assert.Equal("50", annK1.f10);
+                Assert.True(annK1.c1_1);
+                Assert.Equal("1050", annK1.f30);
+                Assert.Equal("150", bobK1.f10);
+                Assert.True(bobK1.c1_2);
+            }
+        }
+
+        [Fact]
+        public void MarylandReturn_MarksTheResidentPartner() {
+            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
+                DesktopMember ann, bob;
+                int account;
+                DesktopClub club = NewClub(db, out ann, out bob, out account);
+                new ReportTaxPrinter2007(club, false).CalculateReportMD(club.Name, EIN, "1 Main St", "Baltimore", "MD", "21201", Start,
+                    false, 1, false, false, "555", "1", false, "", "", new Hashtable(), Residents(ann.ID, true));
+
+                ReportTaxPrinter2007 report = new ReportTaxPrinter2007(club);
+                ReportTaxPrinter2007.C510MD md = report.get510_MD();
+                Assert.Equal(200, md.line2);
+                Assert.Equal(1, md.residents);
+                Assert.Equal(1, md.non_residents);
+                Assert.True(report.get510record_MD(ann.ID).resident);
+                Assert.Equal(50, report.get510record_MD(ann.ID).percent);
+                Assert.False(report.get510record_MD(bob.ID).resident);
+            }
+        }
+
+        [Fact]
+        public void MinnesotaReturn_GivesEachPartnerHisShare() {
+            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
+                DesktopMember ann, bob;
+                int account;
+                DesktopClub club = NewClub(db, out ann, out bob, out account);
+                new ReportTaxPrinter2007(club, false).CalculateReportMN(club.Name, EIN, "1 Main St", "Duluth", "MN", "55801", Start,
+                    "", "123", false, false, false, "", "", new Hashtable());
+
+                ReportTaxPrinter2007 report = new ReportTaxPrinter2007(club);
+                Assert.Equal(2, report.getM3_MN().num_of_partners);
+                Assert.Equal("123", report.getM3_MN().minn_id);
+                Assert.Equal(25, report.getKPI_MN(ann.ID).share);
+                Assert.Equal(75, report.getKPI_MN(bob.ID).share);
+            }
+        }
+
+        [Fact]
+        public void MissouriReturn_FilesANonresidentStatementForBobOnly() {
+            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
+                DesktopMember ann, bob;
+                int account;
+                DesktopClub club = NewClub(db, out ann, out bob, out account);
+                new ReportTaxPrinter2007(club, false).CalculateReportMO(club.Name, EIN, "1 Main St", "Joplin", "MO", "64801",
+                    false, false, false, "", "", new Hashtable(), Residents(ann.ID, true));
+
+                ReportTaxPrinter2007 report = new ReportTaxPrinter2007(club);
+                Assert.Equal("Joplin, MO 64801", report.get1065_MO().club_addr2);
+                Assert.Equal("", report.getK1_MO(ann.ID).member_name);
+                Assert.Equal("Bob Ray", report.getK1_MO(bob.ID).member_name);
+                Assert.Equal("150", report.getK1_MO(bob.ID).line5_k1);
+            }
+        }
+
+        [Fact]
+        public void NewJerseyReturn_IsStoredAndReadBackForThePdf() {
+            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
+                DesktopMember ann, bob;
+                int account;
+                DesktopClub club = NewClub(db, out ann, out bob, out account);
+                // As 011's form: residency codes "1" resident, "3" nonresident without tax.
+                new ReportTaxPrinter2007(club, false).CalculateReportNJ(club.Name, EIN, "1 Main St", "Newark", "NJ", "07101", Start,
+                    1, false, false, false, true, "", "", "", "", "", "", "", new Hashtable(), Residents(ann.ID, "1", bob.ID, "3"));
+
+                ReportTaxPrinter2007 report = new ReportTaxPrinter2007(club);
+                ReportTaxPrinter2007.C1065NJ nj = report.get1065_NJ();
+                Assert.Equal("200.00", nj.line5);
+                Assert.Equal(1, nj.num_res);
+                Assert.Equal(1, nj.num_without);
+                Assert.Equal("Finance", nj.club_activity);
+                ReportTaxPrinter2007.CK1_NJ annK1 = report.getK1_NJ(ann.ID);
+                Assert.Equal("RI", annK1.res_status);
+                Assert.Equal("50.00", annK1.line1);
+                Assert.Equal("25.00", annK1.d1_2);
+                Assert.True(annK1.print);
+                Assert.Equal("NR", report.getK1_NJ(bob.ID).res_status);
+            }
+        }
+
+        [Fact]
+        public void NewYorkReturn_ListsThePartnersWithTheirShares() {
+            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
+                DesktopMember ann, bob;
+                int account;
+                DesktopClub club = NewClub(db, out ann, out bob, out account);
+                new ReportTaxPrinter2007(club, false).CalculateReportNY(club.Name, EIN, "1 Main St", "Albany", "NY", "12201", Start,
+                    false, 1, false, false, false, false, "", false, "", "", new Hashtable(), Residents(ann.ID, true), new Hashtable(), new Hashtable(), new Hashtable());
+
+                ReportTaxPrinter2007.C204NY ny = new ReportTaxPrinter2007(club).get204_NY();
+                Assert.Equal(200, ny.line97);
+                Assert.Equal(2, ny.getNumOfPartners());
+                Assert.False(ny.lineL);
+                for (int i = 0; i < ny.getNumOfPartners(); i++) {
+                    ReportTaxPrinter2007.C204record_NY partner = ny.getPartner(i);
+                    Assert.Equal(partner.id == ann.ID ? 50 : 150, partner.line_5);
+                    Assert.Equal(partner.id == ann.ID ? 25 : 75, partner.percent);
+                    Assert.Equal(partner.id != ann.ID, partner.nys_nonres);
+                }
+            }
+        }
+
+        [Fact]
+        public void PennsylvaniaReturn_IsStoredAndReadBackForThePdf() {
+            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
+                DesktopMember ann, bob;
+                int account;
+                DesktopClub club = NewClub(db, out ann, out bob, out account);
+                new ReportTaxPrinter2007(club, false).CalculateReportPA(club.Name, EIN, "1 Main St", "Lancaster", "PA", "17601", Start,
+                    1, "9999", false, false, false, false, "", "", "", "", "",
+                    false, false, false, false, false, false, false, false, false, false, new Hashtable(), Residents(ann.ID, true));
+
+                ReportTaxPrinter2007 report = new ReportTaxPrinter2007(club);
+                ReportTaxPrinter2007.C1065PA pa = report.get1065_PA();
+                Assert.Equal(200, pa.line3);
+                Assert.Equal(200, pa.line9);
+                Assert.Equal("9999", pa.pa_account);
+                ReportTaxPrinter2007.CK1_PA annK1 = report.getK1_PA(ann.ID), bobK1 = report.getK1_PA(bob.ID);
+                Assert.Equal("RI", annK1.res_code);
+                Assert.Equal(50, annK1.line2);
+                Assert.Equal("02500", annK1.d1);
+                Assert.Equal("6789", annK1.ssn3);
+                Assert.Equal("NR", bobK1.res_code);
+                Assert.Equal(0, bobK1.line8);
+            }
+        }
+
+        [Fact]
+        public void WisconsinReturn_IsStoredAndReadBackForThePdf() {
+            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
+                DesktopMember ann, bob;
+                int account;
+                DesktopClub club = NewClub(db, out ann, out bob, out account);
+                new ReportTaxPrinter2007(club, false).CalculateReportWI(club.Name, EIN, "1 Main St", "Madison", "WI", "53701", Start,
+                    1, false, false, "", "", "Ann", "555", "", new Hashtable(), new Hashtable(), new Hashtable());
+
+                ReportTaxPrinter2007 report = new ReportTaxPrinter2007(club);
+                ReportTaxPrinter2007.C1065WI wi = report.get1065_WI();
+                Assert.Equal(200, wi.line5);
+                Assert.Equal(2, wi.num_partners);
+                Assert.Equal("Ann", wi.contact_person);
+                Assert.Equal("2007", wi.club_formation_year);
+                Assert.Equal(50, report.getK1_WI(ann.ID).line5);
+                Assert.Equal(75, report.getK1_WI(bob.ID).d2_1);
             }
         }
     }

@@ -207,6 +207,11 @@ namespace JalmeTro.Tests {
                     // Only the nonresident gets a schedule.
                     Assert.Equal(new[] { "600", "450" }, new[] { rep.getK1_MO(bob.ID).line5, rep.getK1_MO(bob.ID).line5_k1 });
                     Assert.Equal("", rep.getK1_MO(ann.ID).line5_k1);
+                    Assert.False(rep.get1065_MO().c7);
+                    // With every member resident the return checks the all-resident box.
+                    residents[bob.ID] = "1";
+                    rep.CalculateReportMO(name, EIN, "1 Main St", "Town", state, "12345", false, false, false, "", "", none, residents);
+                    Assert.True(rep.get1065_MO().c7);
                     break;
                 case "NJ":
                     rep.CalculateReportNJ(name, EIN, "1 Main St", "Town", state, "12345", start, 1, false, false, false, false, "", "", "", "", "", "", "", none, residents);

@@ -198,6 +198,7 @@ namespace JalmeTro.Data
 
 		private static int FirstUse(string commandText, string name)
 		{
+			name = name.Trim();
 			for (int i = commandText.IndexOf(name, StringComparison.Ordinal); i >= 0; i = commandText.IndexOf(name, i + 1, StringComparison.Ordinal))
 			{
 				int end = i + name.Length;

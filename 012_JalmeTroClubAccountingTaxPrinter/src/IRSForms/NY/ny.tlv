@@ -144,3 +144,5 @@ k1_p3_line_22_num = 208, 744
 k1_p3_line_22a = 388, 744
 k1_p3_line_22b = 568, 744
 k1_p3_line_23 = 208, 731
+att_shift = 0, 52
+att_2_shift = 0, 52

@@ -7,12 +7,13 @@ using System.Windows.Forms;
 using JalmeTro.Data;
 using JalmeTro.ClubAccounting.Desktop;
 
-namespace JalmeTro.ClubAccounting.TaxPrinter2012State
+namespace JalmeTro.ClubAccounting.Desktop
 {
 	#region DistributeEarnings
 
 	/// <summary>
-	/// A progress window that club.Distribute reports to through IProgressHandler.
+	/// A progress window that club.Distribute reports to through IProgressHandler, for the tax
+	/// year the printer hands in.
 	/// </summary>
 	public class DistributeEarnings : System.Windows.Forms.Form, IProgressHandler
 	{
@@ -20,11 +21,14 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 		private System.Windows.Forms.Label label1;
 		private System.ComponentModel.Container components = null;
         private DesktopClub club;
+        private int taxYear;
 
-		public DistributeEarnings(DesktopClub club)
+		public DistributeEarnings(DesktopClub club, int taxYear)
 		{
 			this.InitializeComponent();
             this.club = club;
+            this.taxYear = taxYear;
+            this.Text = "Tax Printer " + taxYear;
         }
 
 		/// <summary>
@@ -103,7 +107,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 			this.Refresh();
 
 			// The ratios from a1099 are passed even when its dialog was never shown.
-			this.club.Distribute(Config.TaxYear, a1099.divRatios, a1099.ltcgRatios, a1099.total_unrecap1250, this);
+			this.club.Distribute(this.taxYear, a1099.divRatios, a1099.ltcgRatios, a1099.total_unrecap1250, this);
 
             this.Close();
             return true;

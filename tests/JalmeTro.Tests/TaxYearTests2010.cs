@@ -1,0 +1,247 @@
+using System;
+using System.Collections;
+using System.Linq;
+using JalmeTro.ClubAccounting;
+using JalmeTro.ClubAccounting.Desktop;
+using Xunit;
+
+namespace JalmeTro.Tests {
+    /// <summary>
+    /// Tax year 2010 (ReportTaxPrinter2010), on the clubs of TaxYearClub (TaxYearTests2008.cs).
+    /// </summary>
+    public class TaxYearTests2010 {
+        private const string EIN = TaxYearClub.EIN;
+
+        // The federal return as the storing overload computes it (Schedule B type 1, no answers).
+        private static void Federal(Club club, bool shortYear, Hashtable ssnmembers) {
+            new ReportTaxPrinter2010(club, shortYear).CalculateReport(club.Name, EIN, "1 Main St", "Lancaster", "PA", "17601", new DateTime(2010, 1, 1),
+                1, "", false, false, false, "", "", "", "", "", "", false, false, false, "", false, "", false, "", "", "Ogden", false, 0, ssnmembers);
+        }
+
+        [Fact]
+        public void FederalReturn_IsStoredWithEachMembersShare() {
+            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
+                DesktopMember ann, bob;
+                DesktopClub club = TaxYearClub.Trading(db, 2010, out ann, out bob);
+                Federal(club, false, new Hashtable());
+
+                ReportTaxPrinter2010 report = new ReportTaxPrinter2010(club);
+                Assert.True(report.AlreadyGenerated());
+                ReportTaxPrinter2010.C1065 f1065 = report.get1065();
+                Assert.Equal(new[] { "100", "500", "100", "600", "2" }, new[] { f1065.f3_13, f1065.f3_17, f1065.f3_55, f1065.f4_1, f1065.f1_15 });
+                Assert.Equal(new[] { "12", "3456789" }, new[] { f1065.f1_58, f1065.f1_9 });
+                Assert.True(f1065.c1_1);
+                ReportTaxPrinter2010.CSchedD schedD = report.getSchedD();
+                Assert.Equal("500.00", schedD.stcg_all);
+                ReportTaxPrinter2010.C1065K1 annK1 = report.get1065K1(ann.ID), bobK1 = report.get1065K1(bob.ID);
+                Assert.Equal(new[] { "123456789", "25.00", "25.00 ", "125.00 " }, new[] { annK1.f1_6, annK1.f1_16, annK1.f1_34, annK1.f1_36 });
+                Assert.Equal(new[] { "", "75.00", "75.00 ", "375.00 " }, new[] { bobK1.f1_6, bobK1.f1_16, bobK1.f1_34, bobK1.f1_36 });
+                Assert.Equal(new[] { ann.ID, bob.ID }, report.MembersWithK1s().Cast<Member>().Select(m => m.ID).OrderBy(id => id));
+            }
+        }
+
+        [Theory]
+        [InlineData("AZ"), InlineData("CA"), InlineData("CO"), InlineData("GA"), InlineData("IA"), InlineData("IN"), InlineData("MA")]
+        [InlineData("MD"), InlineData("MN"), InlineData("MO"), InlineData("NJ"), InlineData("NY"), InlineData("PA"), InlineData("WI")]
+        public void StateReturn_IsStoredWithEachMembersShare(string state) {
+            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
+                DesktopMember ann, bob;
+                DesktopClub club = TaxYearClub.Trading(db, 2010, out ann, out bob);
+                // Ann lives in the state, Bob does not.
+                Hashtable residents = TaxYearClub.Residents(ann), none = new Hashtable();
+                DateTime start = new DateTime(2010, 1, 1);
+                string name = club.Name;
+                ReportTaxPrinter2010 rep = new ReportTaxPrinter2010(club);
+                switch (state) {
+                case "AZ":
+                    rep.CalculateReportAZ(name, EIN, "1 Main St", "Town", state, "12345", start, false, "", "", false, "", false, "", "", "", "", false, none, residents);
+                    Assert.Equal(new[] { 1, 1 }, new[] { rep.get165_AZ().num_of_partners_r, rep.get165_AZ().num_of_partners_nr });
+                    Assert.Equal(new object[] { 0.25, "25.00", true }, new object[] { rep.get165K1_AZ(ann.ID).line2, rep.get165K1_AZ(ann.ID).pla, rep.get165K1_AZ(ann.ID).resident });
+                    Assert.Equal(0.75, rep.get165K1_AZ(bob.ID).line2);
+                    break;
+                case "CA":
+                    rep.CalculateReportCA(name, EIN, "1 Main St", "Town", state, "12345", start, 1, "", false, false, false, false, false, false, false, false, false, false, false, false, false, 0, 0, 0, 0, none, residents);
+                    ReportTaxPrinter2010.C565 i565 = rep.get565_CA();
+                    Assert.Equal(new[] { "100", "500", "600" }, new[] { i565.f3_13, i565.f3_17, i565.f4_1 });
+                    Assert.Equal(new[] { "25.00", "125.00" }, new[] { rep.get565K1_CA(ann.ID).f1_34, rep.get565K1_CA(ann.ID).f1_36 });
+                    Assert.Equal("375.00", rep.get565K1_CA(bob.ID).f1_36);
+                    ReportTaxPrinter2010.CSchedDrecord sale = (ReportTaxPrinter2010.CSchedDrecord)rep.getSchedD_CA().stcgRecords[0];
+                    Assert.Equal(new[] { "XYZ Corp", "1,500.00", "1,000.00", "500.00" }, new[] { sale.a, sale.d, sale.e, sale.f });
+                    break;
+                case "CO":
+                    rep.CalculateReportCO(name, EIN, "1 Main St", "Town", state, "12345", "", start, false, false, false, "", "", "", none);
+                    Assert.Equal(600, rep.get106_CO().f1_4);
+                    Assert.Equal(new[] { 25.0, 75.0 }, new[] { rep.get106record_CO(ann.ID).percent, rep.get106record_CO(bob.ID).percent });
+                    break;
+                case "GA":
+                    rep.CalculateReportGA(name, EIN, "1 Main St", "Town", state, "12345", "", "", "", false, false, "", "", "", "", false, residents, none);
+                    ReportTaxPrinter2010.C700GA i700 = rep.get700_GA();
+                    Assert.Equal(new[] { "100", "500", "600", "1" }, new[] { i700.f3_6, i700.f3_7, i700.f3_14, i700.f1_18 });
+                    Assert.Equal(new[] { "25", "75" }, new[] { rep.get700K1_GA(ann.ID).f5, rep.get700K1_GA(bob.ID).f5 });
+                    break;
+                case "IA":
+                    rep.CalculateReportIA(name, EIN, "1 Main St", "Town", state, "12345", start, 1, "", "", "", "", "", none, residents, false, false, false, false, false, "", "");
+                    Assert.Equal(600, rep.get1065_IA().line1);
+                    ReportTaxPrinter2010.C1065record_IA annIA = rep.get1065record_IA(ann.ID);
+                    Assert.Equal(new[] { 25.0, 125.0, 150.0 }, new[] { annIA.line6, annIA.line8, annIA.col7 });
+                    Assert.Equal(0, rep.get1065record_IA(bob.ID).col7);
+                    break;
+                case "IN":
+                    rep.CalculateReportIN(name, EIN, "1 Main St", "Town", state, "12345", start, 1, false, false, false, false, false, "", "", "", "", "", none, residents);
+                    Assert.Equal(600, rep.get65_IN().line1);
+                    Assert.Equal(new[] { 25.0, 150.0 }, new[] { rep.getK1_IN(ann.ID).percentage, rep.getK1_IN(ann.ID).line14 });
+                    Assert.Equal(new[] { 75.0, 0 }, new[] { rep.getK1_IN(bob.ID).percentage, rep.getK1_IN(bob.ID).line14 });
+                    break;
+                case "MA":
+                    rep.CalculateReportMA(name, EIN, "1 Main St", "Town", state, "12345", 1, false, false, false, false, false, false, "", "", "", none, residents);
+                    Assert.Equal(new[] { "10000", "50000" }, new[] { rep.getF3_MA().f15, rep.getF3_MA().f22 });
+                    Assert.Equal(new[] { "25", "125", "150" }, new[] { rep.getK1_MA(ann.ID).f10, rep.getK1_MA(ann.ID).f14, rep.getK1_MA(ann.ID).f26 });
+                    Assert.True(rep.getK1_MA(ann.ID).c1_1);
+                    Assert.Equal("450", rep.getK1_MA(bob.ID).f26);
+                    break;
+                case "MD":
+                    rep.CalculateReportMD(name, EIN, "1 Main St", "Town", state, "12345", start, false, 1, false, false, "", "", false, "", "", none, residents);
+                    Assert.Equal(new[] { 600.0, 1 }, new[] { rep.get510_MD().line2, rep.get510_MD().residents });
+                    Assert.Equal(new[] { 150.0, 450.0 }, new[] { rep.get510record_MD(ann.ID).percent, rep.get510record_MD(bob.ID).percent });
+                    break;
+                case "MN":
+                    rep.CalculateReportMN(name, EIN, "1 Main St", "Town", state, "12345", start, "", "", false, false, false, "", "", none);
+                    Assert.Equal(2, rep.getM3_MN().num_of_partners);
+                    Assert.Equal(new[] { 25.0, 75.0 }, new[] { rep.getKPI_MN(ann.ID).share, rep.getKPI_MN(bob.ID).share });
+                    break;
+                case "MO":
+                    rep.CalculateReportMO(name, EIN, "1 Main St", "Town", state, "12345", false, false, false, "", "", none, residents);
+                    // Only the nonresident gets a schedule.
+                    Assert.Equal(new[] { "600", "450" }, new[] { rep.getK1_MO(bob.ID).line5, rep.getK1_MO(bob.ID).line5_k1 });
+                    Assert.Equal("", rep.getK1_MO(ann.ID).line5_k1);
+                    Assert.False(rep.get1065_MO().c7);
+                    // With every member resident the return checks the all-resident box.
+                    residents[bob.ID] = "1";
+                    rep.CalculateReportMO(name, EIN, "1 Main St", "Town", state, "12345", false, false, false, "", "", none, residents);
+                    Assert.True(rep.get1065_MO().c7);
+                    break;
+                case "NJ":
+                    rep.CalculateReportNJ(name, EIN, "1 Main St", "Town", state, "12345", start, 1, false, false, false, false, "", "", "", "", "", "", "", none, residents);
+                    ReportTaxPrinter2010.C1065NJ nj = rep.get1065_NJ();
+                    Assert.Equal(new[] { "100.00", "500.00", "600.00" }, new[] { nj.line6, nj.line8, nj.line21 });
+                    Assert.Equal(new[] { "RI", "150.00", "25.00" }, new[] { rep.getK1_NJ(ann.ID).res_status, rep.getK1_NJ(ann.ID).line1, rep.getK1_NJ(ann.ID).d1_2 });
+                    Assert.Equal(new[] { "NR", "450.00" }, new[] { rep.getK1_NJ(bob.ID).res_status, rep.getK1_NJ(bob.ID).line1 });
+                    break;
+                case "NY":
+                    rep.CalculateReportNY(name, EIN, "1 Main St", "Town", state, "12345", start, false, 1, false, false, false, false, "", false, "", "", none, residents, none, none, none);
+                    ReportTaxPrinter2010.C204NY ny = rep.get204_NY();
+                    Assert.Equal(new[] { 100.0, 500, 600 }, new[] { ny.line99, ny.line102, ny.line107a });
+                    break;
+                case "PA":
+                    rep.CalculateReportPA(name, EIN, "1 Main St", "Town", state, "12345", start, 1, "", false, false, false, false, "", "", "", "", "", false, false, false, false, false, false, false, false, false, false, "", none, residents);
+                    ReportTaxPrinter2010.C1065PA pa = rep.get1065_PA();
+                    Assert.Equal(new[] { 100.0, 500, 600 }, new[] { pa.line4, pa.line5b, pa.line9 });
+                    Assert.Equal(new object[] { "RI", 25.0, 125.0 }, new object[] { rep.getK1_PA(ann.ID).res_code, rep.getK1_PA(ann.ID).line3, rep.getK1_PA(ann.ID).line4 });
+                    Assert.Equal("NR", rep.getK1_PA(bob.ID).res_code);
+                    break;
+                case "WI":
+                    rep.CalculateReportWI(name, EIN, "1 Main St", "Town", state, "12345", start, 1, false, false, "", "", "", "", "", none, none, none);
+                    ReportTaxPrinter2010.C1065WI wi = rep.get1065_WI();
+                    Assert.Equal(new[] { 100.0, 500, 600 }, new[] { wi.line6, wi.line8, wi.line_21 });
+                    Assert.Equal(new[] { 25.0, 125, 75, 375 }, new[] { rep.getK1_WI(ann.ID).line6, rep.getK1_WI(ann.ID).line8, rep.getK1_WI(bob.ID).line6, rep.getK1_WI(bob.ID).line8 });
+                    break;
+                }
+            }
+        }
+
+        [Fact]
+        public void Allocations_FollowTheUnitsHeldWhenTheIncomeCame() {
+            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
+                DesktopMember ann, bob;
+                int account;
+                DesktopClub club = TaxYearClub.LateJoiner(db, 2010, out ann, out bob, out account);
+                club.Distribute(2010, new Hashtable(), new Hashtable(), 0, null);
+                Federal(club, false, new Hashtable());
+
+                ReportTaxPrinter2010 report = new ReportTaxPrinter2010(club);
+                Assert.Equal("300", report.get1065().f3_11);
+                ReportTaxPrinter2010.C1065K1 annK1 = report.get1065K1(ann.ID), bobK1 = report.get1065K1(bob.ID);
+                Assert.Equal(new[] { "150.00 ", "0.00", "25.00" }, new[] { annK1.f1_33, annK1.f1_13, annK1.f1_16 });
+                Assert.Equal(new[] { "150.00 ", "0.00", "75.00" }, new[] { bobK1.f1_33, bobK1.f1_13, bobK1.f1_16 });
+                Assert.Equal(new[] { ann.ID, bob.ID }, report.MembersWithAllocation().Cast<Member>().Select(m => m.ID));
+            }
+        }
+
+        [Fact]
+        public void MembersWithoutSSN_TakeTheNumberGivenForTheReturn() {
+            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
+                DesktopMember ann, bob;
+                DesktopClub club = TaxYearClub.Trading(db, 2010, out ann, out bob);
+                ReportTaxPrinter2010 report = new ReportTaxPrinter2010(club);
+                Assert.Equal(new[] { bob.ID }, report.MembersWithoutSSN().Cast<Member>().Select(m => m.ID));
+
+                // A member's own SSN wins over one given for the return.
+                Hashtable ssnmembers = new Hashtable();
+                ssnmembers[bob.ID] = "987-65-4321";
+                ssnmembers[ann.ID] = "111-11-1111";
+                Federal(club, false, ssnmembers);
+                Assert.Equal("987-65-4321", report.get1065K1(bob.ID).f1_6);
+                Assert.Equal("123456789", report.get1065K1(ann.ID).f1_6);
+            }
+        }
+
+        [Fact]
+        public void Withdrawals_AreReportedForTheMemberAndTheClub() {
+            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
+                DesktopMember ann, bob;
+                int account;
+                DesktopClub club = TaxYearClub.Saving(db, 2010, out ann, out bob, out account);
+                // Ann takes out 500 (50 units at 10.00) on 1 Oct: 50 of 350 units are left hers.
+                MemberTransactions.RecordWithdrawal(club, new DateTime(2010, 10, 1), ann.ID, account, 500, new Hashtable(), 0, 0, false, false, 50, "", new DateTime(2010, 10, 1));
+                club.Distribute(2010, new Hashtable(), new Hashtable(), 0, null);
+
+                ReportTaxPrinter2010 report = new ReportTaxPrinter2010(club);
+                Assert.True(report.IsThereAWithdrawalThisYear());
+                Assert.Equal(new[] { new DateTime(2010, 10, 1) }, report.MemberWithdrawals(ann.ID).Cast<ReportTaxPrinter2010.CWithdrawal>().Select(w => w.Date));
+                Assert.Empty(report.MemberWithdrawals(bob.ID));
+                Federal(club, false, new Hashtable());
+                Assert.Equal("500", report.get1065().f3_97);
+                ReportTaxPrinter2010.C1065K1 annK1 = report.get1065K1(ann.ID);
+                Assert.Equal(new[] { "500.00 ", "50.00 ", "14.29" }, new[] { annK1.f2_30, annK1.f1_33, annK1.f1_16 });
+                Assert.Equal("", report.get1065K1(bob.ID).f2_30);
+            }
+        }
+
+        [Fact]
+        public void ShortYearReturn_CoversTheYearTheClubWasDissolved() {
+            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
+                DesktopMember ann, bob;
+                int account;
+                DesktopClub club = TaxYearClub.Saving(db, 2010, out ann, out bob, out account);
+                club.Distribute(2010, new Hashtable(), new Hashtable(), 0, null);
+                AccountIncome.RecordAccountIncome(club, 100, new DateTime(2011, 3, 31), account, "", TAccount.DIST_INTEREST);
+                Assert.False(ReportTaxPrinter2010.ClubDissolvedNextYear(club));
+
+                // Ann's 105 units and Bob's 315 are worth 1075 and 3225 after the 2011 interest.
+                foreach (Member member in club.loadAllMembers(new DateTime(2011, 6, 1)))
+                    MemberTransactions.RecordWithdrawal(club, new DateTime(2011, 6, 30), member.ID, account, member.ID == ann.ID ? 1075.0 : 3225.0,
+                        new Hashtable(), 0, 0, true, false, member.Balance, "", new DateTime(2011, 6, 30));
+                club.Distribute(2011, new Hashtable(), new Hashtable(), 0, null);
+                Assert.True(ReportTaxPrinter2010.ClubDissolvedNextYear(club));
+
+                Federal(club, true, new Hashtable());
+                ReportTaxPrinter2010 shortYear = new ReportTaxPrinter2010(club, true);
+                ReportTaxPrinter2010.C1065 f1065 = shortYear.get1065();
+                Assert.Equal(new[] { "100", "4,300" }, new[] { f1065.f3_11, f1065.f3_97 });
+                Assert.True(f1065.c1_3);
+                ReportTaxPrinter2010.C1065K1 annK1 = shortYear.get1065K1(ann.ID);
+                Assert.Equal(new[] { "25.00 ", "1,075.00 ", "25.00", "0.00" }, new[] { annK1.f1_33, annK1.f2_30, annK1.f1_13, annK1.f1_16 });
+                Assert.True(annK1.c1_7);
+                Assert.Equal(new[] { new DateTime(2011, 6, 30) }, shortYear.MemberWithdrawals(ann.ID).Cast<ReportTaxPrinter2010.CWithdrawal>().Select(w => w.Date));
+
+                // The regular 2010 return is untouched by the 2011 events.
+                Federal(club, false, new Hashtable());
+                ReportTaxPrinter2010 regular = new ReportTaxPrinter2010(club);
+                Assert.Equal("200", regular.get1065().f3_11);
+                Assert.False(regular.get1065().c1_3);
+                Assert.Equal(new[] { "50.00 ", "" }, new[] { regular.get1065K1(ann.ID).f1_33, regular.get1065K1(ann.ID).f2_30 });
+                Assert.Empty(regular.MemberWithdrawals(ann.ID));
+            }
+        }
+    }
+}
