@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using JalmeTro.ClubAccounting.Desktop;
 using JalmeTro.ClubAccounting.TaxPrinter2011PDF;
+using JalmeTro.ClubAccounting.TaxPrinter2009;
 using System.Diagnostics;
 using java.io;
 using System.IO;
@@ -1028,7 +1029,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011
             // its date range.
             if(!calculateShortYearReturn) {
                 // Ask about any miscellaneous income distributions
-                using (DistributeEarnings d = new DistributeEarnings(club)) {
+                using (DistributeEarnings d = new DistributeEarnings(club, 2011)) {
                     // Runs only for a normal-year return. A false result from Distribute ends the
                     // launch.
                     if (!d.Distribute())
@@ -1038,10 +1039,10 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011
                 // Replace rewrites every "2011" in these texts, not only the year in the title.
                 this.Text = this.Text.Replace("2011", 2012.ToString());
                 label7.Text = label7.Text.Replace("2011", 2012.ToString());
-                c9.Text = c8.Text.Replace("2011", 2012.ToString());
+                c9.Text = c9.Text.Replace("2011", 2012.ToString());
             }
 
-            AccountingBusinessLogic.GetCashDonations(club, new DateTime(2011, 8, 28), new DateTime(2011, 12, 31));
+            hurricane_donations = AccountingBusinessLogic.GetCashDonations(club, new DateTime(2011, 8, 28), new DateTime(2011, 12, 31));
             LoadSchBSettings();
             LoadK1Members();
 

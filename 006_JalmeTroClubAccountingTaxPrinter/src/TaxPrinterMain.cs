@@ -11,7 +11,7 @@ using JalmeTro.ClubAccounting.Desktop;
 
 using JalmeTro.Data;
 using JalmeTro.Util;
-using JalmeTro.Reports;
+using JalmeTro.ClubAccounting.TaxPrinter2009;
 
 using JalmeTro.AppServices;
 using Microsoft.Win32;
@@ -1014,7 +1014,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008
 			// abandoned, startup stops.
 			if ( !calculateShortYearReturn )
 			{
-				using( DistributeEarnings dist = new DistributeEarnings(club) )
+				using( DistributeEarnings dist = new DistributeEarnings(club, 2008) )
 				{
 					if ( !dist.Distribute() )
 					{
@@ -1031,7 +1031,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008
 				c9.Text = c9.Text.Replace("2008", (2008 + 1).ToString() );
 			}
 
-            AccountingBusinessLogic.GetCashDonations(club, new DateTime(2008, 8, 28), new DateTime(2008, 12, 31));
+            hurricane_donations = AccountingBusinessLogic.GetCashDonations(club, new DateTime(2008, 8, 28), new DateTime(2008, 12, 31));
 
 			// These loads must run after calculateShortYearReturn is settled, because the member
 			// query years depend on it.
@@ -1191,7 +1191,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008
 
 			System.Diagnostics.Process PDF_File_Open7=System.Diagnostics.Process.Start(path);
 			// Blocks the UI until the program that opened the PDF exits.
-			PDF_File_Open7.WaitForExit();
+			if ( PDF_File_Open7 != null ) PDF_File_Open7.WaitForExit();
 		}
 
 		#endregion

@@ -5,7 +5,7 @@ using JalmeTro.AppServices;
 
 namespace JalmeTro.ClubAccounting.TaxPrinter2009
 {
-	internal class TaxPrinterRegistrationDialog: RegistrationDialog
+	public class TaxPrinterRegistrationDialog: RegistrationDialog
 	{
 		public TaxPrinterRegistrationDialog(ProductActivation activation):
 			base(activation)

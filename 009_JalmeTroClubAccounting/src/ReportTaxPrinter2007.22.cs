@@ -3,6 +3,7 @@ using System.Collections;
 
 namespace JalmeTro.ClubAccounting
 {
+    // Result classes of the 2007 state returns (but California), after those of 2008.
     public partial class ReportTaxPrinter2007 : Report
     {
         public class C165AZ

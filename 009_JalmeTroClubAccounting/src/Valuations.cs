@@ -809,6 +809,9 @@ namespace JalmeTro.ClubAccounting
 						entry.CostBasisOfSecurities = Math.Abs( (double)(decimal) rdr["CostBasisOfSecurities"] );
 					if ( !rdr.IsDBNull( rdr.GetOrdinal( "ValueOfSecurities" ) ) )
 						entry.ValueOfSecurities = Math.Abs( (double)(decimal) rdr["ValueOfSecurities"] );
+					// The value an announced withdrawal (WITHDRAWAL_VALUE) takes out: its cash and
+					// securities with the fee, grossed up by the penalty.
+					entry.ValueWithdrawn = ( entry.WithdrawalCashAmount + entry.ValueOfSecurities + entry.WithdrawalFee ) / ( 1 - entry.PercentPenalty );
 					if ( !rdr.IsDBNull( rdr.GetOrdinal( "ExpenseAmount" ) ) )
 						entry.ExpenseAmount = (double)(decimal) rdr["ExpenseAmount"];
 					if ( !rdr.IsDBNull( rdr.GetOrdinal( "OldStyle" ) ) )

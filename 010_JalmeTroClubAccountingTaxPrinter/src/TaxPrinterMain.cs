@@ -15,6 +15,7 @@ using JalmeTro.Util;
 using JalmeTro.AppServices;
 using JalmeTro.ClubAccounting;
 using JalmeTro.ClubAccounting.Desktop;
+using JalmeTro.ClubAccounting.TaxPrinter2009;
 
 
 namespace JalmeTro.ClubAccounting.TaxPrinter2007
@@ -845,7 +846,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007
 
             if (!calculateShortYearReturn)
             {
-                using (DistributeEarnings dlg = new DistributeEarnings(club))
+                using (DistributeEarnings dlg = new DistributeEarnings(club, 2007))
                 {
                     if (dlg.Distribute() == false)
                         return false;
@@ -859,7 +860,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007
 
             }
 
-            AccountingBusinessLogic.GetCashDonations(club, new DateTime(2007,8,28), new DateTime(2007,12, 31));
+            hurricane_donations = AccountingBusinessLogic.GetCashDonations(club, new DateTime(2007,8,28), new DateTime(2007,12, 31));
 
             LoadSchBSettings();
             LoadK1Members();

@@ -339,7 +339,7 @@ namespace JalmeTro.Tests {
                     false, 1, false, false, false, false, "", false, "", "", new Hashtable(), Residents(ann.ID, true), new Hashtable(), new Hashtable(), new Hashtable());
 
                 ReportTaxPrinter2007.C204NY ny = new ReportTaxPrinter2007(club).get204_NY();
-                Assert.Equal(200, ny.line97);
+                Assert.Equal(200, ny.line91);
                 Assert.Equal(2, ny.getNumOfPartners());
                 Assert.False(ny.lineL);
                 for (int i = 0; i < ny.getNumOfPartners(); i++) {

@@ -130,7 +130,7 @@ namespace JalmeTro.Tests {
                 case "NY":
                     rep.CalculateReportNY(name, EIN, "1 Main St", "Town", state, "12345", start, false, 1, false, false, false, false, "", false, "", "", none, residents, none, none, none);
                     ReportTaxPrinter2010.C204NY ny = rep.get204_NY();
-                    Assert.Equal(new[] { 100.0, 500, 600 }, new[] { ny.line99, ny.line102, ny.line107a });
+                    Assert.Equal(new[] { 100.0, 500, 600 }, new[] { ny.line92, ny.line94, ny.line106 });
                     break;
                 case "PA":
                     rep.CalculateReportPA(name, EIN, "1 Main St", "Town", state, "12345", start, 1, "", false, false, false, false, "", "", "", "", "", false, false, false, false, false, false, false, false, false, false, "", none, residents);

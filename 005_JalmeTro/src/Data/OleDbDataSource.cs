@@ -198,14 +198,13 @@ namespace JalmeTro.Data
 
 		private static int FirstUse(string commandText, string name)
 		{
-			name = name.Trim();
 			for (int i = commandText.IndexOf(name, StringComparison.Ordinal); i >= 0; i = commandText.IndexOf(name, i + 1, StringComparison.Ordinal))
 			{
 				int end = i + name.Length;
 				if (end == commandText.Length || !(char.IsLetterOrDigit(commandText[end]) || commandText[end] == '_'))
 					return i;
 			}
-			return int.MaxValue;
+			return name != name.Trim() ? FirstUse(commandText, name.Trim()) : int.MaxValue;
 		}
 
 #endregion

@@ -1,0 +1,23 @@
+using System.Collections;
+using java.io;
+
+namespace JalmeTro.ClubAccounting.TaxPrinter2008PDF
+{
+	/// <summary>
+	/// Generates the PDF of the 2008 federal return.
+	/// </summary>
+	public class PDFGenerator : FederalPDFGenerator
+	{
+		private Club club;
+
+		public PDFGenerator(Club club)
+		{
+			this.club = club;
+		}
+
+		public void Generate(ReportTaxPrinter2008.C1065 i1065, ReportTaxPrinter2008.CSchedD iSchedD, ArrayList K1s, ref ByteArrayOutputStream os)
+		{
+			Generate(i1065, iSchedD, K1s, null, ref os);
+		}
+	}
+}
