@@ -493,11 +493,9 @@ namespace JalmeTro.ClubAccounting
 			Load(i1065, SchedD, false);
 		}
 
-
 		/// <summary>
 		/// Writes the summary row first, then one attachment row per short term record followed by
-		/// one per long term record. getSchedD_CA reads these back and sorts them by type, so the
-		/// two loops must use the same type constants as that reader.
+		/// one per long term record, each tagged with its type.
 		/// </summary>
 		void InsertSchedD_CA(CSchedD SchedD)
 		{
