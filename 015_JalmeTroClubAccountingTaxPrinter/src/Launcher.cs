@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using System.IO;
+using JalmeTro.ClubAccounting.Desktop;
 
 namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 {

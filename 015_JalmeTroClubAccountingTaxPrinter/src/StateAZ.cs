@@ -4,6 +4,7 @@ using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Diagnostics;
+using JalmeTro.ClubAccounting.Desktop;
 
 namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 {

@@ -6,6 +6,7 @@ using JalmeTro.Util;
 using Microsoft.Win32;
 using JalmeTro.ClubAccounting;
 using JalmeTro.ClubAccounting.Desktop;
+using JalmeTro.ClubAccounting.TaxPrinter2009;
 using System.Globalization;
 
 namespace JalmeTro.ClubAccounting.TaxPrinter2012State

@@ -5,7 +5,6 @@ using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Globalization;
-using JalmeTro.Security.Client;
 using JalmeTro.ClubAccounting.Desktop;
 using JalmeTro.ClubAccounting.TaxPrinter2012StatePDF;
 

@@ -4,7 +4,6 @@ using System;
 using System.Data;
 using JalmeTro.ClubAccounting.Desktop;
 using JalmeTro.ClubAccounting.TaxPrinter2012StatePDF;
-using JalmeTro.Util.Swing;
 
 #endregion
 

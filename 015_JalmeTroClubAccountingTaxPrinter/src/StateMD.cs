@@ -6,21 +6,12 @@ using System.Data;
 using System.Windows.Forms;
 
 using JalmeTro.Util;
-using JalmeTro.Security;
 using JalmeTro.Data;
-using JalmeTro.WorkingDates;
-using JalmeTro.LabeledTextbox;
-using JalmeTro.GlobalPageSetup;
 using JalmeTro.ClubAccounting;
-using JalmeTro.ReportViewer;
 using JalmeTro.ClubAccounting.Desktop;
-using JalmeTro.ClubAccounting.FormPrint;
 using JalmeTro.ClubAccounting.TaxPrinter2012State;
 using JalmeTro.ClubAccounting.TaxPrinter2012StatePDF;
-using JalmeTro.SelectMember;
-using JalmeTro.Icons;
 
-using com.cyveno.api;
 
 using java.io;
 
@@ -758,8 +749,8 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 			if(chbSchK.Checked)
 			{
 				ReportTaxPrinter2012 tp = new ReportTaxPrinter2012(club, calculateShortYearReturn);
-		        JalmeTro.ClubAccounting.TaxPrinter2012State.ReportTaxPrinter2012.C510MD rm =
-						   new JalmeTro.ClubAccounting.TaxPrinter2012State.ReportTaxPrinter2012.C510MD();
+		        JalmeTro.ClubAccounting.ReportTaxPrinter2012.C510MD rm =
+						   new JalmeTro.ClubAccounting.ReportTaxPrinter2012.C510MD();
 				ArrayList members = new ArrayList();
 				// The entity type is passed as 2 for the LLC option and 1 otherwise. The same
 				// coding is saved and loaded as md_c1.

@@ -10,10 +10,8 @@ using System.Diagnostics;
 using JalmeTro.Util;
 using JalmeTro.Data;
 using JalmeTro.AppServices;
-using JalmeTro.ClubAccounting.Objects;
 using JalmeTro.ClubAccounting.Desktop;
 
-using JalmeTro.ClubAccounting.Preferences;
 
 using JalmeTro.ClubAccounting.TaxPrinter2012StatePDF; 
 #endregion

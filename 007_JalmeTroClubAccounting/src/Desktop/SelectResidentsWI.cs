@@ -5,7 +5,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using JalmeTro.ClubAccounting;
 
-namespace JalmeTro.ClubAccounting.TaxPrinter2012State
+namespace JalmeTro.ClubAccounting.Desktop
 {
 	public class SelectResidentsWI : System.Windows.Forms.Form
 	{

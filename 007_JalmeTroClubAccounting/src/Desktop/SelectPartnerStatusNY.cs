@@ -1,0 +1,120 @@
+using System;
+using System.Drawing;
+using System.Collections;
+using System.Windows.Forms;
+
+namespace JalmeTro.ClubAccounting.Desktop
+{
+	/// <summary>
+	/// Asks whether each member is a general or a limited partner (New York IT-204, line D). OK
+	/// fills partner_status with one entry per member, keyed by member ID: "1" general, "2"
+	/// limited. Every member starts as a general partner.
+	/// </summary>
+	public class SelectPartnerStatusNY : System.Windows.Forms.Form
+	{
+		private System.Windows.Forms.Panel Panel;
+		private System.Windows.Forms.Button okButton;
+		private System.Windows.Forms.Button cancelButton;
+		private System.Windows.Forms.Label label1;
+
+		public Hashtable partner_status = new Hashtable();
+
+		public SelectPartnerStatusNY(ArrayList _Members)
+		{
+			InitializeComponent();
+
+			SuspendLayout();
+			for (int i = 0; i < _Members.Count; i++)
+			{
+				Member M = (Member)_Members[i];
+				Label lbl = new Label();
+				lbl.Text = M.Name;
+				lbl.Location = new Point(20, 10 + i * 28);
+				lbl.Size = new Size(200, 21);
+				lbl.TextAlign = ContentAlignment.MiddleLeft;
+				ComboBox c = new ComboBox();
+				c.DropDownStyle = ComboBoxStyle.DropDownList;
+				c.Items.AddRange(new object[] { "General partner", "Limited partner" });
+				c.Location = new Point(230, 10 + i * 28);
+				c.Name = "status_" + M.ID.ToString();
+				c.Size = new Size(180, 21);
+				c.Tag = M.ID;
+				c.SelectedIndex = 0;
+				Panel.Controls.Add(lbl);
+				Panel.Controls.Add(c);
+			}
+			ResumeLayout();
+		}
+
+		private void InitializeComponent()
+		{
+			this.Panel = new System.Windows.Forms.Panel();
+			this.okButton = new System.Windows.Forms.Button();
+			this.cancelButton = new System.Windows.Forms.Button();
+			this.label1 = new System.Windows.Forms.Label();
+			this.SuspendLayout();
+			// 
+			// Panel
+			// 
+			this.Panel.AutoScroll = true;
+			this.Panel.Location = new System.Drawing.Point(32, 56);
+			this.Panel.Name = "Panel";
+			this.Panel.Size = new System.Drawing.Size(440, 300);
+			this.Panel.TabIndex = 4;
+			// 
+			// okButton
+			// 
+			this.okButton.DialogResult = System.Windows.Forms.DialogResult.OK;
+			this.okButton.Location = new System.Drawing.Point(166, 366);
+			this.okButton.Name = "okButton";
+			this.okButton.Size = new System.Drawing.Size(75, 23);
+			this.okButton.TabIndex = 5;
+			this.okButton.Text = "OK";
+			this.okButton.Click += new System.EventHandler(this.okButton_Click);
+			// 
+			// cancelButton
+			// 
+			this.cancelButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+			this.cancelButton.Location = new System.Drawing.Point(262, 366);
+			this.cancelButton.Name = "cancelButton";
+			this.cancelButton.Size = new System.Drawing.Size(75, 23);
+			this.cancelButton.TabIndex = 6;
+			this.cancelButton.Text = "Cancel";
+			// 
+			// label1
+			// 
+			this.label1.Font = new System.Drawing.Font("Microsoft Sans Serif", 7.8F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
+			this.label1.Location = new System.Drawing.Point(32, 16);
+			this.label1.Name = "label1";
+			this.label1.Size = new System.Drawing.Size(440, 37);
+			this.label1.TabIndex = 7;
+			this.label1.Text = "Indicate whether each partner is a general or a limited partner:";
+			this.label1.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+			// 
+			// SelectPartnerStatusNY
+			// 
+			this.AcceptButton = this.okButton;
+			this.CancelButton = this.cancelButton;
+			this.ClientSize = new System.Drawing.Size(504, 401);
+			this.ControlBox = false;
+			this.Controls.Add(this.label1);
+			this.Controls.Add(this.cancelButton);
+			this.Controls.Add(this.okButton);
+			this.Controls.Add(this.Panel);
+			this.Name = "SelectPartnerStatusNY";
+			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
+			this.Text = "Partner Status";
+			this.ResumeLayout(false);
+		}
+
+		private void okButton_Click(object sender, System.EventArgs e)
+		{
+			partner_status.Clear();
+			foreach (Control c in Panel.Controls)
+			{
+				if (c is ComboBox)
+					partner_status[(int)c.Tag] = (((ComboBox)c).SelectedIndex + 1).ToString();
+			}
+		}
+	}
+}
