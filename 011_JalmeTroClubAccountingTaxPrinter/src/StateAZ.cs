@@ -706,7 +706,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 			{
 				// Earnings are distributed only for a full-year return. If Distribute returns
 				// false, the launch is aborted.
-				DistributeEarnings Dist = new DistributeEarnings((Club) club);
+				DistributeEarnings Dist = new DistributeEarnings(club, Config.TaxYear);
 				try
 				{
 					if (Dist.Distribute() == false) return false;
@@ -773,7 +773,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 			// calculate report as normal
 			ReportTaxPrinter2007 Report = new ReportTaxPrinter2007((Club)club, calculateShortYearReturn);
 			ReportTaxPrinter2007.C165AZ C165 = new ReportTaxPrinter2007.C165AZ();
-			// Both C165 and C165K1 are filled by CalculateReportAZ through their ref parameters.
+			// Both C165 and C165K1 are filled by CalculateReportAZ through their out parameters.
 			ArrayList C165K1 = new ArrayList();
             Report.CalculateReportAZ(
 				((Club)club).Name, 
@@ -787,8 +787,8 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 				chbAmended.Checked,
 				new Hashtable(),
 				residents, 
-				ref C165,
-				ref C165K1);
+				out C165,
+				out C165K1);
 
             // Fill out the PDF form and print
 			PDFGenerator Gen = new PDFGenerator((Club) club);

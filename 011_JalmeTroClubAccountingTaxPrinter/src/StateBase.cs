@@ -7,10 +7,10 @@ using System.ComponentModel;
 using Microsoft.Win32;
 
 using JalmeTro.AppServices;
-using JalmeTro.Util.Forms;
 using JalmeTro.ClubAccounting;
 using JalmeTro.ClubAccounting.Desktop;
 using JalmeTro.ClubAccounting.TaxPrinter2007StatePDF;
+using JalmeTro.ClubAccounting.TaxPrinter2009;
 
 namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 {

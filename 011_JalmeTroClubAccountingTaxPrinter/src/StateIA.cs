@@ -576,7 +576,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State {
             // launch.
             if (!calculateShortYearReturn)
             {
-                using (DistributeEarnings dEarnings = new DistributeEarnings(club))
+                using (DistributeEarnings dEarnings = new DistributeEarnings(club, Config.TaxYear))
                 {
                     if (!dEarnings.Distribute()) return false;
                 }
@@ -686,7 +686,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State {
                     income_1y_ago.Text,
                     new Hashtable(),
                     residents,
-                    ref data
+                    out data
                 );
 
                 // The PDF is built in memory, then written to final_ia.pdf in the current working

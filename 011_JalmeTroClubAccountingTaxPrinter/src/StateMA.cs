@@ -619,7 +619,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 			// should occur before ShowDialog below
 			if (!calculateShortYearReturn)
 			{
-				DistributeEarnings de = new DistributeEarnings(club);
+				DistributeEarnings de = new DistributeEarnings(club, Config.TaxYear);
 				try
 				{
 					// A failed distribution aborts setup, and PreLaunch returns false.
@@ -688,8 +688,9 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 			ReportTaxPrinter2007.CF3MA cf3MA = new ReportTaxPrinter2007.CF3MA();
 			ArrayList cK1Array = new ArrayList();
 
-			// The results come back through the two ref arguments. The message below shows only
-			// when this returns true, and Cancel stops before any PDF is written.
+			// The results come back through the two out arguments. The message below shows only
+			// when this returns false (the club is past the limits), and Cancel stops before any
+			// PDF is written.
 			bool calculateSuccessful = report.CalculateReportMA(
 				((Club)club).Name,
 				((Club)club).EIN,
@@ -705,10 +706,10 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 				nonma_interest.Text,
 				new Hashtable(),
 				residents,
-				ref cf3MA,
-				ref cK1Array);
+				out cf3MA,
+				out cK1Array);
 
-			if(calculateSuccessful)
+			if(!calculateSuccessful)
 			{
 				if (DialogResult.Cancel ==
 					MessageBox.Show(this,

@@ -762,7 +762,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
             {
                 // Earnings are distributed only for a normal-year return. A failed distribution
                 // aborts the launch with false.
-                using(DistributeEarnings de = new DistributeEarnings(club))
+                using(DistributeEarnings de = new DistributeEarnings(club, Config.TaxYear))
                 {
                     if(!de.Distribute()) return false;
                 }
@@ -842,7 +842,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
                                    chbAmended.Checked, chbFinal.Checked, chbInitial.Checked, true,
                                    interest_us.Text, interest_nj.Text, gain.Text, payment.Text, DisbandVote.Text, FinalWithdrawals.Text, GainAfterVote.Text,
                                    new Hashtable(), residents,
-                                   ref s1065NJ, ref s1fullList);
+                                   out s1065NJ, out s1fullList);
 
             PDFGenerator pdf = new PDFGenerator((Club)club);
             ByteArrayOutputStream output = new ByteArrayOutputStream();
@@ -899,7 +899,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
             club.SetNode(Config.RegistryKey, "nj_city",   city.Text);
             club.SetNode(Config.RegistryKey, "nj_state",  state.Text);
             club.SetNode(Config.RegistryKey, "nj_zip",    zip.Text);
-            club.SetNode(Config.RegistryKey, "nj_date",   startDate.Value.ToShortDateString());
+            club.SetNode(Config.RegistryKey, "nj_startDate", startDate.Value.ToShortDateString());
             club.SetNode(Config.RegistryKey, "nj_amended", chbAmended.Checked);
             club.SetNode(Config.RegistryKey, "nj_hedge", chbHedge.Checked);
             club.SetNode(Config.RegistryKey, "nj_final",   chbFinal.Checked);

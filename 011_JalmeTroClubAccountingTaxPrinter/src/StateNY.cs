@@ -7,7 +7,6 @@ using System.ComponentModel;
 
 using JalmeTro.ClubAccounting;
 using JalmeTro.ClubAccounting.Desktop;
-using taxprinter;
 
 
 namespace JalmeTro.ClubAccounting.TaxPrinter2007State
@@ -704,7 +703,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 			// false, the launch is abandoned.
 			if (!calculateShortYearReturn) 
             {
-				DistributeEarnings ed = new DistributeEarnings(club);
+				DistributeEarnings ed = new DistributeEarnings(club, Config.TaxYear);
 				try
                 {
 					if (!ed.Distribute()) 
@@ -720,7 +719,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 			DateTime startOfBusiness = DateTime.Now;
 			// The first transaction date is only a default. LoadSchBSettings runs next and a saved
 			// start date replaces it.
-			if (AccountingBusinessLogic.FirstTransactionDate(club, out startOfBusiness))
+			if (AccountingBusinessLogic.FirstTransactionDate(club, ref startOfBusiness))
 				startDate.Value = startOfBusiness;
 
 			LoadSchBSettings();

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
+using JalmeTro.ClubAccounting.Desktop;
 
 namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 {
@@ -705,7 +706,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 			// must be set before LoadK1Members, because that query's date window depends on it.
 			if (!calculateShortYearReturn)
 			{
-				using (DistributeEarnings distrib = new DistributeEarnings(club))
+				using (DistributeEarnings distrib = new DistributeEarnings(club, Config.TaxYear))
 				{
 					if (!distrib.Distribute())
 						return false;
@@ -769,7 +770,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 				interest_us.Text, interest_wi.Text,
 				txtContactName.Text, txtContactPhone.Text, txtContactFax.Text,
 				new Hashtable(), partner_status, partner_state,
-				ref report1065, ref membersK);
+				out report1065, out membersK);
 
 			JalmeTro.ClubAccounting.TaxPrinter2007StatePDF.PDFGenerator pdf = new JalmeTro.ClubAccounting.TaxPrinter2007StatePDF.PDFGenerator((Club)club);
 
@@ -820,7 +821,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 			club.SetNode(JalmeTro.ClubAccounting.Config.RegistryKey, "wi_city", city.Text);
 			club.SetNode(JalmeTro.ClubAccounting.Config.RegistryKey, "wi_state", state.Text);
 			club.SetNode(JalmeTro.ClubAccounting.Config.RegistryKey, "wi_zip", zip.Text);
-			club.SetNode(JalmeTro.ClubAccounting.Config.RegistryKey, "wi_date", startDate.Value.ToShortDateString());
+			club.SetNode(JalmeTro.ClubAccounting.Config.RegistryKey, "wi_startDate", startDate.Value.ToShortDateString());
 			club.SetNode(JalmeTro.ClubAccounting.Config.RegistryKey, "wi_amended", chbAmended.Checked);
 			club.SetNode(JalmeTro.ClubAccounting.Config.RegistryKey, "wi_final", chbFinal.Checked);
 			club.SetNode(JalmeTro.ClubAccounting.Config.RegistryKey, "wi_c1", c1_1.Checked ? "1" : c1_2.Checked ? "2" : c1_3.Checked ? "3" : c1_4.Checked ? "4" : "5");

@@ -867,7 +867,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011State
             //
             if (calculateShortYearReturn == false)
             {
-                using (DistributeEarnings f = new DistributeEarnings(club))
+                using (DistributeEarnings f = new DistributeEarnings(club, Config.TaxYear))
                 {
                     if (!f.Distribute()) return false;
                 }
@@ -962,7 +962,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011State
             var filePath = "final_pa.pdf";
             using (var outStream = new System.IO.FileStream(filePath, FileMode.Create))
             {
-                outStream.Write(stream.toByteArray(), 0, stream.toByteArray().Length);
+                outStream.Write((byte[])(Array)stream.toByteArray(), 0, stream.toByteArray().Length);
                 outStream.Flush();
                 outStream.Close();
             }
@@ -982,7 +982,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011State
             club.SetNode(Config.RegistryKey, "pa_city", city.Text);
             club.SetNode(Config.RegistryKey, "pa_state", state.Text);
             club.SetNode(Config.RegistryKey, "pa_zip", zip.Text);
-            club.SetNode(Config.RegistryKey, "pa_date", startDate.Value.ToShortDateString());
+            club.SetNode(Config.RegistryKey, "pa_startDate", startDate.Value.ToShortDateString());
             club.SetNode(Config.RegistryKey, "pa_amended", chbAmended.Checked);
             club.SetNode(Config.RegistryKey, "pa_addresschange", chbAddressChange.Checked);
             club.SetNode(Config.RegistryKey, "pa_final", chbFinal.Checked);
@@ -1011,7 +1011,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011State
         {
             // Keys match those written by SaveSchBSettings. The current control values are the
             // defaults when a key is absent.
-            ssn.Text = club.GetNodeString(Config.RegistryKey, "pa_ssn", city.Text);
+            ssn.Text = club.GetNodeString(Config.RegistryKey, "pa_ssn", ssn.Text);
             street.Text = club.GetNodeString(Config.RegistryKey, "pa_street", street.Text);
             city.Text = club.GetNodeString(Config.RegistryKey, "pa_city", city.Text);
             state.Text = club.GetNodeString(Config.RegistryKey, "pa_state", state.Text);
