@@ -751,7 +751,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State {
 			club.SetNode(Config.RegistryKey, "in_city", city.Text);
 			club.SetNode(Config.RegistryKey, "in_state", state.Text);
 			club.SetNode(Config.RegistryKey, "in_zip", zip.Text);
-			club.SetNode(Config.RegistryKey, "in_date", startDate.Value.ToShortDateString());
+			club.SetNode(Config.RegistryKey, "in_startDate", startDate.Value.ToShortDateString());
 			club.SetNode(Config.RegistryKey, "in_amended", chbAmended.Checked);
 			club.SetNode(Config.RegistryKey, "in_final", chbFinal.Checked);
 			club.SetNode(Config.RegistryKey, "in_c1", (c1_1.Checked == true ? "1" : "2"));
@@ -865,7 +865,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State {
 		} // CheckedChanged
 
 		private void HlpButton_Click(object sender, System.EventArgs e) {
-			System.Diagnostics.ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo("http://www.taxhelp.example/taxes/2012_wi.html");
+			System.Diagnostics.ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo("http://www.taxhelp.example/taxes/2012_in.html");
 			System.Diagnostics.Process.Start(info);
 		} // HlpButton_Click
 	}

@@ -881,7 +881,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 	       club.SetNode(Config.RegistryKey, "nj_city",    city.Text  );
 	       club.SetNode(Config.RegistryKey, "nj_state",   state.Text );
 	       club.SetNode(Config.RegistryKey, "nj_zip",     zip.Text   );
-	       club.SetNode(Config.RegistryKey, "nj_date",    startDate.Value.ToShortDateString());
+	       club.SetNode(Config.RegistryKey, "nj_startDate", startDate.Value.ToShortDateString());
 	       club.SetNode(Config.RegistryKey, "nj_amended",  chbAmended.Checked);
 	       club.SetNode(Config.RegistryKey, "nj_hedge",    chbHedge.Checked  );
 	       club.SetNode(Config.RegistryKey, "nj_final",   chbFinal.Checked);

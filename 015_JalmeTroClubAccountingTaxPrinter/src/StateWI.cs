@@ -904,7 +904,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 			this.club.SetNode(Config.RegistryKey, "wi_state", this.state.Text);
 			this.club.SetNode(Config.RegistryKey, "wi_zip", this.zip.Text);
 			// The date is stored as a short date string in the current culture's format.
-			this.club.SetNode(Config.RegistryKey, "wi_date", this.startDate.Value.ToShortDateString());
+			this.club.SetNode(Config.RegistryKey, "wi_startDate", this.startDate.Value.ToShortDateString());
 			
 			this.club.SetNode(Config.RegistryKey, "wi_amended", this.chbAmended.Checked);
 			this.club.SetNode(Config.RegistryKey, "wi_final", this.chbFinal.Checked);
