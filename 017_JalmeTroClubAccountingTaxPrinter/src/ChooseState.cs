@@ -6,7 +6,6 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
     using Microsoft.Win32;
     using System.Windows.Forms;
     using JalmeTro.ClubAccounting.TaxPrinter2008StatePDF;
-    using JalmeTro.ClubAccounting.ClubAccountingBLL;
 
     /// <summary>
     /// Lets the user choose the state to prepare taxes for.

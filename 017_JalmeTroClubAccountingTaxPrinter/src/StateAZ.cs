@@ -667,7 +667,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 			// PreLaunch returns false.
 			if (!calculateShortYearReturn)
 			{
-				using (DistributeEarnings distributeEarnings = new DistributeEarnings(club))
+				using (DistributeEarnings distributeEarnings = new DistributeEarnings(club, Config.TaxYear))
 				{
 					if (!distributeEarnings.Distribute())
 					{

@@ -6,6 +6,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
     using System.Windows.Forms;
 
     using JalmeTro.AppServices;
+    using JalmeTro.ClubAccounting.TaxPrinter2009;
     using JalmeTro.ClubAccounting.Desktop;
     using JalmeTro.Util;
     

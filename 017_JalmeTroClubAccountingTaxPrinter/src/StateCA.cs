@@ -807,7 +807,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 			
 			if (!calculateShortYearReturn)
 			{
-				DistributeEarnings distributeEarnings = new DistributeEarnings(club);
+				DistributeEarnings distributeEarnings = new DistributeEarnings(club, Config.TaxYear);
 				if (!distributeEarnings.Distribute())
 				{
 					distributeEarnings.Dispose();

@@ -625,7 +625,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 			// is aborted.
 			if (!calculateShortYearReturn)
 			{
-				using (DistributeEarnings de = new DistributeEarnings(club))
+				using (DistributeEarnings de = new DistributeEarnings(club, Config.TaxYear))
 				{
 					if (!de.Distribute())
 						return false;

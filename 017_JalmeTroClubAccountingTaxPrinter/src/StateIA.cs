@@ -600,7 +600,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 			if(!calculateShortYearReturn)
 			{
             
-				using(DistributeEarnings de = new DistributeEarnings(club))
+				using(DistributeEarnings de = new DistributeEarnings(club, Config.TaxYear))
 				{
 					// Earnings are distributed only for a regular return. If distribution fails,
 					// the launch is aborted.

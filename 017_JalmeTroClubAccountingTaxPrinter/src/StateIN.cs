@@ -9,7 +9,6 @@ using JalmeTro.Data;
 using JalmeTro.ClubAccounting;
 using JalmeTro.ClubAccounting.Desktop;
 using JalmeTro.ClubAccounting.TaxPrinter2008StatePDF;
-using JalmeTro.AppServices.ProductManager;
 using java.io;
 
 namespace JalmeTro.ClubAccounting.TaxPrinter2008State
@@ -214,7 +213,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 			// Distribute earnings
 			if (!this.calculateShortYearReturn)
 			{
-				using (DistributeEarnings distribute = new DistributeEarnings((Club)this.club))
+				using (DistributeEarnings distribute = new DistributeEarnings(this.club, Config.TaxYear))
 				{
 					if (!distribute.Distribute())
 					{
@@ -853,9 +852,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 			this.club.SetNode(Config.RegistryKey, "in_city", this.city.Text);
 			this.club.SetNode(Config.RegistryKey, "in_state", this.state.Text);
 			this.club.SetNode(Config.RegistryKey, "in_zip", this.zip.Text);
-			// The start date is saved under "in_date" but LoadSchBSettings reads "in_startDate",
-			// so the saved value is not read back.
-			this.club.SetNode(Config.RegistryKey, "in_date", this.startDate.Value.ToShortDateString());
+			this.club.SetNode(Config.RegistryKey, "in_startDate", this.startDate.Value.ToShortDateString());
 			this.club.SetNode(Config.RegistryKey, "in_amended", this.chbAmended.Checked);
 			this.club.SetNode(Config.RegistryKey, "in_final", this.chbFinal.Checked);
 			// Stored as "1" or "2" and read back as an int in LoadSchBSettings; any value other
@@ -1003,7 +1000,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 		#region Help Button
 		private void HlpButton_Click(object sender, System.EventArgs e)
 		{
-			System.Diagnostics.ProcessStartInfo processStartInfo = new System.Diagnostics.ProcessStartInfo("http://www.taxhelp.example/taxes/2008_wi.html");
+			System.Diagnostics.ProcessStartInfo processStartInfo = new System.Diagnostics.ProcessStartInfo("http://www.taxhelp.example/taxes/2008_in.html");
 			System.Diagnostics.Process.Start(processStartInfo);
 		}
 		#endregion

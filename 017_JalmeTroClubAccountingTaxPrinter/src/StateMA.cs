@@ -9,12 +9,9 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 	using System.Diagnostics;
 	using System.Windows.Forms;
 	using JalmeTro.Data;
-	using JalmeTro.Security;
 	using JalmeTro.Util;
-	using JalmeTro.AppServices.Common;
 	using JalmeTro.ClubAccounting;
 	using JalmeTro.ClubAccounting.Desktop;
-	using JalmeTro.ClubAccounting.Data;
 	using JalmeTro.ClubAccounting.TaxPrinter2008StatePDF;
 
 	/// <summary>
@@ -657,7 +654,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
             if (!calculateShortYearReturn)
             {
                 // Distribute earnings
-                using (DistributeEarnings distr = new DistributeEarnings(club))
+                using (DistributeEarnings distr = new DistributeEarnings(club, Config.TaxYear))
                 {
                     if (!distr.Distribute())
                         return false;

@@ -639,7 +639,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 
             if (!calculateShortYearReturn )
             {
-                using (DistributeEarnings de = new DistributeEarnings(club)) 
+                using (DistributeEarnings de = new DistributeEarnings(club, Config.TaxYear)) 
 				{
                     // A failed or cancelled distribution ends the launch.
                     if (!de.Distribute()) { return false; }

@@ -9,7 +9,6 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 
 	using JalmeTro.Util;
 	using JalmeTro.Data;
-	using JalmeTro.Services;	// IUtil
 	using JalmeTro.ClubAccounting;
 	using JalmeTro.ClubAccounting.Desktop;
 	using JalmeTro.ClubAccounting.TaxPrinter2008State;
@@ -85,7 +84,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 			// this step.
 			if(!this.calculateShortYearReturn) // not doing any windup
 			{
-				using (DistributeEarnings distributeEarnings = new DistributeEarnings(club))
+				using (DistributeEarnings distributeEarnings = new DistributeEarnings(club, Config.TaxYear))
 				{
 					if (!distributeEarnings.Distribute())
 						return false;

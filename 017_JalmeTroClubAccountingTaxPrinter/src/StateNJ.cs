@@ -750,7 +750,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
       // PROCESS - Distribute Earnings
       if (!this.calculateShortYearReturn)
       {
-        using (DistributeEarnings distribute = new DistributeEarnings(club))
+        using (DistributeEarnings distribute = new DistributeEarnings(club, Config.TaxYear))
         {
           // A failed distribution aborts the launch, and the wizard is not shown.
           if (!distribute.Distribute())
@@ -897,7 +897,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
       club.SetNode(Config.RegistryKey, "nj_city", city.Text);
       club.SetNode(Config.RegistryKey, "nj_state", state.Text);
       club.SetNode(Config.RegistryKey, "nj_zip", zip.Text);
-      club.SetNode(Config.RegistryKey, "nj_date", startDate.Value.ToShortDateString());
+      club.SetNode(Config.RegistryKey, "nj_startDate", startDate.Value.ToShortDateString());
       club.SetNode(Config.RegistryKey, "nj_amended", chbAmended.Checked);
       club.SetNode(Config.RegistryKey, "nj_hedge", chbHedge.Checked);
       club.SetNode(Config.RegistryKey, "nj_final", chbFinal.Checked);

@@ -706,7 +706,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 			// data as it stands.
 			if(!calculateShortYearReturn)
 			{
-				using (DistributeEarnings distributeMe = new DistributeEarnings(club))
+				using (DistributeEarnings distributeMe = new DistributeEarnings(club, Config.TaxYear))
 				{
 					if(!distributeMe.Distribute())
 						return false;

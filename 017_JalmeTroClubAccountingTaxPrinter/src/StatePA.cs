@@ -9,7 +9,6 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State {
 	using JalmeTro.ClubAccounting;
 	using JalmeTro.ClubAccounting.Desktop;
 	using System.Data;
-	using JalmeTro.ClubAccounting.Shared;
 	using JalmeTro.ClubAccounting.TaxPrinter2008StatePDF;
 	using JalmeTro.Data;
 
@@ -793,7 +792,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State {
 			// Earnings are distributed only for a regular-year return. A failed distribution
 			// aborts the launch with false.
 			if(!calculateShortYearReturn)
-				using(DistributeEarnings de = new DistributeEarnings(club))
+				using(DistributeEarnings de = new DistributeEarnings(club, Config.TaxYear))
 				if(!de.Distribute())
 				return false;
 
@@ -917,7 +916,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State {
 			club.SetNode(Config.RegistryKey, "pa_city", city.Text);
 			club.SetNode(Config.RegistryKey, "pa_state", state.Text);
 			club.SetNode(Config.RegistryKey, "pa_zip", zip.Text);
-			club.SetNode(Config.RegistryKey, "pa_date", startDate.Value.ToShortDateString());
+			club.SetNode(Config.RegistryKey, "pa_startDate", startDate.Value.ToShortDateString());
 			club.SetNode(Config.RegistryKey, "pa_amended", chbAmended.Checked);
 			club.SetNode(Config.RegistryKey, "pa_addresschange", chbAddressChange.Checked);
 			club.SetNode(Config.RegistryKey, "pa_final", chbFinal.Checked);

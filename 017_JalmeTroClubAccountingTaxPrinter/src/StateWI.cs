@@ -719,7 +719,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
             // Earnings are not distributed for a short-year return. If distribution fails,
             // PreLaunch returns false and no forms are built.
             if (!calculateShortYearReturn)
-                using (DistributeEarnings de = new DistributeEarnings(club))
+                using (DistributeEarnings de = new DistributeEarnings(club, Config.TaxYear))
                 {
                     if (!de.Distribute())
                         return false;
@@ -862,7 +862,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 			club.SetNode(Config.RegistryKey, "wi_city", city.Text);
 			club.SetNode(Config.RegistryKey, "wi_state", state.Text);
 			club.SetNode(Config.RegistryKey, "wi_zip", zip.Text);
-			club.SetNode(Config.RegistryKey, "wi_date", startDate.Value.ToShortDateString());
+			club.SetNode(Config.RegistryKey, "wi_startDate", startDate.Value.ToShortDateString());
 			club.SetNode(Config.RegistryKey, "wi_amended", chbAmended.Checked);
 			club.SetNode(Config.RegistryKey, "wi_final", chbFinal.Checked);
 			club.SetNode(Config.RegistryKey, "wi_c1", c1_1.Checked?"1":(c1_2.Checked?"2":(c1_3.Checked?"3":(c1_4.Checked?"4":"5"))));
