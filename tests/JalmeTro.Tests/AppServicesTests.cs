@@ -1,5 +1,4 @@
 using System;
-using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Configuration;
@@ -10,7 +9,6 @@ using System.Net;
 using System.Threading;
 using System.Windows.Forms;
 using JalmeTro.AppServices;
-using Microsoft.CSharp;
 using Microsoft.Win32;
 using Xunit;
 
@@ -310,12 +308,7 @@ namespace JalmeTro.Tests {
             Directory.CreateDirectory(Path.Combine(Folder, "bin"));
             Directory.CreateDirectory(Path.Combine(Folder, "home"));
             File.Copy(Path.Combine(bin, "Bootstrapper.exe"), Path.Combine(Folder, "bin", "Bootstrapper.exe"));
-            CompilerParameters parameters = new CompilerParameters(new[] { Path.Combine(bin, "JalmeTro.Tests.dll") }, Exe);
-            parameters.GenerateExecutable = true;
-            CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromSource(parameters,
-                "[assembly: System.Reflection.AssemblyTitle(\"AppServices Test Program\")]\n" +
-                "static class Launcher { [System.STAThread] static void Main(string[] args) { JalmeTro.Tests.AppServicesProgram.Main(args); } }\n");
-            Assert.False(results.Errors.HasErrors, string.Join("\n", results.Output.Cast<string>()));
+            DriverProgram.Compile(Exe, "JalmeTro.Tests.AppServicesProgram.Main(args)", "[assembly: System.Reflection.AssemblyTitle(\"AppServices Test Program\")]\n");
             File.WriteAllText(Exe + ".config",
                 "<configuration><appSettings>\n" +
                 "<add key=\"JalmeTro.AppServices.Update\" value=\"http://www.taxservices.example/webservices/2005/update/\"/>\n" +

@@ -1,5 +1,4 @@
 using System;
-using System.CodeDom.Compiler;
 using System.Collections;
 using System.Diagnostics;
 using System.IO;
@@ -14,7 +13,6 @@ using JalmeTro.Mail;
 using JalmeTro.Mail.SMTP;
 using JalmeTro.Util;
 using JalmeTro.Util.JavaRPC;
-using Microsoft.CSharp;
 using Xunit;
 
 namespace JalmeTro.Tests {
@@ -250,13 +248,9 @@ namespace JalmeTro.Tests {
 
         public ServerProgram(string mailExchangeHost, string quotes) {
             Directory.CreateDirectory(Path.Combine(folder, "home"));
-            CompilerParameters parameters = new CompilerParameters(new[] { Path.Combine(AppServicesTests.Bin, "JalmeTro.Tests.dll") }, Exe);
-            parameters.GenerateExecutable = true;
-            CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromSource(parameters,
+            DriverProgram.Compile(Exe, "JalmeTro.Tests.ServerProgram.Main(args)",
                 "[assembly: System.Reflection.AssemblyTitle(\"Server Test Program\")]\n" +
-                "[assembly: System.Reflection.AssemblyCompany(\"Test Company\")]\n" +
-                "static class Launcher { static void Main(string[] args) { JalmeTro.Tests.ServerProgram.Main(args); } }\n");
-            Assert.False(results.Errors.HasErrors, string.Join("\n", results.Output.Cast<string>()));
+                "[assembly: System.Reflection.AssemblyCompany(\"Test Company\")]\n");
             const string SystemAssembly = "System, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089";
             File.WriteAllText(Exe + ".config",
                 "<configuration>\n<configSections>\n" +

@@ -1,5 +1,4 @@
 using System;
-using System.CodeDom.Compiler;
 using System.Collections;
 using System.ComponentModel;
 using System.Diagnostics;
@@ -9,7 +8,6 @@ using System.Reflection;
 using System.Windows.Forms;
 using JalmeTro.ClubAccounting;
 using JalmeTro.ClubAccounting.Desktop;
-using Microsoft.CSharp;
 using Xunit;
 
 namespace JalmeTro.Tests {
@@ -94,34 +92,8 @@ namespace JalmeTro.Tests {
             public readonly string Text;
 
             public StateRun(string state) {
-                Directory.CreateDirectory(Path.Combine(folder, "opener"));
-                string opener = Path.Combine(folder, "opener", "xdg-open");
-                File.WriteAllText(opener, "#!/bin/sh\necho \"open $*\" >> driver.log\n");
-                Process.Start("chmod", "+x \"" + opener + "\"").WaitForExit();
-
-                ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + launcher.Value + "\" " + state);
-                info.UseShellExecute = false;
-                info.RedirectStandardError = true;
-                info.WorkingDirectory = folder;
-                info.EnvironmentVariables["MONO_PATH"] = AppServicesTests.Bin;
-                info.EnvironmentVariables["HOME"] = folder;
-                info.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(folder, "config");
-                info.EnvironmentVariables["PATH"] = Path.GetDirectoryName(opener) + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH");
-                using (Process process = Process.Start(info)) {
-                    string errors = process.StandardError.ReadToEnd();
-                    Assert.True(process.WaitForExit(180000), "the printer did not end");
-                    Assert.True(process.ExitCode == 0, errors);
-                }
-                Log = File.ReadAllLines(Path.Combine(folder, "driver.log"));
-
-                ProcessStartInfo text = new ProcessStartInfo("pdftotext", "final_" + state.ToLower() + ".pdf -");
-                text.UseShellExecute = false;
-                text.RedirectStandardOutput = true;
-                text.WorkingDirectory = folder;
-                using (Process process = Process.Start(text)) {
-                    Text = process.StandardOutput.ReadToEnd();
-                    process.WaitForExit();
-                }
+                Log = DriverProgram.Run(launcher.Value, folder, state);
+                Text = DriverProgram.PdfText(Path.Combine(folder, "final_" + state.ToLower() + ".pdf"));
             }
 
             /// <summary>
@@ -147,13 +119,8 @@ namespace JalmeTro.Tests {
             }
 
             private static string Compile() {
-                string exe = Path.Combine(Path.GetTempPath(), "State2007Driver-" + Guid.NewGuid().ToString("N") + ".exe");
-                CompilerParameters parameters = new CompilerParameters(new[] { Path.Combine(AppServicesTests.Bin, "JalmeTro.Tests.dll") }, exe);
-                parameters.GenerateExecutable = true;
-                CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromSource(parameters,
-                    "static class Launcher { [System.STAThread] static void Main(string[] args) { JalmeTro.Tests.State2007Driver.Main(args); } }\n");
-                Assert.False(results.Errors.HasErrors, string.Join("\n", results.Output.Cast<string>()));
-                return exe;
+                return DriverProgram.Compile(Path.Combine(Path.GetTempPath(), "State2007Driver-" + Guid.NewGuid().ToString("N") + ".exe"),
+                    "JalmeTro.Tests.State2007Driver.Main(args)");
             }
 
             public void Dispose() {

@@ -1,5 +1,4 @@
 using System;
-using System.CodeDom.Compiler;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -12,7 +11,6 @@ using JalmeTro.AppServices;
 using JalmeTro.ClubAccounting;
 using JalmeTro.ClubAccounting.Desktop;
 using JalmeTro.ClubAccounting.TaxPrinter2008StatePDF;
-using Microsoft.CSharp;
 using Xunit;
 
 namespace JalmeTro.Tests {
@@ -89,47 +87,15 @@ namespace JalmeTro.Tests {
             public readonly List<string> Pages = new List<string>();
 
             public StateRun(TaxServices server, string job) {
-                Directory.CreateDirectory(Path.Combine(folder, "opener"));
-                string opener = Path.Combine(folder, "opener", "xdg-open");
-                File.WriteAllText(opener, "#!/bin/sh\necho \"open $*\" >> driver.log\n");
-                Process.Start("chmod", "+x \"" + opener + "\"").WaitForExit();
-
-                ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + driver.Value + "\" " + job);
-                info.UseShellExecute = false;
-                info.RedirectStandardError = true;
-                info.WorkingDirectory = folder;
-                info.EnvironmentVariables["MONO_PATH"] = AppServicesTests.Bin;
-                info.EnvironmentVariables["HOME"] = folder;
-                info.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(folder, "config");
-                info.EnvironmentVariables["PATH"] = Path.GetDirectoryName(opener) + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH");
-                if (server != null)
-                    info.EnvironmentVariables["http_proxy"] = server.Proxy;
-                using (Process process = Process.Start(info)) {
-                    string errors = process.StandardError.ReadToEnd();
-                    Assert.True(process.WaitForExit(180000), "the printer did not end");
-                    Assert.True(process.ExitCode == 0, errors);
-                }
-                Log = File.ReadAllLines(Path.Combine(folder, "driver.log")).Where(l => !l.StartsWith("not opened")).ToArray();
-                foreach (string pdf in Directory.GetFiles(folder, "final_*.pdf")) {
-                    ProcessStartInfo text = new ProcessStartInfo("pdftotext", "\"" + pdf + "\" -");
-                    text.UseShellExecute = false;
-                    text.RedirectStandardOutput = true;
-                    using (Process process = Process.Start(text)) {
-                        Pages.AddRange(process.StandardOutput.ReadToEnd().Split('\f').Where(p => p.Trim().Length > 0));
-                        process.WaitForExit();
-                    }
-                }
+                Log = DriverProgram.Run(driver.Value, folder, job, server != null ? server.Proxy : null).Where(l => !l.StartsWith("not opened")).ToArray();
+                foreach (string pdf in Directory.GetFiles(folder, "final_*.pdf"))
+                    Pages.AddRange(DriverProgram.PdfText(pdf).Split('\f').Where(p => p.Trim().Length > 0));
             }
 
             // The driver has the product's title and service addresses, as the printer has.
             private static string Compile() {
-                string exe = Path.Combine(Path.GetTempPath(), "State2008Driver-" + Guid.NewGuid().ToString("N") + ".exe");
-                CompilerParameters parameters = new CompilerParameters(new[] { Path.Combine(AppServicesTests.Bin, "JalmeTro.Tests.dll") }, exe);
-                parameters.GenerateExecutable = true;
-                CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromSource(parameters,
-                    "[assembly: System.Reflection.AssemblyTitle(\"Tax Printer 2008 State\")]\n" +
-                    "static class Launcher { [System.STAThread] static void Main(string[] args) { JalmeTro.Tests.State2008Driver.Main(args); } }\n");
-                Assert.False(results.Errors.HasErrors, string.Join("\n", results.Output.Cast<string>()));
+                string exe = DriverProgram.Compile(Path.Combine(Path.GetTempPath(), "State2008Driver-" + Guid.NewGuid().ToString("N") + ".exe"),
+                    "JalmeTro.Tests.State2008Driver.Main(args)", "[assembly: System.Reflection.AssemblyTitle(\"Tax Printer 2008 State\")]\n");
                 File.Copy(AppServicesTests.Repo("017_JalmeTroClubAccountingTaxPrinter/App.config"), exe + ".config");
                 return exe;
             }

@@ -1,5 +1,4 @@
 using System;
-using System.CodeDom.Compiler;
 using System.Collections;
 using System.ComponentModel;
 using System.Diagnostics;
@@ -9,7 +8,6 @@ using System.Reflection;
 using System.Windows.Forms;
 using JalmeTro.ClubAccounting;
 using JalmeTro.ClubAccounting.Desktop;
-using Microsoft.CSharp;
 using Xunit;
 using StatePA = JalmeTro.ClubAccounting.TaxPrinter2011State.StatePA;
 
@@ -68,44 +66,13 @@ namespace JalmeTro.Tests {
         }
 
         private static string[] Run(string folder) {
-            Directory.CreateDirectory(Path.Combine(folder, "opener"));
-            string opener = Path.Combine(folder, "opener", "xdg-open");
-            File.WriteAllText(opener, "#!/bin/sh\necho \"open $*\" >> driver.log\n");
-            Process.Start("chmod", "+x \"" + opener + "\"").WaitForExit();
-
-            string exe = Path.Combine(folder, "State2011Driver.exe");
-            CompilerParameters parameters = new CompilerParameters(new[] { Path.Combine(AppServicesTests.Bin, "JalmeTro.Tests.dll") }, exe);
-            parameters.GenerateExecutable = true;
-            CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromSource(parameters,
-                "static class Launcher { [System.STAThread] static void Main() { JalmeTro.Tests.State2011Driver.Main(); } }\n");
-            Assert.False(results.Errors.HasErrors, string.Join("\n", results.Output.Cast<string>()));
-
-            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + exe + "\"");
-            info.UseShellExecute = false;
-            info.RedirectStandardError = true;
-            info.WorkingDirectory = folder;
-            info.EnvironmentVariables["MONO_PATH"] = AppServicesTests.Bin;
-            info.EnvironmentVariables["HOME"] = folder;
-            info.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(folder, "config");
-            info.EnvironmentVariables["PATH"] = Path.GetDirectoryName(opener) + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH");
-            using (Process process = Process.Start(info)) {
-                string errors = process.StandardError.ReadToEnd();
-                Assert.True(process.WaitForExit(180000), "the printer did not end");
-                Assert.True(process.ExitCode == 0, errors);
-            }
-            return File.ReadAllLines(Path.Combine(folder, "driver.log"));
+            Directory.CreateDirectory(folder);
+            string exe = DriverProgram.Compile(Path.Combine(folder, "State2011Driver.exe"), "JalmeTro.Tests.State2011Driver.Main()");
+            return DriverProgram.Run(exe, folder, "");
         }
 
         private static string Text(string folder) {
-            ProcessStartInfo text = new ProcessStartInfo("pdftotext", "final_pa.pdf -");
-            text.UseShellExecute = false;
-            text.RedirectStandardOutput = true;
-            text.WorkingDirectory = folder;
-            using (Process process = Process.Start(text)) {
-                string pdf = process.StandardOutput.ReadToEnd();
-                process.WaitForExit();
-                return pdf;
-            }
+            return DriverProgram.PdfText(Path.Combine(folder, "final_pa.pdf"));
         }
     }
 

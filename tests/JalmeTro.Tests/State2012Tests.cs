@@ -1,5 +1,4 @@
 using System;
-using System.CodeDom.Compiler;
 using System.Collections;
 using System.ComponentModel;
 using System.Diagnostics;
@@ -10,7 +9,6 @@ using System.Windows.Forms;
 using JalmeTro.ClubAccounting;
 using JalmeTro.ClubAccounting.Desktop;
 using JalmeTro.ClubAccounting.TaxPrinter2012State;
-using Microsoft.CSharp;
 using Xunit;
 using Config = JalmeTro.ClubAccounting.TaxPrinter2012State.Config;
 using PDF2012 = JalmeTro.ClubAccounting.TaxPrinter2012StatePDF.PDFGenerator;
@@ -111,48 +109,15 @@ namespace JalmeTro.Tests {
             }
 
             public StateRun(TaxServices server, params string[] args) {
-                Directory.CreateDirectory(Path.Combine(Folder, "opener"));
-                string opener = Path.Combine(Folder, "opener", "xdg-open");
-                File.WriteAllText(opener, "#!/bin/sh\necho \"open $*\" >> driver.log\n");
-                Process.Start("chmod", "+x \"" + opener + "\"").WaitForExit();
-
-                ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + driver.Value + "\" " + string.Join(" ", args));
-                info.UseShellExecute = false;
-                info.RedirectStandardError = true;
-                info.WorkingDirectory = Folder;
-                info.EnvironmentVariables["MONO_PATH"] = AppServicesTests.Bin;
-                info.EnvironmentVariables["HOME"] = Folder;
-                info.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(Folder, "config");
-                info.EnvironmentVariables["PATH"] = Path.GetDirectoryName(opener) + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH");
-                if (server != null)
-                    info.EnvironmentVariables["http_proxy"] = server.Proxy;
-                using (Process process = Process.Start(info)) {
-                    string errors = process.StandardError.ReadToEnd();
-                    Assert.True(process.WaitForExit(180000), "the printer did not end");
-                    Assert.True(process.ExitCode == 0, errors);
-                }
-                Log = File.ReadAllLines(Path.Combine(Folder, "driver.log"));
-
+                Log = DriverProgram.Run(driver.Value, Folder, string.Join(" ", args), server != null ? server.Proxy : null);
                 string pdf = Directory.GetFiles(Folder, "final_*.pdf").FirstOrDefault();
-                if (pdf == null)
-                    return;
-                ProcessStartInfo text = new ProcessStartInfo("pdftotext", "\"" + pdf + "\" -");
-                text.UseShellExecute = false;
-                text.RedirectStandardOutput = true;
-                using (Process process = Process.Start(text)) {
-                    Text = process.StandardOutput.ReadToEnd();
-                    process.WaitForExit();
-                }
+                if (pdf != null)
+                    Text = DriverProgram.PdfText(pdf);
             }
 
             private static string Compile() {
-                string exe = Path.Combine(Path.GetTempPath(), "State2012Driver-" + Guid.NewGuid().ToString("N") + ".exe");
-                CompilerParameters parameters = new CompilerParameters(new[] { Path.Combine(AppServicesTests.Bin, "JalmeTro.Tests.dll") }, exe);
-                parameters.GenerateExecutable = true;
-                CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromSource(parameters,
-                    "[assembly: System.Reflection.AssemblyTitle(\"Tax Printer 2012 State\")]\n" +
-                    "static class Launcher { [System.STAThread] static void Main(string[] args) { JalmeTro.Tests.State2012Driver.Main(args); } }\n");
-                Assert.False(results.Errors.HasErrors, string.Join("\n", results.Output.Cast<string>()));
+                string exe = DriverProgram.Compile(Path.Combine(Path.GetTempPath(), "State2012Driver-" + Guid.NewGuid().ToString("N") + ".exe"),
+                    "JalmeTro.Tests.State2012Driver.Main(args)", "[assembly: System.Reflection.AssemblyTitle(\"Tax Printer 2012 State\")]\n");
                 File.Copy(AppServicesTests.Repo("015_JalmeTroClubAccountingTaxPrinter/App.config"), exe + ".config");
                 return exe;
             }
