@@ -850,8 +850,8 @@ namespace JalmeTro.ClubAccounting
 					 "");
 			
 			DB.Param(cmd, "@dividend_type", TAccount.DIST_DIVIDEND);
-			DB.Param(cmd, "@club", ID);
 			DB.Param(cmd, "@capgain_type", TAccount.DIST_US_STCG);
+			DB.Param(cmd, "@club", ID);
 			DB.Param(cmd, "@start_date", new DateTime(Year, 1, 1));
 			DB.Param(cmd, "@end_date", new DateTime(Year+1, 1, 1));
 			cmd.ExecuteNonQuery();

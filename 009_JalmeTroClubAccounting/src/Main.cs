@@ -140,18 +140,19 @@ namespace JalmeTro.ClubAccounting
 
 		/// <summary>
 		/// Moves every cash, expense, income, security and unit ledger row from one account to
-		/// another, one update per command (Jet runs one statement per command). Run this before
-		/// DeleteCashAccount so that no rows are left referring to the deleted account.
+		/// another one update at a time. Run this before DeleteCashAccount so that no rows are left
+		/// referring to the deleted account.
 		/// </summary>
 		public static bool ReassignEntries(Club club,int OldAccount,int NewAccount)
 		{
-			foreach (string sql in (" update " + club.DB.Prefix + "ICA_CASH_LEDGER set ccl_cash_account=@new_account       where ccl_club=@club and ccl_cash_account=@old_account;                           update " + club.DB.Prefix + "ICA_EXPENSE set cex_cash_account=@new_account           where cex_club=@club and cex_cash_account=@old_account;                           update " + club.DB.Prefix + "ICA_INCOME set cin_cash_account=@new_account            where cin_club=@club and cin_cash_account=@old_account;                           update " + club.DB.Prefix + "ICA_SECURITY_LEDGER set csl_cash_account=@new_account   where csl_club=@club and csl_cash_account=@old_account;                           update " + club.DB.Prefix + "ICA_UNIT_LEDGER set cul_cash_account=@new_account       where cul_club=@club and cul_cash_account=@old_account;                          ").Split(';'))
+			IDbCommand cmd = club.DB.Cmd(" update " + club.DB.Prefix + "ICA_CASH_LEDGER set ccl_cash_account=@new_account       where ccl_club=@club and ccl_cash_account=@old_account;                           update " + club.DB.Prefix + "ICA_EXPENSE set cex_cash_account=@new_account           where cex_club=@club and cex_cash_account=@old_account;                           update " + club.DB.Prefix + "ICA_INCOME set cin_cash_account=@new_account            where cin_club=@club and cin_cash_account=@old_account;                           update " + club.DB.Prefix + "ICA_SECURITY_LEDGER set csl_cash_account=@new_account   where csl_club=@club and csl_cash_account=@old_account;                           update " + club.DB.Prefix + "ICA_UNIT_LEDGER set cul_cash_account=@new_account       where cul_club=@club and cul_cash_account=@old_account;                          ");
+			foreach (string sql in cmd.CommandText.Split(';'))
 			{
 				if (sql.Trim().Length == 0) continue;
-				IDbCommand cmd = club.DB.Cmd(sql);
-				club.DB.Param(cmd,"@new_account",NewAccount);
+				cmd = club.DB.Cmd(sql);
 				club.DB.Param(cmd, "@club", club.ID);
 				club.DB.Param(cmd,"@old_account",OldAccount);
+				club.DB.Param(cmd,"@new_account",NewAccount);
 				cmd.ExecuteNonQuery();
 			}
 			return true;

@@ -243,8 +243,8 @@ namespace JalmeTro.ClubAccounting
             // The four interest and dividend fields are bound with a width of 15, the same as the
             // other amounts.
             club.DB.Param(cmd,"@tf_interest", new StringFormat(15),  i565.tf_interest);    
-            club.DB.Param(cmd,"@gov_interest", new StringFormat(15), i565.gov_interest);   
             club.DB.Param(cmd,"@tf_dividend", new StringFormat(15),  i565.tf_dividend);    
+            club.DB.Param(cmd,"@gov_interest", new StringFormat(15), i565.gov_interest);   
             club.DB.Param(cmd,"@gov_dividend", new StringFormat(15), i565.gov_dividend);   
 
 			// The main row is written before any attachment, because the attachments are skipped

@@ -375,12 +375,12 @@ namespace JalmeTro.ClubAccounting {
 		cul_member = 
 		@member");
 			club.DB.Param(c,"@club",club.ID);
+			club.DB.Param(c,"@member",MemberID);
 			// The bounds are recomputed here instead of using StartDate and EndDate. Both ends are
 			// inclusive, running from January 1 to December 31 of the selected year. December 31
 			// is passed at midnight.
 			club.DB.Param(c,"@start_date",new System.DateTime(2006+Convert.ToInt32(this.calculateNextYearShortReturn),1,1));
 			club.DB.Param(c,"@end_date",new System.DateTime(2006+Convert.ToInt32(this.calculateNextYearShortReturn),12,31));
-			club.DB.Param(c,"@member",MemberID);
 			ArrayList w = new ArrayList();
 			using(IDataReader r = c.ExecuteReader()) {
 				while (r.Read()) {

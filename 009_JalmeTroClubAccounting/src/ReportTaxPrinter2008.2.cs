@@ -201,6 +201,9 @@ namespace JalmeTro.ClubAccounting {
                 "\t\t@f4_10, " +
                 "\t\t@f3_107) " +
                 "");
+            // The order of these Param calls does not follow the column list (for example @f3_107
+            // is bound before @f3_55). This only works if parameters are matched by name; a
+            // provider that binds by position would shift values into the wrong columns.
             club.DB.Param(cmd, "@club", club.ID);
             // Each StringFormat(n) sets the parameter size for its text column; the numbers must
             // stay in step with the column widths in ICA_TAX08_1065. Fields passed without a
@@ -284,6 +287,7 @@ namespace JalmeTro.ClubAccounting {
             club.DB.Param(cmd, "@f3_86", new StringFormat(15), i1065.f3_86);
             club.DB.Param(cmd, "@f3_201", new StringFormat(200), i1065.f3_201);
             club.DB.Param(cmd, "@f3_202", new StringFormat(30), i1065.f3_202);
+            club.DB.Param(cmd, "@f3_107", new StringFormat(15), i1065.f3_107);
             club.DB.Param(cmd, "@f3_55", new StringFormat(15), i1065.f3_55);
             club.DB.Param(cmd, "@f3_56", new StringFormat(15), i1065.f3_56);
             club.DB.Param(cmd, "@f3_57", new StringFormat(15), i1065.f3_57);
@@ -294,7 +298,6 @@ namespace JalmeTro.ClubAccounting {
             club.DB.Param(cmd, "@f4_2", new StringFormat(15), i1065.f4_2);
             club.DB.Param(cmd, "@f4_4", new StringFormat(15), i1065.f4_4);
             club.DB.Param(cmd, "@f4_10", new StringFormat(15), i1065.f4_10);
-            club.DB.Param(cmd, "@f3_107", new StringFormat(15), i1065.f3_107);
             cmd.ExecuteNonQuery();
 			// @@IDENTITY is read on a separate command after the insert, so it returns the last
 			// identity generated on this connection in any table, including one made by a trigger

@@ -262,9 +262,11 @@ namespace JalmeTro.ClubAccounting
       club.DB.Param ( cmd, "@c2_73" 	, ((bool)i565.c2_73 ) );
       club.DB.Param ( cmd, "@c2_74" 	, ((bool)i565.c2_74 ) );
       club.DB.Param ( cmd, "@c3_1"  	, ((bool)i565.c3_1) );
+      // The parameter order differs from the column list here, which is harmless because values
+      // bind by name, not by position.
       club.DB.Param ( cmd, "@tf_interest" ,     new StringFormat(15) , i565.tf_interest );
-      club.DB.Param ( cmd, "@gov_interest" ,     new StringFormat(15) , i565.gov_interest );
       club.DB.Param ( cmd, "@tf_dividend" ,     new StringFormat(15) , i565.tf_dividend );
+      club.DB.Param ( cmd, "@gov_interest" ,     new StringFormat(15) , i565.gov_interest );
       club.DB.Param ( cmd, "@gov_dividend" ,     new StringFormat(15) , i565.gov_dividend );
       cmd.ExecuteNonQuery();
       // The new row's key is read back with a separate select of @@IDENTITY on the same

@@ -531,6 +531,7 @@ namespace JalmeTro.ClubAccounting
             );
 
             club.DB.Param(withdrawals_cmd, "@club", club.ID);
+            club.DB.Param(withdrawals_cmd, "@member", MemberID);
             // These bounds are recomputed from the flag instead of using StartDate and EndDate.
             // Both ends are inclusive, running from 1 Jan to 31 Dec. If ctx_date carries a time of
             // day, entries later than midnight on 31 Dec fall outside the range.
@@ -538,7 +539,6 @@ namespace JalmeTro.ClubAccounting
                 2008 + (calculateNextYearShortReturn ? 1 : 0), 1, 1));
             club.DB.Param(withdrawals_cmd, "@end_date", new DateTime(
                 2008 + (calculateNextYearShortReturn ? 1 : 0), 12, 31));
-            club.DB.Param(withdrawals_cmd, "@member", MemberID);
 
             ArrayList returns = new ArrayList();
 

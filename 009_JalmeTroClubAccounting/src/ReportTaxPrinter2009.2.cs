@@ -19,7 +19,9 @@ namespace JalmeTro.ClubAccounting
 		{
 			int idTax1065 = 0;
 
-			// The column list and the values list must stay in the same order and count.
+			// The column list and the values list must stay in the same order and count; the
+			// parameters below are bound by name, so their order does not matter, which is why
+			// @f3_107 can be bound before @f3_55 though it is listed last.
 			IDbCommand cmd = 
 				club.DB.Cmd (
 					"insert into " + club.DB.Prefix + "ICA_TAX09_1065 ( " +
@@ -291,6 +293,7 @@ namespace JalmeTro.ClubAccounting
 			club.DB.Param (cmd, "@f3_86",   new StringFormat (15), i1065.f3_86);
 			club.DB.Param (cmd, "@f3_201",  new StringFormat (200), i1065.f3_201);
 			club.DB.Param (cmd, "@f3_202",  new StringFormat (30), i1065.f3_202);
+			club.DB.Param (cmd, "@f3_107",  new StringFormat (15), i1065.f3_107);
 			club.DB.Param (cmd, "@f3_55",   new StringFormat (15), i1065.f3_55);
 			club.DB.Param (cmd, "@f3_56",   new StringFormat (15), i1065.f3_56);
 			club.DB.Param (cmd, "@f3_57",   new StringFormat (15), i1065.f3_57);
@@ -301,7 +304,6 @@ namespace JalmeTro.ClubAccounting
 			club.DB.Param (cmd, "@f4_2",    new StringFormat (15), i1065.f4_2);
 			club.DB.Param (cmd, "@f4_4",    new StringFormat (15), i1065.f4_4);
 			club.DB.Param (cmd, "@f4_10",   new StringFormat (15), i1065.f4_10);
-			club.DB.Param (cmd, "@f3_107",  new StringFormat (15), i1065.f3_107);
 			cmd.ExecuteNonQuery ();
 
 			// @@IDENTITY is read on a separate command right after the insert; it returns the last

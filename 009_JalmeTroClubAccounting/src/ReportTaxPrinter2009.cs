@@ -403,12 +403,12 @@ namespace JalmeTro.ClubAccounting
         "        cul_member = " +
         "      @member");
       club.DB.Param(cmd, "@club", club.ID);
+      club.DB.Param(cmd, "@member", MemberID);
       // Unlike StartDate and EndDate, this range is inclusive on both ends and runs from 1 Jan to
       // 31 Dec of the same year. Because of that, any withdrawal stamped on 31 Dec with a time
       // later than midnight falls outside it.
       club.DB.Param(cmd, "@start_date", new DateTime(2009 + (calculateNextYearShortReturn ? 1 : 0), 1, 1));
       club.DB.Param(cmd, "@end_date", new DateTime(2009 + (calculateNextYearShortReturn ? 1 : 0), 12, 31));
-      club.DB.Param(cmd, "@member", MemberID);
       ArrayList al = new ArrayList();
       using (IDataReader rs = cmd.ExecuteReader()) {
         while (rs.Read()) {

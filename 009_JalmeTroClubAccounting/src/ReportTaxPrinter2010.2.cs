@@ -295,6 +295,10 @@ namespace JalmeTro.ClubAccounting
 			club.DB.Param( cmd, "@f3_86",  new StringFormat(15),  i1065.f3_86 );
 			club.DB.Param( cmd, "@f3_201",  new StringFormat(200),  i1065.f3_201 );
 			club.DB.Param( cmd, "@f3_202",  new StringFormat(30),  i1065.f3_202 );
+			// @f3_107 is bound here but is the last column in the insert list. Parameters are
+			// matched by name, so the order in which they are bound does not have to follow the
+			// column list.
+			club.DB.Param( cmd, "@f3_107",  new StringFormat(15),  i1065.f3_107 );
 			club.DB.Param( cmd, "@f3_55",  new StringFormat(15),  i1065.f3_55 );
 			club.DB.Param( cmd, "@f3_56",  new StringFormat(15),  i1065.f3_56 );
 			club.DB.Param( cmd, "@f3_57",  new StringFormat(15),  i1065.f3_57 );
@@ -305,7 +309,6 @@ namespace JalmeTro.ClubAccounting
 			club.DB.Param( cmd, "@f4_2",  new StringFormat(15),  i1065.f4_2 );
 			club.DB.Param( cmd, "@f4_4",  new StringFormat(15),  i1065.f4_4 );
 			club.DB.Param( cmd, "@f4_10",  new StringFormat(15),  i1065.f4_10 );
-			club.DB.Param( cmd, "@f3_107",  new StringFormat(15),  i1065.f3_107 );
 			
 			// The main row has to exist before @@IDENTITY is read. Reading it earlier would return
 			// an older identity, or none.

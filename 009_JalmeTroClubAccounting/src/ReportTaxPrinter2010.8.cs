@@ -460,8 +460,8 @@ namespace JalmeTro.ClubAccounting {
             club.DB.Param(cmd, "@c2_74", i565.c2_74);
             club.DB.Param(cmd, "@c3_1", i565.c3_1);
             club.DB.Param(cmd, "@tf_interest", new StringFormat(15), i565.tf_interest);
-            club.DB.Param(cmd, "@gov_interest", new StringFormat(15), i565.gov_interest);
             club.DB.Param(cmd, "@tf_dividend", new StringFormat(15), i565.tf_dividend);
+            club.DB.Param(cmd, "@gov_interest", new StringFormat(15), i565.gov_interest);
             club.DB.Param(cmd, "@gov_dividend", new StringFormat(15), i565.gov_dividend);
             cmd.ExecuteNonQuery();
 

@@ -391,12 +391,12 @@ namespace JalmeTro.ClubAccounting {
 			  "         cul_member =" +
 			  "      @member");
 			club.DB.Param(cmd, "@club", club.ID);
+			club.DB.Param(cmd, "@member", MemberID);
 			// This window runs from Jan 1 through Dec 31 of the tax year, both inclusive, and is
 			// built from the flag rather than from StartDate and EndDate. With the flag set it
 			// covers 2011-01-01 to 2011-12-31.
 			club.DB.Param(cmd, "@start_date", new System.DateTime(2010 + (calculateNextYearShortReturn ? 1 : 0), 1, 1));
 			club.DB.Param(cmd, "@end_date", new System.DateTime(2010 + (calculateNextYearShortReturn ? 1 : 0), 12, 31)); //  This is the floating year END
-			club.DB.Param(cmd, "@member", MemberID);
 
 			ArrayList w = new ArrayList();
 			using (IDataReader r = cmd.ExecuteReader()) {

@@ -416,12 +416,12 @@ namespace JalmeTro.ClubAccounting {
                 + ") and "
                 + "        cul_member =      @member");
             this.club.DB.Param(selectCmd, "@club", this.club.ID);
+            this.club.DB.Param(selectCmd, "@member", MemberID);
             // Closed date range Jan 1 to Dec 31 of the tax year, unlike the half-open
             // StartDate/EndDate window above; a withdrawal stored with a time later on Dec 31
             // falls outside.
             this.club.DB.Param(selectCmd, "@start_date", new DateTime(2011 + (this.CalculateNextYearShortReturn ? 1 : 0), 1, 1));
             this.club.DB.Param(selectCmd, "@end_date", new DateTime(2011 + (this.CalculateNextYearShortReturn ? 1 : 0), 12, 31));
-            this.club.DB.Param(selectCmd, "@member", MemberID);
             ArrayList withdraw = new ArrayList();
             using (IDataReader reader = selectCmd.ExecuteReader()) {
                 while (reader.Read()) {

@@ -630,8 +630,8 @@ namespace JalmeTro.ClubAccounting
 		club.DB.Param(cmd, "@club_address"              , new StringFormat(100), k1.club_address);
 		club.DB.Param(cmd, "@club_city   "              , new StringFormat(100), k1.club_city);
 		club.DB.Param(cmd, "@club_state  "              , new StringFormat(100), k1.club_state);
-		club.DB.Param(cmd, "@club_zip    "              , new StringFormat(100), k1.club_zip);
 		club.DB.Param(cmd, "@club_minn_id"              , new StringFormat(100), k1.club_minn_id);
+		club.DB.Param(cmd, "@club_zip    "              , new StringFormat(100), k1.club_zip);
 		club.DB.Param(cmd, "@club_ein    "              , new StringFormat(100), k1.club_ein);
 		
 		club.DB.Param(cmd, "@amended"              , k1.amended);

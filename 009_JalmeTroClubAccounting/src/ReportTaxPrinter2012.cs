@@ -418,12 +418,12 @@ public partial class ReportTaxPrinter2012:Report {
                                  "        cul_member = "+
                                  "     @member");
     club.DB.Param(cmd, "@club", club.ID);
+    club.DB.Param(cmd, "@member", MemberID);
     // These bounds come from the flag, not from StartDate and EndDate. Both ends are inclusive: 1
     // January through 31 December of the return year, or of the following year when the flag is
     // set.
     club.DB.Param(cmd, "@start_date", new DateTime(2012 + (calculateNextYearShortReturn ? 1 : 0), 1, 1));
     club.DB.Param(cmd, "@end_date", new DateTime(2012 + (calculateNextYearShortReturn ? 1 : 0), 12, 31));
-    club.DB.Param(cmd, "@member", MemberID);
 
     ArrayList al=new ArrayList();
 
