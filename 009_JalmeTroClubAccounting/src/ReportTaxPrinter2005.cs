@@ -462,12 +462,12 @@ namespace JalmeTro.ClubAccounting
 				"         cul_member = " +
 				"      @member");
 			club.DB.Param(cmd,"@club",club.ID);
+			club.DB.Param(cmd,"@member",MemberID);
 			// These bounds are built here instead of using StartDate and EndDate, and they include
 			// both ends: Jan 1 through Dec 31 of the same year. With a time part, anything on Dec
 			// 31 after midnight is left out.
 			club.DB.Param(cmd,"@start_date",new DateTime(2005+(calculateNextYearShortReturn?1:0),1,1));
 			club.DB.Param(cmd,"@end_date",new DateTime(2005+(calculateNextYearShortReturn?1:0),12,31));
-			club.DB.Param(cmd,"@member",MemberID);
 
 			ArrayList result = new ArrayList();
 

@@ -479,9 +479,11 @@ values
 			club.DB.Param(c, "@c2_73", i565.c2_73);
 			club.DB.Param(c, "@c2_74", i565.c2_74);
 			club.DB.Param(c, "@c3_1", i565.c3_1);
+			// The parameters are added in a different order than the column list, which does not
+			// matter because they are matched by name.
 			club.DB.Param(c, "@tf_interest", new StringFormat(15), i565.tf_interest);
-			club.DB.Param(c, "@gov_interest", new StringFormat(15), i565.gov_interest);
 			club.DB.Param(c, "@tf_dividend", new StringFormat(15), i565.tf_dividend);
+			club.DB.Param(c, "@gov_interest", new StringFormat(15), i565.gov_interest);
 			club.DB.Param(c, "@gov_dividend", new StringFormat(15), i565.gov_dividend);
 
 			c.ExecuteNonQuery();
