@@ -190,13 +190,13 @@ namespace JalmeTro.ClubAccounting{
             return ChangeLot(club, security, shares, costBasis, lotDate, date, userRemarks, transaction, null);
         }
 		/// <summary>
-		/// The header and the lot are both dated by lotDate, as in RecordLot, and date is not used.
-		/// LotID is not passed, so a new tax lot is created each time.
+		/// The header is updated with date, while the lot is rewritten with lotDate passed for both
+		/// dates. LotID is not passed, so a new tax lot is created each time.
 		/// </summary>
 		public static bool ChangeLot(Club club, int security, double shares, double costBasis,
 			DateTime lotDate, DateTime date, string userRemarks, int transaction, IProgressHandler progressDialog){
 			using(club.DB.BeginTran()){
-				Main.UpdateAccountTransaction(club, TAccount.OPENING_BALANCE_SECURITY, userRemarks, lotDate, transaction);	
+				Main.UpdateAccountTransaction(club, TAccount.OPENING_BALANCE_SECURITY, userRemarks, date, transaction);	
 				Main.DeleteSecurityLedger(club, transaction);
 				RecordLot(club, security, shares, costBasis, lotDate, lotDate, userRemarks, transaction, progressDialog);
 				club.DB.CommitTran();
