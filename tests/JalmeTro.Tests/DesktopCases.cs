@@ -193,6 +193,28 @@ namespace JalmeTro.Tests {
             }
         }
 
+        [Fact]
+        public void SaleEnteredAsATransactionIsBookedAtItsPricePerShare() {
+            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
+                DesktopClub club = NewClub(db);
+                int broker = Main.NewCashAccount(club, "Broker");
+                DesktopMember jane = NewMember(db, club, "Jane", "Doe");
+                MemberTransactions.RecordDeposit(club, new DateTime(2012, 1, 10), broker, TAccount.DEPOSIT_CASH, new Hashtable { { jane.ID, 1000.0 } }, new Hashtable(), "dues");
+                int msft = Security.Create(club, "MSFT", "Microsoft", 0, 1, "", 1);
+                int lot = Main.GetTaxLotFromSecLedger(club, RecordTrade.RecordBuy(club, msft, 500.0, new DateTime(2012, 2, 1), "buy", 20.0, 5.0, 0.0, broker));
+
+                // 10 of the 20 (cost 252.50) at 30 less 5 commission: 295 to the broker, a gain of 42.50.
+                club.SetTransactionData(new TransactionData { Type = TransactionData.TransType.SellSecurity, Date = new DateTime(2012, 6, 1), Remarks = "sell",
+                    AccountIndex = broker, SecurityIndex = msft, NumShares = 10, PricePerShare = 30, Commission = 5, SharesSold = new Hashtable { { lot, 10.0 } } }, null);
+
+                Assert.Equal(1000 - 505 + 295, AccountingBusinessLogic.GetAccountBalance(club, broker, new DateTime(2012, 12, 31), 0), 6);
+                Assert.Equal("252.5 42.5", new ReportsDelegate(club).GetClubCapitalGainsData(new DateTime(2012, 1, 1), new DateTime(2012, 12, 31)).Tables["DataTable"].Rows
+                    .Cast<DataRow>().Select(r => r["CostBasis"] + " " + r["Gain"]).Single());
+                TransactionData sale = club.GetTransactionData(Convert.ToInt32(db.DB.Cmd("select max(ctx_id) from ica_transaction").ExecuteScalar()));
+                Assert.Equal(new object[] { TransactionData.TransType.SellSecurity, 10m, 30m }, new object[] { sale.Type, sale.NumShares, sale.PricePerShare });
+            }
+        }
+
         static DesktopClub NewClub(DesktopClubAccountingFactory db) {
             DesktopClub club = db.MakeClub();
             club.Name = "Pantera";

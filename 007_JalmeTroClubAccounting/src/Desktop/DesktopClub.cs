@@ -309,10 +309,10 @@ namespace JalmeTro.ClubAccounting.Desktop
 					else RecordTrade.RecordBuy(this, security, cost, data.Date, data.Remarks, (double)data.NumShares, (double)data.Commission, (double)data.ServiceCharge, account, 0, 0, progress);
 					break;
 				case TransactionData.TransType.SellSecurity:
-					double proceeds = (double)(data.NumShares * data.PricePerShare);
+					double price = (double)data.PricePerShare;
 					bool averageCost = GetSecurityData(security).uses_average_cost;
-					if (change) RecordTrade.ChangeSell(this, security, proceeds, data.Date, data.Remarks, (double)data.Commission, data.SharesSold, account, averageCost, data.ID, progress);
-					else RecordTrade.RecordSell(this, security, proceeds, data.Date, data.Remarks, (double)data.Commission, data.SharesSold, account, averageCost, 0, progress);
+					if (change) RecordTrade.ChangeSell(this, security, price, data.Date, data.Remarks, (double)data.Commission, data.SharesSold, account, averageCost, data.ID, progress);
+					else RecordTrade.RecordSell(this, security, price, data.Date, data.Remarks, (double)data.Commission, data.SharesSold, account, averageCost, 0, progress);
 					break;
 				case TransactionData.TransType.DividendOrDistribution:
 					if (change) Dividends.ChangeIncome(this, security, amount, data.DividendType, data.Date, account, data.Remarks, data.ExDivDate, data.ID, progress);
