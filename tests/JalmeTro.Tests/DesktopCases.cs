@@ -215,6 +215,27 @@ namespace JalmeTro.Tests {
             }
         }
 
+        [Fact]
+        public void WithdrawalsReadBackAsKindsNotSaved() {
+            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
+                DesktopClub club = NewClub(db);
+                int bank = Main.NewCashAccount(club, "Bank");
+                DesktopMember jane = NewMember(db, club, "Jane", "Doe"), john = NewMember(db, club, "John", "Roe");
+                MemberTransactions.RecordDeposit(club, new DateTime(2012, 1, 10), bank, TAccount.DEPOSIT_CASH,
+                    new Hashtable { { jane.ID, 1000.0 }, { john.ID, 3000.0 } }, new Hashtable(), "dues");
+                // Paid on the day it is valued (one transaction), and paid later (a value and a payment).
+                MemberTransactions.RecordWithdrawal(club, new DateTime(2012, 9, 1), john.ID, bank, 100.0, new Hashtable(), 0, 0, false, false, 10.0, "partial", new DateTime(2012, 9, 1));
+                MemberTransactions.RecordWithdrawal(club, new DateTime(2012, 10, 1), jane.ID, bank, 1000.0, new Hashtable(), 0, 0, true, false, 100.0, "full", new DateTime(2012, 10, 15));
+
+                ArrayList ids = new ArrayList();
+                using (IDataReader reader = db.DB.Cmd("select ctx_id from ica_transaction order by ctx_id").ExecuteReader())
+                    while (reader.Read())
+                        ids.Add(reader.GetInt32(0));
+                Assert.Equal(new[] { "dues None", "partial None", "full None", "full None" },
+                    ids.Cast<int>().Select(club.GetTransactionData).Select(t => t.Remarks + " " + t.Type));
+            }
+        }
+
         static DesktopClub NewClub(DesktopClubAccountingFactory db) {
             DesktopClub club = db.MakeClub();
             club.Name = "Pantera";

@@ -366,11 +366,13 @@ namespace JalmeTro.ClubAccounting.Desktop
 
 		/// <summary>
 		/// The stored transaction in the form SetTransactionData takes; Type is None for kinds it
-		/// does not save.
+		/// does not save. Withdrawals, which it does not save, are read with their basic description.
 		/// </summary>
 		public TransactionData GetTransactionData(int id)
 		{
-			Transaction t = Transaction.Describe(this, id);
+			Transaction t = Transaction.Describe(this, id, true);
+			if (t.TransactionType != TAccount.WITHDRAWAL && t.TransactionType != TAccount.WITHDRAWAL_VALUE && t.TransactionType != TAccount.WITHDRAWAL_PAYMENT)
+				t = Transaction.Describe(this, id);
 			TransactionData data = new TransactionData();
 			data.ID = id;
 			data.Date = t.Date;
