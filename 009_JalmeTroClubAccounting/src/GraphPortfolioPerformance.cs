@@ -105,7 +105,7 @@ namespace JalmeTro.ClubAccounting {
                 }
 
                 // set the value
-                c.Value *= AccountingBusinessLogic.GetUnitValue(club, c.Date, true);
+                c.Value *= AccountingBusinessLogic.GetUnitValue(club, c.Date, true, false);
             }
 
             // The query already orders by date; the sort uses CompareTo on Date, so callers get

@@ -190,6 +190,9 @@ namespace JalmeTro.Tests {
                     reports.GetMemberOwnership(end) };
                 Assert.All(others, data => Assert.NotEqual(0, data.Tables.Cast<DataTable>().Sum(t => t.Rows.Count)));
                 Assert.Empty(reports.GetPettyCashContributionsData(start, end).Tables["JournalTable"].Rows.Cast<DataRow>());
+                // The graph's year-end point is the club's total on the valuation statement.
+                Assert.Equal((double)valuation.Tables["SummaryTable"].Rows[0]["TSCVal"], (double)reports.GetPortfolioPerformance(jane.ID, true)
+                    .Tables["PerformanceTable"].Rows.Cast<DataRow>().Single(r => (DateTime)r["Date"] == end)["Value"], 6);
             }
         }
 
