@@ -242,6 +242,9 @@ namespace JalmeTro.Tests {
                         Insert(db, 3, 4, "nested");
                         db.CommitTran();
                     }
+                    using (db.BeginTran()) {
+                        Insert(db, 7, 8, "rolled back");
+                    }
                     db.CommitTran();
                 }
                 using (db.BeginTran()) {

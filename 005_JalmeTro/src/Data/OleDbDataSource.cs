@@ -36,6 +36,7 @@ namespace JalmeTro.Data
 			private readonly string _connStr;
 
 			private IDbTransaction _tran;
+			private readonly IList _nested = new ArrayList();
 			private OleDbConnection _conn;
 
 			public OleDbConnectionManager(string connStr)
@@ -61,18 +62,33 @@ namespace JalmeTro.Data
 				}
 			}
 
-			protected internal override IDbTransaction InternalTran { get { return _tran; } }
+			protected internal override IDbTransaction InternalTran { get { return Innermost(Math.Max(TranCount - 1, 0)); } }
 
 			/// <summary>
-			/// Jet keeps no savepoints. A nested level works inside the outer transaction, and its
-			/// work is kept or undone with the outer one when the outermost level ends.
+			/// Jet nests transactions: each inner level is a transaction begun in the one around it.
+			/// The base class calls only on an inner level's rollback, so one that ended with
+			/// CommitTran is committed when the level around it next takes its transaction (for a
+			/// command, a new level or its own end).
 			/// </summary>
+			private IDbTransaction Innermost(int depth)
+			{
+				while (_nested.Count > depth)
+				{
+					((OleDbTransaction) _nested[_nested.Count - 1]).Commit();
+					_nested.RemoveAt(_nested.Count - 1);
+				}
+				return _nested.Count == 0 ? _tran : (IDbTransaction) _nested[_nested.Count - 1];
+			}
+
 			protected override void Save(string savepoint)
 			{
+				_nested.Add(((OleDbTransaction) Innermost(TranCount - 1)).Begin());
 			}
 
 			protected override void RollbackTo(string savepoint)
 			{
+				((OleDbTransaction) Innermost(TranCount)).Rollback();
+				_nested.RemoveAt(_nested.Count - 1);
 			}
 
 			protected override void InternalBeginTran(IsolationLevel isolationLevel)
