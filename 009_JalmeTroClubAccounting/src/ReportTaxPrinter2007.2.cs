@@ -15,8 +15,8 @@ namespace JalmeTro.ClubAccounting
 		{
 			int ID=0;
 			// Se inserta el pliego
-			IDbCommand cmd=club.DB.Cmd(
-				"insert into "+club.DB.Prefix+"ICA_TAX07_1065 ("+
+			IDbCommand cmd=DB.Cmd(
+				"insert into "+DB.Prefix+"ICA_TAX07_1065 ("+
 				"		ct1_club, "+
 				"		ct1_f1_4, "+
 				"		ct1_f1_5, "+
@@ -198,103 +198,103 @@ namespace JalmeTro.ClubAccounting
 
 			// Parameters are matched by name, not by position. For example, @f3_107 is bound here
 			// before @f3_55, although it comes last in the column list.
-			club.DB.Param(cmd,"@club", club.ID);
+			DB.Param(cmd,"@club", club.ID);
 			// The number passed to StringFormat is the width given for that parameter. It should
 			// stay in step with the column it feeds.
-			club.DB.Param(cmd,"@f1_4",new StringFormat(100),i1065.f1_4);
-			club.DB.Param(cmd,"@f1_5",new StringFormat(100),i1065.f1_5);
-			club.DB.Param(cmd,"@f1_7",new StringFormat(100),i1065.f1_7);
-			club.DB.Param(cmd,"@f1_58",new StringFormat(15),i1065.f1_58);
-			club.DB.Param(cmd,"@f1_9",new StringFormat(30),i1065.f1_9);
-			club.DB.Param(cmd,"@f1_10",new StringFormat(15),i1065.f1_10);
+			DB.Param(cmd,"@f1_4",new StringFormat(100),i1065.f1_4);
+			DB.Param(cmd,"@f1_5",new StringFormat(100),i1065.f1_5);
+			DB.Param(cmd,"@f1_7",new StringFormat(100),i1065.f1_7);
+			DB.Param(cmd,"@f1_58",new StringFormat(15),i1065.f1_58);
+			DB.Param(cmd,"@f1_9",new StringFormat(30),i1065.f1_9);
+			DB.Param(cmd,"@f1_10",new StringFormat(15),i1065.f1_10);
 			// The c1_ and c2_ values are bound without a StringFormat, so their types come from
 			// the fields of C1065.
-			club.DB.Param(cmd,"@c1_1",i1065.c1_1);
-			club.DB.Param(cmd,"@c1_2",i1065.c1_2);
-			club.DB.Param(cmd,"@c1_3",i1065.c1_3);
-			club.DB.Param(cmd,"@c1_4",i1065.c1_4);
-			club.DB.Param(cmd,"@c1_7",i1065.c1_7);
-			club.DB.Param(cmd,"@f1_15",new StringFormat(15),i1065.f1_15);
-			club.DB.Param(cmd,"@f2_201",new StringFormat(200),i1065.f2_201);
-			club.DB.Param(cmd,"@f2_202",new StringFormat(30),i1065.f2_202);
-			club.DB.Param(cmd,"@f2_18",new StringFormat(50),i1065.f2_18);
-			club.DB.Param(cmd,"@f2_19",new StringFormat(80),i1065.f2_19);
-			club.DB.Param(cmd,"@f2_20",new StringFormat(30),i1065.f2_20);
-			club.DB.Param(cmd,"@f2_21",new StringFormat(100),i1065.f2_21);
-			club.DB.Param(cmd,"@f2_22",new StringFormat(100),i1065.f2_22);
-			club.DB.Param(cmd,"@f2_101",new StringFormat(50),i1065.f2_101);
-			club.DB.Param(cmd,"@c2_10",i1065.c2_10);
-			club.DB.Param(cmd,"@c2_12",i1065.c2_12);
-			club.DB.Param(cmd,"@c2_14",i1065.c2_14);
-			club.DB.Param(cmd,"@c2_11",i1065.c2_11);
-			club.DB.Param(cmd,"@c2_13",i1065.c2_13);
-			club.DB.Param(cmd,"@c2_15",i1065.c2_15);
-			club.DB.Param(cmd,"@c2_16",i1065.c2_16);
-			club.DB.Param(cmd,"@c2_26",i1065.c2_26);
-			club.DB.Param(cmd,"@c2_17",i1065.c2_17);
-			club.DB.Param(cmd,"@c2_27",i1065.c2_27);
-			club.DB.Param(cmd,"@c2_18",i1065.c2_18);
-			club.DB.Param(cmd,"@c2_28",i1065.c2_28);
-			club.DB.Param(cmd,"@c2_19",i1065.c2_19);
-			club.DB.Param(cmd,"@c2_29",i1065.c2_29);
-			club.DB.Param(cmd,"@c2_20",i1065.c2_20);
-			club.DB.Param(cmd,"@c2_30",i1065.c2_30);
-			club.DB.Param(cmd,"@c2_21",i1065.c2_21);
-			club.DB.Param(cmd,"@c2_31",i1065.c2_31);
-			club.DB.Param(cmd,"@c2_22",i1065.c2_22);
-			club.DB.Param(cmd,"@c2_32",i1065.c2_32);
-			club.DB.Param(cmd,"@c2_23",i1065.c2_23);
-			club.DB.Param(cmd,"@c2_33",i1065.c2_33);
-			club.DB.Param(cmd,"@c2_24",i1065.c2_24);
-			club.DB.Param(cmd,"@c2_34",i1065.c2_34);
-			club.DB.Param(cmd,"@c2_25",i1065.c2_25);
-			club.DB.Param(cmd,"@c2_35",i1065.c2_35);
-			club.DB.Param(cmd,"@f3_11",new StringFormat(15),i1065.f3_11);
-			club.DB.Param(cmd,"@f3_12",new StringFormat(15),i1065.f3_12);
-			club.DB.Param(cmd,"@f3_13",new StringFormat(15),i1065.f3_13);
-			club.DB.Param(cmd,"@f3_14",new StringFormat(15),i1065.f3_14);
-			club.DB.Param(cmd,"@f3_102",new StringFormat(15),i1065.f3_102);
-			club.DB.Param(cmd,"@f3_101",new StringFormat(15),i1065.f3_101);
-			club.DB.Param(cmd,"@f3_17",new StringFormat(15),i1065.f3_17);
-			club.DB.Param(cmd,"@f3_18",new StringFormat(15),i1065.f3_18);
-			club.DB.Param(cmd,"@f3_19",new StringFormat(15),i1065.f3_19);
-			club.DB.Param(cmd,"@f3_20",new StringFormat(15),i1065.f3_20);
-			club.DB.Param(cmd,"@f3_21",new StringFormat(15),i1065.f3_21);
-			club.DB.Param(cmd,"@f3_22",new StringFormat(15),i1065.f3_22);
-			club.DB.Param(cmd,"@f3_29",new StringFormat(15),i1065.f3_29);
-			club.DB.Param(cmd,"@f3_30",new StringFormat(15),i1065.f3_30);
-			club.DB.Param(cmd,"@f3_33",new StringFormat(15),i1065.f3_33);
-			club.DB.Param(cmd,"@f3_34",new StringFormat(15),i1065.f3_34);
-			club.DB.Param(cmd,"@f3_103",new StringFormat(15),i1065.f3_103);
-			club.DB.Param(cmd,"@f3_104",new StringFormat(15),i1065.f3_104);
-			club.DB.Param(cmd,"@f3_91",new StringFormat(15),i1065.f3_91);
-			club.DB.Param(cmd,"@f3_92",new StringFormat(15),i1065.f3_92);
-			club.DB.Param(cmd,"@f3_95",new StringFormat(15),i1065.f3_95);
-			club.DB.Param(cmd,"@f3_96",new StringFormat(15),i1065.f3_96);
-			club.DB.Param(cmd,"@f3_97",new StringFormat(15),i1065.f3_97);
-			club.DB.Param(cmd,"@f3_98",new StringFormat(15),i1065.f3_98);
-			club.DB.Param(cmd,"@f3_99",new StringFormat(15),i1065.f3_99);
-			club.DB.Param(cmd,"@f3_100",new StringFormat(15),i1065.f3_100);
-			club.DB.Param(cmd,"@f3_85",new StringFormat(15),i1065.f3_85);
-			club.DB.Param(cmd,"@f3_86",new StringFormat(15),i1065.f3_86);
-			club.DB.Param(cmd,"@f3_201",new StringFormat(200),i1065.f3_201);
-			club.DB.Param(cmd,"@f3_202",new StringFormat(30),i1065.f3_202);
-			club.DB.Param(cmd,"@f3_107",new StringFormat(15),i1065.f3_107);
-			club.DB.Param(cmd,"@f3_55",new StringFormat(15),i1065.f3_55);
-			club.DB.Param(cmd,"@f3_56",new StringFormat(15),i1065.f3_56);
-			club.DB.Param(cmd,"@f3_57",new StringFormat(15),i1065.f3_57);
-			club.DB.Param(cmd,"@f3_58",new StringFormat(15),i1065.f3_58);
-			club.DB.Param(cmd,"@f4_201",new StringFormat(200),i1065.f4_201);
-			club.DB.Param(cmd,"@f4_202",new StringFormat(30),i1065.f4_202);
-			club.DB.Param(cmd,"@f4_1",new StringFormat(15),i1065.f4_1);
-			club.DB.Param(cmd,"@f4_2",new StringFormat(15),i1065.f4_2);
-			club.DB.Param(cmd,"@f4_4",new StringFormat(15),i1065.f4_4);
-			club.DB.Param(cmd,"@f4_10",new StringFormat(15),i1065.f4_10);
+			DB.Param(cmd,"@c1_1",i1065.c1_1);
+			DB.Param(cmd,"@c1_2",i1065.c1_2);
+			DB.Param(cmd,"@c1_3",i1065.c1_3);
+			DB.Param(cmd,"@c1_4",i1065.c1_4);
+			DB.Param(cmd,"@c1_7",i1065.c1_7);
+			DB.Param(cmd,"@f1_15",new StringFormat(15),i1065.f1_15);
+			DB.Param(cmd,"@f2_201",new StringFormat(200),i1065.f2_201);
+			DB.Param(cmd,"@f2_202",new StringFormat(30),i1065.f2_202);
+			DB.Param(cmd,"@f2_18",new StringFormat(50),i1065.f2_18);
+			DB.Param(cmd,"@f2_19",new StringFormat(80),i1065.f2_19);
+			DB.Param(cmd,"@f2_20",new StringFormat(30),i1065.f2_20);
+			DB.Param(cmd,"@f2_21",new StringFormat(100),i1065.f2_21);
+			DB.Param(cmd,"@f2_22",new StringFormat(100),i1065.f2_22);
+			DB.Param(cmd,"@f2_101",new StringFormat(50),i1065.f2_101);
+			DB.Param(cmd,"@c2_10",i1065.c2_10);
+			DB.Param(cmd,"@c2_12",i1065.c2_12);
+			DB.Param(cmd,"@c2_14",i1065.c2_14);
+			DB.Param(cmd,"@c2_11",i1065.c2_11);
+			DB.Param(cmd,"@c2_13",i1065.c2_13);
+			DB.Param(cmd,"@c2_15",i1065.c2_15);
+			DB.Param(cmd,"@c2_16",i1065.c2_16);
+			DB.Param(cmd,"@c2_26",i1065.c2_26);
+			DB.Param(cmd,"@c2_17",i1065.c2_17);
+			DB.Param(cmd,"@c2_27",i1065.c2_27);
+			DB.Param(cmd,"@c2_18",i1065.c2_18);
+			DB.Param(cmd,"@c2_28",i1065.c2_28);
+			DB.Param(cmd,"@c2_19",i1065.c2_19);
+			DB.Param(cmd,"@c2_29",i1065.c2_29);
+			DB.Param(cmd,"@c2_20",i1065.c2_20);
+			DB.Param(cmd,"@c2_30",i1065.c2_30);
+			DB.Param(cmd,"@c2_21",i1065.c2_21);
+			DB.Param(cmd,"@c2_31",i1065.c2_31);
+			DB.Param(cmd,"@c2_22",i1065.c2_22);
+			DB.Param(cmd,"@c2_32",i1065.c2_32);
+			DB.Param(cmd,"@c2_23",i1065.c2_23);
+			DB.Param(cmd,"@c2_33",i1065.c2_33);
+			DB.Param(cmd,"@c2_24",i1065.c2_24);
+			DB.Param(cmd,"@c2_34",i1065.c2_34);
+			DB.Param(cmd,"@c2_25",i1065.c2_25);
+			DB.Param(cmd,"@c2_35",i1065.c2_35);
+			DB.Param(cmd,"@f3_11",new StringFormat(15),i1065.f3_11);
+			DB.Param(cmd,"@f3_12",new StringFormat(15),i1065.f3_12);
+			DB.Param(cmd,"@f3_13",new StringFormat(15),i1065.f3_13);
+			DB.Param(cmd,"@f3_14",new StringFormat(15),i1065.f3_14);
+			DB.Param(cmd,"@f3_102",new StringFormat(15),i1065.f3_102);
+			DB.Param(cmd,"@f3_101",new StringFormat(15),i1065.f3_101);
+			DB.Param(cmd,"@f3_17",new StringFormat(15),i1065.f3_17);
+			DB.Param(cmd,"@f3_18",new StringFormat(15),i1065.f3_18);
+			DB.Param(cmd,"@f3_19",new StringFormat(15),i1065.f3_19);
+			DB.Param(cmd,"@f3_20",new StringFormat(15),i1065.f3_20);
+			DB.Param(cmd,"@f3_21",new StringFormat(15),i1065.f3_21);
+			DB.Param(cmd,"@f3_22",new StringFormat(15),i1065.f3_22);
+			DB.Param(cmd,"@f3_29",new StringFormat(15),i1065.f3_29);
+			DB.Param(cmd,"@f3_30",new StringFormat(15),i1065.f3_30);
+			DB.Param(cmd,"@f3_33",new StringFormat(15),i1065.f3_33);
+			DB.Param(cmd,"@f3_34",new StringFormat(15),i1065.f3_34);
+			DB.Param(cmd,"@f3_103",new StringFormat(15),i1065.f3_103);
+			DB.Param(cmd,"@f3_104",new StringFormat(15),i1065.f3_104);
+			DB.Param(cmd,"@f3_91",new StringFormat(15),i1065.f3_91);
+			DB.Param(cmd,"@f3_92",new StringFormat(15),i1065.f3_92);
+			DB.Param(cmd,"@f3_95",new StringFormat(15),i1065.f3_95);
+			DB.Param(cmd,"@f3_96",new StringFormat(15),i1065.f3_96);
+			DB.Param(cmd,"@f3_97",new StringFormat(15),i1065.f3_97);
+			DB.Param(cmd,"@f3_98",new StringFormat(15),i1065.f3_98);
+			DB.Param(cmd,"@f3_99",new StringFormat(15),i1065.f3_99);
+			DB.Param(cmd,"@f3_100",new StringFormat(15),i1065.f3_100);
+			DB.Param(cmd,"@f3_85",new StringFormat(15),i1065.f3_85);
+			DB.Param(cmd,"@f3_86",new StringFormat(15),i1065.f3_86);
+			DB.Param(cmd,"@f3_201",new StringFormat(200),i1065.f3_201);
+			DB.Param(cmd,"@f3_202",new StringFormat(30),i1065.f3_202);
+			DB.Param(cmd,"@f3_107",new StringFormat(15),i1065.f3_107);
+			DB.Param(cmd,"@f3_55",new StringFormat(15),i1065.f3_55);
+			DB.Param(cmd,"@f3_56",new StringFormat(15),i1065.f3_56);
+			DB.Param(cmd,"@f3_57",new StringFormat(15),i1065.f3_57);
+			DB.Param(cmd,"@f3_58",new StringFormat(15),i1065.f3_58);
+			DB.Param(cmd,"@f4_201",new StringFormat(200),i1065.f4_201);
+			DB.Param(cmd,"@f4_202",new StringFormat(30),i1065.f4_202);
+			DB.Param(cmd,"@f4_1",new StringFormat(15),i1065.f4_1);
+			DB.Param(cmd,"@f4_2",new StringFormat(15),i1065.f4_2);
+			DB.Param(cmd,"@f4_4",new StringFormat(15),i1065.f4_4);
+			DB.Param(cmd,"@f4_10",new StringFormat(15),i1065.f4_10);
 			cmd.ExecuteNonQuery();
 			// The new row's key is read with a second command straight after the insert, before
 			// any other insert runs on this connection. Moving other inserts between the two would
 			// return their identity instead of this one.
-			using(IDataReader dr=club.DB.Cmd("select \t@@IDENTITY").ExecuteReader()){
+			using(IDataReader dr=DB.Cmd("select \t@@IDENTITY").ExecuteReader()){
 				if(dr.Read())
 					ID=int.Parse(dr[0].ToString());
 			}
@@ -304,8 +304,8 @@ namespace JalmeTro.ClubAccounting
 				return 0;
 			}
 			// Se crean los atributos
-			cmd=club.DB.Cmd(
-				"insert into "+club.DB.Prefix+"ICA_TAX07_1065_ATT1 ("+
+			cmd=DB.Cmd(
+				"insert into "+DB.Prefix+"ICA_TAX07_1065_ATT1 ("+
 				"	ct5_club,"+
 				"	ct5_type,"+
 				"	ct5_line, "+
@@ -328,43 +328,43 @@ namespace JalmeTro.ClubAccounting
 			for(int i=0;i<i1065.i4f.records.Count;i++){
 				i1record=(C1065aux1record)i1065.i4f.records[i];
 				cmd.Parameters.Clear();
-				club.DB.Param(cmd,"@club", club.ID);
+				DB.Param(cmd,"@club", club.ID);
 				// Type 0, 1 and 2 keep the i4f, i10 and i22 lists apart in the same table. Line
 				// numbers restart at 1 for each type, so club, type and line together name one
 				// row. For example, the second i10 record is type 1, line 2.
-				club.DB.Param(cmd,"@type",(byte)0);
-				club.DB.Param(cmd,"@line",i+1);
-				club.DB.Param(cmd,"@a",new StringFormat(25),i1record.a);
-				club.DB.Param(cmd,"@b",new StringFormat(50),i1record.b);
-				club.DB.Param(cmd,"@c",new StringFormat(50),i1record.c);
+				DB.Param(cmd,"@type",(byte)0);
+				DB.Param(cmd,"@line",i+1);
+				DB.Param(cmd,"@a",new StringFormat(25),i1record.a);
+				DB.Param(cmd,"@b",new StringFormat(50),i1record.b);
+				DB.Param(cmd,"@c",new StringFormat(50),i1record.c);
 				cmd.ExecuteNonQuery();
 			} 
 			for(int i=0;i<i1065.i10.records.Count;i++){
 				i1record=(C1065aux1record)i1065.i10.records[i];
 				cmd.Parameters.Clear();
-				club.DB.Param(cmd,"@club", club.ID);
-				club.DB.Param(cmd,"@type",(byte)1);
-				club.DB.Param(cmd,"@line",i+1);
-				club.DB.Param(cmd,"@a",new StringFormat(25),i1record.a);
-				club.DB.Param(cmd,"@b",new StringFormat(50),i1record.b);
-				club.DB.Param(cmd,"@c",new StringFormat(50),i1record.c);
+				DB.Param(cmd,"@club", club.ID);
+				DB.Param(cmd,"@type",(byte)1);
+				DB.Param(cmd,"@line",i+1);
+				DB.Param(cmd,"@a",new StringFormat(25),i1record.a);
+				DB.Param(cmd,"@b",new StringFormat(50),i1record.b);
+				DB.Param(cmd,"@c",new StringFormat(50),i1record.c);
 				cmd.ExecuteNonQuery();
 			} 
 			for(int i=0;i<i1065.i22.records.Count;i++){
 				i1record=(C1065aux1record)i1065.i22.records[i];
 				cmd.Parameters.Clear();
-				club.DB.Param(cmd,"@club", club.ID);
-				club.DB.Param(cmd,"@type",(byte)2);
-				club.DB.Param(cmd,"@line",i+1);
-				club.DB.Param(cmd,"@a",new StringFormat(25),i1record.a);
-				club.DB.Param(cmd,"@b",new StringFormat(50),i1record.b);
-				club.DB.Param(cmd,"@c",new StringFormat(50),i1record.c);
+				DB.Param(cmd,"@club", club.ID);
+				DB.Param(cmd,"@type",(byte)2);
+				DB.Param(cmd,"@line",i+1);
+				DB.Param(cmd,"@a",new StringFormat(25),i1record.a);
+				DB.Param(cmd,"@b",new StringFormat(50),i1record.b);
+				DB.Param(cmd,"@c",new StringFormat(50),i1record.c);
 				cmd.ExecuteNonQuery();
 			} 
 
 			// Atributos del segundo anexo
-			cmd=club.DB.Cmd(
-				"insert into "+club.DB.Prefix+"ICA_TAX07_1065_ATT2 ("+
+			cmd=DB.Cmd(
+				"insert into "+DB.Prefix+"ICA_TAX07_1065_ATT2 ("+
 				"	ct6_club,"+
 				"	ct6_line, "+
 				"	ct6_a, "+
@@ -390,14 +390,14 @@ namespace JalmeTro.ClubAccounting
 			for(int i=0;i<i1065.i23.records.Count;i++){
 				i2record=(C1065aux2record)i1065.i23.records[i];
 				cmd.Parameters.Clear();
-				club.DB.Param(cmd,"@club", club.ID);
-				club.DB.Param(cmd,"@line",i+1);
-				club.DB.Param(cmd,"@a",new StringFormat(15),i2record.a);
-				club.DB.Param(cmd,"@b",new StringFormat(50),i2record.b);
-				club.DB.Param(cmd,"@c",new StringFormat(30),i2record.c);
-				club.DB.Param(cmd,"@d",new StringFormat(30),i2record.d);
-				club.DB.Param(cmd,"@e",new StringFormat(30),i2record.e);
-				club.DB.Param(cmd,"@f",new StringFormat(30),i2record.f);
+				DB.Param(cmd,"@club", club.ID);
+				DB.Param(cmd,"@line",i+1);
+				DB.Param(cmd,"@a",new StringFormat(15),i2record.a);
+				DB.Param(cmd,"@b",new StringFormat(50),i2record.b);
+				DB.Param(cmd,"@c",new StringFormat(30),i2record.c);
+				DB.Param(cmd,"@d",new StringFormat(30),i2record.d);
+				DB.Param(cmd,"@e",new StringFormat(30),i2record.e);
+				DB.Param(cmd,"@f",new StringFormat(30),i2record.f);
 				cmd.ExecuteNonQuery();
 			} 
 			return ID;
@@ -413,8 +413,8 @@ namespace JalmeTro.ClubAccounting
 			// The member key comes from the statement itself. Every other value in the row comes
 			// from the k1 object, apart from the club.
 			int memId=k1.memId;
-			IDbCommand cmd=club.DB.Cmd(
-					"insert into "+club.DB.Prefix+"ICA_TAX07_K1 ("+
+			IDbCommand cmd=DB.Cmd(
+					"insert into "+DB.Prefix+"ICA_TAX07_K1 ("+
 					"	ct2_club, "+
 					"	ct2_member, "+
 					"	ct2_f1_4, "+
@@ -505,50 +505,50 @@ namespace JalmeTro.ClubAccounting
 					"	@f1_52, "+
 					"	@IRSCenter) "
 					);
-				club.DB.Param(cmd,"@club", club.ID);
-				club.DB.Param(cmd,"@member", memId);
-				club.DB.Param(cmd,"@f1_4",new StringFormat(30),k1.f1_4);
-				club.DB.Param(cmd,"@f1_5",new StringFormat(30),k1.f1_5);
-				club.DB.Param(cmd,"@f1_10",new StringFormat(200),k1.f1_10);
-				club.DB.Param(cmd,"@f1_11",new StringFormat(200),k1.f1_11);
-				club.DB.Param(cmd,"@f1_12",new StringFormat(200),k1.f1_12);
-				club.DB.Param(cmd,"@f1_6",new StringFormat(50),k1.f1_6);
-				club.DB.Param(cmd,"@f1_7",new StringFormat(200),k1.f1_7);
-				club.DB.Param(cmd,"@f1_8",new StringFormat( 200),k1.f1_8);
-				club.DB.Param(cmd,"@f1_9",new StringFormat(200),k1.f1_9);
-				club.DB.Param(cmd,"@f1_13",new StringFormat(15),k1.f1_13);
-				club.DB.Param(cmd,"@f1_14",new StringFormat(15),k1.f1_14);
-				club.DB.Param(cmd,"@f1_15",new StringFormat(15),k1.f1_15);
-				club.DB.Param(cmd,"@f1_16",new StringFormat(15),k1.f1_16);
-				club.DB.Param(cmd,"@f1_17",new StringFormat(15),k1.f1_17);
-				club.DB.Param(cmd,"@f1_18",new StringFormat(15),k1.f1_18);
-				club.DB.Param(cmd,"@f1_33",new StringFormat(15),k1.f1_33);
-				club.DB.Param(cmd,"@f1_34",new StringFormat(15),k1.f1_34);
-				club.DB.Param(cmd,"@f1_48",new StringFormat(15),k1.f1_48);
-				club.DB.Param(cmd,"@f1_36",new StringFormat(15),k1.f1_36);
-				club.DB.Param(cmd,"@f1_38",new StringFormat(15),k1.f1_38);
-				club.DB.Param(cmd,"@f1_39",new StringFormat(15),k1.f1_39);
-				club.DB.Param(cmd,"@f1_43",new StringFormat(15),k1.f1_43);
-				club.DB.Param(cmd,"@f1_45",new StringFormat(15),k1.f1_45);
-				club.DB.Param(cmd,"@f2_15",new StringFormat(15),k1.f2_15);
-				club.DB.Param(cmd,"@f2_14",new StringFormat(15),k1.f2_14);
-				club.DB.Param(cmd,"@f2_23",new StringFormat(15),k1.f2_23);
-				club.DB.Param(cmd,"@f2_27",new StringFormat(15),k1.f2_27);
-				club.DB.Param(cmd,"@f2_29",new StringFormat(15),k1.f2_29);
-				club.DB.Param(cmd,"@f2_30",new StringFormat(15),k1.f2_30);
-				club.DB.Param(cmd,"@f2_31",new StringFormat(15),k1.f2_31);
-				club.DB.Param(cmd,"@f2_2",new StringFormat(15),k1.f2_2);
-				club.DB.Param(cmd,"@f2_3",new StringFormat(15),k1.f2_3);
-				club.DB.Param(cmd,"@c1_1",k1.c1_1);
-				club.DB.Param(cmd,"@c1_2",k1.c1_2);
-				club.DB.Param(cmd,"@c1_3",k1.c1_3);
-				club.DB.Param(cmd,"@c1_4",k1.c1_4);
-				club.DB.Param(cmd,"@c1_5",k1.c1_5);
-				club.DB.Param(cmd,"@c1_7",k1.c1_7);
-				club.DB.Param(cmd,"@c1_8",k1.c1_8);
-				club.DB.Param(cmd,"@f1_51",new StringFormat(15),k1.f1_51);
-				club.DB.Param(cmd,"@f1_52",new StringFormat(15),k1.f1_52);
-				club.DB.Param(cmd,"@IRSCenter",new StringFormat(30),k1.IRSCenter);
+				DB.Param(cmd,"@club", club.ID);
+				DB.Param(cmd,"@member", memId);
+				DB.Param(cmd,"@f1_4",new StringFormat(30),k1.f1_4);
+				DB.Param(cmd,"@f1_5",new StringFormat(30),k1.f1_5);
+				DB.Param(cmd,"@f1_10",new StringFormat(200),k1.f1_10);
+				DB.Param(cmd,"@f1_11",new StringFormat(200),k1.f1_11);
+				DB.Param(cmd,"@f1_12",new StringFormat(200),k1.f1_12);
+				DB.Param(cmd,"@f1_6",new StringFormat(50),k1.f1_6);
+				DB.Param(cmd,"@f1_7",new StringFormat(200),k1.f1_7);
+				DB.Param(cmd,"@f1_8",new StringFormat( 200),k1.f1_8);
+				DB.Param(cmd,"@f1_9",new StringFormat(200),k1.f1_9);
+				DB.Param(cmd,"@f1_13",new StringFormat(15),k1.f1_13);
+				DB.Param(cmd,"@f1_14",new StringFormat(15),k1.f1_14);
+				DB.Param(cmd,"@f1_15",new StringFormat(15),k1.f1_15);
+				DB.Param(cmd,"@f1_16",new StringFormat(15),k1.f1_16);
+				DB.Param(cmd,"@f1_17",new StringFormat(15),k1.f1_17);
+				DB.Param(cmd,"@f1_18",new StringFormat(15),k1.f1_18);
+				DB.Param(cmd,"@f1_33",new StringFormat(15),k1.f1_33);
+				DB.Param(cmd,"@f1_34",new StringFormat(15),k1.f1_34);
+				DB.Param(cmd,"@f1_48",new StringFormat(15),k1.f1_48);
+				DB.Param(cmd,"@f1_36",new StringFormat(15),k1.f1_36);
+				DB.Param(cmd,"@f1_38",new StringFormat(15),k1.f1_38);
+				DB.Param(cmd,"@f1_39",new StringFormat(15),k1.f1_39);
+				DB.Param(cmd,"@f1_43",new StringFormat(15),k1.f1_43);
+				DB.Param(cmd,"@f1_45",new StringFormat(15),k1.f1_45);
+				DB.Param(cmd,"@f2_15",new StringFormat(15),k1.f2_15);
+				DB.Param(cmd,"@f2_14",new StringFormat(15),k1.f2_14);
+				DB.Param(cmd,"@f2_23",new StringFormat(15),k1.f2_23);
+				DB.Param(cmd,"@f2_27",new StringFormat(15),k1.f2_27);
+				DB.Param(cmd,"@f2_29",new StringFormat(15),k1.f2_29);
+				DB.Param(cmd,"@f2_30",new StringFormat(15),k1.f2_30);
+				DB.Param(cmd,"@f2_31",new StringFormat(15),k1.f2_31);
+				DB.Param(cmd,"@f2_2",new StringFormat(15),k1.f2_2);
+				DB.Param(cmd,"@f2_3",new StringFormat(15),k1.f2_3);
+				DB.Param(cmd,"@c1_1",k1.c1_1);
+				DB.Param(cmd,"@c1_2",k1.c1_2);
+				DB.Param(cmd,"@c1_3",k1.c1_3);
+				DB.Param(cmd,"@c1_4",k1.c1_4);
+				DB.Param(cmd,"@c1_5",k1.c1_5);
+				DB.Param(cmd,"@c1_7",k1.c1_7);
+				DB.Param(cmd,"@c1_8",k1.c1_8);
+				DB.Param(cmd,"@f1_51",new StringFormat(15),k1.f1_51);
+				DB.Param(cmd,"@f1_52",new StringFormat(15),k1.f1_52);
+				DB.Param(cmd,"@IRSCenter",new StringFormat(30),k1.IRSCenter);
 				cmd.ExecuteNonQuery();
 				
 		
@@ -559,8 +559,8 @@ namespace JalmeTro.ClubAccounting
 		/// </summary>
 		private void InsertSchedD(CSchedD SchedD)
 		{
-			IDbCommand cmd=club.DB.Cmd(
-				"insert into "+club.DB.Prefix+"ICA_TAX07_SCHED_D ("+
+			IDbCommand cmd=DB.Cmd(
+				"insert into "+DB.Prefix+"ICA_TAX07_SCHED_D ("+
 				"	ct3_club, "+
 				"	ct3_club_name, "+
 				"	ct3_tin0, "+
@@ -578,18 +578,18 @@ namespace JalmeTro.ClubAccounting
 				"	@gain_dis) "
 				);
 			
-				club.DB.Param(cmd,"@club", club.ID);
-				club.DB.Param(cmd,"@club_name",new StringFormat(200),SchedD.club_name);
-				club.DB.Param(cmd,"@tin0",new StringFormat(15),SchedD.tin0);
-				club.DB.Param(cmd,"@tin1",new StringFormat(30),SchedD.tin1);
-				club.DB.Param(cmd,"@stcg_all",new StringFormat(15),SchedD.stcg_all);
-				club.DB.Param(cmd,"@ltcg_all",new StringFormat(15),SchedD.ltcg_all);
-				club.DB.Param(cmd,"@gain_dis",new StringFormat(15),SchedD.gain_dis);
+				DB.Param(cmd,"@club", club.ID);
+				DB.Param(cmd,"@club_name",new StringFormat(200),SchedD.club_name);
+				DB.Param(cmd,"@tin0",new StringFormat(15),SchedD.tin0);
+				DB.Param(cmd,"@tin1",new StringFormat(30),SchedD.tin1);
+				DB.Param(cmd,"@stcg_all",new StringFormat(15),SchedD.stcg_all);
+				DB.Param(cmd,"@ltcg_all",new StringFormat(15),SchedD.ltcg_all);
+				DB.Param(cmd,"@gain_dis",new StringFormat(15),SchedD.gain_dis);
 				cmd.ExecuteNonQuery();
 			
 			// Se mete el anexo del shed D
-			cmd=club.DB.Cmd(
-				"insert into "+club.DB.Prefix+"ICA_TAX07_SCHED_D_ATT ("+
+			cmd=DB.Cmd(
+				"insert into "+DB.Prefix+"ICA_TAX07_SCHED_D_ATT ("+
 				"	ct4_club, "+
 				"	ct4_type, "+
 				"	ct4_line, "+
@@ -619,29 +619,29 @@ namespace JalmeTro.ClubAccounting
 				// Clearing here keeps the previous row's parameters from being added to this
 				// row's.
 				cmd.Parameters.Clear();
-				club.DB.Param(cmd,"@club", club.ID);
-				club.DB.Param(cmd,"@type",(byte)TAccount.DIST_US_STCG);
-				club.DB.Param(cmd,"@line",i+1);
-				club.DB.Param(cmd,"@a",new StringFormat(50),record.a);
-				club.DB.Param(cmd,"@b",new StringFormat(15),record.b);
-				club.DB.Param(cmd,"@c",new StringFormat(15),record.c);
-				club.DB.Param(cmd,"@d",new StringFormat(15),record.d);
-				club.DB.Param(cmd,"@e",new StringFormat(15),record.e);
-				club.DB.Param(cmd,"@f",new StringFormat(15),record.f);
+				DB.Param(cmd,"@club", club.ID);
+				DB.Param(cmd,"@type",(byte)TAccount.DIST_US_STCG);
+				DB.Param(cmd,"@line",i+1);
+				DB.Param(cmd,"@a",new StringFormat(50),record.a);
+				DB.Param(cmd,"@b",new StringFormat(15),record.b);
+				DB.Param(cmd,"@c",new StringFormat(15),record.c);
+				DB.Param(cmd,"@d",new StringFormat(15),record.d);
+				DB.Param(cmd,"@e",new StringFormat(15),record.e);
+				DB.Param(cmd,"@f",new StringFormat(15),record.f);
 				cmd.ExecuteNonQuery();
 			} 
 			for(int i=0;i<SchedD.ltcgRecords.Count;i++){
 				record=(CSchedDrecord)SchedD.ltcgRecords[i];
 				cmd.Parameters.Clear();
-				club.DB.Param(cmd,"@club", club.ID);
-				club.DB.Param(cmd,"@type",(byte)TAccount.DIST_US_LTCG);
-				club.DB.Param(cmd,"@line",i+1);
-				club.DB.Param(cmd,"@a",new StringFormat(50),record.a);
-				club.DB.Param(cmd,"@b",new StringFormat(15),record.b);
-				club.DB.Param(cmd,"@c",new StringFormat(15),record.c);
-				club.DB.Param(cmd,"@d",new StringFormat(15),record.d);
-				club.DB.Param(cmd,"@e",new StringFormat(15),record.e);
-				club.DB.Param(cmd,"@f",new StringFormat(15),record.f);
+				DB.Param(cmd,"@club", club.ID);
+				DB.Param(cmd,"@type",(byte)TAccount.DIST_US_LTCG);
+				DB.Param(cmd,"@line",i+1);
+				DB.Param(cmd,"@a",new StringFormat(50),record.a);
+				DB.Param(cmd,"@b",new StringFormat(15),record.b);
+				DB.Param(cmd,"@c",new StringFormat(15),record.c);
+				DB.Param(cmd,"@d",new StringFormat(15),record.d);
+				DB.Param(cmd,"@e",new StringFormat(15),record.e);
+				DB.Param(cmd,"@f",new StringFormat(15),record.f);
 				cmd.ExecuteNonQuery();
 			} 
 
@@ -690,39 +690,39 @@ namespace JalmeTro.ClubAccounting
 			ArrayList arrayK1=new ArrayList();
 
 			// Se borran los datos
-			IDbCommand cmd=club.DB.Cmd(""+
-				"delete from	"+club.DB.Prefix+"ICA_TAX07_1065_ATT2        where ct6_club =      @club");
+			IDbCommand cmd=DB.Cmd(""+
+				"delete from	"+DB.Prefix+"ICA_TAX07_1065_ATT2        where ct6_club =      @club");
 			// The attachment tables are emptied before the tables they belong to: ATT2 and ATT1
 			// before the 1065 table, and SCHED_D_ATT before SCHED_D. Every delete filters only on
 			// the club key, so other clubs' rows are not touched.
-			club.DB.Param(cmd,"@club", club.ID);
+			DB.Param(cmd,"@club", club.ID);
 			cmd.ExecuteNonQuery();
 			
-			cmd=club.DB.Cmd(""+
-				"delete from	"+club.DB.Prefix+"ICA_TAX07_1065_ATT1        where ct5_club =      @club");
-			club.DB.Param(cmd,"@club", club.ID);
+			cmd=DB.Cmd(""+
+				"delete from	"+DB.Prefix+"ICA_TAX07_1065_ATT1        where ct5_club =      @club");
+			DB.Param(cmd,"@club", club.ID);
 			cmd.ExecuteNonQuery();
 			
-			cmd=club.DB.Cmd(""+
-				"delete from	"+club.DB.Prefix+"ICA_TAX07_SCHED_D_ATT      where ct4_club =      @club");
-			club.DB.Param(cmd,"@club", club.ID);
+			cmd=DB.Cmd(""+
+				"delete from	"+DB.Prefix+"ICA_TAX07_SCHED_D_ATT      where ct4_club =      @club");
+			DB.Param(cmd,"@club", club.ID);
 			cmd.ExecuteNonQuery();
 			
-			cmd=club.DB.Cmd(""+
-				"delete from	"+club.DB.Prefix+"ICA_TAX07_SCHED_D          where ct3_club =      @club");
-			club.DB.Param(cmd,"@club", club.ID);
+			cmd=DB.Cmd(""+
+				"delete from	"+DB.Prefix+"ICA_TAX07_SCHED_D          where ct3_club =      @club");
+			DB.Param(cmd,"@club", club.ID);
 			cmd.ExecuteNonQuery();
 		
 			// Share statements are removed for every member of the club, not only for members
 			// still present in ssnmembers.
-			cmd=club.DB.Cmd(""+
-				"delete from	"+club.DB.Prefix+"ICA_TAX07_K1               where ct2_club =      @club");
-			club.DB.Param(cmd,"@club", club.ID);
+			cmd=DB.Cmd(""+
+				"delete from	"+DB.Prefix+"ICA_TAX07_K1               where ct2_club =      @club");
+			DB.Param(cmd,"@club", club.ID);
 			cmd.ExecuteNonQuery();
 			
-			cmd=club.DB.Cmd(""+
-				"delete from	"+club.DB.Prefix+"ICA_TAX07_1065             where ct1_club =      @club");
-			club.DB.Param(cmd,"@club", club.ID);
+			cmd=DB.Cmd(""+
+				"delete from	"+DB.Prefix+"ICA_TAX07_1065             where ct1_club =      @club");
+			DB.Param(cmd,"@club", club.ID);
 			// The deletes above run before the transaction below is begun.
 			cmd.ExecuteNonQuery();
 
@@ -762,7 +762,7 @@ namespace JalmeTro.ClubAccounting
 				out arrayK1);
 
 			// Se meten los registros en la base de datos
-			IDisposable dbTran = club.DB.BeginTran();
+			IDisposable dbTran = DB.BeginTran();
 			// CommitTran is reached only when every insert has returned without throwing. The
 			// finally block disposes the transaction on both paths.
 			try
@@ -776,7 +776,7 @@ namespace JalmeTro.ClubAccounting
 					// The statements are inserted in the order of arrayK1, one row each.
 					InsertK1(k1);
 				}
-				club.DB.CommitTran();
+				DB.CommitTran();
 			}
 			finally
 			{
