@@ -1,7 +1,6 @@
 using System; 
 using System.Collections;
 using System.ComponentModel; 
-using System.Configuration;
 using System.IO;
 using System.Windows.Forms;
 using JalmeTro.IO.Records;
@@ -86,13 +85,11 @@ namespace JalmeTro.AppServices
 
 		/// <summary>
 		/// Override to supply a different registration. It is called once, on first access to
-		/// Registration. The service address is read from the appSettings key named after the class.
+		/// Registration.
 		/// </summary>
 		protected virtual OnlineRegistration CreateRegistration()
 		{
-			OnlineRegistration registration = new OnlineRegistration();
-			registration.ServiceURL = ConfigurationSettings.AppSettings["JalmeTro.AppServices.OnlineRegistration"];
-			return registration;
+			return new OnlineRegistration();
 		}
 
 		public OnlineRegistration Registration

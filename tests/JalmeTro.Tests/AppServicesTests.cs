@@ -393,6 +393,18 @@ namespace JalmeTro.Tests {
             }
         }
 
+        // As the products' TaxPrinterRegistrationDialog: the service address comes from the .config.
+        public sealed class ProgramRegistrationDialog : RegistrationDialog {
+            public ProgramRegistrationDialog(ProductActivation activation) : base(activation) {
+            }
+
+            protected override OnlineRegistration CreateRegistration() {
+                OnlineRegistration registration = base.CreateRegistration();
+                registration.ServiceURL = ConfigurationManager.AppSettings["JalmeTro.AppServices.OnlineRegistration"];
+                return registration;
+            }
+        }
+
         private static readonly HashSet<Form> handled = new HashSet<Form>();
         private static int alerts, submits, boxes;
 
@@ -442,7 +454,7 @@ namespace JalmeTro.Tests {
                     activation.ValidatingSerialNumber += delegate(object sender, CancelEventArgs e) {
                         e.Cancel = !activation.SerialNumber.ToUpper().StartsWith("TST 11");
                     };
-                    using (RegistrationDialog dialog = new RegistrationDialog(activation)) {
+                    using (RegistrationDialog dialog = new ProgramRegistrationDialog(activation)) {
                         dialog.ShowDialog();
                         Note("registration " + dialog.Registration.Result + " " + string.Join("|", dialog.Registration.GetReasons()));
                     }
