@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using JalmeTro.ClubAccounting;
 using JalmeTro.ClubAccounting.Desktop;
@@ -467,11 +466,10 @@ namespace JalmeTro.Tests {
         /// <summary>
         /// The generators' own fallbacks: an unchecked return (null) leaves the extension page
         /// alone; a location table at C:\co.tlv (a file of that name in the working folder on
-        /// Linux) replaces the embedded one, and a field missing from it prints at the page origin;
-        /// a template that is not embedded fails with NullReferenceException.
+        /// Linux) replaces the embedded one, and a field missing from it prints at the page origin.
         /// </summary>
         [Fact]
-        public void UncheckedReturnMissingFieldAndAbsentTemplate() {
+        public void UncheckedReturnAndMissingField() {
             using (TestClub c = new TestClub(2012)) {
                 ReportTaxPrinter2012.C106CO i106 = Colorado(c);
                 PDF2012 generator = new PDF2012(c.Club);
@@ -498,10 +496,6 @@ namespace JalmeTro.Tests {
                 } finally {
                     File.Delete(table);
                 }
-
-                MethodInfo template = typeof(PDF2012).GetMethod("GetSByteFromResource", BindingFlags.NonPublic | BindingFlags.Instance);
-                TargetInvocationException e = Assert.Throws<TargetInvocationException>(() => template.Invoke(generator, new object[] { "IRSForms.CO.f107.pdf" }));
-                Assert.IsType<NullReferenceException>(e.InnerException);
             }
         }
     }

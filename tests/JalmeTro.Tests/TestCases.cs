@@ -9,7 +9,7 @@ namespace JalmeTro.Tests {
     /// <summary>
     /// Runs the [TestCase] methods of the parts through the JalmeTro.Testing runner, one xunit case
     /// each. A case that needs what cannot be had here is listed in Skipped, with its reason, and
-    /// stands as a skipped xunit case in SkippedCases.cs.
+    /// stands as a skipped xunit case ([Fact(Skip = reason)]) in its part's *Cases class.
     /// </summary>
     public static class PartCases {
         public static readonly Dictionary<string, string> Skipped = new Dictionary<string, string>();
