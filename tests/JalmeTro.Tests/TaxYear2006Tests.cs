@@ -8,7 +8,7 @@ using Xunit;
 
 namespace JalmeTro.Tests {
     /// <summary>
-    /// Tax year 2006 (ReportTaxPrinter2006), on the trading club of TaxYearClub (TaxYearTests2008.cs):
+    /// Tax year 2006 (ReportTaxPrinter2006), on the trading club of TaxYearClub (TaxYearTests.cs):
     /// dividends 100 and a 500 short-term gain, Ann 25% and Bob 75% all year.
     /// </summary>
     public class TaxYear2006Tests {

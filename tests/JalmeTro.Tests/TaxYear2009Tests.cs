@@ -8,7 +8,7 @@ using Xunit;
 namespace JalmeTro.Tests {
     /// <summary>
     /// Tax year 2009 (ReportTaxPrinter2009, used by the 2009 federal printer), on the trading club of
-    /// TaxYearClub (TaxYearTests2008.cs): dividends 100 and a 500 short-term gain, Ann 25% and Bob 75%
+    /// TaxYearClub (TaxYearTests.cs): dividends 100 and a 500 short-term gain, Ann 25% and Bob 75%
     /// all year.
     /// </summary>
     public class TaxYear2009Tests {
