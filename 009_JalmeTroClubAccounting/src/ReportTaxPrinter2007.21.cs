@@ -61,6 +61,9 @@ namespace JalmeTro.ClubAccounting
 
         public class C1065
         {
+            public string f1_1 = "Finance";
+            public string f1_2 = "Investment Club";
+            public string f1_3 = "525990";
             public string f1_4 = "";
             public string f1_5 = "";
             public string f1_7 = "";
@@ -150,9 +153,9 @@ namespace JalmeTro.ClubAccounting
             public string f4_1 = "";
             public string f4_2 = "";
             public bool c1_2 = true;
-            public C1065aux1 i4f = new C1065aux1();
-            public C1065aux1 i10 = new C1065aux1();
-            public C1065aux1 i22 = new C1065aux1();
+            public C1065aux1 i4f = new C1065aux1("SUPPLEMENT FOR SCHEDULE K", "OTHER PORTFOLIO INCOME", "2007", "Line 11", "");
+            public C1065aux1 i10 = new C1065aux1("SUPPLEMENT FOR SCHEDULE K", "PORTFOLIO INCOME", "DEDUCTIONS 2007", "Line 13d", "");
+            public C1065aux1 i22 = new C1065aux1("SUPPLEMENT FOR SCHEDULE K", "PORTFOLIO DISTRIBUTIONS", "OF MONEY 2007", "Line 19a", "");
             public C1065aux2 i23 = new C1065aux2();
             public string f4_4 = "";
             public string f4_10 = "";
@@ -216,7 +219,21 @@ namespace JalmeTro.ClubAccounting
         public class C1065aux1
         {
             public string clubName = "";
+            public string title1 = "";
+            public string title2 = "";
+            public string title3 = "";
+            public string line1065 = "";
+            public string blinker = "Source";
             public ArrayList records = new ArrayList();
+
+            public C1065aux1(string title1, string title2, string title3, string line1065, string blinker)
+            {
+                this.title1 = title1;
+                this.title2 = title2;
+                this.title3 = title3;
+                this.line1065 = line1065;
+                this.blinker = blinker;
+            }
 
             public void addRecord(string a, string b, string c)
             {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
@@ -6,6 +7,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
+using JalmeTro.ClubAccounting;
 using JalmeTro.ClubAccounting.Desktop;
 using Xunit;
 
@@ -19,16 +21,22 @@ namespace JalmeTro.Tests {
     public class FederalPrinterTests {
         private const string Cover = "Federal return (Form 1065): cover page", F1065 = "Form 1065 U.S. Return of Partnership Income",
             SchedD = "Schedule D (Form 1065) Capital Gains and Losses", K1 = "Schedule K-1 (Form 1065) Partner's Share of Income",
-            ShortTermSales = "Schedule D (Form 1065) attachment: short-term sales 1";
+            ShortTermSales = "Schedule D (Form 1065) attachment: short-term sales 1", Supplement = "Form 1065 supplement";
 
         [Theory]
         [InlineData(2008), InlineData(2011), InlineData(2007)]
         public void Finish_PrintsTheReturnWithTheChosenMembersK1s(int year) {
-            using (PrinterRun run = new PrinterRun(year, "ann")) {
+            using (PrinterRun run = new PrinterRun(year, "ann", "expense")) {
                 Assert.Equal("members Ann Lee | 123456789, Bob Ray | No Tax ID Entered", run.Log[0]);
-                Assert.Equal(new[] { Cover, F1065 + " 1", F1065 + " 2", F1065 + " 3", F1065 + " 4", SchedD, K1 + " 1", K1 + " 2", ShortTermSales }, run.Forms);
+                Assert.Equal(new[] { Cover, F1065 + " 1", F1065 + " 2", F1065 + " 3", F1065 + " 4", SchedD, K1 + " 1", K1 + " 2", ShortTermSales, Supplement }, run.Forms);
                 // Dividends 100 and short-term gain 500 for the club; Ann's quarter of each.
                 Assert.Contains("Test Club", run.Page(F1065 + " 1"));
+                // Boxes A-C: business activity, product, code.
+                Assert.Contains("Finance\nInvestment Club\n525990", run.Page(F1065 + " 1").Replace("\n\n", "\n"));
+                // The 40 of fees on the deductions sheet, under its titles.
+                Assert.Contains("SUPPLEMENT FOR SCHEDULE K\nPORTFOLIO INCOME\nDEDUCTIONS " + year, run.Page(Supplement).Replace("\n\n", "\n"));
+                Assert.Contains("Line 13d", run.Page(Supplement));
+                Assert.Contains("Broker fees", run.Page(Supplement));
                 Assert.Contains("100", run.Page(F1065 + " 3"));
                 Assert.Contains("500", run.Page(F1065 + " 3"));
                 Assert.Contains("500.00", run.Page(SchedD));
@@ -137,13 +145,13 @@ namespace JalmeTro.Tests {
 
     /// <summary>
     /// A federal tax printer behind its activation gate, as a program of its own: "YEAR [ann]
-    /// [noforms] [short] [nothing] [q2]". It makes the Trading club of the year (of the next year
-    /// for a short-year return) in the user's club database, then takes the steps the printer's
-    /// PreLaunch takes after activation (allocating the earnings, loading the saved answers and the
-    /// member list), chooses on the last step (only Ann; no forms; nothing; Yes to question 2) and
-    /// clicks Finish; the 2009 printer, which has no wizard, prints with a saved street. It notes
-    /// the member list and what it sees in driver.log, and closes the message boxes the printer
-    /// shows, noting "box".
+    /// [expense] [noforms] [short] [nothing] [q2]". It makes the Trading club of the year (of the
+    /// next year for a short-year return; "expense" adds 40 of fees on 1 Oct) in the user's club
+    /// database, then takes the steps the printer's PreLaunch takes after activation (allocating the
+    /// earnings, loading the saved answers and the member list), chooses on the last step (only
+    /// Ann; no forms; nothing; Yes to question 2) and clicks Finish; the 2009 printer, which has
+    /// no wizard, prints with a saved street. It notes the member list and what it sees in
+    /// driver.log, and closes the message boxes the printer shows, noting "box".
     /// </summary>
     public static class FederalPrinterDriver {
         public static void Main(string[] args) {
@@ -152,7 +160,10 @@ namespace JalmeTro.Tests {
             bool shortYear = options.Contains("short");
             using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenDefault()) {
                 DesktopMember ann, bob;
-                TaxYearClub.Trading(db, shortYear ? year + 1 : year, out ann, out bob);
+                DesktopClub trading = TaxYearClub.Trading(db, shortYear ? year + 1 : year, out ann, out bob);
+                if (options.Contains("expense"))
+                    Expense.RecordExpense(trading, TAccount.EXPENSE, TAccount.DISTSCHEME_BY_SHARE, true, 40, ((CAccount)trading.loadAllAccounts(new DateTime(year, 12, 31))[0]).cca_id,
+                        new DateTime(year, 10, 1), "Broker fees", new ArrayList());
             }
             Timer user = new Timer();
             user.Interval = 200;
