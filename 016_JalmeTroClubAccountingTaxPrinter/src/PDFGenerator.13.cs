@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Globalization;
 using JalmeTro.ClubAccounting;
 using java.io;
 using com.lowagie.text;
@@ -314,12 +315,18 @@ public partial class PDFGenerator
 
             cb.setFontAndSize(normalCourier, 10F);
             // The individual gain rows are never printed on this page. They go on the attachment
-            // pages further down, which are added only when ltcgRecords is not empty.
+            // pages further down, the short-term ones first, each list only when it is not empty.
             cb.showTextAligned(PdfContentByte.ALIGN_CENTER,"See attachment", 130,635 ,0);
             cb.setFontAndSize(normalCourier, 9F);
-            cb.showTextAligned(2,iSchedD.gains_all, 560, 480, 0);
+            // gains_all holds the long-term total with the distributions; the total adds the
+            // short-term one, which the calculation keeps apart.
+            double stcg, gains;
+            double.TryParse(iSchedD.stcg_all, NumberStyles.Currency, CultureInfo.InvariantCulture, out stcg);
+            double.TryParse(iSchedD.gains_all, NumberStyles.Currency, CultureInfo.InvariantCulture, out gains);
+            cb.showTextAligned(2,Format.Financial(stcg + gains), 560, 480, 0);
             cb.showTextAligned(2,iSchedD.gain_dis,560, 502, 0);
             cb.showTextAligned(2,iSchedD.ltcg_all,560, 540, 0);
+            cb.showTextAligned(2,iSchedD.stcg_all,560, 600, 0);
 
             cb.endText();
         }
@@ -485,8 +492,9 @@ public partial class PDFGenerator
             cb.endText();
         }
 
-        //ltcg
-        if(iSchedD!=null && iSchedD.ltcgRecords.Count>0) 
+        //stcg, ltcg
+        if(iSchedD!=null) foreach(ArrayList records in new ArrayList[] { iSchedD.stcgRecords, iSchedD.ltcgRecords })
+        if(records.Count>0) 
         {
             document.newPage();
             cb.addTemplate(pFrmSchedDAtt, 1, 0, 0, 1, 0, 0);
@@ -497,7 +505,7 @@ public partial class PDFGenerator
             // intCount is shared by all the attachment loops. Each loop resets it to 0 before its
             // own rows so that it starts at the top row.
             intCount=0;
-            for(int i=0;i<iSchedD.ltcgRecords.Count;i++)
+            for(int i=0;i<records.Count;i++)
             {
                 // An attachment page holds 20 rows, numbered 0 to 19. The 21st record starts a new
                 // page that repeats the template and the club name heading, and intCount goes back
@@ -514,7 +522,7 @@ public partial class PDFGenerator
                     intCount=0;
                 }
 
-                ReportTaxPrinter2012.CSchedDrecord r = (ReportTaxPrinter2012.CSchedDrecord)iSchedD.ltcgRecords[i];
+                ReportTaxPrinter2012.CSchedDrecord r = (ReportTaxPrinter2012.CSchedDrecord)records[i];
 
                 // The row spacing is 26.8421 points, and the cast to int drops the fraction. Row 0
                 // is at y = 602, and row 19 is at y = 602 - 509.9999 = 92.0001, which becomes 92.

@@ -47,11 +47,12 @@ namespace JalmeTro.Tests {
         /// The Trading club of 2012 (Ann 25%, Bob 75%; 100 dividends and a 500 short-term gain,
         /// so Ann's share is 25 and 125, 150 in all), Ann marked as the state's resident and,
         /// where the form lists members, only Ann chosen for a K-1. "!" marks text that must not
-        /// be printed.
+        /// be printed. For California the club also sells ABC, bought in 2011, at a long-term gain
+        /// of 300: Schedule D lists both sales and totals 800.
         /// </summary>
         [Theory]
         [InlineData("AZ", "AZ 165_SchK-1.pdf", "Pro rata share of line 5 amount: 25.00%", "!165_SchK-1NR")]
-        [InlineData("CA", "Ann Lee , 123-45-6789", "125.00", "!Bob Ray")]
+        [InlineData("CA", "Ann Lee , 123-45-6789", "125.00", "!Bob Ray", "XYZ Corp", "ABC Corp", "800.00")]
         [InlineData("CO", "PARTNER NAME: Ann Lee", "PARTNER NAME: Bob Ray", "600")]
         [InlineData("GA", "Ann Lee", "123-45-6789", "600")]
         [InlineData("IA", "Ann Lee", "150.00", "125.00")]
@@ -146,7 +147,9 @@ namespace JalmeTro.Tests {
             string mode = args[0];
             string[] options = args.Skip(1).ToArray();
             using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenDefault()) {
-                TaxYearClub.Trading(db, Config.TaxYear, out ann, out bob);
+                DesktopClub trading = TaxYearClub.Trading(db, Config.TaxYear, out ann, out bob);
+                if (mode == "CA")
+                    LongTermSale(trading);
                 if (mode == "launch" || options.Contains("restore")) {
                     // A second club, with members and no transactions.
                     DesktopMember a, b;
@@ -176,6 +179,18 @@ namespace JalmeTro.Tests {
                         Restore(mode, manager.Clubs[0], manager.Clubs[1]);
                 }
             }
+        }
+
+        /// <summary>
+        /// Ann and Bob deposit 250 and 750 on 10 Jan 2011, the club buys 10 ABC for 1000 on 1 Feb
+        /// 2011 and sells them at 130 on 1 Oct 2012: a long-term gain of 300.
+        /// </summary>
+        private static void LongTermSale(DesktopClub club) {
+            int account = ((CAccount)club.loadAllAccounts(new DateTime(2012, 12, 31))[0]).cca_id;
+            MemberTransactions.RecordDeposit(club, new DateTime(2011, 1, 10), account, TAccount.DEPOSIT_CASH, new Hashtable { { ann.ID, 250.0 }, { bob.ID, 750.0 } }, new Hashtable(), "");
+            int abc = Security.Create(club, "ABC", "ABC Corp", 0, 0, "");
+            int buy = RecordTrade.RecordBuy(club, abc, 1000, new DateTime(2011, 2, 1), "", 10, 0, 0, account);
+            RecordTrade.RecordSell(club, abc, 130, new DateTime(2012, 10, 1), "", 0, new Hashtable { { JalmeTro.ClubAccounting.Main.GetTaxLotFromSecLedger(club, buy), 10.0 } }, account, false);
         }
 
         private static Form NewForm(string state) {
