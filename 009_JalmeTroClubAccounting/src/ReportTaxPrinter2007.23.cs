@@ -37,10 +37,12 @@ namespace JalmeTro.ClubAccounting {
 				"  where ctx_club = @club and " +
 				"        ctx_date > @start_date and " +
 				"        ctx_date <= @end_date and " +
-				"        ctx_type in (" + TAccount.WITHDRAWAL + "," + TAccount.WITHDRAWAL_PAYMENT + ")");
+				"        ctx_type in (@withdrawal, @withdrawal_payment)");
 			club.DB.Param(cmd, "@club", club.ID);
 			club.DB.Param(cmd, "@start_date", StartDate);
 			club.DB.Param(cmd, "@end_date", EndDate);
+			club.DB.Param(cmd, "@withdrawal", TAccount.WITHDRAWAL);
+			club.DB.Param(cmd, "@withdrawal_payment", TAccount.WITHDRAWAL_PAYMENT);
 			int numWithd = 0;
 			using (IDataReader dr = cmd.ExecuteReader()) {
 				while (dr.Read()) {
