@@ -348,11 +348,9 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
             // not Control is held.
             useGridsForForms = true;
 
-            // Only Control or Shift on its own counts; Control+Shift leaves the flags untouched. The
-            // draft flag that gets cleared is the one for the chosen state only; Shift also turns on
-            // the grid forms of MA, NY and PA.
+            // Only Control on its own counts; Control+Shift leaves the draft flags untouched. The
+            // flag that gets cleared is the one for the chosen state only.
             if (System.Windows.Forms.Control.ModifierKeys == Keys.Control) { useDraftForms = true; }
-            else if (System.Windows.Forms.Control.ModifierKeys == Keys.Shift) { useDraftForms = true; useGridsForMA = useGridsForNY = useGridsForPA = true; }
             if (ButtonArizona.Checked)          {
                 result = ButtonArizona.Tag.ToString();
                 // This clears a static flag on PDFGenerator, so the state stays non-draft for

@@ -38,7 +38,7 @@ namespace JalmeTro.Tests {
                     "shown Georgia (DRAFT), checked Indiana",
                     "result GA, draft False",
                     "shown Georgia, checked Georgia",
-                    "result NY, grids True",
+                    "result GA, draft False",
                 }, run.Log);
             }
         }
@@ -168,7 +168,7 @@ namespace JalmeTro.Tests {
             } else if (mode == "choose") {
                 PDF2012.IsDraftGA = true;
                 Choose(Keys.Control);
-                Choose(Keys.Shift);
+                Choose(Keys.None);
             } else {
                 using (ClubManager manager = new ClubManager()) {
                     manager.RegistryKey = Config.RegistryKey;
@@ -222,15 +222,14 @@ namespace JalmeTro.Tests {
         }
 
         /// <summary>
-        /// Shows the state picker holding a modifier key on OK (the timer picks Georgia, then New
-        /// York) and notes what it chose.
+        /// Shows the state picker holding a modifier key (or none) on OK (the timer picks Georgia)
+        /// and notes what it chose.
         /// </summary>
         private static void Choose(Keys modifier) {
             chooseModifier = modifier;
             using (ChooseState dialog = new ChooseState()) {
                 dialog.ShowDialog();
-                Note(modifier == Keys.Control ? "result " + dialog.result + ", draft " + PDF2012.IsDraftGA
-                    : "result " + dialog.result + ", grids " + PDF2012.UseGridsForNY);
+                Note("result " + dialog.result + ", draft " + PDF2012.IsDraftGA);
             }
         }
 
@@ -324,8 +323,6 @@ namespace JalmeTro.Tests {
                     } else {
                         Note("shown " + states.First(b => (string)b.Tag == "GA").Text + ", checked " + states.First(b => b.Checked).Text);
                         states.First(b => (string)b.Tag == "GA").Checked = true;
-                        if (chooseModifier == Keys.Shift)
-                            states.First(b => (string)b.Tag == "NY").Checked = true;
                         HoldModifier(chooseModifier);
                     }
                     Find<Button>(form, "okButton").PerformClick();
