@@ -79,6 +79,16 @@ namespace JalmeTro.Tests {
         }
 
         [Fact]
+        public void HeaderTextOutsideAsciiArrivesAsGiven() {
+            using (StandIn sink = StandIn.SMTP())
+            using (ServerProgram program = new ServerProgram(sink.Address, null)) {
+                Assert.Equal(new[] { "250 250" }, program.Run("letter"));
+                Assert.Equal(new[] { ServerProgram.Subject, "Ann Lee", "René Dupont" },
+                    sink.Decoded(1, "[m['Subject']] + [a.display_name for a in m['To'].addresses]"));
+            }
+        }
+
+        [Fact]
         public void UnreachableServerFailsTheMailButNotTheErrorReport() {
             using (ServerProgram program = new ServerProgram("127.0.0.1:" + StandIn.FreePort(), null)) {
                 Assert.Equal(new[] { "failed SocketException" }, program.Run("mail", "1", Secretary, "ann@one.example"));
@@ -230,6 +240,25 @@ namespace JalmeTro.Tests {
             return File.ReadAllText(Path.Combine(Store, "mail", n + ".eml")).TrimEnd('\r', '\n').Split(new[] { "\r\n" }, StringSplitOptions.None);
         }
 
+        /// <summary>
+        /// The items of a Python list expression over m, the n-th message as Python's email package
+        /// reads it.
+        /// </summary>
+        public string[] Decoded(int n, string expression) {
+            ProcessStartInfo info = new ProcessStartInfo("python3", "-c \"import email, email.policy, sys; " +
+                "m = email.message_from_binary_file(open(sys.argv[1], 'rb'), policy=email.policy.default); " +
+                "sys.stdout.buffer.write('\\n'.join(" + expression + ").encode())\" \"" + Path.Combine(Store, "mail", n + ".eml") + "\"");
+            info.UseShellExecute = false;
+            info.RedirectStandardOutput = true;
+            using (Process python = Process.Start(info)) {
+                // Read as bytes: a reader would take a byte-order mark at the start for its own.
+                MemoryStream output = new MemoryStream();
+                python.StandardOutput.BaseStream.CopyTo(output);
+                python.WaitForExit();
+                return Encoding.UTF8.GetString(output.ToArray()).Split('\n');
+            }
+        }
+
         public void Dispose() {
             if (!process.HasExited)
                 process.Kill();
@@ -241,7 +270,7 @@ namespace JalmeTro.Tests {
     /// <summary>
     /// ServerProgram installed in a folder of its own: a small exe (compiled here) with a title, and
     /// a .config whose mailExchangeHost, reportErrorsTo and quote service URL name the stand-ins.
-    /// Commands: "mail COUNT FROM TO...", "errors", "prices".
+    /// Commands: "mail COUNT FROM TO...", "letter", "errors", "prices".
     /// </summary>
     public sealed class ServerProgram : IDisposable {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "ServerProgram-" + Guid.NewGuid().ToString("N"));
@@ -317,6 +346,9 @@ namespace JalmeTro.Tests {
                     }
                     Console.WriteLine("sent");
                     break;
+                case "letter":
+                    Letter();
+                    break;
                 case "prices":
                     Prices();
                     break;
@@ -345,6 +377,34 @@ namespace JalmeTro.Tests {
                 Console.WriteLine("pool hits " + SMTPConnection.GetConnectionPoolHits());
             } catch (Exception e) {
                 Console.WriteLine("failed " + e.GetType().Name);
+            }
+        }
+
+        public const string Subject = "Réunion de mars – cotisation €50", Body = "La réunion a lieu mardi à 19 h.",
+            Attachment = "Cotisation de mars : 50 €";
+
+        /// <summary>
+        /// Sends the Subject to Ann Lee and René Dupont, with the Body and the Attachment in UTF-8,
+        /// and prints the server's replies.
+        /// </summary>
+        private static void Letter() {
+            EmailCollection recipients = new EmailCollection();
+            recipients.Add(new Email("Ann Lee", "ann@one.example"));
+            recipients.Add(new Email("René Dupont", "rene@two.example"));
+            using (MailMessage message = new MailMessage()) {
+                message.Header["From"] = "secretary@club.example";
+                message.Header["To"] = recipients.ToString();
+                message.Header["Subject"] = Subject;
+                message.Type = JalmeTro.Mail.MIME.ContentType.Mixed;
+                foreach (string text in new[] { Body, Attachment }) {
+                    JalmeTro.Mail.MIME.Entity part = new JalmeTro.Mail.MIME.Entity();
+                    part.Type = JalmeTro.Mail.MIME.ContentType.UTF8Text;
+                    message.BodyParts.Add(part);
+                    part.Text = text;
+                }
+                message.BodyParts[1].Header["Content-Disposition"] = "attachment; filename=\"cotisation.txt\"";
+                message.BodyParts[1].TransferEncoding = ContentEncoding.Base64;
+                Console.WriteLine(string.Join(" ", message.Send(new Email("secretary@club.example"), recipients).Select(r => r.StatusCode)));
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace JalmeTro.Mail.MIME {
     /// <summary>
@@ -82,7 +83,7 @@ namespace JalmeTro.Mail.MIME {
             }
             StringBuilder header = new StringBuilder();
             foreach (Field field in Header) {
-                header.Append(field.Name).Append(": ").Append(field.Value).Append("\r\n");
+                header.Append(field.Name).Append(": ").Append(EncodeWords(field.Value)).Append("\r\n");
             }
             if (!Type.IsNull) {
                 header.Append("Content-Type: ").Append(Type.ToString()).Append("\r\n");
@@ -106,6 +107,19 @@ namespace JalmeTro.Mail.MIME {
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Writes each run of words that is not plain ASCII as one RFC 2047 encoded word in UTF-8,
+        /// with the spaces inside the run; a value in plain ASCII is returned as it is.
+        /// </summary>
+        private static string EncodeWords(string value) {
+            return Regex.Replace(value, @"[^ ]*[^\x00-\x7F][^ ]*( [^ ]*[^\x00-\x7F][^ ]*)*", delegate(Match run) {
+                QPEncoder encoder = new QPEncoder(QPRules.RFC2047);
+                encoder.InBuffer.Write(Encoding.UTF8.GetBytes(run.Value));
+                encoder.EOF();
+                return "=?utf-8?Q?" + encoder.OutBuffer + "?=";
+            });
         }
 
         private static void Write(Stream output, string text) {
