@@ -89,6 +89,16 @@ namespace JalmeTro.Tests {
         }
 
         [Fact]
+        public void Utf8BodiesCarryNoByteOrderMark() {
+            using (StandIn sink = StandIn.SMTP())
+            using (ServerProgram program = new ServerProgram(sink.Address, null)) {
+                program.Run("letter");
+                Assert.Equal(new[] { ServerProgram.Body, ServerProgram.Attachment },
+                    sink.Decoded(1, "[p.get_content() for p in m.iter_parts()]"));
+            }
+        }
+
+        [Fact]
         public void UnreachableServerFailsTheMailButNotTheErrorReport() {
             using (ServerProgram program = new ServerProgram("127.0.0.1:" + StandIn.FreePort(), null)) {
                 Assert.Equal(new[] { "failed SocketException" }, program.Run("mail", "1", Secretary, "ann@one.example"));

@@ -55,11 +55,12 @@ namespace JalmeTro.Mail.MIME {
         }
 
         /// <summary>
-        /// Replaces the body with text written in the charset of <see cref="Type"/>, with CRLF
-        /// line ends.
+        /// Replaces the body with text written in the charset of <see cref="Type"/> (UTF-8 without
+        /// a byte-order mark), with CRLF line ends.
         /// </summary>
         public TextWriter OpenTextWriter() {
-            StreamWriter writer = new StreamWriter(_body.OpenStream(FileMode.Truncate, FileAccess.Write), Type.Charset);
+            Encoding charset = Type.Charset is UTF8Encoding ? new UTF8Encoding(false) : Type.Charset;
+            StreamWriter writer = new StreamWriter(_body.OpenStream(FileMode.Truncate, FileAccess.Write), charset);
             writer.NewLine = "\r\n";
             return writer;
         }
