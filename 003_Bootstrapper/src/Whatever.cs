@@ -43,6 +43,8 @@ namespace Bootstrapper
                 name = "patch" + i++ + ".msp";
             }
 
+            // The program clears the download folder when it starts, so it is restarted in its own folder.
+            Directory.SetCurrentDirectory (Path.GetDirectoryName (updater));
             Process.Start (updater);
         }
 

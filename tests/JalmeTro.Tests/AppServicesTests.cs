@@ -62,7 +62,7 @@ namespace JalmeTro.Tests {
                 using (TaxServices server = new TaxServices("--patch", V1, V2, patch1, "--patch", V2, V3, patch2,
                                                             "--message", "Read <a href=http://www.taxservices.example/notes>the notes</a> first.")) {
                     program.Run(server, "update");
-                    program.WaitFor("restarted");
+                    program.WaitFor("restarted in " + program.Folder);
                 }
                 string folder = Path.Combine(program.Folder, "patches", "1");
                 Assert.Equal(File.ReadAllBytes(patch1), File.ReadAllBytes(Path.Combine(folder, "patch1.msp")));
@@ -77,7 +77,7 @@ namespace JalmeTro.Tests {
                     "exiting",
                     "patch1.msp\t/qb /p patch1.msp REINSTALL=ALL REINSTALLMODE=omus REBOOT=Supress /L* patch1.log",
                     "patch2.msp\t/qb /p patch2.msp REINSTALL=ALL REINSTALLMODE=omus REBOOT=Supress /L* patch2.log",
-                    "restarted" }, program.Log);
+                    "restarted in " + program.Folder }, program.Log);
             }
         }
 
@@ -380,8 +380,8 @@ namespace JalmeTro.Tests {
     /// <summary>
     /// A program built on part 001 the way the products build theirs, run by the tests as its own
     /// process: "errors", "lock NAME", "update", "register"; with no arguments, as the Bootstrapper
-    /// restarts it, it notes that it ran. A timer stands in for the user: it notes what each window
-    /// shows in program.log and clicks what a user would.
+    /// restarts it, it notes the folder it runs in. A timer stands in for the user: it notes what
+    /// each window shows in program.log and clicks what a user would.
     /// </summary>
     public static class AppServicesProgram {
         public sealed class ProgramUpdate : Update {
@@ -415,7 +415,7 @@ namespace JalmeTro.Tests {
             user.Start();
             switch (args.Length == 0 ? "" : args[0]) {
             case "":
-                Note("restarted");
+                Note("restarted in " + Environment.CurrentDirectory);
                 break;
             case "errors":
                 using (ErrorService errors = new ErrorService()) {
