@@ -14,30 +14,11 @@ namespace JalmeTro.Tests {
     /// through the loaders the 2007 state PDF generators use.
     /// </summary>
     public class TaxYear2007Tests {
-        private const string EIN = "12-3456789";
+        private const string EIN = TaxYearClub.EIN;
         private static readonly DateTime Start = new DateTime(2007, 1, 1);
 
         private static DesktopClub NewClub(DesktopClubAccountingFactory db, out DesktopMember ann, out DesktopMember bob, out int account) {
-            DesktopClub club = db.MakeClub();
-            club.Name = "Test Club";
-            club.Insert();
-            account = JalmeTro.ClubAccounting.Main.NewCashAccount(club, "Broker", "Broker");
-            ann = db.MakeMember(club);
-            ann.Insert();
-            ann.FirstName = "Ann";
-            ann.LastName = "Lee";
-            ann.SSN = "123-45-6789";
-            ann.InsertProfile();
-            bob = db.MakeMember(club);
-            bob.Insert();
-            bob.FirstName = "Bob";
-            bob.LastName = "Ray";
-            bob.InsertProfile();
-            Hashtable deposits = new Hashtable();
-            deposits[ann.ID] = 1000.0;
-            deposits[bob.ID] = 3000.0;
-            MemberTransactions.RecordDeposit(club, new DateTime(2007, 1, 10), account, TAccount.DEPOSIT_CASH, deposits, new Hashtable(), "");
-            AccountIncome.RecordAccountIncome(club, 200, new DateTime(2007, 6, 30), account, "", TAccount.DIST_INTEREST);
+            DesktopClub club = TaxYearClub.Saving(db, 2007, out ann, out bob, out account);
             club.Distribute(2007, new Hashtable(), new Hashtable(), 0, null);
             return club;
         }

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace JalmeTro.Tests {
     /// <summary>
-    /// The small clubs the tax-year tests (2005, 2008, 2010) work on, made by the library's own calls
+    /// The small clubs the tax-year tests work on, made by the library's own calls
     /// in a temporary club database. Ann (SSN 123-45-6789) and Bob (no SSN) are its members.
     /// </summary>
     static class TaxYearClub {
