@@ -291,7 +291,8 @@ namespace JalmeTro.Mail.MIME {
 				// entity's Dispose throws. Entities after the failing one are then not disposed.
 				try {
 					foreach(Entity e in this._impl) {
-						e.Dispose();
+						if(e != null)
+							e.Dispose();
 					}
 				}
 				finally {
