@@ -11,14 +11,14 @@ namespace JalmeTro.Mail.MIME {
     }
 
     /// <summary>
-    /// Encoders and decoders always use the default rules, not the Rules field.
+    /// Encoders and decoders use the rules held in the Rules field.
     /// </summary>
     public override Transcoder CreateEncoder(int bufferSize) {
-      return new QPEncoder(QPRules.Default, bufferSize);
+      return new QPEncoder(Rules, bufferSize);
     }
 
     public override Transcoder CreateDecoder(int bufferSize) {
-      return new QPDecoder(QPRules.Default, bufferSize);
+      return new QPDecoder(Rules, bufferSize);
     }
 
     protected internal override bool HidesBoundaries {
