@@ -51,6 +51,7 @@ namespace JalmeTro.Mail.MIME {
                 new BytePair(34),
                 new BytePair(35),
                 new BytePair(36),
+                new BytePair(63),
                 new BytePair(64),
                 new BytePair(91),
                 new BytePair(92),
