@@ -64,7 +64,7 @@ namespace JalmeTro.Mail.MIME {
 	{
 		_data = data;
 		_dataStart = start;
-		_dataLength = length;
+		_dataLength = start + length;
 		this.Reset();
 	}
 	
@@ -137,7 +137,7 @@ namespace JalmeTro.Mail.MIME {
 		_tokenStart += _tokenLength;
 		_tokenData.Length = 0;
 
-		// The end test compares the position with the length, not with start plus length.
+		// The end test compares the position with the end of the range, start plus length.
 		if (_tokenStart >= _dataLength)
 		{
 			_token = Tokens.End;
