@@ -63,6 +63,8 @@ namespace JalmeTro.Mail
 			this.Capacity = checked( this._length + n );
 			storage.Read( 0, _buffer, _length, n );
 			_length = checked( _length + n );
+			if ( _length > _highwater )
+				_highwater = _length;
 		}
 
 		public override long MaximumCapacity
