@@ -74,6 +74,7 @@ namespace JalmeTro.Mail.SMTP {
                     // shut, in any order or through Dispose.
                     if (_txShutdown && _rxShutdown) {
                         _socket.Close();
+                        _socket = null;
                         GC.SuppressFinalize(this);
                     }
                 }
