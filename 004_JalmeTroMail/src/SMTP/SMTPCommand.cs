@@ -322,6 +322,7 @@ namespace JalmeTro.Mail.SMTP {
 		public void Clear() {
 			// Bundling makes the four resets raise a single Changed. The finally block restores
 			// the depth even if a setter throws.
+			OnWillChange();
 			BundleChanges();
 			try {
 				Verb = "";
