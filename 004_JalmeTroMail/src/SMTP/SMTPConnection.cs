@@ -600,7 +600,7 @@ namespace JalmeTro.Mail.SMTP {
             finally {
                 // Runs even when the query failed; the list handle stays IntPtr.Zero if nothing
                 // was returned.
-                DnsRecordListFree(resultValue, 0);
+                DnsRecordListFree(resultValue, 1);
             }
 
             if (resultCount == 0) {
