@@ -23,13 +23,19 @@ namespace JalmeTro.Mail.SMTP {
         }
 
         /// <summary>
-        /// Reads the three values by name. Writing them under the same names is up to the
-        /// serialization code, and the base constructor throws if they are missing.
+        /// Reads the three values by name. GetObjectData writes them under the same names.
         /// </summary>
         private SMTPException(SerializationInfo info, StreamingContext context) : base(info, context) {
             this._statusCode = info.GetInt32("StatusCode");
             this._enhancedStatusCode = info.GetString("EnhancedStatusCode");
             this._responseMessage = info.GetString("ResponseMessage");
+        }
+
+        public override void GetObjectData(SerializationInfo info, StreamingContext context) {
+            base.GetObjectData(info, context);
+            info.AddValue("StatusCode", this._statusCode);
+            info.AddValue("EnhancedStatusCode", this._enhancedStatusCode);
+            info.AddValue("ResponseMessage", this._responseMessage);
         }
 
         public int StatusCode { get { return _statusCode; } }
