@@ -131,6 +131,7 @@ namespace JalmeTro.Mail {
             if (length > Threshold) {
                 if (Guts is MemoryStorage) {
                     using (Storage holder = new StreamStorage()) {
+                        holder.MaximumCapacity = Guts.MaximumCapacity;
                         holder.WriteStorage(Guts, FileMode.Truncate);
                         Guts = holder;
                     }
@@ -138,6 +139,7 @@ namespace JalmeTro.Mail {
             } else {
                 if (Guts is StreamStorage) {
                     using (Storage holder = new MemoryStorage()) {
+                        holder.MaximumCapacity = Guts.MaximumCapacity;
                         holder.WriteStorage(Guts, FileMode.Truncate);
                         Guts = holder;
                     }
