@@ -644,6 +644,8 @@ namespace JalmeTro.Util {
         return int.Parse(@string,CultureInfo.InvariantCulture);
       } catch ( FormatException ) {
         return def;
+      } catch ( OverflowException ) {
+        return def;
       }
     }
 
