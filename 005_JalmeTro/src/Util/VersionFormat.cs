@@ -337,6 +337,11 @@ namespace JalmeTro.Util {
                             return null;
                     }
 
+                    if (n == ranges.Length) {
+                        CharRange[] grown = new CharRange[n * 2];
+                        Array.Copy(ranges, grown, n);
+                        ranges = grown;
+                    }
                     ranges[n++] = range;
                 }
                 s.ErrorMessage = "Unterminated character class. Expected “]”.";
@@ -405,6 +410,7 @@ namespace JalmeTro.Util {
                 if (s.Pos >= s.Text.Length || !MatchChar(s.Text[s.Pos], out digit))
                     return false;
 
+                int start = s.Pos;
                 s.Pos++;
 
                 // A leading zero digit ends the numeral at one character, so "0" matches alone and
@@ -415,8 +421,12 @@ namespace JalmeTro.Util {
                     int d;
                     while (s.Pos < s.Text.Length && MatchChar(s.Text[s.Pos], out d)) {
                         s.Pos++;
-                        // No overflow check is done here. Because the whole run is consumed, a
-                        // long run can exceed int.
+                        // Because the whole run is consumed, a run whose value would exceed
+                        // int does not match.
+                        if (digit > (int.MaxValue - d) / Radix) {
+                            s.Pos = start;
+                            return false;
+                        }
                         digit = digit * Radix + d;
                     }
                 }
@@ -430,15 +440,15 @@ namespace JalmeTro.Util {
                 int info = s.Shift(this);
 
                 // Write a 'continue' flag for each digit position.
-                for (int place = 1; place <= info; place *= Radix)
+                for (long place = 1; place <= info; place *= Radix)
                     s.Packer.PackField(1, 2);
 
                 // Write a 'stop' flag to terminate the digit count.
                 s.Packer.PackField(0, 2);
 
                 // Pack the digits, least significant first, using radix-coding.
-                for (int place = 1; place <= info; place *= Radix)
-                    s.Packer.PackField((info / place) % Radix, Radix);
+                for (long place = 1; place <= info; place *= Radix)
+                    s.Packer.PackField((int)((info / place) % Radix), Radix);
             }
         }
 
