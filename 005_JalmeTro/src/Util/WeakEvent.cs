@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 
 namespace JalmeTro.Util {
 	/// <summary>
@@ -17,12 +19,37 @@ namespace JalmeTro.Util {
 		private WeakReference[] weakRefs;
 
 		/// <summary>
+		/// Holds each added delegate for as long as its target lives, so the weak entries above
+		/// only die together with their subscriber.
+		/// </summary>
+		private static readonly ConditionalWeakTable<object, List<EventHandler>> liveHandlers = new ConditionalWeakTable<object, List<EventHandler>>();
+		private static readonly object staticOwner = new object();
+
+		private static void KeepAlive(EventHandler handler) {
+			List<EventHandler> list = liveHandlers.GetOrCreateValue(handler.Target ?? staticOwner);
+			lock (list) list.Add(handler);
+		}
+
+		private static void Release(EventHandler handler) {
+			List<EventHandler> list;
+			if (liveHandlers.TryGetValue(handler.Target ?? staticOwner, out list)) {
+				lock (list) {
+					int i = list.FindIndex(d => ReferenceEquals(d, handler));
+					if (i >= 0)
+						list.RemoveAt(i);
+				}
+			}
+		}
+
+		/// <summary>
 		/// Add an EventHandler to the collection of EventHandler.
 		/// </summary>
 		/// <param name="handler"></param>
 		public void AddHandler(EventHandler handler) {
 			if (handler == null)
 				return;
+
+			KeepAlive(handler);
 
 			if (weakRefs == null) {
 				weakRefs = new WeakReference[]{ new WeakReference(handler) };
@@ -77,6 +104,7 @@ namespace JalmeTro.Util {
 				if (eh == null) // target is dead!
 					reap = true;
 				else if (handler == eh) { // found our match!
+					Release(eh);
 					index = i;
 					break;
 				}
