@@ -96,7 +96,7 @@ namespace JalmeTro.ClubAccounting.Desktop {
 			}
 			catch (Exception ex)
 			{
-				ex.ToString();
+				throw new ClubDatabaseException("This XML file could not be imported.", ex, ClubDatabaseExceptionReason.FileIsNotDatabase);
 			}
 			return new DesktopClubAccountingFactory(ds);
 		}
@@ -113,7 +113,7 @@ namespace JalmeTro.ClubAccounting.Desktop {
 			foreach (DataRow dr in dt.Rows)
 			{
 				//To convert (-) numbers
-				dr[colName + "2"] = decimal.Parse(dr[colName].ToString()); // convert number data into decimal
+				dr[colName + "2"] = decimal.Parse(dr[colName].ToString(), CultureInfo.InvariantCulture); // convert number data into decimal
 			}
 			dt.Columns.Remove(colName);
 			dc.ColumnName = colName;
