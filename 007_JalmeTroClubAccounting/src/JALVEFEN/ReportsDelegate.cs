@@ -1780,7 +1780,7 @@ namespace JalmeTro.ClubAccounting.JALVEFEN {
 					string filename = @"..\..\Delegates\Sunset.jpg";
 
 					if (File.Exists(filename)) {
-						FileStream stream   = new FileStream(filename, FileMode.Open);
+						FileStream stream   = new FileStream(filename, FileMode.Open, FileAccess.Read);
 						BinaryReader reader = new BinaryReader(stream);
 
 						rowA["Photo"] = reader.ReadBytes((int) reader.BaseStream.Length);
