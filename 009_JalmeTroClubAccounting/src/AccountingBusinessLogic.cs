@@ -133,9 +133,9 @@ namespace JalmeTro.ClubAccounting
 
 			IDbCommand cmd = club.DB.Cmd("\r\n" +
 				"select sum(ccl_amount) as balance " +
-				"  from ica_cash_ledger CL " +
+				"  from " + club.DB.Prefix + "ica_cash_ledger CL " +
 				"   inner join (select cca_id " +
-				"           from ica_cash_account " +
+				"           from " + club.DB.Prefix + "ica_cash_account " +
 				"          where cca_is_petty_cash=0 and cca_club=@club) CA on CA.cca_id=CL.ccl_cash_account" +
 				" where ccl_club=@club\r\n" +
 				"   and ccl_transaction<>@pending_transaction\r\n" +
@@ -365,7 +365,7 @@ namespace JalmeTro.ClubAccounting
 				reader = cmd.ExecuteReader();
 				try
 				{
-					if(reader.Read())
+					if(reader.Read() && !reader.IsDBNull(0))
 					{
 						date = reader.GetDateTime(0);
 					}
@@ -644,8 +644,8 @@ namespace JalmeTro.ClubAccounting
 					// rows summed in with dividends.
 					cmd = club.DB.Cmd(
 						" SELECT SUM(I.cin_amount) AS Amount" +
-						"  FROM  ICA_INCOME I INNER JOIN " +
-						"            ICA_TRANSACTION T ON I.cin_club = T.ctx_club AND " +
+						"  FROM  " + club.DB.Prefix + "ICA_INCOME I INNER JOIN " +
+						"            " + club.DB.Prefix + "ICA_TRANSACTION T ON I.cin_club = T.ctx_club AND " +
 						"                            I.cin_transaction = T.ctx_id" +
 						"  WHERE (I.cin_club = @club) AND " +
 						"        (I.cin_security = @security) AND " +
@@ -670,8 +670,8 @@ namespace JalmeTro.ClubAccounting
 					// year.
 					cmd = club.DB.Cmd(
 						" SELECT SUM(I.cin_amount) AS Amount" +
-						"  FROM  ICA_INCOME I INNER JOIN " +
-						"            ICA_TRANSACTION T ON I.cin_club = T.ctx_club AND " +
+						"  FROM  " + club.DB.Prefix + "ICA_INCOME I INNER JOIN " +
+						"            " + club.DB.Prefix + "ICA_TRANSACTION T ON I.cin_club = T.ctx_club AND " +
 						"                            I.cin_transaction = T.ctx_id" +
 						"  WHERE (I.cin_club = @club) AND " +
 						"        (I.cin_security = @security) AND " +
