@@ -960,9 +960,14 @@ namespace JalmeTro.ClubAccounting {
 			foreach(int dropped_lot in Lots_Untouched.Keys) {
 				Lot = dropped_lot;
 
-				Total_Income = Math.Round(entry_rec.IncomeAmount * Get_Lot_Fraction(), 6);
+				if (entry_rec.DateStamp.Year >= 2004 && entry_rec.DateStamp.Year < 2009) {
+					Total_Income = Math.Round(entry_rec.IncomeAmount * Get_Lot_Fraction_Shares(), 6);
+				} else {
+					Total_Income = Math.Round(entry_rec.IncomeAmount * Get_Lot_Fraction(), 6);
+				}
 			
 				Total_Dis_Basis = Math.Max(0, Total_Income - Get_Lot_Cost_Basis());
+				New_Delta_Cost_Basis = -(Total_Income - Total_Dis_Basis);
 
 				entry_cur2.Add(new CEntry());
 				CEntry ce = (CEntry) entry_cur2[entry_cur2.Count - 1];
@@ -1058,25 +1063,7 @@ namespace JalmeTro.ClubAccounting {
 				ce.Shares = New_Delta_Shares;
 				ce.DateStamp = entry_rec.DateStamp;
 
-				// Create cash back entry for this tax lot split.
-				entry_cur2.Add(new CEntry());
-				CEntry ce2 = (CEntry) entry_cur2[entry_cur2.Count - 1];				
-				
-				ce2.Inserted = true;
-				ce2.Club = entry_rec.Club;
-				ce2.Security = entry_rec.Security;
-				ce2.Transaction = entry_rec.Transaction;
-
-				// Fractional shares SALE transaction
-				ce2.TransactionType = TAccount.CASHBACK_FOR_FRACTION;
-				ce2.Type = (int) SecurityEntryType.CashbackForFraction;
-
-				ce2.TaxLot = Lot;
-
-				// Fractional sale have no cost basis
-				ce2.CostBasis = 0;
-				ce2.Shares = 0;
-				ce2.DateStamp = entry_rec.DateStamp;
+				// Its cash-back row comes from Insert_Missing_Frac_Shares.
 
 				// Tally up this shares.
 				Update_Share_Cost_Instant();
@@ -1133,8 +1120,12 @@ namespace JalmeTro.ClubAccounting {
 				ce.TaxLot = Lot;
 				ce.CashAccount = entry_rec.CashAccount;
 				ce.CostBasis = New_Delta_Cost_Basis;
+				ce.SaleBasis = Math.Round(Cash_Rec_For_This_Sec * Lot_Fraction_Ratio, 6);
 				ce.Shares = New_Delta_Shares;
 				ce.DateStamp = entry_rec.DateStamp;
+
+				// Tally up this shares.
+				Update_Share_Cost_Instant();
 			}
 		}
 
@@ -1164,12 +1155,13 @@ namespace JalmeTro.ClubAccounting {
                 // Create an income entry for all the lots that were were
                 // sold before this income statement came along.
 				theory_cost_basis = (double) Tax_Lot_Cost_Basis[Lot];
+				TotalCostBasis = 0;
 
                 // Spin outs that are reported for mergers spitout the total share basis too!
                 // Not just the adjustments.
 				if (entry_rec.TransactionType == TAccount.MERGER) {
 					// A merger reports moving the lot's whole share balance.
-					New_Delta_Shares = Get_Lot_Shares();
+					New_Delta_Shares = -Get_Lot_Shares();
 				}
 
                 foreach(int LotSecurity in new_lots.Keys) {
@@ -1220,6 +1212,7 @@ namespace JalmeTro.ClubAccounting {
 				ce3.Type = entry_rec.Type;
 				ce3.TaxLot = Lot;
 				ce3.CostBasis = - TotalCostBasis;
+				ce3.Shares = New_Delta_Shares;
 				ce3.DateStamp = entry_rec.DateStamp;
 
 				// Tally up this shares.
@@ -1320,10 +1313,12 @@ namespace JalmeTro.ClubAccounting {
 					}
 				}
 
-				// The tallies for the whole security are not reset between securities in this
+				// The tallies for the whole security are reset for each security in this
 				// loop.
 				Securities_To_Update.Remove(this_security);
 				Merger_Seen = false;
+				Security_Cost_Basis = 0;
+				Security_Shares = 0;
 
 				// Every per-security table is rebuilt here so that nothing is carried over from
 				// the security processed before.
@@ -1497,6 +1492,8 @@ namespace JalmeTro.ClubAccounting {
 					}
 				
 					// Apply any changes to the entries
+					entry_cur.AddRange(entry_cur2);
+					entry_cur2.Clear();
 					foreach(CEntry ce in entry_cur) {
 						if (ce.Updated) {
 							// Rows are matched by club, transaction, security, lot and row type.
