@@ -59,6 +59,8 @@ namespace JalmeTro.ClubAccounting {
             double c = 5;
             double fa = Projected_Value(b, FlowArray);
             double fc = Projected_Value(c, FlowArray);
+            // Equal values at both starting points (an empty or all-zero flow set) give no rate.
+            if (fa == fc) return 0;
             // The loop tests only fc, so a result counts as converged when the latest estimate c
             // is within 1e-6.
             while (Math.Abs(fc) > .000001) {
@@ -374,8 +376,8 @@ namespace JalmeTro.ClubAccounting {
                         // otherwise only flows on or after the reopening date count.
                         if (!stopdates.ContainsKey(cf.Security) || _date >= (DateTime)stopdates[cf.Security]) { //the flow is in the latest holding
                             if (_date > FromDate && cf.Flow != 0) {
-                                // maxx below is updated even for securities outside the requested
-                                // set, so the total period can reach past the requested ones.
+                                // maxx below is updated only for securities in the requested set,
+                                // so the total period matches the requested ones.
                                 if (s.ContainsKey(cf.Security)) {
                                     ArrayList flows = new ArrayList();
                                     if (flow_data.ContainsKey(cf.Security)) {
@@ -387,9 +389,9 @@ namespace JalmeTro.ClubAccounting {
                                     if (security.MaxDays < cf.DaysAgo) {
                                         security.MaxDays = cf.DaysAgo;
                                     }
-                                }
-                                if (maxx < cf.DaysAgo) {
-                                    maxx = cf.DaysAgo;
+                                    if (maxx < cf.DaysAgo) {
+                                        maxx = cf.DaysAgo;
+                                    }
                                 }
                             }
                         }
@@ -420,6 +422,13 @@ namespace JalmeTro.ClubAccounting {
                     cf.Flow = -_security.market_value;
                     if (cf.Flow != 0) {
                         flows.Add(cf);
+                        Security held = (Security)s[_security.ID];
+                        if (held.MaxDays < period) {
+                            held.MaxDays = period;
+                        }
+                        if (maxx < period) {
+                            maxx = period;
+                        }
                     }
                     flow_data[_security.ID] = flows;
                 }
@@ -510,7 +519,7 @@ namespace JalmeTro.ClubAccounting {
                 club.DB.Param(cmd, "@club", club_id);
 
                 Hashtable flow_data = new Hashtable();
-                int actual_total_days = 0;
+                int actual_total_days = (ToDate.Date - FromDate.Date).Days;
                 // Starts at Int32.MinValue. With no rows and no starting values, TotalReturn below
                 // raises (1+CAR) to a huge negative power.
                 int maxx = Int32.MinValue;
@@ -519,7 +528,7 @@ namespace JalmeTro.ClubAccounting {
                     int _WDAmount2 = dr.GetOrdinal("WDAmount2");
                     while (dr.Read()) {
                         // TotalDays is the same on every row, so it is read once; with no rows it
-                        // stays 0.
+                        // keeps the value taken from the dates.
                         if (actual_total_days == 0) {
                             actual_total_days = (int)dr["TotalDays"];
                         }
