@@ -24,14 +24,15 @@ namespace JalmeTro.ClubAccounting{
 					else
 						return 1;
 				}
-				// For equal tickers, more shares sort first; equal shares return 1 and never 0, so
-				// the order of such ties is not fixed.
+				// For equal tickers, more shares sort first; equal shares compare as equal.
 				if(left.cse_symbol.Equals(right.cse_symbol))
 				{
 					if(left.shares > right.shares)
 						return -1;
-					else
+					else if(left.shares < right.shares)
 						return 1;
+					else
+						return 0;
 				}
 				return left.cse_symbol.CompareTo(right.cse_symbol);
 			}
