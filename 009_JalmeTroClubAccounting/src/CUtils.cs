@@ -222,7 +222,7 @@ namespace JalmeTro.ClubAccounting {
             CUtils.countries.Add(new CCountry("UG", "Uganda"));
             CUtils.countries.Add(new CCountry("UP", "Ukraine"));
             CUtils.countries.Add(new CCountry("TC", "United Arab Emirates"));
-            CUtils.countries.Add(new CCountry("GB", "United Kingdom"));
+            CUtils.countries.Add(new CCountry("UK", "United Kingdom"));
             CUtils.countries.Add(new CCountry("US", "United States"));
             CUtils.countries.Add(new CCountry("UY", "Uruguay"));
             CUtils.countries.Add(new CCountry("UZ", "Uzbekistan"));
@@ -473,7 +473,7 @@ namespace JalmeTro.ClubAccounting {
                 return "";
             }
 				
-            string retVal = value.ToString("0.00");
+            string retVal = value.ToString("0.00", CultureInfo.InvariantCulture);
 				
             if(braces) {
                 retVal = Format.Financial(value);
@@ -548,7 +548,7 @@ namespace JalmeTro.ClubAccounting {
                 format += "0";
             }
 
-            string retVal = value.ToString("0." + format);
+            string retVal = value.ToString("0." + format, CultureInfo.InvariantCulture);
             if(braces) {
                 retVal = Format.Financial(value, num_of_digits);
             }
