@@ -252,13 +252,21 @@ namespace JalmeTro.ClubAccounting
 				sec.num_of_records = entries.Length;
 				
 
-				// The amount column is forced to decimal so that Compute sums it as a number.
-				ds.Tables["instrument_entry"].Columns["amount"].DataType
-					= System.Type.GetType("System.Decimal");
+				// The amount column is forced to decimal only while the table is empty, since a
+				// column that holds data cannot change type. Amounts are summed row by row.
+				if (ds.Tables["instrument_entry"].Rows.Count == 0)
+					ds.Tables["instrument_entry"].Columns["amount"].DataType
+						= System.Type.GetType("System.Decimal");
 				// This filter leaves the id unquoted, unlike the string filters above, so it
 				// assumes a numeric id.
-				String costBasis = ds.Tables["instrument_entry"].Compute("Sum(amount)", "realm_instrument_id=" 
-					+ row["realm_instrument_id"].ToString()).ToString();
+				double amountSum = 0.0;
+				foreach (System.Data.DataRow entryRow in ds.Tables["instrument_entry"].Select("realm_instrument_id=" 
+					+ row["realm_instrument_id"].ToString()))
+				{
+					if (!entryRow.IsNull("amount"))
+						amountSum += Convert.ToDouble(entryRow["amount"], System.Globalization.CultureInfo.InvariantCulture);
+				}
+				String costBasis = amountSum.ToString("R");
 				String shares = ds.Tables["instrument_entry"].Compute("Sum(count)", 
 					"realm_instrument_id=" 
 					+ row["realm_instrument_id"].ToString()).ToString();
