@@ -225,9 +225,9 @@ namespace JalmeTro.ClubAccounting {
 				_source = source;
 				_destination = destination;
 
-				// The EIN is copied here whatever the options are, so on this path it also
-				// overwrites one that CreateClub left unset.
-				_destination.EIN = _source.EIN;
+				// The EIN is copied only when anonymizing is off and IncludeTaxIDs is set.
+				if ((Options & CopyOptions.Anonymize) == 0 && (Options & CopyOptions.IncludeTaxIDs) != 0)
+					_destination.EIN = _source.EIN;
 				_destination.distribution_type = _source.distribution_type;
 				_destination.initial_unit_value = _source.initial_unit_value;
 				_destination.include_previous_ownership = _source.include_previous_ownership;
