@@ -1340,7 +1340,7 @@ namespace JalmeTro.ClubAccounting
 				"         I.cin_ex_div_date AS ex_div_date, " +
 				"         I2.cin_ex_div_date AS connected_ex_div_date, " +
 				"         I.cin_type  " +
-				"FROM ICA_INCOME AS I2 RIGHT JOIN (ICA_TRANSACTION AS T INNER JOIN ICA_INCOME AS I ON " +
+				"FROM " + club.DB.Prefix + "ICA_INCOME AS I2 RIGHT JOIN (" + club.DB.Prefix + "ICA_TRANSACTION AS T INNER JOIN " + club.DB.Prefix + "ICA_INCOME AS I ON " +
 				"(T.ctx_id = I.cin_transaction) AND (T.ctx_club = I.cin_club)) ON (I2.cin_date = I.cin_date) AND (I2.cin_club = I.cin_club) " +
 				" WHERE I.cin_club=@club_id and I.cin_transaction=@transaction_id and I2.cin_type="+TAccount.DIST_DIVIDEND);
 
