@@ -53,6 +53,7 @@ namespace JalmeTro.ClubAccounting {
                 progressForm.Progress(0.05, "Retrieving historic valuation data; please be patient ...");
             prog = .35;
             count = 0;
+            int first = entries.Count;
             using (System.Data.IDataReader reader = load_portfolios.ExecuteReader()) {
                 int unit_index = reader.GetOrdinal("Units");
                 int cost_index = reader.GetOrdinal("Cost");
@@ -93,14 +94,15 @@ namespace JalmeTro.ClubAccounting {
             // calculate the value
             prog = .35;
             count = 0;
-            foreach (CEntry c in entries) {
+            for (int i = first; i < entries.Count; i++) {
+                CEntry c = (CEntry)entries[i];
                 if (p_formit) {
                     count += 1;
                     if (prog > 0) {
-                        progressForm.Progress(0.005, "Calculating historic values (" + count.ToString() + " of " + entries.Count.ToString() + ")");
+                        progressForm.Progress(0.005, "Calculating historic values (" + count.ToString() + " of " + (entries.Count - first).ToString() + ")");
                         prog -= 0.005;
                     } else {
-                        progressForm.Progress(0, "Calculating historic values (" + count.ToString() + " of " + entries.Count.ToString() + ")");
+                        progressForm.Progress(0, "Calculating historic values (" + count.ToString() + " of " + (entries.Count - first).ToString() + ")");
                     }
                 }
 
