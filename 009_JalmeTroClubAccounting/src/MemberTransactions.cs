@@ -233,7 +233,8 @@ public sealed class MemberTransactions {
 
     public static int RecordWithdrawalAnnouncement(Club club, DateTime date, int member, int account, double cash, double penalty, double fee, bool is_full, bool penalty_only_affects_cash, double units, string userRemarks, int TransactionID, IProgressHandler progressDialog) { 
         CUtils.UpdateProgressDialog(progressDialog, "Saving data ...", 0.05);
-        using (club.DB.BeginTran()) {
+        bool isChecked = club.DB.Tran == null;
+        using (isChecked ? club.DB.BeginTran() : null) {
             // announcement 
             if (TransactionID == 0) {
                 TransactionID = Main.CreateAccountTransaction(club, TAccount.WITHDRAWAL_VALUE, userRemarks, date);
@@ -254,7 +255,9 @@ public sealed class MemberTransactions {
             // update
             new Valuations(club).Update_Unit_Ledger(date, progressDialog);
 
-            club.DB.CommitTran();
+            if (isChecked) {
+                club.DB.CommitTran();
+            }
             return TransactionID;
         }
     }
