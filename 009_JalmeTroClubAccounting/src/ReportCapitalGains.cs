@@ -173,7 +173,8 @@ namespace JalmeTro.ClubAccounting
 							0 : (double)(decimal)reader["csl_cost_basis"];
 					double SaleBasis	= (double)(decimal)reader["csl_sale_basis"];
 					double Shares		= (double)(decimal)reader["csl_shares"];
-					double Gain			= (double)(decimal)reader["gain"];
+					double Gain			= reader.IsDBNull(reader.GetOrdinal("gain")) ?
+							SaleBasis - CostBasis : (double)(decimal)reader["gain"];
 
 					int GainID = Main.Get_Gain_Type(Date, TaxDate, Gain);
 
