@@ -122,7 +122,7 @@ namespace JalmeTro.ClubAccounting
 				"        cin_type,                                             " +
 				"        sum(ccl_amount) as amount,                            " +
 				"        cin_security,                                         " +
-                "        (select top 1 csl_security from ica_security_ledger where csl_transaction = ctx_id and csl_club=@club) AS AffectedSecurity" +  //only for CTX_deposit - with dividends
+                "        (select top 1 csl_security from " +club.DB.Prefix+"ica_security_ledger where csl_transaction = ctx_id and csl_club=@club) AS AffectedSecurity" +  //only for CTX_deposit - with dividends
 				"   FROM ("+club.DB.Prefix+"ICA_CASH_ACCOUNT AS CA                        " +
 				"        INNER JOIN ("+club.DB.Prefix+"ICA_TRANSACTION AS T                    " +
 				"                INNER JOIN "+club.DB.Prefix+"ICA_CASH_LEDGER AS CL            " +
