@@ -324,7 +324,7 @@ namespace JalmeTro.ClubAccounting
                     tmpTr.IncType = rdr.IsDBNull(ord_IncType) ? 0 : rdr.GetInt32(ord_IncType);
                     tmpTr.ServiceCharge = rdr.IsDBNull(ord_ServiceCharge) ? 0 : (double)rdr.GetDecimal(ord_ServiceCharge);
                     tmpTr.ExpenseServiceCharge = rdr.IsDBNull(ord_ExpenseServiceCharge) ? 0 : rdr.GetInt32(ord_ExpenseServiceCharge);
-                    tmpTr.Remarks = rdr.GetString(ord_Remarks);
+                    tmpTr.Remarks = rdr.IsDBNull(ord_Remarks) ? "" : rdr.GetString(ord_Remarks);
                     // AffectedSecurity is selected from the same remarks column, so this replaces
                     // Remarks with the same value when it is not NULL.
                     if (!rdr.IsDBNull(ord_AffectedSecurity))
