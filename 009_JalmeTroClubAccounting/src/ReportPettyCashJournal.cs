@@ -61,7 +61,7 @@ namespace JalmeTro.ClubAccounting {
 			}
 
 			if(useProgress) progressForm.Progress(0.05, "Retrieving petty cash balance ...");
-			// Opening balance: the sum of ledger amounts for the account dated on or before
+			// Opening balance: the sum of ledger amounts for the account dated before
 			// StartDate.
 			cmd = club.DB.Cmd(
 				"SELECT SUM(ccl_amount) AS balance " +
@@ -70,7 +70,7 @@ namespace JalmeTro.ClubAccounting {
 				"ICA_CASH_LEDGER " +
 				"WHERE (ccl_club = @ccl_club) " +
 				"AND (ccl_cash_account = @ccl_cash_account) " +
-				"AND (ccl_date <= @ccl_date)");
+				"AND (ccl_date < @ccl_date)");
 			club.DB.Param(cmd, "@ccl_club", club.ID);
 			club.DB.Param(cmd, "@ccl_cash_account", PettyCash);
 			club.DB.Param(cmd, "@ccl_date", StartDate);
