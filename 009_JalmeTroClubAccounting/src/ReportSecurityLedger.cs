@@ -318,8 +318,8 @@ namespace JalmeTro.ClubAccounting
 						// income and a security sale.  we need to correct the
 						// transaction type to reflect fractional cash here.
 
-						if (mc.TransactionType == TAccount.CASHBACK_FOR_FRACTION
-							&& TransType != TAccount.CASHBACK_FOR_FRACTION)
+						if (TransType == TAccount.CASHBACK_FOR_FRACTION
+							&& mc.TransactionType != TAccount.CASHBACK_FOR_FRACTION)
 						{
 							mc.TransactionType = TransType;
 						}
