@@ -255,9 +255,9 @@ namespace JalmeTro.ClubAccounting
 					"        cul_member =      @member_id AND" +
 					"        ctx_type in (" + TAccount.DEPOSIT_CASH + "," + TAccount.MEMBER_FEE + ")");
 
-				// Unlike the other queries, this one passes EndDate unadjusted, so with <= its
-				// range includes EndDate itself.
-				club.DB.Param( cmd3, "@end_date", EndDate );
+				// Like the other queries, this one subtracts a day from EndDate, so with <= its
+				// range stops at the last day of the period.
+				IDataParameter endDate = club.DB.Param( cmd3, "@end_date", EndDate.AddDays( -1 ) );
 				club.DB.Param( cmd3, "@start_date", StartDate );
 				club.DB.Param( cmd3, "@club_id", club.ID );
 				club.DB.Param( cmd3, "@member_id", MemberID );
@@ -272,6 +272,12 @@ namespace JalmeTro.ClubAccounting
 					}
 				}
 				double dEndBasis2 = Distributions.MemberBasis( club, EndDate, MemberID );
+				// dEndBasis2 counts the deposits and fees dated EndDate too; they belong to the
+				// next period, as in dEndBasis, so they come off dEndBasis2 and dEndBasis1 still
+				// balances.
+				endDate.Value = EndDate;
+				object onEndDate = cmd3.ExecuteScalar( );
+				if( onEndDate is decimal ) dEndBasis2 -= (double)(decimal)onEndDate - dEndBasis;
 				// For example, start 1000, distributions 200, contributions 500 and end basis 1600
 				// give 100.
 				double dEndBasis1 = dStartBasis + dNonSigDist + dEndBasis - dEndBasis2;
