@@ -321,10 +321,12 @@ namespace JalmeTro.ClubAccounting
 
 				// Unrecaptured 1250 gain is apportioned by the member's share of long-term plus
 				// five-year gain. For example, member gain 300, club gain 1200 and club 1250 total
-				// 80 give 300 * 80 / 1200 = 20. When club gain is zero, the value from the
-				// previous pass is kept, and on the first pass that is the club total.
+				// 80 give 300 * 80 / 1200 = 20. When club gain is zero, it is split by
+				// end-of-year ownership (percent2) instead.
 				if (totalCapitalGain != 0)
 					divUnrecap1250 = (divCapitalGainLT + divCapitalGain5YR) * totalUnrecap1250 / totalCapitalGain;
+				else
+					divUnrecap1250 = totalUnrecap1250 * percent2 / 100.0;
 
 				divIncome = GetMemberAllocation(key, TAccount.DIST_INCOME);
 				divCharity = -GetMemberAllocation(key, TAccount.DIST_CHARITY);
@@ -346,6 +348,7 @@ namespace JalmeTro.ClubAccounting
 					&& Math.Abs(percent2) < 1e-5
 					&& Math.Abs(percent3) < 1e-5
 					&& Math.Abs(percent4) < 1e-5
+					&& Math.Abs(divInterest) < 1e-5
 					&& Math.Abs(divDividend) < 1e-5
 					&& Math.Abs(divQDividend) < 1e-5
 					&& Math.Abs(divCapitalGainST) < 1e-5
@@ -359,7 +362,9 @@ namespace JalmeTro.ClubAccounting
 					&& Math.Abs(divNetIncome) < 1e-5
 					&& Math.Abs(divTaxPaid) < 1e-5
 					&& Math.Abs(divTaxFree) < 1e-5
-					&& Math.Abs(divNotDeductExpense) < 1e-5)
+					&& Math.Abs(divNotDeductExpense) < 1e-5
+					&& Math.Abs(CashWithdrawn) < 1e-5
+					&& Math.Abs(StockWithdrawn) < 1e-5)
 					continue;
 
 				// Summarize information
