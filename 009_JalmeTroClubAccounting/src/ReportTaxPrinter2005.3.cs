@@ -694,9 +694,10 @@ namespace JalmeTro.ClubAccounting
                     if ((ctx_date.Year == StartDate.Year && d.Year != ctx_date.Year) || !postPaid)
                     {
                         // Members is indexed directly here. A withdrawing member who was never
-                        // added to the map leaves member null at the next line.
+                        // added to the map is not in this report and is skipped.
                         DistMember member = (DistMember)Members[cwd_member];
-                        member.Withdrawn = false;
+                        if (member != null)
+                            member.Withdrawn = false;
                     }
                 }
             }
