@@ -77,6 +77,8 @@ namespace JalmeTro.ClubAccounting
 			CSchedD SchedD = new CSchedD();
 			ArrayList K1s = new ArrayList();
 
+			using (club.DB.BeginTran())
+			{
 			// The attachment tables are cleared first and the main 565 table last. Keep that order
 			// when adding tables, so rows that belong to a return go before the return itself.
 			IDbCommand cmdDelCA = club.DB.Cmd (
@@ -153,7 +155,6 @@ namespace JalmeTro.ClubAccounting
 
 			// Every insert shares this transaction, and CommitTran is reached only after all K-1s
 			// are in. An exception skips the commit, so no partial return is committed.
-			using (club.DB.BeginTran())
 			{
 				Insert565_CA (i565);
 				InsertSchedD_CA (SchedD);
@@ -162,6 +163,7 @@ namespace JalmeTro.ClubAccounting
 					InsertK1_CA (k1);
 				}
 				club.DB.CommitTran();
+			}
 			}
 		}
 
@@ -407,8 +409,8 @@ namespace JalmeTro.ClubAccounting
 			i565.f4_1c = CUtils.getIntPart(tf_dividend - gov_dividend + tf_interest - gov_interest, true);
 			i565.f4_2c = CUtils.getFloatPart(tf_dividend - gov_dividend + tf_interest - gov_interest, true);
 
-			i565.f4_1t = CUtils.getIntPart(ccb + tf_dividend - gov_dividend + tf_interest - gov_interest, true);
-			i565.f4_2t = CUtils.getFloatPart(ccb + tf_dividend - gov_dividend + tf_interest - gov_interest, true);
+			i565.f4_1t = CUtils.getIntPart(ccb, true);
+			i565.f4_2t = CUtils.getFloatPart(ccb, true);
 
 			// Types 2, 3 and 4 report this total on f4_10. Every other type reports it on f4_4.
 			if (SchedB1 == 2 || SchedB1 == 3 || SchedB1 == 4) i565.f4_10 = Format.Financial(toitidmi);
