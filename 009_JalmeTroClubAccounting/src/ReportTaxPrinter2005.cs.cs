@@ -342,9 +342,9 @@ namespace JalmeTro.ClubAccounting  {
 
 
 		/// <summary>
-		/// Replaces this club's stored return. The old K1 and 510 rows are deleted first, then the
-		/// figures are worked out, then the new rows are inserted. The deletes run before the
-		/// transaction below begins and are not part of it.
+		/// Replaces this club's stored return. The figures are worked out first, then the old K1
+		/// and 510 rows are deleted and the new rows are inserted. The deletes run inside the
+		/// transaction below and are part of it.
 		/// </summary>
 		public void CalculateReportMD(string ClubName, string EIN, string Street, 
 			string City, string State, string Zip, DateTime FoundingDate, bool NewAddress,
@@ -352,17 +352,17 @@ namespace JalmeTro.ClubAccounting  {
 			string Phone, string Years, bool PassThrough, string TFInterest, 
 			string GovInterest, Hashtable ssnmembers, Hashtable residents) {
 			C510MD i510 = new C510MD();
-			// delete previous k1
-			IDbCommand cmd1 = club.DB.Cmd("delete from "+ club.DB.Prefix +"ICA_TAX05_MD_K1               where tmd2_club =      @club");
-			club.DB.Param(cmd1, "@club"    , club.ID);
-			cmd1.ExecuteNonQuery();
-			// remove previous data
-			cmd1 = club.DB.Cmd("delete from "+ club.DB.Prefix +"ICA_TAX05_MD_510              where tmd1_club =      @club");
-			club.DB.Param(cmd1, "@club"    , club.ID);
-			cmd1.ExecuteNonQuery();
 			// calculate new data
 			CalculateReportMD(ClubName, EIN, Street, City, State, Zip, FoundingDate, NewAddress, C1, Amended, Final, Phone, Years, PassThrough, TFInterest, GovInterest, ssnmembers, residents, out i510);
 			using(club.DB.BeginTran()) {
+				// delete previous k1
+				IDbCommand cmd1 = club.DB.Cmd("delete from "+ club.DB.Prefix +"ICA_TAX05_MD_K1               where tmd2_club =      @club");
+				club.DB.Param(cmd1, "@club"    , club.ID);
+				cmd1.ExecuteNonQuery();
+				// remove previous data
+				cmd1 = club.DB.Cmd("delete from "+ club.DB.Prefix +"ICA_TAX05_MD_510              where tmd1_club =      @club");
+				club.DB.Param(cmd1, "@club"    , club.ID);
+				cmd1.ExecuteNonQuery();
 				// add new data to database
 				Insert510_MD(i510);
 				// The 510 row is written before the partner rows, and both go through one commit,
@@ -420,7 +420,7 @@ namespace JalmeTro.ClubAccounting  {
 			double us_5y_capgain = GetDistributionTotal(TAccount.DIST_US_5YCG);
 			double income = GetDistributionTotal(TAccount.DIST_INCOME);
 			// The club total adds six distribution kinds, including the 5-year gain; the member
-			// total below adds five and leaves that one out.
+			// total below adds the same six.
 			double totalIncome = interest + dividends + us_short_capgain + income + us_long_capgain + us_5y_capgain;
 			// set line 2 and 4
 			i510.line2 = totalIncome + (i510.tf_interest - i510.gov_interest);
@@ -432,8 +432,9 @@ namespace JalmeTro.ClubAccounting  {
 				double mem_dividends = GetMemberAllocation(memid, TAccount.DIST_DIVIDEND) + GetMemberAllocation(memid, TAccount.DIST_MMDIVIDEND);
 				double mem_us_short_capgain = GetMemberAllocation(memid, TAccount.DIST_US_STCG);
 				double mem_us_long_capgain = GetMemberAllocation(memid, TAccount.DIST_US_LTCG);
+				double mem_us_5y_capgain = GetMemberAllocation(memid, TAccount.DIST_US_5YCG);
 				double mem_income = GetMemberAllocation(memid, TAccount.DIST_INCOME);
-				double mem_TotalIncome = mem_interest + mem_dividends + mem_us_short_capgain + mem_us_long_capgain + mem_income;
+				double mem_TotalIncome = mem_interest + mem_dividends + mem_us_short_capgain + mem_us_long_capgain + mem_us_5y_capgain + mem_income;
 				double ret = 0;
 				// Guards the share division. When the club total is 0, every member's amount stays
 				// 0, even if that member has allocations of their own.
