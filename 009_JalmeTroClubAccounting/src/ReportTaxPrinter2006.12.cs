@@ -477,10 +477,10 @@ namespace JalmeTro.ClubAccounting
 			// Residue is total mod 10, computed through floating-point division and rounded back
 			// to an int. Example: total 137 gives 13.7 - 13 = 0.7, times 10, rounded to 7.
 			int residue = (int)Math.Round(((((double)(total)) / 10) - Math.Floor(((double)(total)) / 10)) * 10, 0);
-			// The check digit is 10 minus the residue and goes in at position 17, the first
-			// character after the prefix and EIN3. A residue of 0 makes "10", which inserts two
-			// characters and lengthens the line by one.
-			i1065.p100_scanband_line = i1065.p100_scanband_line.Substring(0, 17) + (10 - residue).ToString() + i1065.p100_scanband_line.Substring(17);
+			// The check digit is 10 minus the residue, taken mod 10, and goes in at position 17,
+			// the first character after the prefix and EIN3. A residue of 0 gives a check digit
+			// of 0, so the digit is always one character.
+			i1065.p100_scanband_line = i1065.p100_scanband_line.Substring(0, 17) + ((10 - residue) % 10).ToString() + i1065.p100_scanband_line.Substring(17);
 			
 		}
 
