@@ -163,6 +163,8 @@ namespace JalmeTro.ClubAccounting
                 m_street = m.Street1 + " " + m.Street2;// not making changes to address because the box number is needed
                 m_address = m.City + ", " + m.State + " " + m.Zip;
                 m_ssn = m.SSN;
+                if (m_ssn == "" && ssnmembers.ContainsKey(memId))
+                    m_ssn = (string)ssnmembers[memId];
 
 
                 string club_name = ClubName;
