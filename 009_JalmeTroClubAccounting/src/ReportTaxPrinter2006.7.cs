@@ -521,14 +521,14 @@ namespace JalmeTro.ClubAccounting
                 member_dist_us_ltcg = GetMemberAllocation(key, TAccount.DIST_US_LTCG);
                 member_dist_income = GetMemberAllocation(key, TAccount.DIST_INCOME);
 
-                // The member total omits the 5-year capital gain category, while the club-wide
-                // line2 includes it, so a club with 5-year gains gives members shares that add up
-                // to less than line4.
+                // The member total covers the same categories as the club-wide line2, including
+                // the 5-year capital gain category.
                 member_total =
                     member_dist_interest +
                     member_dist_dividend +
                     member_dist_us_stcg +
                     member_dist_us_ltcg +
+                    GetMemberAllocation(key, TAccount.DIST_US_5YCG) +
                     member_dist_income;
                 member_total_adj = 0;
                 // When the club has no distributions at all, line2 is zero and the division would
