@@ -375,7 +375,7 @@ namespace JalmeTro.ClubAccounting
 										ctx_type in (" + TAccount.DEPOSIT_CASH + @"," + TAccount.MEMBER_FEE + ")");
 
 				// Convert the input arguments to appropiate constants for the SQL command
-				club.DB.Param(cmdUZ, "@end_date", EndDate);
+				IDataParameter endDate = club.DB.Param(cmdUZ, "@end_date", EndDate.AddDays(-1));
 				club.DB.Param(cmdUZ, "@start_date", StartDate);
 				club.DB.Param(cmdUZ, "@club_id", club.ID);
 				club.DB.Param(cmdUZ, "@member_id", member);
@@ -387,14 +387,19 @@ namespace JalmeTro.ClubAccounting
 						if (!rsUZ.IsDBNull(rsUZ.GetOrdinal("Basis")))
 						{
 							// SUM returns a single row, which is NULL when nothing matches, so t4
-							// stays 0 in that case. This query includes EndDate itself, unlike the
-							// club-wide queries above.
+							// stays 0 in that case. Like the club-wide queries above, this query
+							// stops the day before EndDate.
 							t4 = (double)(decimal)rsUZ["Basis"];
 						}
 					}
 				}
 
 				double t5 = Distributions.MemberBasis(club, EndDate, member);
+				// t5 counts the deposits and fees dated EndDate too; they belong to the next
+				// period, as in t4, so they come off t5 and t6 still balances.
+				endDate.Value = EndDate;
+				object onEndDate = cmdUZ.ExecuteScalar();
+				if (onEndDate is decimal) t5 -= (double)(decimal)onEndDate - t4;
 
 				// t6 is the amount left after the opening basis, income and contributions are set
 				// against the closing basis. For example, t1 = 1000, t3 = 200, t4 = 300 and t5 =
