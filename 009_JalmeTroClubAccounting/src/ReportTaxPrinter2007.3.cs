@@ -309,9 +309,12 @@ namespace JalmeTro.ClubAccounting {
 					// Unrecaptured 1250 gain is not allocated per member; each member gets the
 					// club total scaled by their share of long-term plus 5-year gain. Example:
 					// club 1250 gain 200, club long-term plus 5-year 1000, member long-term plus
-					// 5-year 250, so 250 * 200 / 1000 = 50. When the club total is zero the member
-					// keeps the club-wide value assigned earlier.
+					// 5-year 250, so 250 * 200 / 1000 = 50. When the club long-term plus 5-year
+					// total is zero it is split by ending unit percentage instead.
 					totalUnrecap_1250Gain = (totalLT_CGain + total5Y_CGain) * totalUnrecap_1250GainSchD / totalCapitalGainSchD;
+				}
+				else {
+					totalUnrecap_1250Gain = totalUnrecap_1250GainSchD * endPerUnits / 100;
 				}
 
 				totalOtherIncome = GetMemberAllocation(memberId, TAccount.DIST_INCOME);
@@ -331,13 +334,13 @@ namespace JalmeTro.ClubAccounting {
 				totalStockWD = member.StockWithdrawn;
 
 				// A statement is built only if some percentage or amount is nonzero, so members
-				// with nothing to report get none. Interest income is not among the tested
-				// amounts.
+				// with nothing to report get none.
 				if (
 					Math.Abs(startPerUnits) >= 0.00001 ||
 					Math.Abs(endPerUnits) >= 0.00001 ||
 					Math.Abs(startPerAnnUnits) >= 0.00001 ||
 					Math.Abs(endPerAnnUnits) >= 0.00001 ||
+					Math.Abs(totalInterestIncome) >= 0.00001 ||
 					Math.Abs(totalDividends) >= 0.00001 ||
 					Math.Abs(totalQDividends) >= 0.00001 ||
 					Math.Abs(totalCapitalGain) >= 0.00001 ||
