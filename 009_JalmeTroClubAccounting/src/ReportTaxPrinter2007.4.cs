@@ -746,7 +746,7 @@ namespace JalmeTro.ClubAccounting
 					// a different year from the transaction, unless the transaction falls in the
 					// report's start year. With no liability row the withdrawal counts as not
 					// expired, and Withdrawn is cleared.
-					if ((ctx_date.Year==StartDate.Year && liability_date.Year!=ctx_date.Year)||!expired)
+					if (Members.ContainsKey(member) && ((ctx_date.Year==StartDate.Year && liability_date.Year!=ctx_date.Year)||!expired))
 					{
 						((DistMember)Members[member]).Withdrawn=false;
 					}
