@@ -475,7 +475,7 @@ namespace JalmeTro.ClubAccounting
 				double memSTCG = this.GetMemberAllocation(mid, TAccount.DIST_US_STCG);
 				double memLTCG = this.GetMemberAllocation(mid, TAccount.DIST_US_LTCG);
 				double memUBIG = this.GetMemberAllocation(mid, TAccount.DIST_INCOME);;
-				double memTotalAmount	= memInterest + memDividends + memSTCG + memLTCG + memUBIG;
+				double memTotalAmount	= memInterest + memDividends + memSTCG + memLTCG + memUBIG + this.GetMemberAllocation(mid, TAccount.DIST_US_5YCG);
 				double memAmount = 0;
 				// A club with no distributed income leaves every partner's amount at 0, even when
 				// the interest adjustment fields are filled in.
