@@ -187,9 +187,9 @@ tny1_s3
             // to the Param overload for the value's own type.
             club.DB.Param(cmd,"@c1_1        ",i204.c1_1);
             club.DB.Param(cmd,"@c1_2        ",i204.c1_2);
-            club.DB.Param(cmd,"@c1_3        ",i204.c1_2);
-            club.DB.Param(cmd,"@c1_4        ",i204.c1_2);
-            club.DB.Param(cmd,"@c1_5        ",i204.c1_2);
+            club.DB.Param(cmd,"@c1_3        ",i204.c1_3);
+            club.DB.Param(cmd,"@c1_4        ",i204.c1_4);
+            club.DB.Param(cmd,"@c1_5        ",i204.c1_5);
             club.DB.Param(cmd,"@c2_1        ",i204.c2_1);
             club.DB.Param(cmd,"@c2_2        ",i204.c2_2);
             club.DB.Param(cmd,"@c2_3        ",i204.c2_3);
