@@ -647,10 +647,11 @@ namespace JalmeTro.ClubAccounting
             // fractional part of sum / 10. Rounding absorbs floating-point error. For example, a
             // sum of 247 gives 24.7 - 24 = 0.7, times 10 = 7.
             int nCheckDigit = (int)Math.Round((double)((sum / 10.0) - Math.Floor((double)(sum / 10.0))) * 10, 0);
-            // The value inserted is 10 minus that digit, so a sum of 247 inserts 3. Index 17 is
-            // the end of the fixed prefix: 5 characters, then the 9-character ein1, then "000".
+            // The value inserted is 10 minus that digit, or 0 when the digit is 0, so a sum of
+            // 247 inserts 3. Index 17 is the end of the fixed prefix: 5 characters, then the
+            // 9-character ein1, then "000".
             // The digit therefore sits just before the club name characters.
-            i1065.p100_scanband_line = i1065.p100_scanband_line.Substring(0, 17) + (10 - nCheckDigit) + i1065.p100_scanband_line.Substring(17);
+            i1065.p100_scanband_line = i1065.p100_scanband_line.Substring(0, 17) + ((10 - nCheckDigit) % 10) + i1065.p100_scanband_line.Substring(17);
 		}
         #endregion
 	}
