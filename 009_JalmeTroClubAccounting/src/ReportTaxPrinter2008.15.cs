@@ -159,12 +159,12 @@ public partial class ReportTaxPrinter2008: Report {
 					+ "csl_sale_basis,        "
 					+ "-csl_shares as csl_shares,        "
 					+ "csl_cost_basis+csl_sale_basis as gain  "
-					+ "FROM (ICA_SECURITY AS S INNER JOIN "
-					+ "(ICA_TRANSACTION AS T INNER JOIN "
-					+ "ICA_SECURITY_LEDGER AS SL ON (T.ctx_id = SL.csl_transaction) AND "
+					+ "FROM (" + club.DB.Prefix + "ICA_SECURITY AS S INNER JOIN "
+					+ "(" + club.DB.Prefix + "ICA_TRANSACTION AS T INNER JOIN "
+					+ club.DB.Prefix + "ICA_SECURITY_LEDGER AS SL ON (T.ctx_id = SL.csl_transaction) AND "
 					+ "(T.ctx_date = SL.csl_date) AND (T.ctx_club = SL.csl_club)) ON "
 					+ "(S.cse_id = SL.csl_security) AND (S.cse_club = SL.csl_club)) "
-					+ "INNER JOIN ICA_TAX_LOT_DATE AS TL ON (SL.csl_tax_lot = TL.ctl_id) AND (SL.csl_club = TL.ctl_club)   "
+					+ "INNER JOIN " + club.DB.Prefix + "ICA_TAX_LOT_DATE AS TL ON (SL.csl_tax_lot = TL.ctl_id) AND (SL.csl_club = TL.ctl_club)   "
 					+ "where csl_club =       @club and             "
 					+ "csl_date >=      @start_date and         "
 					+ "csl_date <       @end_date   and         "
@@ -640,11 +640,11 @@ public partial class ReportTaxPrinter2008: Report {
 				}
 
 				// The remainder is checkTotal mod 10, worked out in floating point and rounded
-				// back to a whole digit. The value 10 minus the remainder is then inserted after
-				// the first 17 characters of the scan line. For example, a checkTotal of 123 gives
-				// a remainder of 3, so "7" is inserted.
+				// back to a whole digit. The value 10 minus the remainder, taken mod 10, is then
+				// inserted after the first 17 characters of the scan line. For example, a
+				// checkTotal of 123 gives a remainder of 3, so "7" is inserted.
 				int remainder = (int)Math.Round(((checkTotal /10.0)-Math.Floor(checkTotal/10.0)) * 10.0 ,0);
-				i1065.p100_scanband_line = i1065.p100_scanband_line.Substring(0,17) + (10-remainder) + i1065.p100_scanband_line.Substring(17);
+				i1065.p100_scanband_line = i1065.p100_scanband_line.Substring(0,17) + ((10-remainder)%10) + i1065.p100_scanband_line.Substring(17);
 			}
 		}
 	}
