@@ -444,11 +444,12 @@ namespace JalmeTro.ClubAccounting
 
 				// The unrecaptured 1250 gain is spread in proportion to each member's long-term
 				// plus five-year gain. Example: club long-term 1000, unrecap 200, member long-term
-				// 250 gives 50. When total_long_term is zero, unrecap_1250 keeps its previous
-				// value: the club total on the first member, or the last member's share after
-				// that.
+				// 250 gives 50. When total_long_term is zero, it is split by the current unit
+				// percent instead.
 				if ( total_long_term !=  0 )
 					unrecap_1250		= ( long_term + five_year ) * total_unrecap_1250 / total_long_term;
+				else
+					unrecap_1250		= total_unrecap_1250 * currPercent / 100 ;
 				formation				= GetMemberAllocation ( memId, TAccount.DIST_INCOME );
 				charity					= - GetMemberAllocation ( memId, TAccount.DIST_CHARITY );
 				expenses				= - GetMemberAllocation ( memId, TAccount.DIST_EXPENSE );
@@ -473,6 +474,7 @@ namespace JalmeTro.ClubAccounting
 					Math.Abs(currPercent) < .00001 &&
 					Math.Abs(prevPercent2) < .00001 &&
 					Math.Abs(currPercent2) < .00001 &&
+					Math.Abs(interest) < .00001 &&
 					Math.Abs(dividends) < .00001 &&
 					Math.Abs(qualified_dividends) < .00001 &&
 					Math.Abs(short_term) < .00001 &&
