@@ -126,9 +126,10 @@ namespace JalmeTro.ClubAccounting
 					
 					DateTime stamp = (DateTime)DataReader30["DateStamp"];
 					
-					// Withdrawing members not found earlier are added here, but only when they are
-					// live at EndDate.
+					// Withdrawing members not found earlier are added here, with the full record
+					// when they are live at EndDate and a placeholder otherwise.
 					if (!Members.ContainsKey(memberId)) {
+						Members[memberId] = new DistMember("Member", "#" + memberId);
 						
 						foreach(Member member in liveMembers) {
 							if (member.ID == memberId) {
@@ -548,7 +549,7 @@ namespace JalmeTro.ClubAccounting
 					// A withdrawal stays counted only if it has a liability payment, and, when the
 					// transaction falls in the start year, only if that payment lands in the same
 					// calendar year. Otherwise the member's Withdrawn flag is cleared.
-					if (((ctx_date.Year == StartDate.Year) && (realDate.Year != ctx_date.Year)) || (paymentFlag == false)) {
+					if (Members.ContainsKey(memberId) && (((ctx_date.Year == StartDate.Year) && (realDate.Year != ctx_date.Year)) || (paymentFlag == false))) {
 						((DistMember)Members[memberId]).Withdrawn = false;
 					}
 				}
