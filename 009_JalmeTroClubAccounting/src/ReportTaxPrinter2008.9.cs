@@ -555,9 +555,10 @@ namespace JalmeTro.ClubAccounting {
                                     + GetMemberAllocation (id, TradeAccount.DIST_MMDIVIDEND);
                 double d_m_stcg = GetMemberAllocation (id, TradeAccount.DIST_US_STCG);
                 double d_m_ltcg = GetMemberAllocation (id, TradeAccount.DIST_US_LTCG);
+                double d_m_5ycg = GetMemberAllocation (id, TradeAccount.DIST_US_5YCG);
 				double d_m_income = GetMemberAllocation (id, TradeAccount.DIST_INCOME);
                 
-				double total_m_maryland_special = d_m_interest + d_m_dividend + d_m_stcg + d_m_ltcg + d_m_income;
+				double total_m_maryland_special = d_m_interest + d_m_dividend + d_m_stcg + d_m_ltcg + d_m_income + d_m_5ycg;
 				double member_maryland = 0;
 
                 // When the club total is zero, the proportional share would divide by zero, so
