@@ -180,9 +180,9 @@ namespace JalmeTro.ClubAccounting
             club.DB.Param(icmd, "@patt_scan_line" , new StringFormat(30), i204.patt_scan_line);
             club.DB.Param(icmd, "@c1_1        " , i204.c1_1);
             club.DB.Param(icmd, "@c1_2        " , i204.c1_2);
-            club.DB.Param(icmd, "@c1_3        " , i204.c1_2);
-            club.DB.Param(icmd, "@c1_4        " , i204.c1_2);
-            club.DB.Param(icmd, "@c1_5        " , i204.c1_2);
+            club.DB.Param(icmd, "@c1_3        " , i204.c1_3);
+            club.DB.Param(icmd, "@c1_4        " , i204.c1_4);
+            club.DB.Param(icmd, "@c1_5        " , i204.c1_5);
             club.DB.Param(icmd, "@c2_1        " , i204.c2_1);
             club.DB.Param(icmd, "@c2_2        " , i204.c2_2);
             club.DB.Param(icmd, "@c2_3        " , i204.c2_3);
@@ -484,8 +484,8 @@ namespace JalmeTro.ClubAccounting
         }
 
         /// <summary>
-        /// Deletes the club's stored MA F3 and K1 rows, runs the MA calculation overload that
-        /// returns its results through out parameters, and saves the new F3 and K1s in one
+        /// Runs the MA calculation overload that returns its results through out parameters,
+        /// then deletes the club's stored MA F3 and K1 rows and saves the new F3 and K1s in one
         /// transaction.
         /// </summary>
         public bool
@@ -502,31 +502,31 @@ namespace JalmeTro.ClubAccounting
             CF3MA F3 = new CF3MA();
             ArrayList K1s = new ArrayList();
 
-            // The club's stored K1 rows are removed before its F3 row. Together the two deletes
-            // clear every stored MA result for this club, so the inserts below do not add to an
-            // older set.
-            IDbCommand imda = club.DB.Cmd("delete from "+club.DB.Prefix+"ICA_TAX09_MA_K1 " +
-                "  where tma2_club =      @club" +
-                "");
-            club.DB.Param(imda, "@club", club.ID);
-            imda.ExecuteNonQuery();
-
-            imda = club.DB.Cmd("delete from "+club.DB.Prefix+"ICA_TAX09_MA_F3 " +
-                "  where tma1_club =      @club" +
-                "");
-            club.DB.Param(imda, "@club", club.ID);
-            imda.ExecuteNonQuery();
-
             // The out arguments replace the F3 and K1s objects created at the top. Whatever the
             // inner calculation produces is what gets inserted below.
             bool ret = CalculateReportMA(ClubName, EIN, Street, City, State, Zip,
                 Amended, Final, Initial, NameChange, AddressChange,
                 MAInterest, GovInterest, NonMAInterest,
                 ssnmembers, residents, out F3, out K1s);
-            // All new MA rows are written inside one transaction. CommitTran is reached only after
-            // the F3 row and every K1 row have been inserted.
+            // The old rows are deleted and all new MA rows are written inside one transaction.
+            // CommitTran is reached only after the F3 row and every K1 row have been inserted.
             using (club.DB.BeginTran())
             {
+                // The club's stored K1 rows are removed before its F3 row. Together the two deletes
+                // clear every stored MA result for this club, so the inserts below do not add to an
+                // older set.
+                IDbCommand imda = club.DB.Cmd("delete from "+club.DB.Prefix+"ICA_TAX09_MA_K1 " +
+                    "  where tma2_club =      @club" +
+                    "");
+                club.DB.Param(imda, "@club", club.ID);
+                imda.ExecuteNonQuery();
+
+                imda = club.DB.Cmd("delete from "+club.DB.Prefix+"ICA_TAX09_MA_F3 " +
+                    "  where tma1_club =      @club" +
+                    "");
+                club.DB.Param(imda, "@club", club.ID);
+                imda.ExecuteNonQuery();
+
                 // The F3 row is inserted before the K1 rows, the reverse of the delete order
                 // above.
                 InsertF3_MA(F3);
