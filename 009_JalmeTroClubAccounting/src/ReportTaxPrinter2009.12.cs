@@ -155,12 +155,12 @@ namespace JalmeTro.ClubAccounting
                         "       csl_sale_basis, " +
                         "       -csl_shares as csl_shares, " +
                         "       csl_cost_basis+csl_sale_basis as gain  " +
-                        "FROM (ICA_SECURITY AS S INNER JOIN (ICA_TRANSACTION AS T INNER " +
-                        "JOIN ICA_SECURITY_LEDGER AS SL ON (T.ctx_id = SL.csl_transaction) AND " +
+                        "FROM (" + club.DB.Prefix + "ICA_SECURITY AS S INNER JOIN (" + club.DB.Prefix + "ICA_TRANSACTION AS T INNER " +
+                        "JOIN " + club.DB.Prefix + "ICA_SECURITY_LEDGER AS SL ON (T.ctx_id = SL.csl_transaction) AND " +
                         "   (T.ctx_date = SL.csl_date) AND " +
                         "   (T.ctx_club = SL.csl_club)) ON (S.cse_id = SL.csl_security) " +
                         "   AND (S.cse_club = SL.csl_club)) INNER JOIN " +
-                        "   ICA_TAX_LOT_DATE AS TL ON (SL.csl_tax_lot = TL.ctl_id) AND (SL.csl_club = TL.ctl_club)  " +
+                        "   " + club.DB.Prefix + "ICA_TAX_LOT_DATE AS TL ON (SL.csl_tax_lot = TL.ctl_id) AND (SL.csl_club = TL.ctl_club)  " +
                         " where csl_club =       @club " +
                         " and             csl_date >=      @start_date " +
                         "and         csl_date <       @end_date  " +
@@ -699,7 +699,7 @@ namespace JalmeTro.ClubAccounting
             int w1 = (int)System.Math.Round(((double)w / 10 - System.Math.Floor((double)w / 10)) * 10, 0);
             // The digit goes in at index 17, straight after the fixed prefix, the nine EIN digits
             // and "000", and before the name. The prefix length must stay 17 for this to hold.
-            i1065.p100_scanband_line = i1065.p100_scanband_line.Substring(0, 17) + (10 - w1) + i1065.p100_scanband_line.Substring(17);
+            i1065.p100_scanband_line = i1065.p100_scanband_line.Substring(0, 17) + ((10 - w1) % 10) + i1065.p100_scanband_line.Substring(17);
         }
     }
 }
