@@ -233,7 +233,7 @@ namespace JalmeTro.ClubAccounting
 
 				K1.line6_3 = K1.line6 = divMem;
 				K1.line8 = K1.line8_3 = gMem;
-				K1.line9 = K1.line9_3 = gLMem;
+				K1.line9 = K1.line9_3 = gLMem + gL5YMem;
 				// ToString("0") rounds to whole units, so amounts under half a unit leave the
 				// description text unset while the amount itself is still stored.
 				if (grossMem.ToString("0") != "0") K1.line11_text = "Other portfolio income (loss)";
