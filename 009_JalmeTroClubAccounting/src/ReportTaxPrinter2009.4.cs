@@ -189,6 +189,9 @@ namespace JalmeTro.ClubAccounting
                         }
                     }
 
+                    if (!Members.ContainsKey(member))
+                        Members[member] = new DistMember("Member", "#" + member);
+
                     DistMember cm = (DistMember)Members[member];
                     cm.CashWithdrawn += cash;
                     cm.StockWithdrawn += stock;
@@ -352,7 +355,7 @@ namespace JalmeTro.ClubAccounting
 								cex_date <       @end_date   and 
 								cex_is_deductable <> 0  and 
 								ctx_type = " + TAccount.EXPENSE
-                                + @" union
+                                + @" union all
 							select ctr_service_charge,
 								ctr_date,
 								ctx_user_remarks 
@@ -703,7 +706,7 @@ namespace JalmeTro.ClubAccounting
                     }
 
                     // Valued in the start year but paid in another year, or not paid with liabilities
-                    if ((ctx_date.Year == StartDate.Year && cll_date.Year != ctx_date.Year) || !isPaid)
+                    if (Members.ContainsKey(member) && ((ctx_date.Year == StartDate.Year && cll_date.Year != ctx_date.Year) || !isPaid))
                         ((DistMember)Members[member]).Withdrawn = false;
                 }
             }
