@@ -564,11 +564,10 @@ namespace JalmeTro.ClubAccounting
 				}
 				double iMem = GetMemberAllocation(key, TAccount.DIST_INTEREST);
 				double dMem_ = GetMemberAllocation(key, TAccount.DIST_DIVIDEND) + GetMemberAllocation(key, TAccount.DIST_MMDIVIDEND);
-				// Short-term gains go into ltMem and US long-term gains into ltMem5, and the
-				// five-year gain category is never added to the member total. So the member shares
-				// can fall short of the club total, which does include ltcg5Dist.
+				// Short-term gains go into ltMem and US long-term and five-year gains into ltMem5,
+				// so the member shares add up to the club total, which includes ltcg5Dist.
 				double ltMem = GetMemberAllocation(key, TAccount.DIST_US_STCG);
-				double ltMem5 = GetMemberAllocation(key, TAccount.DIST_US_LTCG);
+				double ltMem5 = GetMemberAllocation(key, TAccount.DIST_US_LTCG) + GetMemberAllocation(key, TAccount.DIST_US_5YCG);
 				double inMem = GetMemberAllocation(key, TAccount.DIST_INCOME);
 				double totMem = iMem + dMem_ + ltMem + ltMem5 + inMem;
 
