@@ -218,7 +218,7 @@ namespace JalmeTro.ClubAccounting {
                 double expenseA = -GetMemberAllocation(id, TAccount.DIST_EXPENSE);
                 double taxFreeIntA = GetMemberAllocation(id, TAccount.DIST_TAX_FREE_INTEREST);
                 double expenseNodA = GetMemberAllocation(id, TAccount.DIST_EXPENSE_NODEDUCT);
-                double taxIA = GetMemberAllocation(id, TAccount.DIST_FOREIGN_TAX);
+                double taxIA = -GetMemberAllocation(id, TAccount.DIST_FOREIGN_TAX);
                 // State-specific interest entered by the user is split by the end-of-period
                 // percentage only. For example, 1000 at 25 percent gives 250.
                 double InterestPMA = mAInterestD * EndPrecent / 100.0;
