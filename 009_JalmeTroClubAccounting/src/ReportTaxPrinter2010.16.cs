@@ -135,7 +135,7 @@ namespace JalmeTro.ClubAccounting
 
                     dbCmdLedger = club.DB.Cmd(
                         " select cse_symbol,        cse_name,        ctl_tax_date,        csl_date as TransationDate,        -csl_cost_basis as csl_cost_basis,        csl_sale_basis,        -csl_shares as csl_shares,        csl_cost_basis+csl_sale_basis as gain" +
-                        " FROM (ICA_SECURITY AS S INNER JOIN (ICA_TRANSACTION AS T INNER JOIN ICA_SECURITY_LEDGER AS SL ON (T.ctx_id = SL.csl_transaction) AND (T.ctx_date = SL.csl_date) AND (T.ctx_club = SL.csl_club)) ON (S.cse_id = SL.csl_security) AND (S.cse_club = SL.csl_club)) INNER JOIN ICA_TAX_LOT_DATE AS TL ON (SL.csl_tax_lot = TL.ctl_id) AND (SL.csl_club = TL.ctl_club) " +
+                        " FROM (" + club.DB.Prefix + "ICA_SECURITY AS S INNER JOIN (" + club.DB.Prefix + "ICA_TRANSACTION AS T INNER JOIN " + club.DB.Prefix + "ICA_SECURITY_LEDGER AS SL ON (T.ctx_id = SL.csl_transaction) AND (T.ctx_date = SL.csl_date) AND (T.ctx_club = SL.csl_club)) ON (S.cse_id = SL.csl_security) AND (S.cse_club = SL.csl_club)) INNER JOIN " + club.DB.Prefix + "ICA_TAX_LOT_DATE AS TL ON (SL.csl_tax_lot = TL.ctl_id) AND (SL.csl_club = TL.ctl_club) " +
                         " where csl_club =       @club and             csl_date >=      @start_date and         csl_date <       @end_date "+
                         "   and         (ctx_type = " + TAccount.SELL_SECURITY + " or csl_type=1) "+ // Exclude BuyIn/Out and Change security. Include orther taxable entries if some of them are done 
                         " order by csl_date, csl_security, csl_tax_lot");
@@ -666,9 +666,9 @@ namespace JalmeTro.ClubAccounting
             // isum 137 gives 13.7 - 13 = 0.7, times 10 rounds to 7.
             int checkerSum = (int)Math.Round((((double)isum) / 10.0 - Math.Floor(((double)isum) / 10.0)) * 10, 0);
             // The check digit goes in at offset 17, right after the five-character prefix, the
-            // nine EIN characters and the three zeros. It is 10 minus the sum mod 10, so a sum
-            // ending in 0 writes "10", two characters, and the line grows by one.
-            i1065.p100_scanband_line = i1065.p100_scanband_line.Substring(0, 17) + (10-checkerSum) + i1065.p100_scanband_line.Substring(17);
+            // nine EIN characters and the three zeros. It is 10 minus the sum mod 10, taken mod 10,
+            // so a sum ending in 0 writes the single digit "0".
+            i1065.p100_scanband_line = i1065.p100_scanband_line.Substring(0, 17) + ((10-checkerSum) % 10) + i1065.p100_scanband_line.Substring(17);
 
         }
     }
