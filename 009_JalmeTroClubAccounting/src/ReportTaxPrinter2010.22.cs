@@ -266,7 +266,7 @@ namespace JalmeTro.ClubAccounting
 
 				ussK1.line6 = ussK1.line6_3 = totalDividendAlloc;
 				ussK1.line8 = ussK1.line8_3 = totalSTCGAlloc;
-				ussK1.line9 = ussK1.line9_3 = totalLTCGAlloc;
+				ussK1.line9 = ussK1.line9_3 = totalLTCGAlloc + total5YCGAlloc;
 				// The label is set only when the amount rounds to a nonzero whole number, so an
 				// amount below 0.5 either way leaves the line unlabelled.
 				if (totalMiscIncomeAlloc.ToString("0") != "0") {
