@@ -208,7 +208,7 @@ namespace JalmeTro.ClubAccounting
                     DateTime withdrawalDate = (DateTime)rs["DateStamp"];
                     
                     // A withdrawing member with no entry yet is looked up in the member list; if
-                    // the ID is not in that list either, no entry is created.
+                    // the ID is not in that list either, a placeholder entry is created.
                     if (!Members.ContainsKey(member_id))
                     {
                         foreach (Member m in membersList)
@@ -220,8 +220,9 @@ namespace JalmeTro.ClubAccounting
                         }                        
                     }
 
-                    // This cast expects the entry made above; the lookups before it are what place
-                    // it in Members.
+                    if (!Members.ContainsKey(member_id))
+                        Members[member_id] = new DistMember("Member", "#" + member_id);
+
                     DistMember member = (DistMember)Members[member_id];
                     member.CashWithdrawn += cashWithdrawn;
                     member.StockWithdrawn += stockWithdrawn;
@@ -445,7 +446,7 @@ namespace JalmeTro.ClubAccounting
                 "      cex_date <       @end_date   and         " +
                 "      cex_is_deductable <> 0  and         " +
                 "      ctx_type = " + TAccount.EXPENSE + "  " +
-                "union " +
+                "union all " +
                 "select ctr_service_charge,        ctr_date,        ctx_user_remarks   " +
                 "from " + club.DB.Prefix + "ICA_TRADE TR   inner join " + club.DB.Prefix + "ICA_TRANSACTION T on TR.ctr_club=T.ctx_club and TR.ctr_transaction=T.ctx_id and TR.ctr_date=T.ctx_date   " +
                 "where ctr_club =       @club and             " +
