@@ -174,9 +174,9 @@ namespace JalmeTro.ClubAccounting
 				club.DB.Param(cmd,"@patt_scan_line",  new StringFormat(30), i204.patt_scan_line);
 				club.DB.Param(cmd,"@c1_1        ",  i204.c1_1);
 				club.DB.Param(cmd,"@c1_2        ",  i204.c1_2);
-				club.DB.Param(cmd,"@c1_3        ",  i204.c1_2);
-				club.DB.Param(cmd,"@c1_4        ",  i204.c1_2);
-				club.DB.Param(cmd,"@c1_5        ",  i204.c1_2);
+				club.DB.Param(cmd,"@c1_3        ",  i204.c1_3);
+				club.DB.Param(cmd,"@c1_4        ",  i204.c1_4);
+				club.DB.Param(cmd,"@c1_5        ",  i204.c1_5);
 				club.DB.Param(cmd,"@c2_1        ",  i204.c2_1);
 				club.DB.Param(cmd,"@c2_2        ",  i204.c2_2);
 				club.DB.Param(cmd,"@c2_3        ",  i204.c2_3);
@@ -488,9 +488,9 @@ namespace JalmeTro.ClubAccounting
 
 
 				/// <summary>
-				/// Replaces this club's stored Massachusetts return. It deletes the existing K1 and
-				/// F3 rows, recalculates through the overload that fills f3 and k1, then inserts
-				/// the new rows inside a transaction. The returned flag is the calculation result.
+				/// Replaces this club's stored Massachusetts return. It recalculates through the
+				/// overload that fills f3 and k1, then deletes the existing K1 and F3 rows and
+				/// inserts the new rows inside a transaction. The returned flag is the calculation result.
 				/// The rows are saved whether it is true or false.
 				/// </summary>
 				public bool CalculateReportMA(
@@ -520,22 +520,7 @@ namespace JalmeTro.ClubAccounting
 					CF3MA f3 = new CF3MA();
 					ArrayList k1 = new ArrayList();
 
-					// first delete all
 					IDbCommand cmd;
-
-					// Partner schedule rows are removed before the F3 rows. Both deletes run and
-					// take effect before the transaction below is opened.
-					cmd = club.DB.Cmd(@"delete from " + club.DB.Prefix + @"ICA_TAX10_MA_K1 
-					  where tma2_club =      @club");
-
-					club.DB.Param(cmd,"@club" ,club.ID);
-					cmd.ExecuteNonQuery();
-
-					cmd = club.DB.Cmd(@"delete from " + club.DB.Prefix + @"ICA_TAX10_MA_F3 
-					  where tma1_club =      @club");
-
-					club.DB.Param(cmd,"@club" ,club.ID);
-					cmd.ExecuteNonQuery();
 
 
 					// The overload fills f3 and the k1 list with CK1_MA records. Its result does
@@ -552,6 +537,21 @@ namespace JalmeTro.ClubAccounting
 					// transaction to save
 					using (this.club.DB.BeginTran())
 					{
+						// first delete all
+						// Partner schedule rows are removed before the F3 rows. Both deletes run
+						// inside the transaction, so they only take effect with the commit.
+						cmd = club.DB.Cmd(@"delete from " + club.DB.Prefix + @"ICA_TAX10_MA_K1 
+						  where tma2_club =      @club");
+
+						club.DB.Param(cmd,"@club" ,club.ID);
+						cmd.ExecuteNonQuery();
+
+						cmd = club.DB.Cmd(@"delete from " + club.DB.Prefix + @"ICA_TAX10_MA_F3 
+						  where tma1_club =      @club");
+
+						club.DB.Param(cmd,"@club" ,club.ID);
+						cmd.ExecuteNonQuery();
+
 						// first insert f3
 						InsertF3_MA(f3);
 
