@@ -144,9 +144,9 @@ namespace JalmeTro.ClubAccounting
 					        csl_sale_basis,
                             -csl_shares as csl_shares,
 					        csl_cost_basis+csl_sale_basis as gain
-                        FROM (ICA_SECURITY AS S INNER JOIN (ICA_TRANSACTION AS T INNER JOIN ICA_SECURITY_LEDGER AS SL ON
+                        FROM (" + club.DB.Prefix + @"ICA_SECURITY AS S INNER JOIN (" + club.DB.Prefix + @"ICA_TRANSACTION AS T INNER JOIN " + club.DB.Prefix + @"ICA_SECURITY_LEDGER AS SL ON
 	                        (T.ctx_id = SL.csl_transaction) AND (T.ctx_date = SL.csl_date) AND (T.ctx_club = SL.csl_club)) ON
-	                        (S.cse_id = SL.csl_security) AND (S.cse_club = SL.csl_club)) INNER JOIN ICA_TAX_LOT_DATE AS TL ON
+	                        (S.cse_id = SL.csl_security) AND (S.cse_club = SL.csl_club)) INNER JOIN " + club.DB.Prefix + @"ICA_TAX_LOT_DATE AS TL ON
 	                        (SL.csl_tax_lot = TL.ctl_id) AND (SL.csl_club = TL.ctl_club)
                         where csl_club =       @club and
                         		csl_date >=      @start_date and 
@@ -681,10 +681,10 @@ namespace JalmeTro.ClubAccounting
             // This takes the last decimal digit of the weighted sum. For example, a sum of 247
             // gives 24.7 - 24 = 0.7, times 10 gives 7, so the check digit written is 10 - 7 = 3.
             int carryvalue = (int)Math.Round((((calcOut / 10.0) - (int)Math.Floor(calcOut / 10.0)) * 10), 0);
-            // The check digit is ten minus the last digit of the weighted sum, and it is inserted
+            // The check digit is ten minus the last digit of the weighted sum (0 when that digit is 0), and it is inserted
             // after the first 17 characters, so everything after that position shifts one place
             // right.
-            i1065.p100_scanband_line = i1065.p100_scanband_line.Substring(0, 17) + (10 - carryvalue) + i1065.p100_scanband_line.Substring(17);
+            i1065.p100_scanband_line = i1065.p100_scanband_line.Substring(0, 17) + ((10 - carryvalue) % 10) + i1065.p100_scanband_line.Substring(17);
         }
 	}
 }
