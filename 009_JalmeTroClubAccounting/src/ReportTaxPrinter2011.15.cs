@@ -242,7 +242,7 @@ namespace JalmeTro.ClubAccounting {
 
 					k1.line6_3 = k1.line6 = MemAlloc_DIST_DIVIDEND;
 					k1.line8_3 = k1.line8 = MemAlloc_DIST_US_STCG;
-					k1.line9_3 = k1.line9 = MemAlloc_DIST_US_LTCG;
+					k1.line9_3 = k1.line9 = MemAlloc_DIST_US_LTCG + MemAlloc_DIST_US_5YCG;
 					if ( MemAlloc_DIST_INCOME.ToString( "0" ) != "0" )
 						k1.line11_text = "Other portfolio income (loss)";
 					k1.line11_3 = k1.line11 = MemAlloc_DIST_INCOME;
