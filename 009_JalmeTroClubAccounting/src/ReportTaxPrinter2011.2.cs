@@ -197,8 +197,8 @@ namespace JalmeTro.ClubAccounting
 					double stockWithdrawn = (r.IsDBNull(r.GetOrdinal("StockWithdrawn")))?0:(double)(decimal)r["StockWithdrawn"];
 					int cul_member = (int)r["Member"];
 					DateTime date_stamp = (DateTime)r["DateStamp"];
-					// If the member is not in the list from loadAllMembers, no entry is added and
-					// the cast below yields null.
+					// If the member is not in the list from loadAllMembers, a placeholder entry is
+					// added.
 					if (!Members.ContainsKey(cul_member))
 					{
 						foreach (Member member in members)
@@ -207,6 +207,7 @@ namespace JalmeTro.ClubAccounting
 							Members[member.ID] = new DistMember(member);
 						}
 					}
+					if (!Members.ContainsKey(cul_member)) Members[cul_member] = new DistMember("Member","#"+cul_member);
 					DistMember m = (DistMember)Members[cul_member];
 					m.CashWithdrawn += cashWithdrawn;
 					m.StockWithdrawn += stockWithdrawn;
@@ -372,7 +373,7 @@ namespace JalmeTro.ClubAccounting
 				                          +"       cex_date <       @end_date   and "
 				                          +"       cex_is_deductable <> 0  and "
 				                          +"       ctx_type = "+TAccount.EXPENSE+"  "
-				                          +"  union select ctr_service_charge,"
+				                          +"  union all select ctr_service_charge,"
 				                          +"               ctr_date,"
 				                          +"               ctx_user_remarks "
 				                          +"  from " + club.DB.Prefix + "ICA_TRADE TR "
@@ -718,9 +719,9 @@ namespace JalmeTro.ClubAccounting
 						has_liability = true;
 					}
 					// A withdrawal is cleared when it starts this year but its liability falls in
-					// another year, or when it has no liability at all. The Members lookup has no
-					// ContainsKey guard, so a member missing from the map throws.
-					if ((ctx_date.Year == StartDate.Year && cll_date.Year != ctx_date.Year) || !has_liability)
+					// another year, or when it has no liability at all. Members missing from the
+					// map are skipped.
+					if (Members.ContainsKey(cwd_member) && ((ctx_date.Year == StartDate.Year && cll_date.Year != ctx_date.Year) || !has_liability))
 					{
 						((DistMember)Members[cwd_member]).Withdrawn = false;
 					}
