@@ -183,9 +183,9 @@ values
             club.DB.Param(cmd, "@patt_scan_line", new StringFormat(30), i204.patt_scan_line);
             club.DB.Param(cmd, "@c1_1        ", i204.c1_1);
             club.DB.Param(cmd, "@c1_2        ", i204.c1_2);
-            club.DB.Param(cmd, "@c1_3        ", i204.c1_2);
-            club.DB.Param(cmd, "@c1_4        ", i204.c1_2);
-            club.DB.Param(cmd, "@c1_5        ", i204.c1_2);
+            club.DB.Param(cmd, "@c1_3        ", i204.c1_3);
+            club.DB.Param(cmd, "@c1_4        ", i204.c1_4);
+            club.DB.Param(cmd, "@c1_5        ", i204.c1_5);
             club.DB.Param(cmd, "@c2_1        ", i204.c2_1);
             club.DB.Param(cmd, "@c2_2        ", i204.c2_2);
             club.DB.Param(cmd, "@c2_3        ", i204.c2_3);
@@ -491,8 +491,8 @@ values (
         #region MAPartnership
         #region New Calc MA K-1
         /// <summary>
-        /// Rebuilds the MA return for this club. It deletes the stored K-1 and F3 rows, runs the
-        /// calculating overload, then inserts the new F3 and K-1 rows in one transaction. It
+        /// Rebuilds the MA return for this club. It runs the calculating overload, then deletes
+        /// the stored K-1 and F3 rows and inserts the new F3 and K-1 rows in one transaction. It
         /// returns the calculation's result.
         /// </summary>
         public bool CalculateReportMA(string ClubName, string EIN, string Street, string City,
@@ -502,19 +502,6 @@ values (
         {
             CF3MA f3_ma = new CF3MA();
             ArrayList k1_ma = new ArrayList();
-            //first clear residual information
-            IDbCommand clearcmd = club.DB.Cmd(@"delete from " + club.DB.Prefix + @"ICA_TAX11_MA_K1
-              where tma2_club =      @club");
-            club.DB.Param(clearcmd, "@club", club.ID);
-            clearcmd.ExecuteNonQuery();
-            // The F3 header rows are cleared after the K-1 rows, so the partner rows are gone
-            // before their return.
-            clearcmd = club.DB.Cmd(@"delete from " + club.DB.Prefix + @"ICA_TAX11_MA_F3
-              where tma1_club =      @club");
-            club.DB.Param(clearcmd, "@club", club.ID);
-            clearcmd.ExecuteNonQuery();
-            //end clear
-
             bool blnresults = CalculateReportMA(ClubName, EIN, Street, City, State, Zip, Type, Audit, Amended, Final, Initial,
             NameChange, AddressChange, MAInterest, GovInterest, NonMAInterest, ssnmembers, residents,
             out f3_ma, out k1_ma);
@@ -522,6 +509,19 @@ values (
             IDisposable tran = club.DB.BeginTran();
             try
             {
+                //first clear residual information
+                IDbCommand clearcmd = club.DB.Cmd(@"delete from " + club.DB.Prefix + @"ICA_TAX11_MA_K1
+              where tma2_club =      @club");
+                club.DB.Param(clearcmd, "@club", club.ID);
+                clearcmd.ExecuteNonQuery();
+                // The F3 header rows are cleared after the K-1 rows, so the partner rows are gone
+                // before their return.
+                clearcmd = club.DB.Cmd(@"delete from " + club.DB.Prefix + @"ICA_TAX11_MA_F3
+              where tma1_club =      @club");
+                club.DB.Param(clearcmd, "@club", club.ID);
+                clearcmd.ExecuteNonQuery();
+                //end clear
+
                 // The F3 return is inserted before its K-1 rows, matching the order in which they
                 // were cleared.
                 InsertF3_MA(f3_ma);
