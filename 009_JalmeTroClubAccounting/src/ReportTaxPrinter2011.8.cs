@@ -325,9 +325,9 @@ namespace JalmeTro.ClubAccounting
 					    "       cul_club =      @club_id AND" +
 					    "       cul_member =      @member_id AND" +
 					    "       ctx_type in ("+TAccount.DEPOSIT_CASH+","+TAccount.MEMBER_FEE+")");
-				    // The end date is not shifted here, so a deposit or fee dated exactly on
-				    // EndDate is counted in period_cost.
-				    club.DB.Param(cmd, "@end_date", EndDate);
+				    // The end date is shifted back a day like the other inclusive queries, so a
+				    // deposit or fee dated exactly on EndDate is left out of period_cost.
+				    IDataParameter endDate = club.DB.Param(cmd, "@end_date", EndDate.AddDays(-1));
 				    club.DB.Param(cmd, "@start_date", StartDate);
 				    club.DB.Param(cmd, "@club_id", club.ID);
 				    club.DB.Param(cmd, "@member_id", mid);
@@ -345,6 +345,11 @@ namespace JalmeTro.ClubAccounting
 				    }
 
 				    double distbasis = Distributions.MemberBasis(club,EndDate,mid);
+				    // distbasis counts the deposits and fees dated EndDate too; they belong to the
+				    // next period, as in period_cost, so they come off distbasis as well.
+				    endDate.Value = EndDate;
+				    object onEndDate = cmd.ExecuteScalar();
+				    if (onEndDate is decimal) distbasis -= (double)(decimal)onEndDate - period_cost;
 				    // Distributed amount found by balance: opening basis plus allocated items plus
 				    // paid-in cost minus closing basis. For example, 1000 + 120 + 500 - 1400 gives
 				    // 220.
