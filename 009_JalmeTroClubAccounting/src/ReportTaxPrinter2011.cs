@@ -90,7 +90,7 @@ namespace JalmeTro.ClubAccounting {
                 + "where cdm_club=@club and "
                 + "      cdm_date>@start_date and "
                 + "      cdm_date<=@end_date "
-                + (countZeroAllocations ? " and cdm_type <> 0 and cdm_amount <> 0 " : ""));
+                + (countZeroAllocations ? "" : " and cdm_type <> 0 and cdm_amount <> 0 "));
             this.club.DB.Param(selectCmd, "@club", this.club.ID);
             this.club.DB.Param(selectCmd, "@start_date", this.StartDate);
             this.club.DB.Param(selectCmd, "@end_date", this.EndDate);
