@@ -160,7 +160,7 @@ namespace JalmeTro.ClubAccounting
                               "        csl_sale_basis," +
                               "        -csl_shares as csl_shares," +
                               "        csl_cost_basis+csl_sale_basis as gain " +
-                              " FROM (ICA_SECURITY AS S INNER JOIN (ICA_TRANSACTION AS T INNER JOIN ICA_SECURITY_LEDGER AS SL ON (T.ctx_id = SL.csl_transaction) AND (T.ctx_date = SL.csl_date) AND (T.ctx_club = SL.csl_club)) ON (S.cse_id = SL.csl_security) AND (S.cse_club = SL.csl_club)) INNER JOIN ICA_TAX_LOT_DATE AS TL ON (SL.csl_tax_lot = TL.ctl_id) AND (SL.csl_club = TL.ctl_club)  " +
+                              " FROM (" + club.DB.Prefix + "ICA_SECURITY AS S INNER JOIN (" + club.DB.Prefix + "ICA_TRANSACTION AS T INNER JOIN " + club.DB.Prefix + "ICA_SECURITY_LEDGER AS SL ON (T.ctx_id = SL.csl_transaction) AND (T.ctx_date = SL.csl_date) AND (T.ctx_club = SL.csl_club)) ON (S.cse_id = SL.csl_security) AND (S.cse_club = SL.csl_club)) INNER JOIN " + club.DB.Prefix + "ICA_TAX_LOT_DATE AS TL ON (SL.csl_tax_lot = TL.ctl_id) AND (SL.csl_club = TL.ctl_club)  " +
                               "  where csl_club =       @club and " +
                               "            csl_date >=      @start_date and        " +
                               "        csl_date <       @end_date   and        " +
@@ -745,9 +745,9 @@ namespace JalmeTro.ClubAccounting
 
             // This is the weighted sum modulo 10, e.g. 247 gives 7 and a check digit of 3.
             int checknumber = (int)Math.Round(((((double)result_number) / 10) - Math.Floor(((double)result_number) / 10)) * 10, 0);
-            // When the remainder is 0 this inserts "10", two characters; the check digit goes
+            // A remainder of 0 gives a check digit of 0; the check digit goes
             // after the first 17 characters.
-            i1065.p100_scanband_line = i1065.p100_scanband_line.Substring(0, 17) + (10 - checknumber).ToString() + i1065.p100_scanband_line.Substring(17, i1065.p100_scanband_line.Length - 17);
+            i1065.p100_scanband_line = i1065.p100_scanband_line.Substring(0, 17) + ((10 - checknumber) % 10).ToString() + i1065.p100_scanband_line.Substring(17, i1065.p100_scanband_line.Length - 17);
 
 
         }
