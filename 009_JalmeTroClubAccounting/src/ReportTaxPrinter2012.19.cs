@@ -238,7 +238,7 @@ namespace JalmeTro.ClubAccounting
      ((k1.res_state.ToLower().Equals("wi"))?"":"0");
     k1.line6_3=k1.line6=all_dividends;
     k1.line8_3=k1.line8=all_STCG;
-    k1.line9_3=k1.line9=all_LTCG;
+    k1.line9_3=k1.line9=all_LTCG+all_5CG;
     // ToString("0") rounds to whole units, so amounts under 0.5 in size get no label text. The
     // amount itself is still stored.
     if(all_income.ToString("0")!="0") k1.line11_text="Other portfolio income (loss)";
