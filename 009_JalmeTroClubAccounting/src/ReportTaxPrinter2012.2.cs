@@ -449,6 +449,7 @@ namespace JalmeTro.ClubAccounting {
 					&& Math.Abs( rEndSplit ) < 0.00001
 					&& Math.Abs( rStartSplitPlusAnnounced ) < 0.00001
 					&& Math.Abs( rEndSplitPlusAnnounced ) < 0.00001
+						&& Math.Abs( memberTotalInterest			) < 0.00001
 						&& Math.Abs( memberTotalDividend			) < 0.00001
 						&& Math.Abs( memberTotalUseDiv			   ) < 0.00001
 						&& Math.Abs( memberTotalSTCG				) < 0.00001
