@@ -195,14 +195,15 @@ namespace JalmeTro.ClubAccounting
                     double withdrawSecurities = rs.IsDBNull(rs.GetOrdinal("StockWithdrawn")) ? 0 : (double)((decimal)rs["StockWithdrawn"]);
                     int member = (int)rs["Member"];
                     DateTime ts = (DateTime)rs["DateStamp"];
-                    // A withdrawing member not yet in Members is added only if found in
-                    // allMembers. The cast on the next line depends on that lookup.
+                    // A withdrawing member not yet in Members is added from allMembers, or as a
+                    // placeholder when not found there.
                     if (!Members.ContainsKey(member))
                     {
                         foreach (Member mbr in allMembers)
                             if (mbr.ID == member)
                                 Members[mbr.ID] = new DistMember(mbr);
                     }
+                    if (!Members.ContainsKey(member)) Members[member] = new DistMember("Member", "#" + member);
                     DistMember m = (DistMember)Members[member];
                     m.CashWithdrawn += withdrawCash;
                     m.StockWithdrawn += withdrawSecurities;
@@ -348,8 +349,8 @@ namespace JalmeTro.ClubAccounting
             }
 
             // Deductible expenses are combined with service charges on buys marked as expense.
-            // UNION also drops exact duplicate rows, so two identical amounts with the same date
-            // and remarks count once. "order by 2" sorts by date. Columns are read by the first
+            // UNION ALL keeps exact duplicate rows, so two identical amounts with the same date
+            // and remarks each count. "order by 2" sorts by date. Columns are read by the first
             // branch's names.
             cmd = club.DB.Cmd(
                 "select cex_amount," +
@@ -365,7 +366,7 @@ namespace JalmeTro.ClubAccounting
                 "         cex_date <       @end_date" +
                 "   and cex_is_deductable <> 0" +
                 "   and ctx_type = " + TAccount.EXPENSE +
-                " union" +
+                " union all" +
                 " select ctr_service_charge," +
                 "        ctr_date," +
                 "        ctx_user_remarks" +
@@ -920,7 +921,7 @@ namespace JalmeTro.ClubAccounting
                     // A member's Withdrawn flag is cleared when there is no liability entry, or
                     // when a start-year withdrawal's liability falls in a different year. The flag
                     // is never set to true here.
-                    if ((ctx_date.Year == StartDate.Year && inDateToCompare.Year != ctx_date.Year) || !found)
+                    if (Members.ContainsKey(cwd_member) && ((ctx_date.Year == StartDate.Year && inDateToCompare.Year != ctx_date.Year) || !found))
                         ((DistMember)Members[cwd_member]).Withdrawn = false;
                 }
             }
