@@ -661,11 +661,12 @@ namespace JalmeTro.ClubAccounting
                 double memberDFLE = GetMemberAllocation(id, TAccount.DIST_DIVIDEND) + GetMemberAllocation (id, TAccount.DIST_MMDIVIDEND);
                 double memberDFSGIN = GetMemberAllocation(id, TAccount.DIST_US_STCG);
                 double memberDFLTG = GetMemberAllocation(id, TAccount.DIST_US_LTCG);
+                double memberDFGCK = GetMemberAllocation(id, TAccount.DIST_US_5YCG);
                 double memberLTI = GetMemberAllocation(id, TAccount.DIST_INCOME);
 
-                // This member sum has five parts, while the club total above also includes the
+                // This member sum has the same six parts as the club total above, including the
                 // 5-year gains.
-                double memberTotal = memberDFG + memberDFLE + memberDFSGIN + memberDFLTG + memberLTI;
+                double memberTotal = memberDFG + memberDFLE + memberDFSGIN + memberDFLTG + memberDFGCK + memberLTI;
 
                 // The interest adjustment is split in proportion to the member's share of the
                 // total. For example, with a member total of 100, a club total of 1000, tax-free
