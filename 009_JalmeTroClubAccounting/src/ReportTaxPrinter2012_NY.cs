@@ -178,9 +178,9 @@ namespace JalmeTro.ClubAccounting {
             club.DB.Param(cmd, "@patt_scan_line",new StringFormat(30), i204.patt_scan_line);
             club.DB.Param(cmd, "@c1_1        ", i204.c1_1);
             club.DB.Param(cmd, "@c1_2        ", i204.c1_2);
-            club.DB.Param(cmd, "@c1_3        ", i204.c1_2);
-            club.DB.Param(cmd, "@c1_4        ", i204.c1_2);
-            club.DB.Param(cmd, "@c1_5        ", i204.c1_2);
+            club.DB.Param(cmd, "@c1_3        ", i204.c1_3);
+            club.DB.Param(cmd, "@c1_4        ", i204.c1_4);
+            club.DB.Param(cmd, "@c1_5        ", i204.c1_5);
             club.DB.Param(cmd, "@c2_1        ", i204.c2_1);
             club.DB.Param(cmd, "@c2_2        ", i204.c2_2);
             club.DB.Param(cmd, "@c2_3        ", i204.c2_3);
@@ -497,24 +497,6 @@ namespace JalmeTro.ClubAccounting {
             CF3MA f3 = new CF3MA();
             System.Collections.ArrayList K1arrays = new System.Collections.ArrayList();
 
-            // Tidy up any old report data that shouldn't be there
-            IDbCommand cmd2 = club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX12_MA_K1 " +
-                "  where tma2_club =      @club"
-                );
-            // K1 rows for the club are removed before the F3 rows. Both deletes run immediately
-            // and are not part of the transaction below.
-            club.DB.Param(cmd2, "@club", club.ID);
-            cmd2.ExecuteNonQuery();
-
-            cmd2 = club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX12_MA_F3 " +
-                "  where tma1_club =      @club"
-                );
-            club.DB.Param(cmd2, "@club", club.ID);
-            // After this, the club has no MA data until the inserts below commit.
-            cmd2.ExecuteNonQuery();
-
             // Perform the report calcs
             bool retval = CalculateReportMA(
                 ClubName, EIN, Street, City, State, Zip, Type, 
@@ -525,6 +507,23 @@ namespace JalmeTro.ClubAccounting {
             // Store them into the Database
             using (club.DB.BeginTran())
             {
+                // Tidy up any old report data that shouldn't be there
+                IDbCommand cmd2 = club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX12_MA_K1 " +
+                    "  where tma2_club =      @club"
+                    );
+                // K1 rows for the club are removed before the F3 rows. Both deletes are part of
+                // this transaction, so they only take effect with the commit.
+                club.DB.Param(cmd2, "@club", club.ID);
+                cmd2.ExecuteNonQuery();
+
+                cmd2 = club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX12_MA_F3 " +
+                    "  where tma1_club =      @club"
+                    );
+                club.DB.Param(cmd2, "@club", club.ID);
+                cmd2.ExecuteNonQuery();
+
                 // The return is inserted first, then one K1 for each calculated member, all in one
                 // transaction.
                 InsertF3_MA(f3);
