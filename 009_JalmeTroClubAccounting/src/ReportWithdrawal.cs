@@ -310,10 +310,10 @@ namespace JalmeTro.ClubAccounting
 					);
 
 				club.DB.Param(cmd, "@transaction", TransactionID );
-				// Only distributions from the withdrawal's calendar year count, other than the
-				// withdrawal's own. The start bound is exclusive, so distributions dated January 1
-				// are skipped.
-				club.DB.Param(cmd, "@start_date", new DateTime(MemberInfo.Date.Year, 1, 1));
+				// Only distributions after the withdrawal date within its calendar year count, other
+				// than the withdrawal's own. The start bound is exclusive, so distributions dated on
+				// the withdrawal date are skipped.
+				club.DB.Param(cmd, "@start_date", MemberInfo.Date);
 				club.DB.Param(cmd, "@end_date", new DateTime(MemberInfo.Date.Year + 1, 1, 1));
 				club.DB.Param(cmd, "@club", club.ID );
 				club.DB.Param(cmd, "@member", MemberInfo.Member );
@@ -472,8 +472,8 @@ namespace JalmeTro.ClubAccounting
 					
 					// On a partial withdrawal there is no gain unless no other partial withdrawal
 					// follows later in the same year. In that case the year's basis adjustment
-					// after the withdrawal date becomes the taxable amount. This count is across
-					// the whole club, not just this member.
+					// after the withdrawal date becomes the taxable amount. This count is for
+					// this member only.
 					IDbCommand countCmd = club.DB.Cmd(
 						" select count(cul_transaction) as CNT " +
 						"from "+club.DB.Prefix+"ICA_UNIT_LEDGER UL " + 
@@ -481,12 +481,14 @@ namespace JalmeTro.ClubAccounting
 						"      on UL.cul_club = W.cwd_club "+
 						"      and UL.cul_transaction = W.cwd_transaction "+
 						"where cul_club = @club " +
+						"  and cul_member = @member " +
 						"  and cul_date > @start_date "+
 						"  and cul_date < @end_date "+
 						"  and cwd_is_full_withdrawal = 0 "
 						);
 
 					club.DB.Param( countCmd, "@club", club.ID);
+					club.DB.Param( countCmd, "@member", MemberInfo.Member);
 					club.DB.Param( countCmd, "@start_date", MemberInfo.Date);
 					club.DB.Param( countCmd, "@end_date", new DateTime(MemberInfo.Date.Year + 1, 1, 1));
 
