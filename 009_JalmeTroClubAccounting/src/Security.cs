@@ -140,14 +140,15 @@ namespace JalmeTro.ClubAccounting
                 }
                 else
                 {
-                    // Equal names never return 0: the larger share count sorts first, and ties
-                    // return 1. Because of this, comparing two identical entries is not symmetric.
+                    // Among equal names the larger share count sorts first, and ties return 0.
                     if (x.cse_name.Equals(y.cse_name))
                     {
                         if (x.shares > y.shares)
                             return -1;
-                        else
+                        else if (x.shares < y.shares)
                             return 1;
+                        else
+                            return 0;
                     }
                     else
                         return x.cse_name.CompareTo(y.cse_name);
