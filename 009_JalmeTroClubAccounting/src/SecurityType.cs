@@ -85,7 +85,7 @@ namespace JalmeTro.ClubAccounting
 			{
 				if (_security == null)
 				{
-					_security = new SecurityType(MainSecurityType.Security, SecuritySubtype.Other);
+					_security = new SecurityType(MainSecurityType.Security, SecuritySubtype.None);
 				}
 
 				if (_reitSecurity == null)
