@@ -555,12 +555,14 @@ namespace JalmeTro.ClubAccounting {
 							transaction_id=tempRows[0]["transaction_Id"].ToString();
 							_transaction = (StreamingTransaction) TransactionBuffer[int.Parse(transaction_id)];
 						}else{
-							// A new transaction takes the buffer's current count as its id. This
-							// can collide with imported transaction ids that are already present,
-							// and the later assignment to TransactionBuffer would then replace
-							// that transaction. Only YEAR_END groups get a type here. Other types
-							// keep the factory default.
-							_transaction = this.Club.Factory.MakeStreamingTransaction(this.Club, TransactionBuffer.Count);
+							// A new transaction takes the first id, starting at the buffer's
+							// current count, that is not already present in TransactionBuffer,
+							// so no imported transaction is replaced. Only YEAR_END groups get a
+							// type here. Other types keep the factory default.
+							int newTransactionId = TransactionBuffer.Count;
+							while (TransactionBuffer.ContainsKey(newTransactionId))
+								newTransactionId++;
+							_transaction = this.Club.Factory.MakeStreamingTransaction(this.Club, newTransactionId);
 							if (row["allocation_type"].ToString().Equals("YEAR_END"))
 								_transaction.Type = TransactionType.DistributedEarnings;
 						
@@ -1821,7 +1823,7 @@ namespace JalmeTro.ClubAccounting {
 						_transaction.Date = reader.GetDateTime(date_ord);
 						_transaction.DateEntered = reader.GetDateTime(date_entered_ord);
 						_transaction.DateModified = reader.GetDateTime(date_modified_ord);
-						_transaction.UserRemarks = reader.GetString(user_remarks_ord);
+						_transaction.UserRemarks = reader.IsDBNull(user_remarks_ord) ? null : reader.GetString(user_remarks_ord);
 						TransactionBuffer[_transaction.ID] = _transaction;
 						OnStreamTransaction(EventArgs.Empty);
 					}
@@ -1861,7 +1863,8 @@ namespace JalmeTro.ClubAccounting {
 						_unitEntry.CostBasis = (System.Data.SqlTypes.SqlDecimal) decimal.Parse(row["amount"].ToString());
 
 						// Expense transactions carry no cost basis for members.
-						if( ((StreamingTransaction) TransactionBuffer[int.Parse(row["transaction_Id"].ToString())]).Type == TransactionType.Expense )
+						StreamingTransaction entryTransaction = (StreamingTransaction) TransactionBuffer[int.Parse(row["transaction_Id"].ToString())];
+						if( entryTransaction != null && entryTransaction.Type == TransactionType.Expense )
 							_unitEntry.CostBasis = (System.Data.SqlTypes.SqlDecimal) 0;
 
 						_unitEntry.UseValuationStatement = false;
