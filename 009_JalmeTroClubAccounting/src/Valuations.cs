@@ -666,14 +666,15 @@ namespace JalmeTro.ClubAccounting
 
 		DateTime Last_Date = new DateTime(1, 1, 1);
 		bool Last_Force = false;
+		bool Last_Distributions = false;
 		double Cached_Unit_Value = 0;
 
 		//  used to cache the two values delimiting same value range
 		//  to avoid repeated calculations of unit values on sequential dates
 		DateTime Prev_Date = new DateTime(1, 1, 1);
 		/// <summary>
-		/// Valuation dates around the last lookup. A date inside [Prev_Date, Next_Date) reuses
-		/// Cached_Unit_Value without a new query.
+		/// Valuation dates around the last lookup. A date inside [Prev_Date, Next_Date), asked with
+		/// the same flags, reuses Cached_Unit_Value without a new query.
 		/// </summary>
 		DateTime Next_Date = new DateTime(1, 1, 1);
 
@@ -715,7 +716,7 @@ namespace JalmeTro.ClubAccounting
 				"        T.ctx_user_remarks             AS OldStyle              , " +
 				"        sum(SL.csl_cost_basis)         AS CostBasisOfSecurities , " +
 				"		   sum(SL.csl_sale_basis)         AS ValueOfSecurities "
-				+ "      FROM ((((ICA_TRANSACTION AS T LEFT JOIN ICA_WITHDRAWAL AS W2 ON (T.ctx_date = W2.cwd_date) AND (T.ctx_id = W2.cwd_transaction) AND (T.ctx_club = W2.cwd_club)) LEFT JOIN ICA_EXPENSE AS E ON (T.ctx_id = E.cex_transaction) AND (T.ctx_date = E.cex_date) AND (T.ctx_club = E.cex_club)) LEFT JOIN ICA_SECURITY_LEDGER AS SL ON (T.ctx_id = SL.csl_transaction) AND (T.ctx_date = SL.csl_date) AND (T.ctx_club = SL.csl_club)) INNER JOIN ICA_UNIT_LEDGER AS UL ON (T.ctx_id = UL.cul_transaction) AND (T.ctx_date = UL.cul_date) AND (T.ctx_club = UL.cul_club)) LEFT JOIN ICA_WITHDRAWAL AS W1 ON (T.ctx_club = W1.cwd_club) AND (T.ctx_id = W1.cwd_transaction) AND (T.ctx_date = W1.cwd_date) "
+				+ "      FROM ((((" + club.DB.Prefix + "ICA_TRANSACTION AS T LEFT JOIN " + club.DB.Prefix + "ICA_WITHDRAWAL AS W2 ON (T.ctx_date = W2.cwd_date) AND (T.ctx_id = W2.cwd_transaction) AND (T.ctx_club = W2.cwd_club)) LEFT JOIN " + club.DB.Prefix + "ICA_EXPENSE AS E ON (T.ctx_id = E.cex_transaction) AND (T.ctx_date = E.cex_date) AND (T.ctx_club = E.cex_club)) LEFT JOIN " + club.DB.Prefix + "ICA_SECURITY_LEDGER AS SL ON (T.ctx_id = SL.csl_transaction) AND (T.ctx_date = SL.csl_date) AND (T.ctx_club = SL.csl_club)) INNER JOIN " + club.DB.Prefix + "ICA_UNIT_LEDGER AS UL ON (T.ctx_id = UL.cul_transaction) AND (T.ctx_date = UL.cul_date) AND (T.ctx_club = UL.cul_club)) LEFT JOIN " + club.DB.Prefix + "ICA_WITHDRAWAL AS W1 ON (T.ctx_club = W1.cwd_club) AND (T.ctx_id = W1.cwd_transaction) AND (T.ctx_date = W1.cwd_date) "
 				+ " where ctx_club = @club_id " +
 					"          and ctx_date >= @date " +
 					"          group BY UL.cul_date, " +
@@ -866,11 +867,13 @@ namespace JalmeTro.ClubAccounting
 			// if data is stale -
 			if (Cached_Unit_Value == 0
 				|| (on_date != Last_Date)
-				|| (force_valuation != Last_Force))
+				|| (force_valuation != Last_Force)
+				|| (distributions != Last_Distributions))
 			{
 				// query the buffering dates from ledger table
 				if ((Prev_Date.Year == 1 && Next_Date.Year == 1)
-					|| ((on_date < Prev_Date || on_date >= Next_Date)))
+					|| ((on_date < Prev_Date || on_date >= Next_Date))
+					|| force_valuation != Last_Force || distributions != Last_Distributions)
 				{
 					// load the sorrounding dates if needed
 					IDbCommand cmd = club.DB.Cmd(
@@ -917,6 +920,7 @@ namespace JalmeTro.ClubAccounting
 
 				Last_Date = on_date;
 				Last_Force = force_valuation;
+				Last_Distributions = distributions;
 			}
 
 			return Cached_Unit_Value;
