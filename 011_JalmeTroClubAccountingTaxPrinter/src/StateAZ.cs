@@ -829,9 +829,9 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 			outfile.flush();
 			outfile.close();
             // Opens the PDF with its associated application. WaitForExit then blocks this form
-            // until that process ends.
+            // until that process ends; no process is returned when a running viewer takes the file.
             Process job = Process.Start(fname);
-			job.WaitForExit();
+			if (job != null) job.WaitForExit();
 		}
 		#endregion
 
