@@ -811,7 +811,8 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 				file.flush();
 				file.close();
 				System.Diagnostics.Process proc = System.Diagnostics.Process.Start(outputFile);
-				proc.WaitForExit();
+				if (proc != null)
+					proc.WaitForExit();
 			}
 		}
 
