@@ -967,9 +967,10 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011State
                 outStream.Close();
             }
 
-            // The form waits here until the PDF viewer process exits.
+            // When a new PDF viewer process is started, the form waits here until it exits.
             using (var process = System.Diagnostics.Process.Start(filePath))
-                process.WaitForExit();
+                if (process != null)
+                    process.WaitForExit();
         }
 
         /// <summary>
