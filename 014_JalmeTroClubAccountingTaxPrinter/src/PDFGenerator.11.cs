@@ -81,7 +81,8 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011StatePDF
             // bytes are written out to a temporary file first.
             byte[] arrOCRA = GetByteFromResource("OCRAEXT.TTF");
             // The ".TTF" ending is added so the font loader treats the file as TrueType.
-            string strTempFileOCRA = System.IO.Path.GetTempFileName() + ".TTF";
+            string strTempFile = System.IO.Path.GetTempFileName();
+            string strTempFileOCRA = strTempFile + ".TTF";
 
             System.IO.FileStream outputFileOCRA = System.IO.File.Create(strTempFileOCRA);
             outputFileOCRA.Write(arrOCRA, 0, arrOCRA.Length);
@@ -455,26 +456,26 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011StatePDF
                 cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, (i1065.c_amended ? "Y" : "N"), pd4_shift_x + LocationX("pd4_is_amended"), pd4_shift_y + LocationY("pd4_is_amended"), 0);
                 cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, (i1065.pd4_c_blank ? "Y" : "N"), pd4_shift_x + LocationX("pd4_c_blank"), pd4_shift_y + LocationY("pd4_c_blank"), 0);
 
-                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd2_shift_x + LocationX("pd4_f1_1"), pd2_shift_y + LocationY("pd4_f1_1"), 0);
-                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd2_shift_x + LocationX("pd4_f1_2"), pd2_shift_y + LocationY("pd4_f1_2"), 0);
-                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd2_shift_x + LocationX("pd4_f1_3"), pd2_shift_y + LocationY("pd4_f1_3"), 0);
-                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd2_shift_x + LocationX("pd4_f1_4"), pd2_shift_y + LocationY("pd4_f1_4"), 0);
-                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd2_shift_x + LocationX("pd4_f2_1"), pd2_shift_y + LocationY("pd4_f2_1"), 0);
-                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd2_shift_x + LocationX("pd4_f2_2"), pd2_shift_y + LocationY("pd4_f2_2"), 0);
-                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd2_shift_x + LocationX("pd4_f2_3"), pd2_shift_y + LocationY("pd4_f2_3"), 0);
-                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd2_shift_x + LocationX("pd4_f2_4"), pd2_shift_y + LocationY("pd4_f2_4"), 0);
-                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd2_shift_x + LocationX("pd4_f3_1"), pd2_shift_y + LocationY("pd4_f3_1"), 0);
-                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd2_shift_x + LocationX("pd4_f3_2"), pd2_shift_y + LocationY("pd4_f3_2"), 0);
-                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd2_shift_x + LocationX("pd4_f3_3"), pd2_shift_y + LocationY("pd4_f3_3"), 0);
-                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd2_shift_x + LocationX("pd4_f3_4"), pd2_shift_y + LocationY("pd4_f3_4"), 0);
-                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd2_shift_x + LocationX("pd4_f4_1"), pd2_shift_y + LocationY("pd4_f4_1"), 0);
-                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd2_shift_x + LocationX("pd4_f4_2"), pd2_shift_y + LocationY("pd4_f4_2"), 0);
-                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd2_shift_x + LocationX("pd4_f4_3"), pd2_shift_y + LocationY("pd4_f4_3"), 0);
-                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd2_shift_x + LocationX("pd4_f4_4"), pd2_shift_y + LocationY("pd4_f4_4"), 0);
-                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd2_shift_x + LocationX("pd4_f5_1"), pd2_shift_y + LocationY("pd4_f5_1"), 0);
-                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd2_shift_x + LocationX("pd4_f5_2"), pd2_shift_y + LocationY("pd4_f5_2"), 0);
-                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd2_shift_x + LocationX("pd4_f5_3"), pd2_shift_y + LocationY("pd4_f5_3"), 0);
-                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd2_shift_x + LocationX("pd4_f5_4"), pd2_shift_y + LocationY("pd4_f5_4"), 0);
+                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd4_shift_x + LocationX("pd4_f1_1"), pd4_shift_y + LocationY("pd4_f1_1"), 0);
+                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd4_shift_x + LocationX("pd4_f1_2"), pd4_shift_y + LocationY("pd4_f1_2"), 0);
+                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd4_shift_x + LocationX("pd4_f1_3"), pd4_shift_y + LocationY("pd4_f1_3"), 0);
+                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd4_shift_x + LocationX("pd4_f1_4"), pd4_shift_y + LocationY("pd4_f1_4"), 0);
+                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd4_shift_x + LocationX("pd4_f2_1"), pd4_shift_y + LocationY("pd4_f2_1"), 0);
+                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd4_shift_x + LocationX("pd4_f2_2"), pd4_shift_y + LocationY("pd4_f2_2"), 0);
+                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd4_shift_x + LocationX("pd4_f2_3"), pd4_shift_y + LocationY("pd4_f2_3"), 0);
+                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd4_shift_x + LocationX("pd4_f2_4"), pd4_shift_y + LocationY("pd4_f2_4"), 0);
+                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd4_shift_x + LocationX("pd4_f3_1"), pd4_shift_y + LocationY("pd4_f3_1"), 0);
+                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd4_shift_x + LocationX("pd4_f3_2"), pd4_shift_y + LocationY("pd4_f3_2"), 0);
+                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd4_shift_x + LocationX("pd4_f3_3"), pd4_shift_y + LocationY("pd4_f3_3"), 0);
+                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd4_shift_x + LocationX("pd4_f3_4"), pd4_shift_y + LocationY("pd4_f3_4"), 0);
+                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd4_shift_x + LocationX("pd4_f4_1"), pd4_shift_y + LocationY("pd4_f4_1"), 0);
+                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd4_shift_x + LocationX("pd4_f4_2"), pd4_shift_y + LocationY("pd4_f4_2"), 0);
+                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd4_shift_x + LocationX("pd4_f4_3"), pd4_shift_y + LocationY("pd4_f4_3"), 0);
+                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd4_shift_x + LocationX("pd4_f4_4"), pd4_shift_y + LocationY("pd4_f4_4"), 0);
+                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd4_shift_x + LocationX("pd4_f5_1"), pd4_shift_y + LocationY("pd4_f5_1"), 0);
+                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd4_shift_x + LocationX("pd4_f5_2"), pd4_shift_y + LocationY("pd4_f5_2"), 0);
+                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd4_shift_x + LocationX("pd4_f5_3"), pd4_shift_y + LocationY("pd4_f5_3"), 0);
+                cb.showTextAligned(com.lowagie.text.Element.ALIGN_LEFT, "0", pd4_shift_x + LocationX("pd4_f5_4"), pd4_shift_y + LocationY("pd4_f5_4"), 0);
                 cb.endText();
 
                 //=== PAGE PM1
@@ -819,6 +820,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011StatePDF
             // The temporary font file is removed only after close, when the writer no longer reads
             // from it. If anything above throws, this line is not reached.
             System.IO.File.Delete(strTempFileOCRA);
+            System.IO.File.Delete(strTempFile);
         }		
 	}
 }
