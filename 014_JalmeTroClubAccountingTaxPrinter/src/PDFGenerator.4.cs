@@ -36,9 +36,8 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011StatePDF
 
 			document.newPage();
 			// The first page is chosen from c6 alone: the nonresident statement cover when c6 is
-			// set, the resident one otherwise. i1065 is dereferenced here before the null check
-			// below.
-			if (!i1065.c6) {
+			// set, the resident one otherwise, including when there is no main form data.
+			if (i1065 == null || !i1065.c6) {
 				cb.addTemplate(pageNS, 1, 0, 0, 1, 0, 0);
 			} else {
 				cb.addTemplate(pageNSNS, 1, 0, 0, 1, 0, 0);
