@@ -897,7 +897,10 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 			// Opens the PDF with its associated program and blocks this window until that program
 			// exits.
 			Process process = System.Diagnostics.Process.Start( fileName );
-			process.WaitForExit();
+			if( process != null )
+			{
+				process.WaitForExit();
+			}
 		}
 
 		// save and load settings
