@@ -742,7 +742,8 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State {
 			writer.close();
 			System.Diagnostics.Process process =
 				System.Diagnostics.Process.Start(name);
-			process.WaitForExit();
+			if (process != null)
+				process.WaitForExit();
 		} // FinishButton_Click
 
 		// Data storage and retrieval
