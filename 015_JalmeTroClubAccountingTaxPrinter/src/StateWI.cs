@@ -893,7 +893,10 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 			fos.close();
 			System.Diagnostics.Process proc = System.Diagnostics.Process.Start(filepath);
 			// This blocks the wizard until the viewer process exits.
-			proc.WaitForExit();
+			if (proc != null)
+			{
+				proc.WaitForExit();
+			}
 
 		}
 
