@@ -861,7 +861,8 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 			f.close();
 			System.Diagnostics.Process pr = System.Diagnostics.Process.Start(fileName);
 			// Blocks this form until the viewer process exits.
-			pr.WaitForExit();
+			if (pr != null)
+				pr.WaitForExit();
 		}
 		private int PartnershipType
 		{
