@@ -70,7 +70,8 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF
 			// createFont takes a path, so the resource bytes are written to a temporary file
 			// first. The .TTF ending matters because iText picks the font type from the file
 			// extension. The file is deleted after the document closes.
-			String filename_ocr = System.IO.Path.GetTempFileName() + ".TTF";
+			String filename_tmp = System.IO.Path.GetTempFileName();
+			String filename_ocr = filename_tmp + ".TTF";
 			FileStream fs = System.IO.File.Create( filename_ocr);
 			fs.Write(arr, 0, arr.Length);
 			fs.Close();
@@ -782,6 +783,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF
 			// font is written out during close and read from this file. Deleting it earlier would
 			// break the close.
 			File.Delete( filename_ocr);
+			File.Delete( filename_tmp);
 		}
 	}
 	#endregion
