@@ -43,7 +43,7 @@ namespace JalmeTro.Mail.RFC822 {
         // The base of the block
         private int _dataStart;
         
-        // The length of the block
+        // The end of the block, start plus length
         private int _dataLength;
 
         // The current token
@@ -90,7 +90,7 @@ namespace JalmeTro.Mail.RFC822 {
         public void Reset(char[] data, int start, int length) {
             _data = data;
             _dataStart = start;
-            _dataLength = length;
+            _dataLength = start + length;
             Reset();
         }
 
