@@ -189,5 +189,15 @@ namespace JalmeTro.Tests {
                 Assert.Equal("ABC", reader.ReadToEnd());
             Assert.Throws<ObjectDisposedException>(() => storage.Length);
         }
+
+        [Fact]
+        public void EncodedHeaderWordEscapesQuestionMarks() {
+            using (Entity message = new Entity()) {
+                message.Header["Subject"] = "Cotisation pay\u00e9e?";
+                MemoryStream output = new MemoryStream();
+                message.WriteTo(output);
+                Assert.StartsWith("Subject: Cotisation =?utf-8?Q?pay=C3=A9e=3F?=\r\n", Encoding.ASCII.GetString(output.ToArray()));
+            }
+        }
     }
 }
