@@ -495,30 +495,30 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 cb.showTextAligned(Element.ALIGN_LEFT, (i1065.c_amended ? "Y" : "N"), dxpds4_shift + LocationX("pd4_is_amended"), dypds4_shift + LocationY("pd4_is_amended"), 0);
                 cb.showTextAligned(Element.ALIGN_LEFT, (i1065.pd4_c_blank ? "Y" : "N"), dxpds4_shift + LocationX("pd4_c_blank"), dypds4_shift + LocationY("pd4_c_blank"), 0);
 
-                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds2_shift + LocationX("pd4_f1_1"), dypds2_shift + LocationY("pd4_f1_1"), 0);
-                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds2_shift + LocationX("pd4_f1_2"), dypds2_shift + LocationY("pd4_f1_2"), 0);
-                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds2_shift + LocationX("pd4_f1_3"), dypds2_shift + LocationY("pd4_f1_3"), 0);
-                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds2_shift + LocationX("pd4_f1_4"), dypds2_shift + LocationY("pd4_f1_4"), 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds4_shift + LocationX("pd4_f1_1"), dypds4_shift + LocationY("pd4_f1_1"), 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds4_shift + LocationX("pd4_f1_2"), dypds4_shift + LocationY("pd4_f1_2"), 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds4_shift + LocationX("pd4_f1_3"), dypds4_shift + LocationY("pd4_f1_3"), 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds4_shift + LocationX("pd4_f1_4"), dypds4_shift + LocationY("pd4_f1_4"), 0);
 
-                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds2_shift + LocationX("pd4_f2_1"), dypds2_shift + LocationY("pd4_f2_1"), 0);
-                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds2_shift + LocationX("pd4_f2_2"), dypds2_shift + LocationY("pd4_f2_2"), 0);
-                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds2_shift + LocationX("pd4_f2_3"), dypds2_shift + LocationY("pd4_f2_3"), 0);
-                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds2_shift + LocationX("pd4_f2_4"), dypds2_shift + LocationY("pd4_f2_4"), 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds4_shift + LocationX("pd4_f2_1"), dypds4_shift + LocationY("pd4_f2_1"), 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds4_shift + LocationX("pd4_f2_2"), dypds4_shift + LocationY("pd4_f2_2"), 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds4_shift + LocationX("pd4_f2_3"), dypds4_shift + LocationY("pd4_f2_3"), 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds4_shift + LocationX("pd4_f2_4"), dypds4_shift + LocationY("pd4_f2_4"), 0);
 
-                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds2_shift + LocationX("pd4_f3_1"), dypds2_shift + LocationY("pd4_f3_1"), 0);
-                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds2_shift + LocationX("pd4_f3_2"), dypds2_shift + LocationY("pd4_f3_2"), 0);
-                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds2_shift + LocationX("pd4_f3_3"), dypds2_shift + LocationY("pd4_f3_3"), 0);
-                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds2_shift + LocationX("pd4_f3_4"), dypds2_shift + LocationY("pd4_f3_4"), 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds4_shift + LocationX("pd4_f3_1"), dypds4_shift + LocationY("pd4_f3_1"), 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds4_shift + LocationX("pd4_f3_2"), dypds4_shift + LocationY("pd4_f3_2"), 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds4_shift + LocationX("pd4_f3_3"), dypds4_shift + LocationY("pd4_f3_3"), 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds4_shift + LocationX("pd4_f3_4"), dypds4_shift + LocationY("pd4_f3_4"), 0);
 
-                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds2_shift + LocationX("pd4_f4_1"), dypds2_shift + LocationY("pd4_f4_1"), 0);
-                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds2_shift + LocationX("pd4_f4_2"), dypds2_shift + LocationY("pd4_f4_2"), 0);
-                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds2_shift + LocationX("pd4_f4_3"), dypds2_shift + LocationY("pd4_f4_3"), 0);
-                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds2_shift + LocationX("pd4_f4_4"), dypds2_shift + LocationY("pd4_f4_4"), 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds4_shift + LocationX("pd4_f4_1"), dypds4_shift + LocationY("pd4_f4_1"), 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds4_shift + LocationX("pd4_f4_2"), dypds4_shift + LocationY("pd4_f4_2"), 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds4_shift + LocationX("pd4_f4_3"), dypds4_shift + LocationY("pd4_f4_3"), 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds4_shift + LocationX("pd4_f4_4"), dypds4_shift + LocationY("pd4_f4_4"), 0);
 
-                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds2_shift + LocationX("pd4_f5_1"), dypds2_shift + LocationY("pd4_f5_1"), 0);
-                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds2_shift + LocationX("pd4_f5_2"), dypds2_shift + LocationY("pd4_f5_2"), 0);
-                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds2_shift + LocationX("pd4_f5_3"), dypds2_shift + LocationY("pd4_f5_3"), 0);
-                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds2_shift + LocationX("pd4_f5_4"), dypds2_shift + LocationY("pd4_f5_4"), 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds4_shift + LocationX("pd4_f5_1"), dypds4_shift + LocationY("pd4_f5_1"), 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds4_shift + LocationX("pd4_f5_2"), dypds4_shift + LocationY("pd4_f5_2"), 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds4_shift + LocationX("pd4_f5_3"), dypds4_shift + LocationY("pd4_f5_3"), 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, "0", dxpds4_shift + LocationX("pd4_f5_4"), dypds4_shift + LocationY("pd4_f5_4"), 0);
                 cb.endText();
 
 
