@@ -76,7 +76,8 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
             // createFont is given a file path here, so the embedded OCR font is first written out
             // to a temporary .TTF file. The same file is deleted at the end of the method.
             byte[] abByte = GetByteFromResource("OCRAEXT.TTF");
-            String fontname = Path.GetTempFileName() + ".TTF";
+            String tempname = Path.GetTempFileName();
+            String fontname = tempname + ".TTF";
             FileStream fontfile = File.Create(fontname);
             fontfile.Write(abByte, 0, abByte.Length);
             fontfile.Close();
@@ -852,6 +853,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
             // data is written out when the document closes, so deleting it earlier would break
             // that write.
             File.Delete(fontname);
+            File.Delete(tempname);
         }
 
         #endregion
