@@ -58,9 +58,9 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF
 
 			byte [] binary = GetByteFromResource("OCRAEXT.TTF");
 			// A ".TTF" extension is added to the temporary file name before the font is created.
-			// The returned temp file itself is left in place, and only the path with the extension
-			// is deleted at the end.
-			string tmpPath = Path.GetTempFileName() + ".TTF";
+			// Both the returned temp file and the path with the extension are deleted at the end.
+			string tmpName = Path.GetTempFileName();
+			string tmpPath = tmpName + ".TTF";
 			FileStream fs = File.Create(tmpPath);
 			fs.Write(binary, 0, binary.Length);
 			fs.Close();
@@ -551,6 +551,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF
 			// This delete comes after doc.close() because the font file is still being read when
 			// the document is finished and written.
 			File.Delete(tmpPath);			
+			File.Delete(tmpName);
 		}
 
 		#endregion
