@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using com.lowagie.text;
 using com.lowagie.text.pdf;
 
@@ -249,10 +250,10 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
 					cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.tax_withheld, LocationX("k1_tax_withheld"), LocationY("k1_tax_withheld"), 0);
 					// The share is split at the decimal point into whole and hundredths parts for
 					// the two boxes; for example 12.5 formats as "12.50", giving "12" and "50".
-					// The "0.00" format with the current culture must produce a "." for this split
-					// to work.
-					string percA = k1.percentage.ToString("0.00").Substring(0, k1.percentage.ToString("0.00").IndexOf("."));
-					string percB = k1.percentage.ToString("0.00").Substring(k1.percentage.ToString("0.00").IndexOf(".") + 1);
+					// The "0.00" format uses the invariant culture so it always produces a "." for
+					// this split.
+					string percA = k1.percentage.ToString("0.00", CultureInfo.InvariantCulture).Substring(0, k1.percentage.ToString("0.00", CultureInfo.InvariantCulture).IndexOf("."));
+					string percB = k1.percentage.ToString("0.00", CultureInfo.InvariantCulture).Substring(k1.percentage.ToString("0.00", CultureInfo.InvariantCulture).IndexOf(".") + 1);
 					cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, percA, LocationX("k1_percentage_int"), LocationY("k1_percentage_int"), 0);
 					cb.showTextAligned(PdfContentByte.ALIGN_LEFT, percB, LocationX("k1_percentage_float"), LocationY("k1_percentage_float"), 0);
 					cb.endText();
