@@ -498,5 +498,41 @@ namespace JalmeTro.Tests {
                 }
             }
         }
+
+        /// <summary>
+        /// Indiana's partner schedules of 2008 and 2012 split the partner's share at its decimal
+        /// point also where the culture writes a decimal comma: Bob's 75% prints as 75 and 00.
+        /// </summary>
+        [Fact]
+        public void Indiana_ShareUnderADecimalCommaCulture() {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try {
+                using (TestClub c = new TestClub(2008)) {
+                    ReportTaxPrinter2008.C65IN i65;
+                    ArrayList k1s;
+                    new ReportTaxPrinter2008(c.Club, false).CalculateReportIN(c.Club.Name, EIN, "1 Main St", "Indianapolis", "IN", "46204", new DateTime(2008, 1, 1), 1,
+                        false, false, false, false, false, "0", "555-1234", "Marion", "IN", "", new Hashtable(), c.Residents, out i65, out k1s);
+                    java.io.ByteArrayOutputStream os = Output();
+                    new PDF2008(c.Club).GenerateIN(i65, k1s, ref os);
+                    Pdf pdf = new Pdf(os);
+                    pdf.At(3, "75", Location(typeof(PDF2008), "in", "k1_percentage_int"), true);
+                    pdf.At(3, "00", Location(typeof(PDF2008), "in", "k1_percentage_float"));
+                }
+                using (TestClub c = new TestClub(2012)) {
+                    ReportTaxPrinter2012.C65IN i65;
+                    ArrayList k1s;
+                    new ReportTaxPrinter2012(c.Club, false).CalculateReportIN(c.Club.Name, EIN, "1 Main St", "Indianapolis", "IN", "46204", new DateTime(2012, 1, 1), 1,
+                        false, false, false, false, false, "0", "555-1234", "Marion", "IN", "", new Hashtable(), c.Residents, out i65, out k1s);
+                    java.io.ByteArrayOutputStream os = Output();
+                    new PDF2012(c.Club).GenerateIN(i65, k1s, ref os);
+                    Pdf pdf = new Pdf(os);
+                    pdf.At(3, "75", Location(typeof(PDF2012), "in", "k1_percentage_int"), true);
+                    pdf.At(3, "00", Location(typeof(PDF2012), "in", "k1_percentage_float"));
+                }
+            } finally {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
     }
 }
