@@ -589,7 +589,7 @@ namespace JalmeTro.ClubAccounting
                     double csl_cost_basis = dr.IsDBNull(dr.GetOrdinal("csl_cost_basis")) ? 0 : (double)(decimal)dr["csl_cost_basis"];
                     double csl_sale_basis = (double)(decimal)dr["csl_sale_basis"];
                     double csl_shares = (double)(decimal)dr["csl_shares"];
-                    double gain = (double)(decimal)dr["gain"];
+                    double gain = dr.IsDBNull(dr.GetOrdinal("gain")) ? csl_sale_basis - csl_cost_basis : (double)(decimal)dr["gain"];
                     // The gain type is worked out from the tax-lot date, the sale date and the
                     // gain. For California it is overridden to long-term just below.
                     int lt_type = Main.Get_Gain_Type(csl_date, ctl_tax_date, gain);
