@@ -593,7 +593,7 @@ namespace JalmeTro.ClubAccounting
 					double buysingle = dr.IsDBNull( dr.GetOrdinal( "csl_cost_basis" ) ) ? 0.0 : (double)(decimal)dr[ "csl_cost_basis" ];
 					double sellsingle = (double)(decimal)dr[ "csl_sale_basis" ];
 					double shares = (double)(decimal)dr[ "csl_shares" ];
-                    double gain = (double)(decimal)dr[ "gain" ];
+                    double gain = dr.IsDBNull( dr.GetOrdinal( "gain" ) ) ? sellsingle - buysingle : (double)(decimal)dr[ "gain" ];
 					// The gain type is worked out before the zero-share check. Only DIST_US_STCG
 					// and DIST_US_LTCG rows reach the schedule.
 					int glt = Main.Get_Gain_Type( selldate, buydate, gain );
