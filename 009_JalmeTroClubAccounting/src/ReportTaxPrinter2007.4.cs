@@ -631,7 +631,7 @@ namespace JalmeTro.ClubAccounting
 					double basis=(reader.IsDBNull(reader.GetOrdinal("csl_cost_basis"))?0:(double)(decimal)reader["csl_cost_basis"]);
 					double sale=(double)(decimal)reader["csl_sale_basis"];
 					double shares=(double)(decimal)reader["csl_shares"];
-					double gain=(double)(decimal)reader["gain"];
+					double gain=(reader.IsDBNull(reader.GetOrdinal("gain"))?sale-basis:(double)(decimal)reader["gain"]);
 					int gainType = Main.Get_Gain_Type(sell_date, ctl_tax_date, gain);
 
 					if (shares!=0)
