@@ -453,7 +453,7 @@ namespace JalmeTro.ClubAccounting
 					
 					double shares = (double) (decimal) dataReader["csl_shares"];
 					
-					double gain = (double) (decimal) dataReader["gain"];
+					double gain = ((dataReader.IsDBNull(dataReader.GetOrdinal("gain")))?saleBasis-purchasePrice:(double) (decimal) dataReader["gain"]);
 					
 					// The gain type is worked out for every row. Rows with zero shares are still
 					// dropped below.
