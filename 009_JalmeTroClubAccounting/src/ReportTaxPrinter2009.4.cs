@@ -619,7 +619,7 @@ namespace JalmeTro.ClubAccounting
                     double csl_cost_basis = R.IsDBNull(R.GetOrdinal("csl_cost_basis")) ? 0 : (double)(decimal)R["csl_cost_basis"];
                     double sale_basis = (double)(decimal)R["csl_sale_basis"];
                     double shares = (double)(decimal)R["csl_shares"];
-                    double gain = (double)(decimal)R["gain"];
+                    double gain = R.IsDBNull(R.GetOrdinal("gain")) ? sale_basis - csl_cost_basis : (double)(decimal)R["gain"];
 
                     // Main.Get_Gain_Type decides short- or long-term from the sale date, the
                     // tax-lot date and the gain. Rows of any other type are dropped, and rows with
