@@ -742,7 +742,7 @@ namespace JalmeTro.ClubAccounting
                         : (double)(decimal)rs["csl_cost_basis"];
                     double saleBasis = (double)(decimal)rs["csl_sale_basis"];
                     double shares = (double)(decimal)rs["csl_shares"];
-                    double gain = (double)(decimal)rs["gain"];
+                    double gain = rs.IsDBNull(rs.GetOrdinal("gain")) ? saleBasis - costBasis : (double)(decimal)rs["gain"];
                     // The holding period from tax lot date to sale date decides short or long
                     // term; gain types other than these two are not listed.
                     int gainType = Main.Get_Gain_Type(saleDate, taxDate, gain);
