@@ -626,7 +626,7 @@ namespace JalmeTro.ClubAccounting
 		        	double csl_cost_basis = (r.IsDBNull(r.GetOrdinal("csl_cost_basis")))?0:(double)(decimal)r["csl_cost_basis"];
 		        	double csl_sale_basis = (double)(decimal)r["csl_sale_basis"];
 		        	double csl_shares = (double)(decimal)r["csl_shares"];
-					double gain = (double)(decimal)r["gain"];
+					double gain = (r.IsDBNull(r.GetOrdinal("gain")))?csl_sale_basis-csl_cost_basis:(double)(decimal)r["gain"];
 
 					// The holding period comes from the tax lot date. Only short-term and
 					// long-term types reach Schedule D. Other types and rows with zero shares are
