@@ -616,7 +616,7 @@ namespace JalmeTro.ClubAccounting
                     double CostBasis = rs.IsDBNull(rs.GetOrdinal("csl_cost_basis")) ? 0 : (double)((decimal)rs["csl_cost_basis"]);
                     double SaleBasis = (double)((decimal)rs["csl_sale_basis"]);
                     double Shares = (double)((decimal)rs["csl_shares"]);
-                    double Gain = (double)((decimal)rs["gain"]);
+                    double Gain = rs.IsDBNull(rs.GetOrdinal("gain")) ? SaleBasis - CostBasis : (double)((decimal)rs["gain"]);
 
                     // A row is reported only if Get_Gain_Type returns DIST_US_STCG or
                     // DIST_US_LTCG. A zero-share row is skipped whatever its type.
