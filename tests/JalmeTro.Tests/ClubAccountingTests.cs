@@ -369,5 +369,66 @@ namespace JalmeTro.Tests {
                     cmd.ExecuteNonQuery();
             }
         }
+
+        [Fact]
+        public void WithdrawalStatementTaxesTheMembersOwnGain_AFullOneAddsOnlyLaterDistributions() {
+            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
+                DesktopMember ann, bob;
+                DesktopClub club = UnitsScenario(db, out ann, out bob);
+                int bank = AccountOf(club);
+                int annPartial = MemberTransactions.RecordWithdrawal(club, new DateTime(2011, 7, 1), ann.ID, bank, 1200, new Hashtable(), 0, 0, false, false, 0, "partial", new DateTime(2011, 7, 1));
+                AccountIncome.RecordAccountIncome(club, 300, new DateTime(2011, 8, 1), bank, "interest", TAccount.DIST_INTEREST);
+                MemberTransactions.RecordWithdrawal(club, new DateTime(2011, 9, 1), bob.ID, bank, 700, new Hashtable(), 0, 0, false, false, 0, "partial", new DateTime(2011, 9, 1));
+                int bobFull = MemberTransactions.RecordWithdrawal(club, new DateTime(2011, 10, 1), bob.ID, bank, 2100, new Hashtable(), 0, 0, true, false, 0, "full", new DateTime(2011, 10, 1));
+                club.Distribute(2011, new Hashtable(), new Hashtable(), 0, null);
+
+                // Ann took 1200 on a basis of 1000 and earned 20 of the interest: a gain of 180,
+                // whatever Bob does later. Bob paid in 3000, earned 280 (70 of it with his partial
+                // withdrawal) and took out 2800: a loss of 480.
+                Assert.Equal(new[] { "180.00", "-480.00" }, new[] { annPartial, bobFull }
+                    .Select(w => new ReportsDelegate(club).GetMemberWithdrawalData(w).Tables["AllocationTable"].Rows[0]["RealizedGain"].ToString()));
+            }
+        }
+
+        [Fact]
+        public void JournalsStartFromTheBalanceBeforeTheirFirstDay_AnEntryWithoutRemarksIsListedAndCopied() {
+            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary())
+            using (DesktopClubAccountingFactory copies = DesktopClubAccountingFactory.OpenTemporary()) {
+                DesktopClub club = NewClub(db);
+                int bank = Main.NewCashAccount(club, "Bank"), petty = Main.NewCashAccount(club, "Petty", "Petty cash", true);
+                DesktopMember ann = NewMember(db, club, "Ann", "Lee");
+                DateTime start = new DateTime(2011, 1, 12);
+                MemberTransactions.RecordDeposit(club, start, petty, TAccount.DEPOSIT_PETTY_CASH, new Hashtable { { ann.ID, 20.0 } }, new Hashtable(), "petty cash");
+                Expense.RecordExpensePettyCash(club, 5, new DateTime(2011, 1, 20), "stamps", petty);
+                AccountIncome.RecordAccountIncome(club, 100, new DateTime(2011, 3, 31), bank, null, TAccount.DIST_INTEREST);
+
+                // The 20 paid in on the first day is a line of the journal, not part of its opening balance.
+                ReportsDelegate reports = new ReportsDelegate(club);
+                Assert.Equal(new[] { 0.0, 20, 15 }, reports.GetPettyCashJournalData(start, YearEnd).Tables["JournalTable"].Rows.Cast<DataRow>().Select(r => (double)r["Balance"]));
+                Assert.Equal(new[] { "Starting Balance 0", "Interest 100" }, reports.GetCompleteJournalData(start, YearEnd).Tables["LedgerTable"].Rows.Cast<DataRow>()
+                    .Select(r => r["Type"] + " " + r["CashDR"]));
+                new DatabaseCopier(CopyOptions.IncludeTaxIDs).CopyClub(club, copies, null);
+                Assert.Equal(100.0, AccountingBusinessLogic.GetClubCashBalance(ClubsOf(copies).Single(), YearEnd));
+            }
+        }
+
+        [Fact]
+        public void DepositAfterAFeeBuysUnitsAtTheLastValuationsUnitValue() {
+            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
+                DesktopClub club = NewClub(db);
+                int bank = Main.NewCashAccount(club, "Bank");
+                DesktopMember ann = NewMember(db, club, "Ann", "Lee"), bob = NewMember(db, club, "Bob", "Ray");
+                MemberTransactions.RecordDeposit(club, new DateTime(2011, 1, 10), bank, TAccount.DEPOSIT_CASH, new Hashtable { { ann.ID, 1000.0 } }, new Hashtable(), "dues");
+                ValuationDate.CreateValuation(club, new DateTime(2011, 3, 31), new ArrayList());
+                ValuationDate.CreateValuation(club, new DateTime(2011, 6, 30), new ArrayList());
+                AccountIncome.RecordAccountIncome(club, 100, new DateTime(2011, 4, 15), bank, "interest", TAccount.DIST_INTEREST);
+                MemberTransactions.RecordDeposit(club, new DateTime(2011, 4, 25), bank, TAccount.DEPOSIT_CASH, new Hashtable { { bob.ID, 3000.0 } }, new Hashtable(), "dues");
+                // The fee, entered afterwards, is valued at the day's worth (11 a unit); Bob's
+                // dues still buy at the 31 March valuation's 10.
+                MemberTransactions.RecordDeposit(club, new DateTime(2011, 4, 20), bank, TAccount.MEMBER_FEE, new Hashtable { { bob.ID, 10.0 } }, new Hashtable(), "fee");
+
+                Assert.Equal(300.0, Units(club, bob.ID, new DateTime(2011, 4, 30)));
+            }
+        }
     }
 }
