@@ -80,7 +80,7 @@ namespace JalmeTro.ClubAccounting {
 				+ " from " + club.DB.Prefix + "ica_distribution_to_member where cdm_club=@club and "
 				+ "       cdm_date>@start_date and"
 				+ "       cdm_date<=@end_date "
-				+ (countZeroAllocations ? " and cdm_type <> 0 and cdm_amount <> 0 " : "")
+				+ (countZeroAllocations ? "" : " and cdm_type <> 0 and cdm_amount <> 0 ")
 				);
 			club.DB.Param(cmd, "@club", club.ID);
 			club.DB.Param(cmd, "@start_date", StartDate);
