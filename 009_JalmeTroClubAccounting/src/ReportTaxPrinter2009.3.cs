@@ -514,6 +514,7 @@ public partial class ReportTaxPrinter2009 : Report {
 				System.Math.Abs(shareEndUnits) < 0.00001 &&
 				System.Math.Abs(shareStartUnitsPlusAnnounced) < 0.00001 &&
 				System.Math.Abs(shareEndUnitsPlusAnnounced) < 0.00001 &&
+				System.Math.Abs(k1Interest) < 0.00001 &&
 				System.Math.Abs(k1Dividend) < 0.00001 &&
 				System.Math.Abs(k1QDividend) < 0.00001 &&
 				System.Math.Abs(k1USSTCG) < 0.00001 &&
