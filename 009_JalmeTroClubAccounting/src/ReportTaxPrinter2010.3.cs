@@ -457,13 +457,14 @@ namespace JalmeTro.ClubAccounting
 
 
 				// A member gets a K-1 only if at least one percentage or amount is non-zero beyond
-				// 1e-05. year_interest and year_unrecap_1250 are not part of this test.
+				// 1e-05. year_unrecap_1250 is not part of this test.
 				if (!(
 					(Math.Abs(percentStart ) < 1e-05) && 
 					(Math.Abs(percentEnd   ) < 1e-05) && 
 					(Math.Abs(percentStart2) < 1e-05) && 
 					(Math.Abs(percentEnd2  ) < 1e-05) && 
 					
+					(Math.Abs(year_interest        ) < 1e-05) && 
 					(Math.Abs(year_dividend        ) < 1e-05) && 
 					(Math.Abs(year_qdiv            ) < 1e-05) && 
 					(Math.Abs(year_stcg            ) < 1e-05) && 
