@@ -326,6 +326,7 @@ namespace JalmeTro.ClubAccounting
 					(Math.Abs(percentStart2) < 1e-05) && 
 					(Math.Abs(percentEnd2  ) < 1e-05) && 
 					
+					(Math.Abs(year_interest        ) < 1e-05) && 
 					(Math.Abs(year_dividend        ) < 1e-05) && 
 					(Math.Abs(year_qdiv            ) < 1e-05) && 
 					(Math.Abs(year_stcg            ) < 1e-05) && 
