@@ -225,7 +225,7 @@ namespace JalmeTro.ClubAccounting
           double memberExpenses = -GetMemberAllocation(memberidkey, TAccount.DIST_EXPENSE);
           double memberTaxFreeInterest = GetMemberAllocation(memberidkey, TAccount.DIST_TAX_FREE_INTEREST);
           double memberExpensesNonDeductible = GetMemberAllocation(memberidkey, TAccount.DIST_EXPENSE_NODEDUCT);
-          double memberExpensesForeign = GetMemberAllocation(memberidkey, TAccount.DIST_FOREIGN_TAX);
+          double memberExpensesForeign = -GetMemberAllocation(memberidkey, TAccount.DIST_FOREIGN_TAX);
 
           // Entered club-wide interest is split by the member's share at the period's end only,
           // not by allocation.
