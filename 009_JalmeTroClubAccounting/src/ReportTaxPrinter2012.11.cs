@@ -250,7 +250,7 @@ namespace JalmeTro.ClubAccounting
                 double allocexpense = -GetMemberAllocation(memid, TAccount.DIST_EXPENSE);
                 double alloctaxfree = GetMemberAllocation(memid, TAccount.DIST_TAX_FREE_INTEREST);
                 double allocexpensenodeduct = GetMemberAllocation(memid, TAccount.DIST_EXPENSE_NODEDUCT);
-                double allocforeigntax = GetMemberAllocation(memid, TAccount.DIST_FOREIGN_TAX);
+                double allocforeigntax = -GetMemberAllocation(memid, TAccount.DIST_FOREIGN_TAX);
 
                 // State, government and other-state interest are entered only as club totals. They
                 // are shared out by the end-of-period percentage, not by allocation.
