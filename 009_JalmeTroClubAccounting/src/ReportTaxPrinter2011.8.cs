@@ -240,7 +240,7 @@ namespace JalmeTro.ClubAccounting
 				    double m_otherexpenses = -GetMemberAllocation(mid,TAccount.DIST_EXPENSE);
 				    double m_taxfreeinterests = GetMemberAllocation(mid,TAccount.DIST_TAX_FREE_INTEREST);
 				    double m_nondeductexpenses = GetMemberAllocation(mid,TAccount.DIST_EXPENSE_NODEDUCT);
-				    double m_foreigntax = GetMemberAllocation(mid,TAccount.DIST_FOREIGN_TAX);
+				    double m_foreigntax = -GetMemberAllocation(mid,TAccount.DIST_FOREIGN_TAX);
 				    // The caller-supplied state amounts are shared out by ending percentage only,
 				    // not by the member's actual allocation.
 				    double m_govinterest = govInt*tde_percent/100;
