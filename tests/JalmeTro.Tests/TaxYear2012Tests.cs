@@ -289,5 +289,34 @@ namespace JalmeTro.Tests {
                 if (memId(partner(i)) == id) return partner(i);
             return default(T);
         }
+
+        [Fact]
+        public void FederalReturn_ListsTwoEqualFeesOfOneDay() {
+            using (TestClub c = new TestClub()) {
+                // On 20 Dec the bank charges two fees of 10, both deductible.
+                int account = ((CAccount)c.Club.loadAllAccounts(new DateTime(2012, 12, 31))[0]).cca_id;
+                for (int i = 0; i < 2; i++)
+                    Expense.RecordExpense(c.Club, TAccount.EXPENSE, TAccount.DISTSCHEME_BY_SHARE, true, 10, account, new DateTime(2012, 12, 20), "bank fee", new ArrayList());
+                c.Club.Distribute(2012, new Hashtable(), new Hashtable(), 0, null);
+
+                ReportTaxPrinter2012.C1065 f1065;
+                ReportTaxPrinter2012.CSchedD schedD;
+                ArrayList k1s;
+                c.Report().CalculateReport(c.Club.Name, EIN, "1 Main St", "Springfield", "IL", "62701", Start,
+                    1, "", false, false, false, "", "", "", "", "", "", false, false, false, "", false, "", false, "", "", "Ogden", false, 0,
+                    new Hashtable(), out f1065, out schedD, out k1s);
+                Assert.Equal(new[] { "10.00", "10.00", "", "20.00" }, f1065.i10.records.Cast<ReportTaxPrinter2012.C1065aux1record>().Select(r => r.c));
+            }
+        }
+
+        [Fact]
+        public void NewYork_StoresTheKindOfEntityChosen() {
+            using (TestClub c = new TestClub()) {
+                c.Report().CalculateReportNY(c.Club.Name, EIN, "1 Main St", "Albany", "NY", "12201", Start, false, 4, false, false, false, false, "", false, "", "",
+                    new Hashtable(), c.AnnResident1, new Hashtable(), new Hashtable(), new Hashtable());
+                ReportTaxPrinter2012.C204NY i204 = new ReportTaxPrinter2012(c.Club).get204_NY();
+                Assert.Equal(new[] { false, false, false, true, false }, new[] { i204.c1_1, i204.c1_2, i204.c1_3, i204.c1_4, i204.c1_5 });
+            }
+        }
     }
 }
