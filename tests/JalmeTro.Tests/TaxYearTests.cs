@@ -415,5 +415,31 @@ namespace JalmeTro.Tests {
                 Assert.Empty((IEnumerable)Report(year, club).MemberWithdrawals(ann.ID));
             }
         }
+
+        [Fact]
+        public void Massachusetts2010_CapitalAccountTakesOffTheForeignTax() {
+            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
+                // Ann (25%) and Bob (75%) deposit 1000 and 3000; XYZ pays a 100 dividend and 20 of
+                // foreign tax is withheld on it. Nobody takes anything out.
+                DesktopMember ann, bob;
+                int account;
+                DesktopClub club = TaxYearClub.New(db, out ann, out bob, out account);
+                TaxYearClub.Deposit(club, account, new DateTime(2010, 1, 10), ann.ID, 1000);
+                TaxYearClub.Deposit(club, account, new DateTime(2010, 1, 10), bob.ID, 3000);
+                int xyz = Security.Create(club, "XYZ", "XYZ Corp", 0, 0, "");
+                RecordTrade.RecordBuy(club, xyz, 2000, new DateTime(2010, 2, 1), "", 100, 0, 0, account);
+                Dividends.RecordIncome(club, xyz, 100, TAccount.DIST_DIVIDEND, new DateTime(2010, 6, 30), account, "", new DateTime(2010, 6, 15));
+                Dividends.RecordForTax(club, xyz, 20, new DateTime(2010, 6, 30), account, "");
+                club.Distribute(2010, new Hashtable(), new Hashtable(), 0, null);
+
+                ReportTaxPrinter2010 report = new ReportTaxPrinter2010(club);
+                report.CalculateReportMA(club.Name, EIN, "1 Main St", "Boston", "MA", "02101", 1, false, false, false, false, false, false, "", "", "",
+                    new Hashtable(), TaxYearClub.Residents(ann));
+                // The year adds Ann's 30 of dividends (the tax withheld included) less her 5 of
+                // foreign tax; she took nothing out, so line 29 stays empty.
+                ReportTaxPrinter2010.CK1_MA annK1 = report.getK1_MA(ann.ID);
+                Assert.Equal(new[] { "25", "1000", "", "1025" }, new[] { annK1.f27, annK1.f28, annK1.f29, annK1.f30 });
+            }
+        }
     }
 }
