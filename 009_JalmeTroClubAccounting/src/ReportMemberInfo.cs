@@ -68,7 +68,7 @@ namespace JalmeTro.ClubAccounting
 						return 1;
 				}
 				else if (aa.cse_name.Equals(bb.cse_name))
-					return ((aa.shares > bb.shares) ? -1 : 1);
+					return bb.shares.CompareTo(aa.shares);
 				else
 					return aa.cse_name.CompareTo(bb.cse_name);
 			}
