@@ -85,6 +85,7 @@ namespace JalmeTro.Tests {
             using (DesktopClubAccountingFactory copies = DesktopClubAccountingFactory.OpenTemporary()) {
                 DesktopMember ann, bob;
                 DesktopClub club = UnitsScenario(db, out ann, out bob);
+                club.EIN = "12-3456789";
                 new DatabaseCopier(CopyOptions.IncludeTaxIDs).CopyClub(club, copies, null);
                 new DatabaseCopier(CopyOptions.Anonymize).CopyClub(club, copies, null);
 
@@ -92,6 +93,7 @@ namespace JalmeTro.Tests {
                 Assert.Equal(2, copied.Length);
                 Assert.All(copied, copy => Assert.Equal(Books(club), Books(copy)));
                 Assert.Equal(new[] { "Pantera", "Lee Ann 123456789", "Ray Bob " }, Who(copied[0]));
+                Assert.Equal(new[] { "12-3456789", "" }, copied.Select(copy => copy.EIN));
                 // The anonymised copy takes its names from the word lists and leaves the SSNs out.
                 string[] anonymous = Who(copied[1]);
                 Assert.Contains(anonymous[0].Split(' ')[0], Words("ClubNouns.txt"));
@@ -428,6 +430,57 @@ namespace JalmeTro.Tests {
                 MemberTransactions.RecordDeposit(club, new DateTime(2011, 4, 20), bank, TAccount.MEMBER_FEE, new Hashtable { { bob.ID, 10.0 } }, new Hashtable(), "fee");
 
                 Assert.Equal(300.0, Units(club, bob.ID, new DateTime(2011, 4, 30)));
+            }
+        }
+
+        [Fact]
+        public void LotsEnteredLaterTakeTheirPartInTheEventsAfterThem() {
+            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
+                DesktopClub club = NewClub(db);
+                int broker = Main.NewCashAccount(club, "Broker");
+                DateTime june = new DateTime(2007, 6, 1);
+                int spun = Security.Create(club, "NEW", "NewCo", 0, 1, "", 1), merged = Security.Create(club, "ZZZ", "ZZZ Ltd", 0, 1, "", 1);
+                // 10 bought in January and an event in June; then lots of 10 for 2000 and 20 for
+                // 4000 entered as opening balances of February and March, and the sale of a share
+                // of the first lot in April, which works the event out again.
+                int first = 0;
+                Func<string, Action<int>, int> held = (symbol, juneEvent) => {
+                    int id = Security.Create(club, symbol, symbol + " Corp", 0, 1, "", 1);
+                    first = Main.GetTaxLotFromSecLedger(club, RecordTrade.RecordBuy(club, id, 1000, new DateTime(2007, 1, 10), "buy", 10, 0, 0, broker));
+                    juneEvent(id);
+                    OpeningBalances.RecordLot(club, id, 10, 2000, new DateTime(2007, 2, 1), june, "brought forward");
+                    OpeningBalances.RecordLot(club, id, 20, 4000, new DateTime(2007, 3, 1), june, "brought forward");
+                    RecordTrade.RecordSell(club, id, 150, new DateTime(2007, 4, 1), "sell", 0, new Hashtable { { first, 1.0 } }, broker, false);
+                    return id;
+                };
+                int roc = held("ROC", id => Dividends.RecordIncome(club, id, 390, TAccount.DIST_RETURN_OF_CAPITAL, june, broker, "return of capital", june));
+                int parent = held("XYZ", id => SecurityTransaction.RecordMergerSpinoff(club, id, 100,
+                    new ArrayList { new CMergerRecord { security_id = spun, Shares = 20, PPS = 25 } }, 0, broker, june, "spinoff", TAccount.SPINOFF));
+                int target = held("QQQ", id => SecurityTransaction.RecordMergerSpinoff(club, id, 100,
+                    new ArrayList { new CMergerRecord { security_id = merged, Shares = 20, PPS = 25 } }, 0, broker, june, "merger", TAccount.MERGER));
+                int split = held("SPL", id => SecurityTransaction.RecordSplit(club, id, 5.5, 20, broker, june, "half a share paid in cash"));
+
+                // The return of capital goes by shares in 2007, the spin-off takes a third of each
+                // lot's basis, the merger takes every lot, and the split pays its half share in cash.
+                Assert.Equal(new[] { "39 6510", "39 4600", "20 2300", "0 0", "20 6900", "44 6822.47" },
+                    new[] { roc, parent, spun, target, merged, split }.Select(s => Holding(club, s, YearEnd)));
+                Assert.Equal(20.0, Convert.ToDouble(db.DB.Cmd("select sum(csl_sale_basis) from ICA_SECURITY_LEDGER where csl_type = 1").ExecuteScalar()), 6);
+                // Worked out once more, each lot still has one cash-back row.
+                RecordTrade.RecordSell(club, split, 150, new DateTime(2007, 5, 1), "sell", 0, new Hashtable { { first, 1.0 } }, broker, false);
+                Assert.Equal("43 6721.84", Holding(club, split, YearEnd));
+            }
+        }
+
+        [Fact]
+        public void MemberStatusShowsTheCompoundReturnSinceTheReturnDate() {
+            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
+                DesktopMember ann, bob;
+                DesktopClub club = UnitsScenario(db, out ann, out bob);
+                club.AppOptions.ShowCompoundAnnualReturn = true;
+                // No deposits after 2 April; the unit falls from 15 to 14 in the 89 days to 30 June.
+                DataSet data = new ReportsDelegate(club).GetMemberStatusReportData(new DateTime(2011, 6, 30), new DateTime(2011, 6, 30), new DateTime(2011, 4, 2));
+                Assert.Equal(new[] { "-24.66%", "-24.66%", "-24.66%" }, data.Tables["MemberStatusTable"].Rows.Cast<DataRow>().Select(r => r["CompoundReturns"])
+                    .Concat(new[] { data.Tables["MemberStatusTotalsTable"].Rows[0]["T_CompoundReturns"] }));
             }
         }
     }
