@@ -347,6 +347,7 @@ namespace JalmeTro.ClubAccounting
 					&& Math.Abs(percent2) < 1e-5
 					&& Math.Abs(percent3) < 1e-5
 					&& Math.Abs(percent4) < 1e-5
+					&& Math.Abs(divInterest) < 1e-5
 					&& Math.Abs(divDividend) < 1e-5
 					&& Math.Abs(divQDividend) < 1e-5
 					&& Math.Abs(divCapitalGainST) < 1e-5
@@ -360,7 +361,9 @@ namespace JalmeTro.ClubAccounting
 					&& Math.Abs(divNetIncome) < 1e-5
 					&& Math.Abs(divTaxPaid) < 1e-5
 					&& Math.Abs(divTaxFree) < 1e-5
-					&& Math.Abs(divNotDeductExpense) < 1e-5)
+					&& Math.Abs(divNotDeductExpense) < 1e-5
+					&& Math.Abs(CashWithdrawn) < 1e-5
+					&& Math.Abs(StockWithdrawn) < 1e-5)
 					continue;
 
 				// Summarize information
