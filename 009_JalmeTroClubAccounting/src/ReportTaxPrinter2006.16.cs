@@ -322,10 +322,12 @@ namespace JalmeTro.ClubAccounting
 
 				// Unrecaptured 1250 gain is apportioned by the member's share of long-term plus
 				// five-year gain. For example, member gain 300, club gain 1200 and club 1250 total
-				// 80 give 300 * 80 / 1200 = 20. When club gain is zero, the value from the
-				// previous pass is kept, and on the first pass that is the club total.
+				// 80 give 300 * 80 / 1200 = 20. When club gain is zero, it is split by
+				// end-of-year ownership (percent2) instead.
 				if (totalCapitalGain != 0)
 					divUnrecap1250 = (divCapitalGainLT + divCapitalGain5YR) * totalUnrecap1250 / totalCapitalGain;
+				else
+					divUnrecap1250 = totalUnrecap1250 * percent2 / 100.0;
 
 				divIncome = GetMemberAllocation(key, TAccount.DIST_INCOME);
 				divCharity = -GetMemberAllocation(key, TAccount.DIST_CHARITY);
