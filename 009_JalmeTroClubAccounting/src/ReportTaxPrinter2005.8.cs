@@ -141,6 +141,8 @@ namespace JalmeTro.ClubAccounting
                string addr1 = mem.Street1 + " " + mem.Street2;
                string addr2 = mem.City + ", " + mem.State + " " + mem.Zip;
                string ssn = mem.SSN;
+               if (ssn == "" && ssnmembers.ContainsKey(memId))
+                  ssn = (string) ssnmembers[memId];
                string addr3 = ClubName;
                string addr4 = Street;
                string addr5 = City + " " + Zip;
