@@ -326,9 +326,8 @@ namespace JalmeTro.ClubAccounting
 							@"        cul_club =      @club_id and " +
 							@"        cul_member =      @member_id and " +
 							@"        ctx_type in (" + TAccount.DEPOSIT_CASH + "," + TAccount.MEMBER_FEE + ")" );
-						// This query includes EndDate itself, unlike the gain queries, which stop
-						// the day before.
-						club.DB.Param( cmd, "@end_date",      EndDate );
+						// Like the gain queries, this one stops the day before EndDate.
+						IDataParameter endDate = club.DB.Param( cmd, "@end_date",      EndDate.AddDays( -1 ) );
 						club.DB.Param( cmd, "@start_date",    StartDate );
 						club.DB.Param( cmd, "@club_id",       club.ID );
 						club.DB.Param( cmd, "@member_id",     memberId );
@@ -345,6 +344,11 @@ namespace JalmeTro.ClubAccounting
 						}
 
                         double endAccountValue      = Distributions.MemberBasis(club, EndDate, memberId);
+                        // endAccountValue counts the deposits and fees dated EndDate too; they
+                        // belong to the next period, as in newFunds, so they come off it as well.
+                        endDate.Value = EndDate;
+                        object onEndDate = cmd.ExecuteScalar();
+                        if (onEndDate is decimal) endAccountValue -= (double)(decimal)onEndDate - newFunds;
                         // Withdrawals are the balancing figure. For example, 1000 + 200 + 300 -
                         // 1400 = 100.
                         double withdrawals          = beginAccountValue + investmentIncome + newFunds - endAccountValue;
