@@ -282,9 +282,9 @@ namespace JalmeTro.ClubAccounting
                     charityShare - expenseShare - foreignTaxShare + expenseNonDeductShare;
                 double bDeposits = 0;
                 // Only deposits and member fees inside the period count as contributed capital.
-                // Here EndDate itself is included.
+                // The period stops the day before EndDate.
                 System.Data.IDbCommand baseCost = club.DB.Cmd(@" SELECT SUM(cul_cost_basis) AS Basis  FROM  " + club.DB.Prefix + "ICA_UNIT_LEDGER UL INNER JOIN " + club.DB.Prefix + "ICA_TRANSACTION T on UL.cul_club=T.ctx_club and UL.cul_transaction=T.ctx_id and UL.cul_date=T.ctx_date  WHERE cul_date <=      @end_date AND        cul_date >=      @start_date AND        cul_club =      @club_id AND        cul_member =      @member_id AND        ctx_type in ("+TAccount.DEPOSIT_CASH+","+TAccount.MEMBER_FEE+")");
-                club.DB.Param(baseCost, "@end_date", EndDate);
+                System.Data.IDataParameter endDate = club.DB.Param(baseCost, "@end_date", EndDate.AddDays(-1));
                 club.DB.Param(baseCost, "@start_date", StartDate);
                 club.DB.Param(baseCost, "@club_id", club.ID);
                 club.DB.Param(baseCost, "@member_id", Member);
@@ -307,6 +307,11 @@ namespace JalmeTro.ClubAccounting
                     }
                 }
                 double EndBasis = Distributions.MemberBasis(club, EndDate, Member);
+                // EndBasis counts the deposits and fees dated EndDate too; they belong to the next
+                // period, as in bDeposits, so they come off EndBasis as well.
+                endDate.Value = EndDate;
+                object onEndDate = baseCost.ExecuteScalar();
+                if (onEndDate is decimal) EndBasis -= (double)(decimal)onEndDate - bDeposits;
                 // Distributions are whatever closes the basis balance. Example: begin 1000 + asset
                 // 200 + deposits 300 - end 1400 gives 100.
                 double MDistributions = BeginBasis + asset + bDeposits - EndBasis;
