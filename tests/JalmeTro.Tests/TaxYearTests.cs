@@ -441,5 +441,60 @@ namespace JalmeTro.Tests {
                 Assert.Equal(new[] { "25", "1000", "", "1025" }, new[] { annK1.f27, annK1.f28, annK1.f29, annK1.f30 });
             }
         }
+
+        [Theory]
+        [InlineData(2005), InlineData(2008), InlineData(2010)]
+        public void MemberWhoJoinedAndLeftInTheYear_GetsAK1(int year) {
+            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
+                DesktopMember ann, bob;
+                int account;
+                DesktopClub club = TaxYearClub.New(db, out ann, out bob, out account);
+                // Ann and Bob deposit 1000 each on 10 Jan, the club earns 100 interest on 31 Mar, and
+                // Bob takes out all his 100 units, worth 1050, on 30 Apr.
+                TaxYearClub.Deposit(club, account, new DateTime(year, 1, 10), ann.ID, 1000);
+                TaxYearClub.Deposit(club, account, new DateTime(year, 1, 10), bob.ID, 1000);
+                AccountIncome.RecordAccountIncome(club, 100, new DateTime(year, 3, 31), account, "", TAccount.DIST_INTEREST);
+                MemberTransactions.RecordWithdrawal(club, new DateTime(year, 4, 30), bob.ID, account, 1050, new Hashtable(), 0, 0, true, false, 100, "", new DateTime(year, 4, 30));
+                club.Distribute(year, new Hashtable(), new Hashtable(), 0, null);
+
+                dynamic bobK1 = Federal(year, club, false, new Hashtable()).K1(bob.ID);
+                Assert.Equal(new[] { "50.00 ", "1,050.00 ", "0.00" }, new string[] { bobK1.f1_33, bobK1.f2_30, bobK1.f1_16 });
+            }
+        }
+
+        [Theory]
+        [InlineData(2005), InlineData(2008), InlineData(2010)]
+        public void MarylandReturn_SharesFiveYearGainsAmongThePartners(int year) {
+            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
+                DesktopMember ann, bob;
+                int account;
+                DesktopClub club = TaxYearClub.Saving(db, year, out ann, out bob, out account);
+                // Besides the 200 interest, a fund pays a 400 five-year gain on 30 Jul: 100 for Ann, 300 for Bob.
+                int fund = Security.Create(club, "FND", "Fund", 0, 0, "");
+                RecordTrade.RecordBuy(club, fund, 2000, new DateTime(year, 2, 1), "", 100, 0, 0, account);
+                Dividends.RecordIncome(club, fund, 400, TAccount.DIST_US_5YCG, new DateTime(year, 7, 30), account, "", new DateTime(year, 7, 15));
+                club.Distribute(year, new Hashtable(), new Hashtable(), 0, null);
+
+                dynamic rep = Report(year, club);
+                rep.CalculateReportMD(club.Name, EIN, "1 Main St", "Town", "MD", "12345", new DateTime(year, 1, 1), false, 1, false, false, "", "", false, "", "",
+                    new Hashtable(), TaxYearClub.Residents(ann));
+                Assert.Equal(600.0, (double)rep.get510_MD().line2);
+                Assert.Equal(new[] { 150.0, 450.0 }, new double[] { rep.get510record_MD(ann.ID).percent, rep.get510record_MD(bob.ID).percent });
+            }
+        }
+
+        [Theory]
+        [InlineData(2008), InlineData(2010)]
+        public void NewJerseyScanLine_TakesACheckDigitOfZero(int year) {
+            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
+                DesktopMember ann, bob;
+                DesktopClub club = TaxYearClub.Trading(db, year, out ann, out bob);
+                dynamic rep = Report(year, club);
+                // With this EIN the line's weighted digit sum is a multiple of ten, so its check digit is 0.
+                rep.CalculateReportNJ(club.Name, "12-3456787", "1 Main St", "Town", "NJ", "12345", new DateTime(year, 1, 1), 1, false, false, false, false,
+                    "", "", "", "", "", "", "", new Hashtable(), TaxYearClub.Residents(ann));
+                Assert.Equal("023521234567870000TEST0612050000000000", (string)rep.get1065_NJ().p100_scanband_line);
+            }
+        }
     }
 }
