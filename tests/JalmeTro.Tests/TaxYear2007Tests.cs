@@ -376,5 +376,35 @@ namespace JalmeTro.Tests {
                 Assert.Equal(75, report.getK1_WI(bob.ID).d2_1);
             }
         }
+
+        [Fact]
+        public void MassachusettsReturn_LeavesADepositOfTheNextYearToIt() {
+            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
+                DesktopMember ann, bob;
+                int account;
+                DesktopClub club = NewClub(db, out ann, out bob, out account);
+                TaxYearClub.Deposit(club, account, new DateTime(2008, 1, 1), ann.ID, 400);
+                new ReportTaxPrinter2007(club, false).CalculateReportMA(club.Name, EIN, "1 Main St", "Boston", "MA", "02101",
+                    false, false, false, false, false, "", "", "", new Hashtable(), Residents(ann.ID, true));
+
+                // Contributed 1000, nothing withdrawn, 1050 at the end of 2007.
+                ReportTaxPrinter2007.CK1_MA annK1 = new ReportTaxPrinter2007(club).getK1_MA(ann.ID);
+                Assert.Equal(new[] { "1000", "", "1050" }, new[] { annK1.f28, annK1.f29, annK1.f30 });
+            }
+        }
+
+        [Fact]
+        public void NewYorkReturn_StoresTheChosenEntityBox() {
+            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
+                DesktopMember ann, bob;
+                int account;
+                DesktopClub club = NewClub(db, out ann, out bob, out account);
+                new ReportTaxPrinter2007(club, false).CalculateReportNY(club.Name, EIN, "1 Main St", "Albany", "NY", "12201", Start,
+                    false, 4, false, false, false, false, "", false, "", "", new Hashtable(), Residents(ann.ID, true), new Hashtable(), new Hashtable(), new Hashtable());
+
+                ReportTaxPrinter2007.C204NY ny = new ReportTaxPrinter2007(club).get204_NY();
+                Assert.Equal(new[] { false, false, false, true, false }, new[] { ny.c1_1, ny.c1_2, ny.c1_3, ny.c1_4, ny.c1_5 });
+            }
+        }
     }
 }
