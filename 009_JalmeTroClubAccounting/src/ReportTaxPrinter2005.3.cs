@@ -177,6 +177,8 @@ namespace JalmeTro.ClubAccounting
                             }
                         }
                     }
+                    if (!Members.ContainsKey(member))
+                        Members[member] = new DistMember("Member", "#" + member);
                     distMember = (DistMember)Members[member];
 
                     distMember.CashWithdrawn += withdrawn;
@@ -325,7 +327,7 @@ namespace JalmeTro.ClubAccounting
                                    "        cex_is_deductable <> 0 " +
                                    "   and " +
                                    "        ctx_type = " + TAccount.EXPENSE +
-                                   " union " +
+                                   " union all " +
                                    "select ctr_service_charge," +
                                    "       ctr_date," +
                                    "       ctx_user_remarks" +
