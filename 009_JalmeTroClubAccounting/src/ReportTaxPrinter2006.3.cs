@@ -157,6 +157,8 @@ namespace JalmeTro.ClubAccounting
 						foreach( Member mem in mems )
 							if( mem.ID == Member )
 								Members[ mem.ID ] = new DistMember( mem );
+					if( !Members.ContainsKey( Member ) )
+						Members[ Member ] = new DistMember( "Member", "#" + Member );
 
 					DistMember m = (DistMember)Members[ Member ];
 					m.CashWithdrawn += CashWithdrawn;
@@ -340,7 +342,7 @@ namespace JalmeTro.ClubAccounting
 				"cex_date <       @end_date   and         " +
 				"cex_is_deductable <> 0  and         " +
 				"ctx_type = " + TAccount.EXPENSE + "  " +
-				"union select ctr_service_charge,        " +
+				"union all select ctr_service_charge,        " +
 				"ctr_date,        " +
 				"ctx_user_remarks   " +
 				"from " + club.DB.Prefix + "ICA_TRADE TR   inner join " + club.DB.Prefix + "ICA_TRANSACTION T on TR.ctr_club=T.ctx_club and TR.ctr_transaction=T.ctx_id and TR.ctr_date=T.ctx_date   " +
