@@ -178,7 +178,7 @@ namespace JalmeTro.ClubAccounting
 					DateTime datestamp=(DateTime)reader["DateStamp"];
 
 					// A withdrawing member not yet in Members is looked up in the full member
-					// list. If the ID is absent there too, the cast below gets null.
+					// list. If the ID is absent there too, a placeholder entry is added.
 					if (!Members.ContainsKey(member))
 					{
 						foreach (Member xMember in members)
@@ -189,6 +189,8 @@ namespace JalmeTro.ClubAccounting
 							}
 						}
 					}
+					if (!Members.ContainsKey(member))
+						Members[member]=new DistMember("Member","#"+member);
 
 					DistMember mbr=(DistMember)Members[member];
 
@@ -376,7 +378,7 @@ namespace JalmeTro.ClubAccounting
 				"		cex_date <  	@end_date "+
 				"and  cex_is_deductable <> 0 "+
 				" and ctx_type = "+TAccount.EXPENSE+" "+
-				" union "+ 
+				" union all "+ 
 				"select ctr_service_charge,"+
 				"        ctr_date,"+
 				"        ctx_user_remarks"+
