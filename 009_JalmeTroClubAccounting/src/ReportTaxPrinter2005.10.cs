@@ -671,27 +671,24 @@ public partial class ReportTaxPrinter2005:JalmeTro.ClubAccounting.Report {
 		ArrayList k1s = new ArrayList();
 
 		IDbCommand cmd;
-		// As for NY, the old K1 rows and then the F3 header are deleted before recalculating, and
-		// outside the transaction, so a failed save leaves nothing stored.
-		cmd = club.DB.Cmd("delete from "+club.DB.Prefix+"ICA_TAX05_MA_K1"
-			+"               where tma2_club = @club");
-		club.DB.Param(cmd,"@club",club.ID);
-		cmd.ExecuteNonQuery();
-		cmd = club.DB.Cmd("delete from "+club.DB.Prefix+"ICA_TAX05_MA_F3"
-			+"               where tma1_club = @club");
-		club.DB.Param(cmd,"@club",club.ID);
-		cmd.ExecuteNonQuery();
-
-
 
 		bool ret = CalculateReportMA(ClubName,EIN,Street,City,State,Zip,
 				Amended,Final,Initial,NameChange,AddressChange,
 				MAInterest,GovInterest,NonMAInterest,ssnmembers,residents,
 				out i3,out k1s);
 
-		// The F3 header and every K1 are committed together. The return value of CalculateReportMA
-		// is passed on whether or not anything was inserted.
+		// The old K1 rows and F3 header are deleted, and the new F3 header and every K1 inserted,
+		// in one transaction. The return value of CalculateReportMA is passed on whether or not
+		// anything was inserted.
 		using(IDisposable trans = club.DB.BeginTran()){
+			cmd = club.DB.Cmd("delete from "+club.DB.Prefix+"ICA_TAX05_MA_K1"
+				+"               where tma2_club = @club");
+			club.DB.Param(cmd,"@club",club.ID);
+			cmd.ExecuteNonQuery();
+			cmd = club.DB.Cmd("delete from "+club.DB.Prefix+"ICA_TAX05_MA_F3"
+				+"               where tma1_club = @club");
+			club.DB.Param(cmd,"@club",club.ID);
+			cmd.ExecuteNonQuery();
 			InsertF3_MA(i3);
 			foreach(JalmeTro.ClubAccounting.ReportTaxPrinter2005.CK1_MA k1 in k1s){
 				InsertK1_MA(k1);
