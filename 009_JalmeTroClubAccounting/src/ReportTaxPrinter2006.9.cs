@@ -686,18 +686,6 @@ values (
 			CF3MA i = new CF3MA();
 			ArrayList k1s = new ArrayList();
 
-			// K-1 rows are deleted before the F3 header row. Like the New York path, both deletes
-			// run outside the transaction below.
-			IDbCommand del = club.DB.Cmd(@"delete from " + club.DB.Prefix + @"ICA_TAX06_MA_K1
-               where tma2_club =      @club");
-			club.DB.Param(del, "@club", club.ID);
-			del.ExecuteNonQuery();
-
-			del = club.DB.Cmd(@"delete from " + club.DB.Prefix + @"ICA_TAX06_MA_F3
-               where tma1_club =      @club");
-			club.DB.Param(del, "@club", club.ID);
-			del.ExecuteNonQuery();
-
 			// The calculating overload fills i and k1s. Its bool result is passed back unchanged,
 			// and the form is saved whatever that result is.
 			bool res = CalculateReportMA(ClubName, EIN, Street,
@@ -708,8 +696,19 @@ values (
 
 			using(IDisposable tran = club.DB.BeginTran())
 			{
-				// The F3 header and every K-1 row commit together. If an insert throws, the
-				// transaction is disposed before CommitTran runs.
+				// K-1 rows are deleted before the F3 header row, inside the transaction.
+				IDbCommand del = club.DB.Cmd(@"delete from " + club.DB.Prefix + @"ICA_TAX06_MA_K1
+               where tma2_club =      @club");
+				club.DB.Param(del, "@club", club.ID);
+				del.ExecuteNonQuery();
+
+				del = club.DB.Cmd(@"delete from " + club.DB.Prefix + @"ICA_TAX06_MA_F3
+               where tma1_club =      @club");
+				club.DB.Param(del, "@club", club.ID);
+				del.ExecuteNonQuery();
+
+				// The deletes, the F3 header and every K-1 row commit together. If an insert
+				// throws, the transaction is disposed before CommitTran runs.
 				InsertF3_MA(i);
 				foreach(CK1_MA k1 in k1s)
 					InsertK1_MA(k1);
