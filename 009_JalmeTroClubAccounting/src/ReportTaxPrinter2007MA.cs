@@ -493,28 +493,27 @@ tny2_yonkers_full
             CF3MA F3ma = new CF3MA();
             ArrayList K1ma = new ArrayList();
 
-            // Earlier results are cleared before recalculating, schedules first and then the
-            // return, so each run leaves only one return and one set of schedules per club.
-            IDbCommand cmd=club.DB.Cmd(@"delete from " + club.DB.Prefix + @"ICA_TAX07_MA_K1 
-              where tma2_club =      @club");
-            club.DB.Param(cmd,"@club",club.ID);
-            cmd.ExecuteNonQuery();
-
-            cmd=club.DB.Cmd(@"delete from " + club.DB.Prefix + @"ICA_TAX07_MA_F3 
-              where tma1_club =      @club");
-            club.DB.Param(cmd,"@club",club.ID);
-            cmd.ExecuteNonQuery();
-
             // This overload fills the return and the schedule list through out parameters. The
             // objects created above are replaced, so the initial values are only placeholders. Its
             // result is passed back unchanged even though the rows below are written regardless.
             bool ret=CalculateReportMA(ClubName,EIN, Street, City,  State,  Zip, Amended, Final, Initial, NameChange, AddressChange, MAInterest, GovInterest, NonMAInterest, ssnmembers, residents, out F3ma, out K1ma);
 
-            // The new return and its schedules are written in one transaction so that a failure
-            // part way leaves no partial set. The deletes above run before it and are not part of
-            // it, so earlier results are already gone if the inserts fail.
+            // Earlier results are cleared and the new return and its schedules written in one
+            // transaction, so that a failure part way leaves the earlier results in place.
             using( IDisposable t=club.DB.BeginTran() )
             {
+                // Schedules first and then the return, so each run leaves only one return and one
+                // set of schedules per club.
+                IDbCommand cmd=club.DB.Cmd(@"delete from " + club.DB.Prefix + @"ICA_TAX07_MA_K1 
+              where tma2_club =      @club");
+                club.DB.Param(cmd,"@club",club.ID);
+                cmd.ExecuteNonQuery();
+
+                cmd=club.DB.Cmd(@"delete from " + club.DB.Prefix + @"ICA_TAX07_MA_F3 
+              where tma1_club =      @club");
+                club.DB.Param(cmd,"@club",club.ID);
+                cmd.ExecuteNonQuery();
+
                 // The return is inserted before its schedules, in the order the calculation
                 // produced them.
                 InsertF3_MA(F3ma);
