@@ -479,23 +479,6 @@ namespace JalmeTro.ClubAccounting
 		{
                 CF3MA form;
                 ArrayList K1s = new ArrayList();
-                // The partner schedules are cleared before the return because both are keyed only
-                // by club. After these two deletes the club has no saved Massachusetts return or
-                // schedules until the inserts below run.
-                IDbCommand cmd = club.DB.Cmd(
-                    "delete from " + club.DB.Prefix + "ICA_TAX08_MA_K1 " +
-                    "              where tma2_club =      @club");
-                club.DB.Param(cmd, "@club", club.ID);
-                cmd.ExecuteNonQuery();
-
-                // The return row is deleted after its schedules, so at no point does a schedule
-                // remain for a club whose return is gone.
-                cmd = club.DB.Cmd(
-                    "delete from " + club.DB.Prefix + "ICA_TAX08_MA_F3 " +
-                    "              where tma1_club =      @club");
-                club.DB.Param(cmd, "@club", club.ID);
-                cmd.ExecuteNonQuery();
-
 			    // This overload returns the recalculated return and its partner schedules through
 			    // out parameters. The form and K1s passed to the inserts below are whatever it
 			    // assigns, and the K1s list created above is replaced by that call.
@@ -504,12 +487,27 @@ namespace JalmeTro.ClubAccounting
 				    ssnmembers, residents,
 				    out form, out K1s );
 
-			    // Only the inserts run inside this transaction. The two deletes above and the
-			    // recalculation run before it starts, so the saved copies are already gone by the
-			    // time the new form and schedules are written.
+			    // The deletes and the inserts run inside this transaction, so the saved copies
+			    // stay if the new form and schedules cannot be written.
 			    IDisposable tran = club.DB.BeginTran();
 			    try
 			    {
+				    // The partner schedules are cleared before the return because both are keyed
+				    // only by club.
+				    IDbCommand cmd = club.DB.Cmd(
+					    "delete from " + club.DB.Prefix + "ICA_TAX08_MA_K1 " +
+					    "              where tma2_club =      @club");
+				    club.DB.Param(cmd, "@club", club.ID);
+				    cmd.ExecuteNonQuery();
+
+				    // The return row is deleted after its schedules, so at no point does a schedule
+				    // remain for a club whose return is gone.
+				    cmd = club.DB.Cmd(
+					    "delete from " + club.DB.Prefix + "ICA_TAX08_MA_F3 " +
+					    "              where tma1_club =      @club");
+				    club.DB.Param(cmd, "@club", club.ID);
+				    cmd.ExecuteNonQuery();
+
 				    InsertF3_MA(form);
 				    foreach(CK1_MA k1 in K1s)
 					    InsertK1_MA(k1);
