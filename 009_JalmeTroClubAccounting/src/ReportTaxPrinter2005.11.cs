@@ -177,7 +177,7 @@ namespace JalmeTro.ClubAccounting
 				double dExpense = -GetMemberAllocation( MemberID, TAccount.DIST_EXPENSE );
 				double dExempt = GetMemberAllocation( MemberID, TAccount.DIST_TAX_FREE_INTEREST );
 				double dNonDeduct = GetMemberAllocation( MemberID, TAccount.DIST_EXPENSE_NODEDUCT );
-				double dForeign = GetMemberAllocation( MemberID, TAccount.DIST_FOREIGN_TAX );
+				double dForeign = -GetMemberAllocation( MemberID, TAccount.DIST_FOREIGN_TAX );
 				
 				// The entered club-level interest figures are split by the end-of-period share.
 				// For example, 1000 at a 12.5 end portion gives 125.
