@@ -227,7 +227,7 @@ namespace JalmeTro.ClubAccounting
 					double dist8 = GetMemberAllocation( memberId, TAccount.DIST_TAX_FREE_INTEREST ); // tax free
 
 					double dist15 = GetMemberAllocation(memberId, TAccount.DIST_EXPENSE_NODEDUCT); // non deductible
-					double dist17 = GetMemberAllocation(memberId, TAccount.DIST_FOREIGN_TAX); // foreign taxes
+					double dist17 = -GetMemberAllocation(memberId, TAccount.DIST_FOREIGN_TAX); // foreign taxes
 
 					
 					// Interest entered by hand is split by the end-of-period share. For example,
