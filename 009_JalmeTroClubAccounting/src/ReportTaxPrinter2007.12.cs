@@ -245,7 +245,7 @@ namespace JalmeTro.ClubAccounting
 				double member_expensesOff = -GetMemberAllocation(member, TAccount.DIST_EXPENSE);
 				double member_TaxFreeInterest = GetMemberAllocation(member, TAccount.DIST_TAX_FREE_INTEREST);
 				double member_ExpencesNDed = GetMemberAllocation(member, TAccount.DIST_EXPENSE_NODEDUCT);
-				double member_ForeignTax = GetMemberAllocation(member, TAccount.DIST_FOREIGN_TAX);
+				double member_ForeignTax = -GetMemberAllocation(member, TAccount.DIST_FOREIGN_TAX);
 
 
 				// Government, in-state and out-of-state interest are shared by end-of-year
