@@ -207,13 +207,13 @@ namespace JalmeTro.ClubAccounting
                 double stcgShare = GetMemberAllocation(Member, TAccount.DIST_US_STCG);
                 double ltcgShare = GetMemberAllocation(Member, TAccount.DIST_US_LTCG);
                 double otherShare = GetMemberAllocation(Member, TAccount.DIST_INCOME);
-                // Charity and expense allocations are negated here, so subtracting them in asset
-                // lowers the total.
+                // Charity, expense and foreign tax allocations are negated here, so subtracting
+                // them in asset lowers the total.
                 double charityShare = -1 * GetMemberAllocation(Member, TAccount.DIST_CHARITY);
                 double expenseShare = -1 * GetMemberAllocation(Member, TAccount.DIST_EXPENSE);
                 double taxfreeShare = GetMemberAllocation(Member, TAccount.DIST_TAX_FREE_INTEREST);
                 double expenseNonDeductShare = GetMemberAllocation(Member, TAccount.DIST_EXPENSE_NODEDUCT);
-                double foreignTaxShare = GetMemberAllocation(Member, TAccount.DIST_FOREIGN_TAX);
+                double foreignTaxShare = -1 * GetMemberAllocation(Member, TAccount.DIST_FOREIGN_TAX);
                 // The interest breakdowns entered for the club are divided by end-of-period share.
                 // Example: 1000 of state interest at 12.5% gives 125.
                 double otherEndShare = intOther * EndGain / 100;
