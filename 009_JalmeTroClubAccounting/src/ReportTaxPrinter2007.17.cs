@@ -455,7 +455,7 @@ namespace JalmeTro.ClubAccounting
 				k1.line5_4 = k1.line6_4 = k1.line8_4 = k1.line9_4 = k1.line11_4 =  k1.line13a_4 = k1.line13b_4 = k1.line13c_4 = k1.line16a_4 = k1.line16b_4 = k1.line16c_4 = k1.res_state.ToLower().Equals("wi")? "": "0" ;
 				k1.line6_3 = k1.line6 = alloc_divid;
 				k1.line8_3 = k1.line8 = alloc_ratcap;
-				k1.line9_3 = k1.line9 = alloc_28cap;
+				k1.line9_3 = k1.line9 = alloc_28cap + alloc_5yrcap;
 				// Each "!= 0" test on a rounded string means that amounts under 0.5 in size get no
 				// label text, although the amount itself is still stored.
 				if (alloc_income.ToString("0") != "0")
