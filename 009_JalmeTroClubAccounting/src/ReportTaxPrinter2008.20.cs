@@ -523,7 +523,7 @@ namespace JalmeTro.ClubAccounting
 
 				k1.line6_3			= k1.line6 = memdis_div;
 				k1.line8_3			= k1.line8 = memdis_stcg;
-				k1.line9_3			= k1.line9 = memdis_ltcg;
+				k1.line9_3			= k1.line9 = memdis_ltcg + memdis_ltcg_5y;
 				// ToString("0") rounds to a whole number, so amounts under 0.5 in size get no
 				// label. Line 11 is still assigned even without a label.
 				if (memdis_income.ToString("0") != "0")
