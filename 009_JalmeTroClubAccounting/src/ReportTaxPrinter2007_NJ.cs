@@ -170,11 +170,11 @@ namespace JalmeTro.ClubAccounting
                         "  csl_sale_basis, " +
                         "  -csl_shares as csl_shares, " +
                         "  csl_cost_basis+csl_sale_basis as gain  " +
-                        "FROM (ICA_SECURITY AS S " +
+                        "FROM (" + club.DB.Prefix + "ICA_SECURITY AS S " +
                         "  INNER JOIN " +
-                        "   (ICA_TRANSACTION AS T " +
+                        "   (" + club.DB.Prefix + "ICA_TRANSACTION AS T " +
                         "  INNER JOIN " +
-                        "      ICA_SECURITY_LEDGER AS SL " +
+                        "      " + club.DB.Prefix + "ICA_SECURITY_LEDGER AS SL " +
                         "   ON (T.ctx_id = SL.csl_transaction) " +
                         "  AND " +
                         "      (T.ctx_date = SL.csl_date) " +
@@ -184,7 +184,7 @@ namespace JalmeTro.ClubAccounting
                         "  AND " +
                         "  (S.cse_club = SL.csl_club)) " +
                         "  INNER JOIN " +
-                        "  ICA_TAX_LOT_DATE AS TL " +
+                        "  " + club.DB.Prefix + "ICA_TAX_LOT_DATE AS TL " +
                         "  ON (SL.csl_tax_lot = TL.ctl_id) " +
                         "  AND " +
                         "  (SL.csl_club = TL.ctl_club)   " +
