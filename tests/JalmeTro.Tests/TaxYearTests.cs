@@ -416,29 +416,34 @@ namespace JalmeTro.Tests {
             }
         }
 
-        [Fact]
-        public void Massachusetts2010_CapitalAccountTakesOffTheForeignTax() {
+        [Theory]
+        [InlineData(2005), InlineData(2008), InlineData(2010)]
+        public void Massachusetts_CapitalAccountTakesOffTheForeignTax(int year) {
             using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
                 // Ann (25%) and Bob (75%) deposit 1000 and 3000; XYZ pays a 100 dividend and 20 of
                 // foreign tax is withheld on it. Nobody takes anything out.
                 DesktopMember ann, bob;
                 int account;
                 DesktopClub club = TaxYearClub.New(db, out ann, out bob, out account);
-                TaxYearClub.Deposit(club, account, new DateTime(2010, 1, 10), ann.ID, 1000);
-                TaxYearClub.Deposit(club, account, new DateTime(2010, 1, 10), bob.ID, 3000);
+                TaxYearClub.Deposit(club, account, new DateTime(year, 1, 10), ann.ID, 1000);
+                TaxYearClub.Deposit(club, account, new DateTime(year, 1, 10), bob.ID, 3000);
                 int xyz = Security.Create(club, "XYZ", "XYZ Corp", 0, 0, "");
-                RecordTrade.RecordBuy(club, xyz, 2000, new DateTime(2010, 2, 1), "", 100, 0, 0, account);
-                Dividends.RecordIncome(club, xyz, 100, TAccount.DIST_DIVIDEND, new DateTime(2010, 6, 30), account, "", new DateTime(2010, 6, 15));
-                Dividends.RecordForTax(club, xyz, 20, new DateTime(2010, 6, 30), account, "");
-                club.Distribute(2010, new Hashtable(), new Hashtable(), 0, null);
+                RecordTrade.RecordBuy(club, xyz, 2000, new DateTime(year, 2, 1), "", 100, 0, 0, account);
+                Dividends.RecordIncome(club, xyz, 100, TAccount.DIST_DIVIDEND, new DateTime(year, 6, 30), account, "", new DateTime(year, 6, 15));
+                Dividends.RecordForTax(club, xyz, 20, new DateTime(year, 6, 30), account, "");
+                club.Distribute(year, new Hashtable(), new Hashtable(), 0, null);
 
-                ReportTaxPrinter2010 report = new ReportTaxPrinter2010(club);
-                report.CalculateReportMA(club.Name, EIN, "1 Main St", "Boston", "MA", "02101", 1, false, false, false, false, false, false, "", "", "",
-                    new Hashtable(), TaxYearClub.Residents(ann));
+                dynamic report = Report(year, club);
+                if (year == 2010)
+                    report.CalculateReportMA(club.Name, EIN, "1 Main St", "Boston", "MA", "02101", 1, false, false, false, false, false, false, "", "", "",
+                        new Hashtable(), TaxYearClub.Residents(ann));
+                else
+                    report.CalculateReportMA(club.Name, EIN, "1 Main St", "Boston", "MA", "02101", false, false, false, false, false, "", "", "",
+                        new Hashtable(), TaxYearClub.Residents(ann));
                 // The year adds Ann's 30 of dividends (the tax withheld included) less her 5 of
                 // foreign tax; she took nothing out, so line 29 stays empty.
-                ReportTaxPrinter2010.CK1_MA annK1 = report.getK1_MA(ann.ID);
-                Assert.Equal(new[] { "25", "1000", "", "1025" }, new[] { annK1.f27, annK1.f28, annK1.f29, annK1.f30 });
+                dynamic annK1 = report.getK1_MA(ann.ID);
+                Assert.Equal(new[] { "25", "1000", "", "1025" }, new string[] { annK1.f27, annK1.f28, annK1.f29, annK1.f30 });
             }
         }
 
@@ -464,7 +469,7 @@ namespace JalmeTro.Tests {
 
         [Theory]
         [InlineData(2005), InlineData(2008), InlineData(2010)]
-        public void MarylandReturn_SharesFiveYearGainsAmongThePartners(int year) {
+        public void MarylandAndWisconsinReturns_ShareFiveYearGainsAmongThePartners(int year) {
             using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
                 DesktopMember ann, bob;
                 int account;
@@ -480,6 +485,12 @@ namespace JalmeTro.Tests {
                     new Hashtable(), TaxYearClub.Residents(ann));
                 Assert.Equal(600.0, (double)rep.get510_MD().line2);
                 Assert.Equal(new[] { 150.0, 450.0 }, new double[] { rep.get510record_MD(ann.ID).percent, rep.get510record_MD(bob.ID).percent });
+                if (year == 2005) return; // no Wisconsin return in 2005
+                // Wisconsin puts the five-year gain on line 9, the club's and each partner's.
+                rep = Report(year, club);
+                rep.CalculateReportWI(club.Name, EIN, "1 Main St", "Town", "WI", "12345", new DateTime(year, 1, 1), 1, false, false, "", "", "", "", "",
+                    new Hashtable(), new Hashtable(), new Hashtable());
+                Assert.Equal(new[] { 400.0, 100, 300 }, new double[] { rep.get1065_WI().line9, rep.getK1_WI(ann.ID).line9, rep.getK1_WI(bob.ID).line9 });
             }
         }
 
