@@ -432,10 +432,12 @@ namespace JalmeTro.ClubAccounting
 				// A member's unrecaptured 1250 share is the club total scaled by the member's
 				// share of club long-term gains. For example, a club with 1000 long-term and
 				// 5-year gain and 200 unrecaptured 1250 gives a member with 250 of those gains 250
-				// * 200 / 1000 = 50. When the club total is zero, the value is left over from the
-				// club-level figure above and is not recomputed.
+				// * 200 / 1000 = 50. When the club total is zero, it is split by the ending unit
+				// percentage instead.
 				if (club_sec1231 != 0)
 					year_unrecap_1250 = (year_sec1231 + sec1231_5year) * club_unrecap_1250 / club_sec1231;
+				else
+					year_unrecap_1250 = club_unrecap_1250 * percentEnd / 100;
 				year_income = GetMemberAllocation(memId, TAccount.DIST_INCOME);
 				year_charity = -GetMemberAllocation(memId, TAccount.DIST_CHARITY);
 				year_expenses = -GetMemberAllocation(memId, TAccount.DIST_EXPENSE);
