@@ -303,6 +303,8 @@ namespace JalmeTro.ClubAccounting
 				sec1231_5year = GetMemberAllocation(memId, TAccount.DIST_US_5YCG);
 				if (club_sec1231 != 0)
 					year_unrecap_1250 = (year_sec1231 + sec1231_5year) * club_unrecap_1250 / club_sec1231;
+				else
+					year_unrecap_1250 = club_unrecap_1250 * percentEnd / 100;
 				year_income = GetMemberAllocation(memId, TAccount.DIST_INCOME);
 				year_charity = -GetMemberAllocation(memId, TAccount.DIST_CHARITY);
 				year_expenses = -GetMemberAllocation(memId, TAccount.DIST_EXPENSE);
