@@ -415,9 +415,11 @@ namespace JalmeTro.ClubAccounting {
 				double memberTotalUnrecaptured = unrecapturedGain1250Asset;
 				// Unrecaptured 1250 gain is shared in proportion to the member's long-term plus
 				// five-year gain, e.g. 300 of 1200 total gain on 400 unrecaptured gives 100; with
-				// no gain each member gets the full club amount.
+				// no gain it is split by the ending unit percentage.
 				if (TotalGain != 0) {
 					memberTotalUnrecaptured = (memberTotalLTCG + memberTotal5year) * unrecapturedGain1250Asset / TotalGain;
+				} else {
+					memberTotalUnrecaptured = unrecapturedGain1250Asset * rEndSplit / 100;
 				}
 				
 				double memberTotalOtherIncome = GetMemberAllocation( memId, TAccount.DIST_INCOME );
