@@ -102,8 +102,8 @@ namespace JalmeTro.ClubAccounting
          "       (I.cin_type = " + TAccount.DIST_US_STCG +
          ") "
           );
-      // The end of the period is exclusive here, one day before EndDate, while the unit-cost query
-      // below includes EndDate itself.
+      // The end of the period is exclusive here, one day before EndDate, as in the unit-cost query
+      // below.
       club.DB.Param(cmd, "@end_date", EndDate.AddDays(-1));
       club.DB.Param(cmd, "@club_id", club.ID);
       club.DB.Param(cmd, "@start_date", StartDate);
@@ -303,8 +303,8 @@ namespace JalmeTro.ClubAccounting
                                         + memberExpensesNonDeductible;
           double memberUnitCost = 0;
 
-          // Cash deposits and member fees within the period, EndDate included, form the member's
-          // paid-in cost.
+          // Cash deposits and member fees within the period, up to the day before EndDate, form
+          // the member's paid-in cost.
           cmd =
             club.DB.Cmd
               (" SELECT SUM(cul_cost_basis) AS Basis " +
@@ -316,7 +316,7 @@ namespace JalmeTro.ClubAccounting
                "       cul_member =      @member_id AND ctx_type in (" + TAccount.DEPOSIT_CASH + "," +
                TAccount.MEMBER_FEE + ")"
               );
-          club.DB.Param(cmd, "@end_date", EndDate);
+          IDataParameter endDate = club.DB.Param(cmd, "@end_date", EndDate.AddDays(-1));
           club.DB.Param(cmd, "@start_date", StartDate);
           club.DB.Param(cmd, "@club_id", club.ID);
           club.DB.Param(cmd, "@member_id", memberidkey);
@@ -332,6 +332,11 @@ namespace JalmeTro.ClubAccounting
             }
 
           double memberBasisEnd = Distributions.MemberBasis(club, EndDate, memberidkey);
+          // memberBasisEnd counts the deposits and fees dated EndDate too; they belong to the next
+          // period, as in memberUnitCost, so they come off memberBasisEnd as well.
+          endDate.Value = EndDate;
+          object onEndDate = cmd.ExecuteScalar();
+          if (onEndDate is decimal) memberBasisEnd -= (double) (decimal) onEndDate - memberUnitCost;
 
           // The closing reconciling amount is what is left after opening basis, income, deposits
           // and fees, less closing basis; it may be negative and, unlike the others, is printed
