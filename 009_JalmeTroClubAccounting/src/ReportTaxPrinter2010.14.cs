@@ -119,8 +119,8 @@ namespace JalmeTro.ClubAccounting {
 				+ "        (I.cin_type = " + TAccount.DIST_US_STCG + ") " ;
             IDbCommand cmd = club.DB.Cmd(query);
             // The period end is exclusive here: with <=, subtracting a day keeps EndDate itself
-            // out. The gross-sales query gets the same result with <. The contribution query below
-            // uses EndDate inclusively.
+            // out. The gross-sales query gets the same result with <; the contribution query below
+            // shifts EndDate the same way.
             club.DB.Param(cmd, "@end_date", EndDate.AddDays(-1));
             club.DB.Param(cmd, "@club_id", club.ID);
             club.DB.Param(cmd, "@start_date", StartDate);
@@ -300,7 +300,7 @@ namespace JalmeTro.ClubAccounting {
                     + "        cul_member =      @member_id AND"
                     + "        ctx_type in (" + TAccount.DEPOSIT_CASH + ","+TAccount.MEMBER_FEE+")" ;
                 cmd = club.DB.Cmd(sql);
-                club.DB.Param(cmd, "@end_date", EndDate);
+                IDataParameter endDate = club.DB.Param(cmd, "@end_date", EndDate.AddDays(-1));
                 club.DB.Param(cmd, "@start_date", StartDate);
                 club.DB.Param(cmd, "@club_id", club.ID);
                 club.DB.Param(cmd, "@member_id", id);
@@ -312,6 +312,11 @@ namespace JalmeTro.ClubAccounting {
                     }
                 }
                 double CapAccount = Distributions.MemberBasis(club, EndDate, id);
+                // CapAccount counts the deposits and fees dated EndDate too; they belong to the
+                // next period, as in AddCapAccount, so they come off CapAccount as well.
+                endDate.Value = EndDate;
+                object onEndDate = cmd.ExecuteScalar();
+                if (onEndDate is decimal) CapAccount -= (double)(decimal)onEndDate - AddCapAccount;
                 // Reconciliation of start basis, period activity and contributions against end
                 // basis. For example, 1000 + 200 + 500 - 1650 gives 50.
                 double CalCapAccount = prevCapAccount + HistCapAccount + AddCapAccount - CapAccount;
