@@ -324,6 +324,7 @@ namespace JalmeTro.ClubAccounting
                                      alloctaxfree - alloccharity -
                                      allocexpense - allocforeigntax + allocexpensenodeduct;
                 double capadjustment = 0;
+                double paid_out = Distributions.MemberBasis(club, EndDate, memid);
                 // Cash deposits and member fees in the period, matched on club, transaction id and
                 // date, are summed here as the capital adjustment. A NULL sum, meaning no rows,
                 // leaves it at 0.
@@ -331,9 +332,8 @@ namespace JalmeTro.ClubAccounting
                                                     " FROM  " + club.DB.Prefix + "ICA_UNIT_LEDGER UL INNER JOIN " + club.DB.Prefix + "ICA_TRANSACTION T on UL.cul_club=T.ctx_club and UL.cul_transaction=T.ctx_id and UL.cul_date=T.ctx_date" +
                                                     " WHERE cul_date <=      @end_date AND        cul_date >=      @start_date AND        cul_club =      @club_id AND        cul_member =      @member_id AND        ctx_type in (" + TAccount.DEPOSIT_CASH + "," + TAccount.MEMBER_FEE + ")"))
                 {
-                    // This uses the full EndDate with an inclusive bound, unlike the other period
-                    // queries, so a row dated exactly on EndDate is counted here.
-                    club.DB.Param(cmd, "@end_date", EndDate);
+                    // Like the other period queries, this one stops the day before EndDate.
+                    IDataParameter endDate = club.DB.Param(cmd, "@end_date", EndDate.AddDays(-1));
                     club.DB.Param(cmd, "@start_date", StartDate);
                     club.DB.Param(cmd, "@club_id", club.ID);
                     club.DB.Param(cmd, "@member_id", memid);
@@ -345,8 +345,12 @@ namespace JalmeTro.ClubAccounting
                                 capadjustment = (double)(decimal)rd["Basis"];
                         }
                     }
+                    // paid_out counts the deposits and fees dated EndDate too; they belong to the
+                    // next period, as in capadjustment, so they come off paid_out as well.
+                    endDate.Value = EndDate;
+                    object onEndDate = cmd.ExecuteScalar();
+                    if (onEndDate is decimal) paid_out -= (double)(decimal)onEndDate - capadjustment;
                 }
-                double paid_out = Distributions.MemberBasis(club, EndDate, memid);
 
                 double endcapital = paid_in + withdrawals + capadjustment - paid_out;
                 // Amounts are printed as absolute values, and the sign is carried by the matching
