@@ -418,10 +418,11 @@ namespace JalmeTro.Tests {
 
         [Theory]
         [InlineData(2005), InlineData(2008), InlineData(2010)]
-        public void Massachusetts_CapitalAccountTakesOffTheForeignTax(int year) {
+        public void Massachusetts_CapitalAccountTakesOffTheForeignTaxAndLeavesTheNextYearsDeposit(int year) {
             using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
                 // Ann (25%) and Bob (75%) deposit 1000 and 3000; XYZ pays a 100 dividend and 20 of
-                // foreign tax is withheld on it. Nobody takes anything out.
+                // foreign tax is withheld on it. Nobody takes anything out; Ann deposits 400 more on
+                // 1 January of the next year, which belongs to that year.
                 DesktopMember ann, bob;
                 int account;
                 DesktopClub club = TaxYearClub.New(db, out ann, out bob, out account);
@@ -432,6 +433,7 @@ namespace JalmeTro.Tests {
                 Dividends.RecordIncome(club, xyz, 100, TAccount.DIST_DIVIDEND, new DateTime(year, 6, 30), account, "", new DateTime(year, 6, 15));
                 Dividends.RecordForTax(club, xyz, 20, new DateTime(year, 6, 30), account, "");
                 club.Distribute(year, new Hashtable(), new Hashtable(), 0, null);
+                TaxYearClub.Deposit(club, account, new DateTime(year + 1, 1, 1), ann.ID, 400);
 
                 dynamic report = Report(year, club);
                 if (year == 2010)
