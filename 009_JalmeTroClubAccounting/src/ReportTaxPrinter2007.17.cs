@@ -475,7 +475,7 @@ namespace JalmeTro.ClubAccounting
 					k1.line13a_3 = k1.line13a = alloc_cashcont;	// charitable contributions	// 10-6-2005 it has been scrunched together with dividends
 				}
 				if (alloc_assetcont.ToString("0") != "0") {
-					k1.line13b_text = "Capital gain property to a 50% org.";	// wi bug 1-24-06 - switched 13a&b
+					k1.line13b_text = "Capital gain property to a 50% org.";	// switched 13a&b
 					k1.line13b_3 = k1.line13b = alloc_assetcont;// wi added	// 13b was missing assets-50% 11-29-06	// 10-6-2005 cl wants contribution of assets scrunched with other assets (not here)
 				}
 				if (alloc_expense.ToString("0") != "0") {

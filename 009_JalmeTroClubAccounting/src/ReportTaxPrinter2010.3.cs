@@ -292,7 +292,7 @@ namespace JalmeTro.ClubAccounting
 				member_count += ( member.TotalDistributed == 0 ? 0 : 1 );
 			}
 			
-			i1065.f1_15 = member_count + "";	// Bug #4030
+			i1065.f1_15 = member_count + "";
 			i1065.f2_19 = SchedB4Name;
 			i1065.f2_20 = SchedB4SSN;
 			i1065.f2_21 = SchedB4Street;
@@ -304,23 +304,23 @@ namespace JalmeTro.ClubAccounting
 			i1065.f3_13  = CUtils.getIntPart(year_dividend,true);
 			i1065.f3_14  = CUtils.getFloatPart(year_dividend,true);
 			
-			i1065.f3_102 = Format.Financial(year_qdiv);	// #2907
+			i1065.f3_102 = Format.Financial(year_qdiv);
 			// Amounts that round to zero are left blank. Otherwise the decimal point is replaced
 			// with a space to fit the separate dollars and cents boxes.
 			if (Math.Round(year_qdiv,2) == 0)
-				i1065.f3_102 = "";			// #2907
+				i1065.f3_102 = "";
 			else
 				i1065.f3_102 = i1065.f3_102.Replace(".", " ");
 			i1065.f3_107 = Format.Financial(year_unrecap_1250);	//PDF fix
-			if (Math.Round(year_unrecap_1250,2) == 0)			// #2394
-				i1065.f3_107 = "";								// #2394
+			if (Math.Round(year_unrecap_1250,2) == 0)
+				i1065.f3_107 = "";
 			else
 				i1065.f3_107 = i1065.f3_107.Replace(".", " ");
 
-			i1065.f3_105 = Format.Financial(year_sec1245);		// #2394
-			if (Math.Round(year_sec1245,2) == 0)				// #2394
-			{													// #2394
-				i1065.f3_105 = "";								// #2394
+			i1065.f3_105 = Format.Financial(year_sec1245);
+			if (Math.Round(year_sec1245,2) == 0)
+			{
+				i1065.f3_105 = "";
             }
 
 			i1065.f3_106 = Format.Financial(year_sec1231_post55);
@@ -332,10 +332,10 @@ namespace JalmeTro.ClubAccounting
 			i1065.f3_19  = CUtils.getIntPart(year_sec1231 + sec1231_5year,true);
 			i1065.f3_20  = CUtils.getFloatPart(year_sec1231 + sec1231_5year,true);
 
-			i1065.f3_75  = Format.Financial(sec1231_5year);		// #2381
-			if (Math.Round(sec1231_5year,2) == 0)				// #2381
-			{													// #2381
-				i1065.f3_75 = "";								// #2381
+			i1065.f3_75  = Format.Financial(sec1231_5year);
+			if (Math.Round(sec1231_5year,2) == 0)
+			{
+				i1065.f3_75 = "";
 			}
 
 			i1065.f3_21  = CUtils.getIntPart(year_income,true);

@@ -427,7 +427,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF
 					// give ceil(20/10)=2 (9+10).
 					int pages = (int)System.Math.Round(System.Math.Ceiling((((double)(cpart + 1)) / 10)),0);
 
-					// 48952: last page of a document not shows up (Always add one more page to fix this issue)
+					// Always add one more page, or the last page of the document does not show up
 																	
 					// produce at least 1 page
 					if (pages == 0) pages = 1;
