@@ -145,24 +145,24 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 // in 12. The same rule and layout apply to the partner statement dates below.
                 if ((i165.start_date.EndsWith("2012".Substring(2))) == false)
                 {
-                    cb.showTextAligned(1, this.getExtendedString(i165.start_date.Substring(0, 2), 1), LocationX("165_start_date_1"), LocationY("165_start_date_1"), 0);
-                    cb.showTextAligned(1, this.getExtendedString(i165.start_date.Substring(3, 2), 1), LocationX("165_start_date_2"), LocationY("165_start_date_2"), 0);
-                    cb.showTextAligned(1, this.getExtendedString("20" + i165.start_date.Substring(6, 2), 1), LocationX("165_start_date_3"), LocationY("165_start_date_3"), 0);
+                    cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_CENTER, this.getExtendedString(i165.start_date.Substring(0, 2), 1), LocationX("165_start_date_1"), LocationY("165_start_date_1"), 0);
+                    cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_CENTER, this.getExtendedString(i165.start_date.Substring(3, 2), 1), LocationX("165_start_date_2"), LocationY("165_start_date_2"), 0);
+                    cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_CENTER, this.getExtendedString("20" + i165.start_date.Substring(6, 2), 1), LocationX("165_start_date_3"), LocationY("165_start_date_3"), 0);
 
-                    cb.showTextAligned(1, this.getExtendedString(i165.end_date.Substring(0, 2), 1), LocationX("165_end_date_1"), LocationY("165_end_date_1"), 0);
-                    cb.showTextAligned(1, this.getExtendedString(i165.end_date.Substring(3, 2), 1), LocationX("165_end_date_2"), LocationY("165_end_date_2"), 0);
-                    cb.showTextAligned(1, this.getExtendedString("20" + i165.end_date.Substring(6, 2), 1), LocationX("165_end_date_3"), LocationY("165_end_date_3"), 0);
+                    cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_CENTER, this.getExtendedString(i165.end_date.Substring(0, 2), 1), LocationX("165_end_date_1"), LocationY("165_end_date_1"), 0);
+                    cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_CENTER, this.getExtendedString(i165.end_date.Substring(3, 2), 1), LocationX("165_end_date_2"), LocationY("165_end_date_2"), 0);
+                    cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_CENTER, this.getExtendedString("20" + i165.end_date.Substring(6, 2), 1), LocationX("165_end_date_3"), LocationY("165_end_date_3"), 0);
                 }
 
-                cb.showTextAligned(0, i165.club_name, LocationX("165_club_name"), LocationY("165_club_name"), 0);
-                cb.showTextAligned(0, i165.club_addr1, LocationX("165_club_addr1"), LocationY("165_club_addr1"), 0);
-                cb.showTextAligned(0, i165.club_addr2, LocationX("165_club_addr2"), LocationY("165_club_addr2"), 0);
+                cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, i165.club_name, LocationX("165_club_name"), LocationY("165_club_name"), 0);
+                cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, i165.club_addr1, LocationX("165_club_addr1"), LocationY("165_club_addr1"), 0);
+                cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, i165.club_addr2, LocationX("165_club_addr2"), LocationY("165_club_addr2"), 0);
 
-                cb.showTextAligned(0, CUtils.formatEIN(i165.ein), LocationX("165_ein"), LocationY("165_ein"), 0);
+                cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, CUtils.formatEIN(i165.ein), LocationX("165_ein"), LocationY("165_ein"), 0);
                 // A fixed business code printed on every return.
-                cb.showTextAligned(0, "525990", LocationX("165_business_code"), LocationY("165_business_code"), 0);                
-                cb.showTextAligned(0, (i165.num_of_partners_nr) + "", LocationX("165_num_of_partners_nr"), LocationY("165_num_of_partners_nr"), 0);
-                cb.showTextAligned(0, (i165.num_of_partners_r) + "", LocationX("165_num_of_partners_r"), LocationY("165_num_of_partners_r"), 0);
+                cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, "525990", LocationX("165_business_code"), LocationY("165_business_code"), 0);                
+                cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, (i165.num_of_partners_nr) + "", LocationX("165_num_of_partners_nr"), LocationY("165_num_of_partners_nr"), 0);
+                cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, (i165.num_of_partners_r) + "", LocationX("165_num_of_partners_r"), LocationY("165_num_of_partners_r"), 0);
 
                 string club_start_date = "";
 
@@ -176,27 +176,27 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                     club_start_date += space_between_date + "  ";
                 }
 
-                cb.showTextAligned(1, club_start_date, LocationX("165_club_start_date"), LocationY("165_club_start_date"), 0);
-                cb.showTextAligned(0, i165.c2_text, LocationX("165_c2_text"), LocationY("165_c2_text"), 0);
-                cb.showTextAligned(0, i165.c3_text, LocationX("165_c3_text"), LocationY("165_c3_text"), 0);
-                cb.showTextAligned(0, i165.c5_text, LocationX("165_c5_text"), LocationY("165_c5_text"), 0);
-                cb.showTextAligned(0, i165.c6_text, LocationX("165_c6_text"), LocationY("165_c6_text"), 0);
+                cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_CENTER, club_start_date, LocationX("165_club_start_date"), LocationY("165_club_start_date"), 0);
+                cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, i165.c2_text, LocationX("165_c2_text"), LocationY("165_c2_text"), 0);
+                cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, i165.c3_text, LocationX("165_c3_text"), LocationY("165_c3_text"), 0);
+                cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, i165.c5_text, LocationX("165_c5_text"), LocationY("165_c5_text"), 0);
+                cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, i165.c6_text, LocationX("165_c6_text"), LocationY("165_c6_text"), 0);
 
-                cb.showTextAligned(0, i165.c7_street, LocationX("165_c7_street"), LocationY("165_c7_street"), 0);
-                cb.showTextAligned(0, i165.c7_city, LocationX("165_c7_city"), LocationY("165_c7_city"), 0);
-                cb.showTextAligned(0, i165.c7_state, LocationX("165_c7_state"), LocationY("165_c7_state"), 0);
-                cb.showTextAligned(0, i165.c7_zip, LocationX("165_c7_zip"), LocationY("165_c7_zip"), 0);
+                cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, i165.c7_street, LocationX("165_c7_street"), LocationY("165_c7_street"), 0);
+                cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, i165.c7_city, LocationX("165_c7_city"), LocationY("165_c7_city"), 0);
+                cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, i165.c7_state, LocationX("165_c7_state"), LocationY("165_c7_state"), 0);
+                cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, i165.c7_zip, LocationX("165_c7_zip"), LocationY("165_c7_zip"), 0);
 
-                cb.showTextAligned(2, CUtils.getIntPart(i165.adj1), LocationX("165_adj1"), LocationY("165_adj1"), 0);
-                cb.showTextAligned(2, CUtils.getIntPart(i165.adj2), LocationX("165_adj2"), LocationY("165_adj2"), 0);
-                cb.showTextAligned(2, CUtils.getIntPart(i165.adj3), LocationX("165_adj3"), LocationY("165_adj3"), 0);
-                cb.showTextAligned(2, CUtils.getIntPart(i165.adj4), LocationX("165_adj4"), LocationY("165_adj4"), 0);
-                cb.showTextAligned(2, CUtils.getIntPart(i165.adj5), LocationX("165_adj5"), LocationY("165_adj5"), 0);
-                cb.showTextAligned(2, CUtils.getIntPart(i165.adj6), LocationX("165_adj6"), LocationY("165_adj6"), 0);
+                cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_RIGHT, CUtils.getIntPart(i165.adj1), LocationX("165_adj1"), LocationY("165_adj1"), 0);
+                cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_RIGHT, CUtils.getIntPart(i165.adj2), LocationX("165_adj2"), LocationY("165_adj2"), 0);
+                cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_RIGHT, CUtils.getIntPart(i165.adj3), LocationX("165_adj3"), LocationY("165_adj3"), 0);
+                cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_RIGHT, CUtils.getIntPart(i165.adj4), LocationX("165_adj4"), LocationY("165_adj4"), 0);
+                cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_RIGHT, CUtils.getIntPart(i165.adj5), LocationX("165_adj5"), LocationY("165_adj5"), 0);
+                cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_RIGHT, CUtils.getIntPart(i165.adj6), LocationX("165_adj6"), LocationY("165_adj6"), 0);
 
-                cb.showTextAligned(2, CUtils.getIntPart(i165.a2), LocationX("165_a2"), LocationY("165_a2"), 0);
+                cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_RIGHT, CUtils.getIntPart(i165.a2), LocationX("165_a2"), LocationY("165_a2"), 0);
 
-                cb.showTextAligned(2, CUtils.getIntPart(i165.b3), LocationX("165_b3"), LocationY("165_b3"), 0);
+                cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_RIGHT, CUtils.getIntPart(i165.b3), LocationX("165_b3"), LocationY("165_b3"), 0);
                 cb.endText();
 
 
@@ -286,8 +286,8 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 }
                 cb.setFontAndSize(normalCellBold, 9);
 
-                cb.showTextAligned(0, i165.club_name, LocationX("165_p2_club_name"), LocationY("165_p2_club_name"), 0);
-                cb.showTextAligned(0, CUtils.formatEIN(i165.ein), LocationX("165_p2_ein"), LocationY("165_p2_ein"), 0);
+                cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, i165.club_name, LocationX("165_p2_club_name"), LocationY("165_p2_club_name"), 0);
+                cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, CUtils.formatEIN(i165.ein), LocationX("165_p2_ein"), LocationY("165_p2_ein"), 0);
 
 
                 cb.endText();
@@ -298,13 +298,13 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 cb.beginText();
                 cb.setFontAndSize(normalCellBold, 12);
 
-                cb.showTextAligned(0, "Schedule E - Partner Information", 50, 750, 0);
+                cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, "Schedule E - Partner Information", 50, 750, 0);
                 cb.setFontAndSize(normalCellBold, 9);
-                cb.showTextAligned(0, "Club Name: " + i165.club_name, 50, 730, 0);
-                cb.showTextAligned(0, "Club EIN:  " + CUtils.formatEIN(i165.ein), 50, 710, 0);
+                cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, "Club Name: " + i165.club_name, 50, 730, 0);
+                cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, "Club EIN:  " + CUtils.formatEIN(i165.ein), 50, 710, 0);
                 // The total page count is ceil(K1s.Count / 9) at nine partners a page, so 20
                 // partners gives 3 pages.
-                cb.showTextAligned(0, "Page 1 of " + (Math.Round(Math.Ceiling(((int)K1s.Count + 0.0) / 9.0), 0)), 500, 750, 0);
+                cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, "Page 1 of " + (Math.Round(Math.Ceiling(((int)K1s.Count + 0.0) / 9.0), 0)), 500, 750, 0);
 
 
                 // Counts rows on the current schedule page and resets to 0 after the ninth row.
@@ -325,19 +325,19 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                         cb.beginText();
                         cb.setFontAndSize(normalCellBold, 12);
 
-                        cb.showTextAligned(0, "Schedule E - Partner Information", 50, 750, 0);
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, "Schedule E - Partner Information", 50, 750, 0);
                         cb.setFontAndSize(normalCellBold, 9);
-                        cb.showTextAligned(0, "Club Name: " + i165.club_name, 50, 730, 0);
-                        cb.showTextAligned(0, "Club EIN:  " + CUtils.formatEIN(i165.ein), 50, 710, 0);
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, "Club Name: " + i165.club_name, 50, 730, 0);
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, "Club EIN:  " + CUtils.formatEIN(i165.ein), 50, 710, 0);
                         // At c5_count 9 this gives ceil(1 + 1) = 2, and at 18 it gives 3.
-                        cb.showTextAligned(0, "Page " + (Math.Round(Math.Ceiling(((c5_count + 0.0) / 9.0) + 1), 0)) + " of " + (Math.Round(Math.Ceiling(((int)K1s.Count + 0.0) / 9.0), 0)), 500, 750, 0);
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, "Page " + (Math.Round(Math.Ceiling(((c5_count + 0.0) / 9.0) + 1), 0)) + " of " + (Math.Round(Math.Ceiling(((int)K1s.Count + 0.0) / 9.0), 0)), 500, 750, 0);
                     }
 
                     // Each partner takes three lines in a 70 point band, so the nine rows start at
                     // y 680, 610, down to 120.
-                    cb.showTextAligned(0, "Partner's info:  " + K1.addr1 + ", " + K1.addr2 + ", " + K1.addr3, 50, 680 - (c5_extra_page * 70), 0);
-                    cb.showTextAligned(0, "Partner's ssn:  " + CUtils.formatSSN(K1.ssn), 50, 665 - (c5_extra_page * 70), 0);
-                    cb.showTextAligned(0, "Pro rata share of line 5 amount: " + K1.ppa + "%", 50, 650 - (c5_extra_page * 70), 0);
+                    cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, "Partner's info:  " + K1.addr1 + ", " + K1.addr2 + ", " + K1.addr3, 50, 680 - (c5_extra_page * 70), 0);
+                    cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, "Partner's ssn:  " + CUtils.formatSSN(K1.ssn), 50, 665 - (c5_extra_page * 70), 0);
+                    cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, "Pro rata share of line 5 amount: " + K1.ppa + "%", 50, 650 - (c5_extra_page * 70), 0);
 
                     c5_extra_page++;
                 }
@@ -377,48 +377,48 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                     {
                         if ((K1.start_date.EndsWith("2012".Substring(2))) == false)
                         {
-                            cb.showTextAligned(1, this.getExtendedString(K1.start_date.Substring(0, 2), 1), LocationX("res_start_date_1"), LocationY("res_start_date_1"), 0);
-                            cb.showTextAligned(1, this.getExtendedString(K1.start_date.Substring(3, 2), 1), LocationX("res_start_date_2"), LocationY("res_start_date_2"), 0);
-                            cb.showTextAligned(1, this.getExtendedString("20" + K1.start_date.Substring(6, 2), 1), LocationX("res_start_date_3"), LocationY("res_start_date_3"), 0);
+                            cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_CENTER, this.getExtendedString(K1.start_date.Substring(0, 2), 1), LocationX("res_start_date_1"), LocationY("res_start_date_1"), 0);
+                            cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_CENTER, this.getExtendedString(K1.start_date.Substring(3, 2), 1), LocationX("res_start_date_2"), LocationY("res_start_date_2"), 0);
+                            cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_CENTER, this.getExtendedString("20" + K1.start_date.Substring(6, 2), 1), LocationX("res_start_date_3"), LocationY("res_start_date_3"), 0);
 
-                            cb.showTextAligned(1, this.getExtendedString(K1.end_date.Substring(0, 2), 1), LocationX("res_end_date_1"), LocationY("res_end_date_1"), 0);
-                            cb.showTextAligned(1, this.getExtendedString(K1.end_date.Substring(3, 2), 1), LocationX("res_end_date_2"), LocationY("res_end_date_2"), 0);
-                            cb.showTextAligned(1, this.getExtendedString("20" + K1.end_date.Substring(6, 2), 1), LocationX("res_end_date_3"), LocationY("res_end_date_3"), 0);
+                            cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_CENTER, this.getExtendedString(K1.end_date.Substring(0, 2), 1), LocationX("res_end_date_1"), LocationY("res_end_date_1"), 0);
+                            cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_CENTER, this.getExtendedString(K1.end_date.Substring(3, 2), 1), LocationX("res_end_date_2"), LocationY("res_end_date_2"), 0);
+                            cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_CENTER, this.getExtendedString("20" + K1.end_date.Substring(6, 2), 1), LocationX("res_end_date_3"), LocationY("res_end_date_3"), 0);
 
                         }
 
 
-                        cb.showTextAligned(0, CUtils.formatEIN(K1.ein), LocationX("res_ein"), LocationY("res_ein"), 0);
-                        cb.showTextAligned(0, K1.club_addr1, LocationX("res_club_addr1"), LocationY("res_club_addr1"), 0);
-                        cb.showTextAligned(0, K1.club_addr2, LocationX("res_club_addr2"), LocationY("res_club_addr2"), 0);
-                        cb.showTextAligned(0, K1.club_addr3, LocationX("res_club_addr3"), LocationY("res_club_addr3"), 0);
-                        cb.showTextAligned(0, CUtils.formatSSN(K1.ssn), LocationX("res_ssn"), LocationY("res_ssn"), 0);
-                        cb.showTextAligned(0, K1.addr1, LocationX("res_addr1"), LocationY("res_addr1"), 0);
-                        cb.showTextAligned(0, K1.addr2, LocationX("res_addr2"), LocationY("res_addr2"), 0);
-                        cb.showTextAligned(0, K1.addr3, LocationX("res_addr3"), LocationY("res_addr3"), 0);
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, CUtils.formatEIN(K1.ein), LocationX("res_ein"), LocationY("res_ein"), 0);
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, K1.club_addr1, LocationX("res_club_addr1"), LocationY("res_club_addr1"), 0);
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, K1.club_addr2, LocationX("res_club_addr2"), LocationY("res_club_addr2"), 0);
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, K1.club_addr3, LocationX("res_club_addr3"), LocationY("res_club_addr3"), 0);
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, CUtils.formatSSN(K1.ssn), LocationX("res_ssn"), LocationY("res_ssn"), 0);
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, K1.addr1, LocationX("res_addr1"), LocationY("res_addr1"), 0);
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, K1.addr2, LocationX("res_addr2"), LocationY("res_addr2"), 0);
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, K1.addr3, LocationX("res_addr3"), LocationY("res_addr3"), 0);
 
-                        cb.showTextAligned(2, K1.ppb, LocationX("res_ppb"), LocationY("res_ppb"), 0);
-                        cb.showTextAligned(2, K1.ppa, LocationX("res_ppa"), LocationY("res_ppa"), 0);
-
-
-                        cb.showTextAligned(2, K1.plb, LocationX("res_plb"), LocationY("res_plb"), 0);
-                        cb.showTextAligned(2, K1.pla, LocationX("res_pla"), LocationY("res_pla"), 0);
-
-                        cb.showTextAligned(2, K1.pob, LocationX("res_pob"), LocationY("res_pob"), 0);
-                        cb.showTextAligned(2, K1.poa, LocationX("res_poa"), LocationY("res_poa"), 0);
-
-                        cb.showTextAligned(0, "Individual", LocationX("res_individual"), LocationY("res_individual"), 0);
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_RIGHT, K1.ppb, LocationX("res_ppb"), LocationY("res_ppb"), 0);
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_RIGHT, K1.ppa, LocationX("res_ppa"), LocationY("res_ppa"), 0);
 
 
-                        cb.showTextAligned(2, CUtils.getIntPart(K1.line1), LocationX("res_line1"), LocationY("res_line1"), 0);
-                        cb.showTextAligned(0, CUtils.getIntPart(K1.line2), LocationX("res_line2_p1"), LocationY("res_line2_p1"), 0);
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_RIGHT, K1.plb, LocationX("res_plb"), LocationY("res_plb"), 0);
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_RIGHT, K1.pla, LocationX("res_pla"), LocationY("res_pla"), 0);
+
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_RIGHT, K1.pob, LocationX("res_pob"), LocationY("res_pob"), 0);
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_RIGHT, K1.poa, LocationX("res_poa"), LocationY("res_poa"), 0);
+
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, "Individual", LocationX("res_individual"), LocationY("res_individual"), 0);
+
+
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_RIGHT, CUtils.getIntPart(K1.line1), LocationX("res_line1"), LocationY("res_line1"), 0);
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, CUtils.getIntPart(K1.line2), LocationX("res_line2_p1"), LocationY("res_line2_p1"), 0);
                         // Prints the whole part and the six-digit fractional part of line2 in
                         // separate fields. The fraction is spaced out to fit the boxes.
-                        cb.showTextAligned(0, getExtendedString(CUtils.getFloatPart(K1.line2, false, false, 6), 4), LocationX("res_line2_p2"), LocationY("res_line2_p2"), 0);
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, getExtendedString(CUtils.getFloatPart(K1.line2, false, false, 6), 4), LocationX("res_line2_p2"), LocationY("res_line2_p2"), 0);
 
                         // Line3 is rounded to whole units before the whole part is taken, so it
                         // does not simply drop the cents.
-                        cb.showTextAligned(2, CUtils.getIntPart(Math.Round(K1.line3, 0), false, true), LocationX("res_line3"), LocationY("res_line3"), 0);
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_RIGHT, CUtils.getIntPart(Math.Round(K1.line3, 0), false, true), LocationX("res_line3"), LocationY("res_line3"), 0);
 
 
                         cb.endText();
@@ -442,40 +442,40 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                     {
                         if ((K1.start_date.EndsWith("2012".Substring(2))) == false)
                         {
-                            cb.showTextAligned(1, this.getExtendedString(K1.start_date.Substring(0, 2), 1), LocationX("nr_start_date_1"), LocationY("nr_start_date_1"), 0);
-                            cb.showTextAligned(1, this.getExtendedString(K1.start_date.Substring(3, 2), 1), LocationX("nr_start_date_2"), LocationY("nr_start_date_2"), 0);
-                            cb.showTextAligned(1, this.getExtendedString("20" + K1.start_date.Substring(6, 2), 1), LocationX("nr_start_date_3"), LocationY("nr_start_date_3"), 0);
+                            cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_CENTER, this.getExtendedString(K1.start_date.Substring(0, 2), 1), LocationX("nr_start_date_1"), LocationY("nr_start_date_1"), 0);
+                            cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_CENTER, this.getExtendedString(K1.start_date.Substring(3, 2), 1), LocationX("nr_start_date_2"), LocationY("nr_start_date_2"), 0);
+                            cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_CENTER, this.getExtendedString("20" + K1.start_date.Substring(6, 2), 1), LocationX("nr_start_date_3"), LocationY("nr_start_date_3"), 0);
 
-                            cb.showTextAligned(1, this.getExtendedString(K1.end_date.Substring(0, 2), 1), LocationX("nr_end_date_1"), LocationY("nr_end_date_1"), 0);
-                            cb.showTextAligned(1, this.getExtendedString(K1.end_date.Substring(3, 2), 1), LocationX("nr_end_date_2"), LocationY("nr_end_date_2"), 0);
-                            cb.showTextAligned(1, this.getExtendedString("20" + K1.end_date.Substring(6, 2), 1), LocationX("nr_end_date_3"), LocationY("nr_end_date_3"), 0);
+                            cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_CENTER, this.getExtendedString(K1.end_date.Substring(0, 2), 1), LocationX("nr_end_date_1"), LocationY("nr_end_date_1"), 0);
+                            cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_CENTER, this.getExtendedString(K1.end_date.Substring(3, 2), 1), LocationX("nr_end_date_2"), LocationY("nr_end_date_2"), 0);
+                            cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_CENTER, this.getExtendedString("20" + K1.end_date.Substring(6, 2), 1), LocationX("nr_end_date_3"), LocationY("nr_end_date_3"), 0);
 
                         }
 
 
-                        cb.showTextAligned(0, CUtils.formatEIN(K1.ein), LocationX("nr_ein"), LocationY("nr_ein"), 0);
-                        cb.showTextAligned(0, K1.club_addr1, LocationX("nr_club_addr1"), LocationY("nr_club_addr1"), 0);
-                        cb.showTextAligned(0, K1.club_addr2, LocationX("nr_club_addr2"), LocationY("nr_club_addr2"), 0);
-                        cb.showTextAligned(0, K1.club_addr3, LocationX("nr_club_addr3"), LocationY("nr_club_addr3"), 0);
-                        cb.showTextAligned(0, CUtils.formatSSN(K1.ssn), LocationX("nr_ssn"), LocationY("nr_ssn"), 0);
-                        cb.showTextAligned(0, K1.addr1, LocationX("nr_addr1"), LocationY("nr_addr1"), 0);
-                        cb.showTextAligned(0, K1.addr2, LocationX("nr_addr2"), LocationY("nr_addr2"), 0);
-                        cb.showTextAligned(0, K1.addr3, LocationX("nr_addr3"), LocationY("nr_addr3"), 0);
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, CUtils.formatEIN(K1.ein), LocationX("nr_ein"), LocationY("nr_ein"), 0);
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, K1.club_addr1, LocationX("nr_club_addr1"), LocationY("nr_club_addr1"), 0);
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, K1.club_addr2, LocationX("nr_club_addr2"), LocationY("nr_club_addr2"), 0);
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, K1.club_addr3, LocationX("nr_club_addr3"), LocationY("nr_club_addr3"), 0);
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, CUtils.formatSSN(K1.ssn), LocationX("nr_ssn"), LocationY("nr_ssn"), 0);
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, K1.addr1, LocationX("nr_addr1"), LocationY("nr_addr1"), 0);
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, K1.addr2, LocationX("nr_addr2"), LocationY("nr_addr2"), 0);
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, K1.addr3, LocationX("nr_addr3"), LocationY("nr_addr3"), 0);
 
-                        cb.showTextAligned(2, K1.ppb, LocationX("nr_ppb"), LocationY("nr_ppb"), 0);
-                        cb.showTextAligned(2, K1.ppa, LocationX("nr_ppa"), LocationY("nr_ppa"), 0);
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_RIGHT, K1.ppb, LocationX("nr_ppb"), LocationY("nr_ppb"), 0);
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_RIGHT, K1.ppa, LocationX("nr_ppa"), LocationY("nr_ppa"), 0);
 
 
-                        cb.showTextAligned(2, K1.plb, LocationX("nr_plb"), LocationY("nr_plb"), 0);
-                        cb.showTextAligned(2, K1.pla, LocationX("nr_pla"), LocationY("nr_pla"), 0);
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_RIGHT, K1.plb, LocationX("nr_plb"), LocationY("nr_plb"), 0);
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_RIGHT, K1.pla, LocationX("nr_pla"), LocationY("nr_pla"), 0);
 
-                        cb.showTextAligned(2, K1.pob, LocationX("nr_pob"), LocationY("nr_pob"), 0);
-                        cb.showTextAligned(2, K1.poa, LocationX("nr_poa"), LocationY("nr_poa"), 0);
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_RIGHT, K1.pob, LocationX("nr_pob"), LocationY("nr_pob"), 0);
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_RIGHT, K1.poa, LocationX("nr_poa"), LocationY("nr_poa"), 0);
 
-                        cb.showTextAligned(0, "Individual", LocationX("nr_individual"), LocationY("nr_individual"), 0);
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, "Individual", LocationX("nr_individual"), LocationY("nr_individual"), 0);
 
                         // Centred, unlike the right-aligned amounts above it.
-                        cb.showTextAligned(1, K1.line12a, LocationX("nr_line12a"), LocationY("nr_line12a"), 0);
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_CENTER, K1.line12a, LocationX("nr_line12a"), LocationY("nr_line12a"), 0);
 
                         cb.endText();
 
