@@ -65,32 +65,32 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 if (IsDraftCO)
                     ShowDraftText(ref cb);
 
-                oneField(ref cb, "1248", "cyveno_num", bfcb, 10, 0);
+                oneField(ref cb, "1248", "cyveno_num", bfcb, 10, Element.ALIGN_LEFT);
 
-                oneField(ref cb, i106.club_ein, "club_ein", bfhb, 8, 0);
-                oneField(ref cb, i106.colorado_id, "colorado_id", bfhb, 8, 0);
-                oneField(ref cb, i106.club_name, "club_name", bfhb, 8, 0);
-                oneField(ref cb, i106.club_address, "club_address", bfhb, 8, 0);
-                oneField(ref cb, i106.club_city, "club_city", bfhb, 8, 0);
-                oneField(ref cb, i106.club_state, "club_state", bfhb, 8, 0);
-                oneField(ref cb, i106.club_zip, "club_zip", bfhb, 8, 0);
+                oneField(ref cb, i106.club_ein, "club_ein", bfhb, 8, Element.ALIGN_LEFT);
+                oneField(ref cb, i106.colorado_id, "colorado_id", bfhb, 8, Element.ALIGN_LEFT);
+                oneField(ref cb, i106.club_name, "club_name", bfhb, 8, Element.ALIGN_LEFT);
+                oneField(ref cb, i106.club_address, "club_address", bfhb, 8, Element.ALIGN_LEFT);
+                oneField(ref cb, i106.club_city, "club_city", bfhb, 8, Element.ALIGN_LEFT);
+                oneField(ref cb, i106.club_state, "club_state", bfhb, 8, Element.ALIGN_LEFT);
+                oneField(ref cb, i106.club_zip, "club_zip", bfhb, 8, Element.ALIGN_LEFT);
 
-                oneField(ref cb, i106.date_started, "date_started", bfhb, 8, 0);
-                oneField(ref cb, "Finance", "finance", bfhb, 8, 0);
+                oneField(ref cb, i106.date_started, "date_started", bfhb, 8, Element.ALIGN_LEFT);
+                oneField(ref cb, "Finance", "finance", bfhb, 8, Element.ALIGN_LEFT);
 
-                oneField(ref cb, "0", "zero1", bfhb, 8, 0);
-                oneField(ref cb, "0", "zero2", bfhb, 8, 0);
+                oneField(ref cb, "0", "zero1", bfhb, 8, Element.ALIGN_LEFT);
+                oneField(ref cb, "0", "zero2", bfhb, 8, Element.ALIGN_LEFT);
 
-                oneField(ref cb, "" + i106.getNumOfPartners(), "num_of_partners", bfhb, 8, 0);
+                oneField(ref cb, "" + i106.getNumOfPartners(), "num_of_partners", bfhb, 8, Element.ALIGN_LEFT);
 
-                oneField(ref cb, CUtils.getIntPart(i106.f1_2, false), "f1_2", bfhb, 8, 2);
-                oneField(ref cb, CUtils.getIntPart(i106.f1_3, false), "f1_3", bfhb, 8, 2);
-                oneField(ref cb, CUtils.getIntPart(i106.f1_4, false), "f1_4", bfhb, 8, 2);
-                oneField(ref cb, CUtils.getIntPart(i106.f1_5, false), "f1_5", bfhb, 8, 2);
-                oneField(ref cb, CUtils.getIntPart(i106.f1_6, false), "f1_6", bfhb, 8, 2);
-                oneField(ref cb, CUtils.getIntPart(i106.f1_7, false), "f1_7", bfhb, 8, 2);
-                oneField(ref cb, CUtils.getIntPart(i106.f1_8, false), "f1_8", bfhb, 8, 2);
-                oneField(ref cb, "0", "f1_9", bfhb, 8, 2);
+                oneField(ref cb, CUtils.getIntPart(i106.f1_2, false), "f1_2", bfhb, 8, Element.ALIGN_RIGHT);
+                oneField(ref cb, CUtils.getIntPart(i106.f1_3, false), "f1_3", bfhb, 8, Element.ALIGN_RIGHT);
+                oneField(ref cb, CUtils.getIntPart(i106.f1_4, false), "f1_4", bfhb, 8, Element.ALIGN_RIGHT);
+                oneField(ref cb, CUtils.getIntPart(i106.f1_5, false), "f1_5", bfhb, 8, Element.ALIGN_RIGHT);
+                oneField(ref cb, CUtils.getIntPart(i106.f1_6, false), "f1_6", bfhb, 8, Element.ALIGN_RIGHT);
+                oneField(ref cb, CUtils.getIntPart(i106.f1_7, false), "f1_7", bfhb, 8, Element.ALIGN_RIGHT);
+                oneField(ref cb, CUtils.getIntPart(i106.f1_8, false), "f1_8", bfhb, 8, Element.ALIGN_RIGHT);
+                oneField(ref cb, "0", "f1_9", bfhb, 8, Element.ALIGN_RIGHT);
 
                 bool foreign_partners = false;
                 // A partner counts as out of state when address2 contains neither " CO " nor "
@@ -108,10 +108,10 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
 
                 if (foreign_partners)
                 {
-                    oneField(ref cb, "0", "f1_10", bfhb, 8, 2);
-                    oneField(ref cb, "0", "f1_11", bfhb, 8, 2);
-                    oneField(ref cb, "0", "f1_15", bfhb, 8, 2);
-                    oneField(ref cb, "0", "f1_16", bfhb, 8, 2);
+                    oneField(ref cb, "0", "f1_10", bfhb, 8, Element.ALIGN_RIGHT);
+                    oneField(ref cb, "0", "f1_11", bfhb, 8, Element.ALIGN_RIGHT);
+                    oneField(ref cb, "0", "f1_15", bfhb, 8, Element.ALIGN_RIGHT);
+                    oneField(ref cb, "0", "f1_16", bfhb, 8, Element.ALIGN_RIGHT);
                 }
 
                 cb.endText();
@@ -134,10 +134,10 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
 
                 cb.beginText();
 
-                oneField(ref cb, "1248", "att_cyveno_num", bfcb, 10, 0);
+                oneField(ref cb, "1248", "att_cyveno_num", bfcb, 10, Element.ALIGN_LEFT);
 
-                oneField(ref cb, i106.club_name, "att_club_name", bfhb, 9, 0);
-                oneField(ref cb, i106.club_ein, "att_club_ein", bfhb, 9, 0);
+                oneField(ref cb, i106.club_name, "att_club_name", bfhb, 9, Element.ALIGN_LEFT);
+                oneField(ref cb, i106.club_ein, "att_club_ein", bfhb, 9, Element.ALIGN_LEFT);
 
 
                 int index = 0; // for new page logic
@@ -157,23 +157,23 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
 
                         cb.beginText();
 
-                        oneField(ref cb, "1248", "att_cyveno_num", bfcb, 10, 0);
+                        oneField(ref cb, "1248", "att_cyveno_num", bfcb, 10, Element.ALIGN_LEFT);
 
-                        oneField(ref cb, i106.club_name, "att_club_name", bfhb, 9, 0);
-                        oneField(ref cb, i106.club_ein, "att_club_ein", bfhb, 9, 0);
+                        oneField(ref cb, i106.club_name, "att_club_name", bfhb, 9, Element.ALIGN_LEFT);
+                        oneField(ref cb, i106.club_ein, "att_club_ein", bfhb, 9, Element.ALIGN_LEFT);
                     }
 
                     // Each row sits a fixed step from the first row. With att_shift as the step,
                     // the row at index 3 is drawn 3 * att_shift from the first-row positions.
                     int shift = (int)(index * LocationY("att_shift"));
 
-                    oneField(ref cb, partner.name, "att_rec_name", bfhb, 9, 0, shift);
-                    oneField(ref cb, partner.address1, "att_rec_address1", bfhb, 9, 0, shift);
-                    oneField(ref cb, partner.address2, "att_rec_address2", bfhb, 9, 0, shift);
-                    oneField(ref cb, CUtils.formatSSN(partner.ssn), "att_rec_ssn", bfhb, 9, 0, shift);
+                    oneField(ref cb, partner.name, "att_rec_name", bfhb, 9, Element.ALIGN_LEFT, shift);
+                    oneField(ref cb, partner.address1, "att_rec_address1", bfhb, 9, Element.ALIGN_LEFT, shift);
+                    oneField(ref cb, partner.address2, "att_rec_address2", bfhb, 9, Element.ALIGN_LEFT, shift);
+                    oneField(ref cb, CUtils.formatSSN(partner.ssn), "att_rec_ssn", bfhb, 9, Element.ALIGN_LEFT, shift);
                     // The percent is rounded to three places and then shown with two. For example,
                     // 33.3333 rounds to 33.333 and prints as "33.33".
-                    oneField(ref cb, Math.Round(partner.percent, 3).ToString("0.00"), "att_rec_percent", bfhb, 9, 2, shift);
+                    oneField(ref cb, Math.Round(partner.percent, 3).ToString("0.00"), "att_rec_percent", bfhb, 9, Element.ALIGN_RIGHT, shift);
 
                     // Text mode is closed before the checkbox is drawn and reopened afterwards.
                     // setCheckbox is also called outside beginText/endText everywhere else here,
@@ -197,59 +197,59 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
 
                 cb.beginText();
 
-                oneField(ref cb, "1248", "p3_cyveno_num", bfcb, 10, 0);
+                oneField(ref cb, "1248", "p3_cyveno_num", bfcb, 10, Element.ALIGN_LEFT);
 
-                oneField(ref cb, CUtils.getIntPart(i106.f1_8, false), "f3_1", bfhb, 8, 2);
-                oneField(ref cb, "0", "f3_11", bfhb, 8, 2);
-                oneField(ref cb, "0", "f3_16", bfhb, 8, 2);
+                oneField(ref cb, CUtils.getIntPart(i106.f1_8, false), "f3_1", bfhb, 8, Element.ALIGN_RIGHT);
+                oneField(ref cb, "0", "f3_11", bfhb, 8, Element.ALIGN_RIGHT);
+                oneField(ref cb, "0", "f3_16", bfhb, 8, Element.ALIGN_RIGHT);
 
-                oneField(ref cb, "0", "f3_2_1", bfhb, 8, 2);
-                oneField(ref cb, "0", "f3_2_2", bfhb, 8, 2);
+                oneField(ref cb, "0", "f3_2_1", bfhb, 8, Element.ALIGN_RIGHT);
+                oneField(ref cb, "0", "f3_2_2", bfhb, 8, Element.ALIGN_RIGHT);
 
-                oneField(ref cb, "0", "f3_3_1", bfhb, 8, 2);
-                oneField(ref cb, "0", "f3_3_2", bfhb, 8, 2);
+                oneField(ref cb, "0", "f3_3_1", bfhb, 8, Element.ALIGN_RIGHT);
+                oneField(ref cb, "0", "f3_3_2", bfhb, 8, Element.ALIGN_RIGHT);
 
-                oneField(ref cb, "0", "f3_4_1", bfhb, 8, 2);
-                oneField(ref cb, "0", "f3_4_2", bfhb, 8, 2);
+                oneField(ref cb, "0", "f3_4_1", bfhb, 8, Element.ALIGN_RIGHT);
+                oneField(ref cb, "0", "f3_4_2", bfhb, 8, Element.ALIGN_RIGHT);
 
-                oneField(ref cb, "0", "f3_5_1", bfhb, 8, 2);
-                oneField(ref cb, "0", "f3_5_2", bfhb, 8, 2);
+                oneField(ref cb, "0", "f3_5_1", bfhb, 8, Element.ALIGN_RIGHT);
+                oneField(ref cb, "0", "f3_5_2", bfhb, 8, Element.ALIGN_RIGHT);
 
-                oneField(ref cb, "0", "f3_6_1", bfhb, 8, 2);
-                oneField(ref cb, "0", "f3_6_2", bfhb, 8, 2);
+                oneField(ref cb, "0", "f3_6_1", bfhb, 8, Element.ALIGN_RIGHT);
+                oneField(ref cb, "0", "f3_6_2", bfhb, 8, Element.ALIGN_RIGHT);
 
-                oneField(ref cb, "0", "f3_7_1", bfhb, 8, 2);
-                oneField(ref cb, "0", "f3_7_2", bfhb, 8, 2);
+                oneField(ref cb, "0", "f3_7_1", bfhb, 8, Element.ALIGN_RIGHT);
+                oneField(ref cb, "0", "f3_7_2", bfhb, 8, Element.ALIGN_RIGHT);
 
-                oneField(ref cb, "0", "f3_8_1", bfhb, 8, 2);
-                oneField(ref cb, "0", "f3_8_2", bfhb, 8, 2);
+                oneField(ref cb, "0", "f3_8_1", bfhb, 8, Element.ALIGN_RIGHT);
+                oneField(ref cb, "0", "f3_8_2", bfhb, 8, Element.ALIGN_RIGHT);
 
-                oneField(ref cb, "0", "f3_9_1", bfhb, 8, 2);
-                oneField(ref cb, "0", "f3_9_2", bfhb, 8, 2);
+                oneField(ref cb, "0", "f3_9_1", bfhb, 8, Element.ALIGN_RIGHT);
+                oneField(ref cb, "0", "f3_9_2", bfhb, 8, Element.ALIGN_RIGHT);
 
-                oneField(ref cb, "0", "f3_10_1", bfhb, 8, 2);
-                oneField(ref cb, "0", "f3_10_2", bfhb, 8, 2);
+                oneField(ref cb, "0", "f3_10_1", bfhb, 8, Element.ALIGN_RIGHT);
+                oneField(ref cb, "0", "f3_10_2", bfhb, 8, Element.ALIGN_RIGHT);
 
-                oneField(ref cb, "0", "f3_12_a", bfhb, 8, 2);
+                oneField(ref cb, "0", "f3_12_a", bfhb, 8, Element.ALIGN_RIGHT);
                 // These calls pass a third true argument to getIntPart, unlike the f1_* lines, so
                 // the amounts are formatted with that option.
-                oneField(ref cb, CUtils.getIntPart(i106.f3_12_b, false, true), "f3_12_b", bfhb, 8, 2);
-                oneField(ref cb, CUtils.getIntPart(i106.f3_12_c, false, true), "f3_12_c", bfhb, 8, 2);
+                oneField(ref cb, CUtils.getIntPart(i106.f3_12_b, false, true), "f3_12_b", bfhb, 8, Element.ALIGN_RIGHT);
+                oneField(ref cb, CUtils.getIntPart(i106.f3_12_c, false, true), "f3_12_c", bfhb, 8, Element.ALIGN_RIGHT);
 
-                oneField(ref cb, "0", "f3_12_d", bfhb, 8, 2);
-                oneField(ref cb, "0", "f3_12_e", bfhb, 8, 2);
+                oneField(ref cb, "0", "f3_12_d", bfhb, 8, Element.ALIGN_RIGHT);
+                oneField(ref cb, "0", "f3_12_e", bfhb, 8, Element.ALIGN_RIGHT);
 
-                oneField(ref cb, CUtils.getIntPart(i106.f3_12_f, false, true), "f3_12_f", bfhb, 8, 2);
+                oneField(ref cb, CUtils.getIntPart(i106.f3_12_f, false, true), "f3_12_f", bfhb, 8, Element.ALIGN_RIGHT);
 
-                oneField(ref cb, CUtils.getIntPart(i106.f3_13, false, true), "f3_13", bfhb, 8, 2);
-                oneField(ref cb, "0", "f3_14", bfhb, 8, 2);
+                oneField(ref cb, CUtils.getIntPart(i106.f3_13, false, true), "f3_13", bfhb, 8, Element.ALIGN_RIGHT);
+                oneField(ref cb, "0", "f3_14", bfhb, 8, Element.ALIGN_RIGHT);
 
-                oneField(ref cb, "0", "f3_15_a", bfhb, 8, 2);
-                oneField(ref cb, "0", "f3_15_b", bfhb, 8, 2);
-                oneField(ref cb, "0", "f3_15_c", bfhb, 8, 2);
-                oneField(ref cb, "0", "f3_15_d", bfhb, 8, 2);
-                oneField(ref cb, "0", "f3_15_e", bfhb, 8, 2);
-                oneField(ref cb, "0", "f3_15_f", bfhb, 8, 2);
+                oneField(ref cb, "0", "f3_15_a", bfhb, 8, Element.ALIGN_RIGHT);
+                oneField(ref cb, "0", "f3_15_b", bfhb, 8, Element.ALIGN_RIGHT);
+                oneField(ref cb, "0", "f3_15_c", bfhb, 8, Element.ALIGN_RIGHT);
+                oneField(ref cb, "0", "f3_15_d", bfhb, 8, Element.ALIGN_RIGHT);
+                oneField(ref cb, "0", "f3_15_e", bfhb, 8, Element.ALIGN_RIGHT);
+                oneField(ref cb, "0", "f3_15_f", bfhb, 8, Element.ALIGN_RIGHT);
 
                 cb.endText();
 
