@@ -114,7 +114,7 @@ public partial class PDFGenerator
             cb.addTemplate(pFrm565P2, 1, 0, 0, 1, 0, 0);
             cb.beginText();
             cb.setFontAndSize(normalCourier, 12F);
-	        cb.showTextAligned(0,"131", LocationX("iclubid_p2"),LocationY("iclubid_p2"),0);
+	        cb.showTextAligned(PdfContentByte.ALIGN_LEFT,"131", LocationX("iclubid_p2"),LocationY("iclubid_p2"),0);
 		
             if(IsDraftCA) this.ShowDraftText(ref cb);
 
@@ -124,10 +124,10 @@ public partial class PDFGenerator
             // c2_10 lands at y = 514 + 28 = 542.
             int iOffset=28;
 
-            cb.showTextAligned(0,i565.f2_201,120,765 ,0);
-            cb.showTextAligned(0,CUtils.formatEIN(i565.f2_202),430,765,0);
-            cb.showTextAligned(0,i565.f2_18,200,436 + iOffset,0);
-            cb.showTextAligned(0,i565.f1_15,540,410 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,i565.f2_201,120,765 ,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.formatEIN(i565.f2_202),430,765,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,i565.f2_18,200,436 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,i565.f1_15,540,410 + iOffset,0);
             cb.endText();
 
             if(i565.c2_10) setCheckbox(cb,80, 514 + iOffset);
@@ -186,14 +186,14 @@ public partial class PDFGenerator
             cb.addTemplate(pFrm565P3, 1, 0, 0, 1, 0, 0);
             cb.beginText();
             cb.setFontAndSize(normalCourier, 12F);
-	        cb.showTextAligned(0,"131", LocationX("iclubid_p3"),LocationY("iclubid_p3"),0);
+	        cb.showTextAligned(PdfContentByte.ALIGN_LEFT,"131", LocationX("iclubid_p3"),LocationY("iclubid_p3"),0);
 		
             if(IsDraftCA) this.ShowDraftText(ref cb);
 
             cb.setFontAndSize(arialFont, 9F);
 
-            cb.showTextAligned(0,i565.f3_201,120,765 ,0);
-            cb.showTextAligned(0,CUtils.formatEIN(i565.f3_202),430,765,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,i565.f3_201,120,765 ,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.formatEIN(i565.f3_202),430,765,0);
             // The amount columns below use the bold Courier font. The header lines above them stay
             // in the 9 pt bold Helvetica.
             cb.setFontAndSize(bf, 9F);
@@ -204,76 +204,76 @@ public partial class PDFGenerator
             // Alignment 2 is right alignment. Each amount is built from its whole part and its
             // cents, joined with "." and passed through notEmpty, then right-aligned so its last
             // character ends at x = 416 (or 480 for the "c" column).
-            cb.showTextAligned(2,notEmpty(i565.f3_11 + "." + i565.f3_12), 416,627 + iOffset,0);
-            cb.showTextAligned(2,notEmpty(i565.f3_13 + "." + i565.f3_14), 416,614 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,notEmpty(i565.f3_11 + "." + i565.f3_12), 416,627 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,notEmpty(i565.f3_13 + "." + i565.f3_14), 416,614 + iOffset,0);
 
-            cb.showTextAligned(2,notEmpty(i565.f3_11c + "." + i565.f3_12c), 480,627 + iOffset,0);
-            cb.showTextAligned(2,notEmpty(i565.f3_13c + "." + i565.f3_14c), 480,614 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,notEmpty(i565.f3_11c + "." + i565.f3_12c), 480,627 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,notEmpty(i565.f3_13c + "." + i565.f3_14c), 480,614 + iOffset,0);
 
-            cb.showTextAligned(2,notEmpty(i565.f3_17 + "." + i565.f3_18), 416,590 + iOffset,0);
-            cb.showTextAligned(2,notEmpty(i565.f3_19 + "." + i565.f3_20), 416,579 + iOffset,0);
-            cb.showTextAligned(2,notEmpty(i565.f3_21 + "." + i565.f3_22), 416,542 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,notEmpty(i565.f3_17 + "." + i565.f3_18), 416,590 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,notEmpty(i565.f3_19 + "." + i565.f3_20), 416,579 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,notEmpty(i565.f3_21 + "." + i565.f3_22), 416,542 + iOffset,0);
 
-            cb.showTextAligned(2,notEmpty(i565.f3_29 + "." + i565.f3_30), 416,482 + iOffset,0);
-            cb.showTextAligned(2,notEmpty(i565.f3_33 + "." + i565.f3_34), 416,422 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,notEmpty(i565.f3_29 + "." + i565.f3_30), 416,482 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,notEmpty(i565.f3_33 + "." + i565.f3_34), 416,422 + iOffset,0);
 
-            cb.showTextAligned(2,notEmpty(i565.f3_55 + "." + i565.f3_56), 416,182 + iOffset,0);
-            cb.showTextAligned(2,notEmpty(i565.f3_55c + "." + i565.f3_56c), 480,182 + iOffset,0);
-            cb.showTextAligned(2,notEmpty(i565.f3_57 + "." + i565.f3_58), 416,170 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,notEmpty(i565.f3_55 + "." + i565.f3_56), 416,182 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,notEmpty(i565.f3_55c + "." + i565.f3_56c), 480,182 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,notEmpty(i565.f3_57 + "." + i565.f3_58), 416,170 + iOffset,0);
 
-            cb.showTextAligned(2,notEmpty(i565.f3_91 + "." + i565.f3_92), 416,242 + iOffset,0);
-            cb.showTextAligned(2,notEmpty(i565.f3_91c + "." + i565.f3_92c), 480,242 + iOffset,0);
-            cb.showTextAligned(2,notEmpty(i565.f3_93c + "." + i565.f3_94c), 480,230 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,notEmpty(i565.f3_91 + "." + i565.f3_92), 416,242 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,notEmpty(i565.f3_91c + "." + i565.f3_92c), 480,242 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,notEmpty(i565.f3_93c + "." + i565.f3_94c), 480,230 + iOffset,0);
 
-            cb.showTextAligned(2,notEmpty(i565.f3_95 + "." + i565.f3_96), 416,218 + iOffset,0);
-            cb.showTextAligned(2,notEmpty(i565.f3_97 + "." + i565.f3_98), 416,206 + iOffset,0);
-            cb.showTextAligned(2,notEmpty(i565.f3_99 + "." + i565.f3_100), 416,194 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,notEmpty(i565.f3_95 + "." + i565.f3_96), 416,218 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,notEmpty(i565.f3_97 + "." + i565.f3_98), 416,206 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,notEmpty(i565.f3_99 + "." + i565.f3_100), 416,194 + iOffset,0);
 
-            cb.showTextAligned(2,notEmpty(i565.f4_1 + "." + i565.f4_2), 416,134 + iOffset,0);
-            cb.showTextAligned(2,notEmpty(i565.f4_1c + "." + i565.f4_2c), 480,134 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,notEmpty(i565.f4_1 + "." + i565.f4_2), 416,134 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,notEmpty(i565.f4_1c + "." + i565.f4_2c), 480,134 + iOffset,0);
 
-            cb.showTextAligned(2,i565.f4_4, 310,98 + iOffset,0);
-            cb.showTextAligned(2,i565.f4_10, 310,86 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,i565.f4_4, 310,98 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,i565.f4_10, 310,86 + iOffset,0);
 
             // The third column is split at x = 561. The whole part is right-aligned so it ends at
             // 561, and the second part is left-aligned so it starts at 561. The two together read
             // as one amount around that point.
-            cb.showTextAligned(2,CUtils.braceToChar(i565.f3_11t,"-",true), 561,627 + iOffset,0);
-            cb.showTextAligned(0,CUtils.braceToChar(i565.f3_12t), 561,627 + iOffset,0);
-            cb.showTextAligned(2,CUtils.braceToChar(i565.f3_13t,"-",true), 561,614 + iOffset,0);
-            cb.showTextAligned(0,CUtils.braceToChar(i565.f3_14t), 561,614 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.braceToChar(i565.f3_11t,"-",true), 561,627 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.braceToChar(i565.f3_12t), 561,627 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.braceToChar(i565.f3_13t,"-",true), 561,614 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.braceToChar(i565.f3_14t), 561,614 + iOffset,0);
 
-            cb.showTextAligned(2,CUtils.braceToChar(i565.f3_17,"-",true), 561,590 + iOffset,0);
-            cb.showTextAligned(2,CUtils.braceToChar(i565.f3_19,"-",true), 561,579 + iOffset,0);
-            cb.showTextAligned(0,CUtils.braceToChar(i565.f3_18), 561,590 + iOffset,0);
-            cb.showTextAligned(0,CUtils.braceToChar(i565.f3_20), 561,579 + iOffset,0);
-            cb.showTextAligned(2,CUtils.braceToChar(i565.f3_21,"-",true), 561,542 + iOffset,0);
-            cb.showTextAligned(0,CUtils.braceToChar(i565.f3_22), 561,542 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.braceToChar(i565.f3_17,"-",true), 561,590 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.braceToChar(i565.f3_19,"-",true), 561,579 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.braceToChar(i565.f3_18), 561,590 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.braceToChar(i565.f3_20), 561,579 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.braceToChar(i565.f3_21,"-",true), 561,542 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.braceToChar(i565.f3_22), 561,542 + iOffset,0);
 
-            cb.showTextAligned(2,CUtils.braceToChar(i565.f3_29,"-",true), 561,482 + iOffset,0);
-            cb.showTextAligned(0,CUtils.braceToChar(i565.f3_30), 561,482 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.braceToChar(i565.f3_29,"-",true), 561,482 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.braceToChar(i565.f3_30), 561,482 + iOffset,0);
 
-            cb.showTextAligned(2,CUtils.braceToChar(i565.f3_33,"-",true), 561,422 + iOffset,0);
-            cb.showTextAligned(0,CUtils.braceToChar(i565.f3_34), 561,422 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.braceToChar(i565.f3_33,"-",true), 561,422 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.braceToChar(i565.f3_34), 561,422 + iOffset,0);
 
-            cb.showTextAligned(2,CUtils.braceToChar(i565.f3_55t,"-",true), 561,182 + iOffset,0);
-            cb.showTextAligned(0,CUtils.braceToChar(i565.f3_56t), 561,182 + iOffset,0);
-            cb.showTextAligned(2,CUtils.braceToChar(i565.f3_57,"-",true), 561,170 + iOffset,0);
-            cb.showTextAligned(0,CUtils.braceToChar(i565.f3_58), 561,170 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.braceToChar(i565.f3_55t,"-",true), 561,182 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.braceToChar(i565.f3_56t), 561,182 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.braceToChar(i565.f3_57,"-",true), 561,170 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.braceToChar(i565.f3_58), 561,170 + iOffset,0);
 
-            cb.showTextAligned(2,CUtils.braceToChar(i565.f3_91t,"-",true), 561,242 + iOffset,0);
-            cb.showTextAligned(0,CUtils.braceToChar(i565.f3_92t), 561,242 + iOffset,0);
-            cb.showTextAligned(2,CUtils.braceToChar(i565.f3_93t,"-",true), 561,230 + iOffset,0);
-            cb.showTextAligned(0,CUtils.braceToChar(i565.f3_94t), 561,230 + iOffset,0);
-            cb.showTextAligned(2,CUtils.braceToChar(i565.f3_95,"-",true), 561,218 + iOffset,0);
-            cb.showTextAligned(0,CUtils.braceToChar(i565.f3_96), 561,218 + iOffset,0);
-            cb.showTextAligned(2,CUtils.braceToChar(i565.f3_97,"-",true), 561,206 + iOffset,0);
-            cb.showTextAligned(0,CUtils.braceToChar(i565.f3_98), 561,206 + iOffset,0);
-            cb.showTextAligned(2,CUtils.braceToChar(i565.f3_99,"-",true), 561,194 + iOffset,0);
-            cb.showTextAligned(0,CUtils.braceToChar(i565.f3_100), 561,194 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.braceToChar(i565.f3_91t,"-",true), 561,242 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.braceToChar(i565.f3_92t), 561,242 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.braceToChar(i565.f3_93t,"-",true), 561,230 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.braceToChar(i565.f3_94t), 561,230 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.braceToChar(i565.f3_95,"-",true), 561,218 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.braceToChar(i565.f3_96), 561,218 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.braceToChar(i565.f3_97,"-",true), 561,206 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.braceToChar(i565.f3_98), 561,206 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.braceToChar(i565.f3_99,"-",true), 561,194 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.braceToChar(i565.f3_100), 561,194 + iOffset,0);
 
-            cb.showTextAligned(2,CUtils.braceToChar(i565.f4_1t,"-",true), 561,134 + iOffset,0);
-            cb.showTextAligned(0,CUtils.braceToChar(i565.f4_2t), 561,134 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.braceToChar(i565.f4_1t,"-",true), 561,134 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.braceToChar(i565.f4_2t), 561,134 + iOffset,0);
 			
             cb.endText();
 
@@ -282,14 +282,14 @@ public partial class PDFGenerator
             cb.addTemplate(pFrm565P4, 1, 0, 0, 1, 0, 0);
             cb.beginText();
             cb.setFontAndSize(normalCourier, 12F);
-	        cb.showTextAligned(0,"131", LocationX("iclubid_p4"),LocationY("iclubid_p4"),0);
+	        cb.showTextAligned(PdfContentByte.ALIGN_LEFT,"131", LocationX("iclubid_p4"),LocationY("iclubid_p4"),0);
 		
             if(IsDraftCA) this.ShowDraftText(ref cb);
 
             cb.setFontAndSize(arialFont, 9F);
 
-            cb.showTextAligned(0,i565.f4_201,120,765 ,0);
-            cb.showTextAligned(0,CUtils.formatEIN(i565.f4_202),430,765,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,i565.f4_201,120,765 ,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.formatEIN(i565.f4_202),430,765,0);
 			
             cb.endText();
         }
@@ -302,25 +302,25 @@ public partial class PDFGenerator
             cb.beginText();
             cb.setFontAndSize(normalCourier, 12F);
 			
-	        cb.showTextAligned(0,"131", LocationX("iclubid_d"),LocationY("iclubid_d"),0);
+	        cb.showTextAligned(PdfContentByte.ALIGN_LEFT,"131", LocationX("iclubid_d"),LocationY("iclubid_d"),0);
 				
             if(IsDraftCA) this.ShowDraftText(ref cb);
 
             cb.setFontAndSize(arialFont, 12F);
-            cb.showTextAligned(0,iSchedD.club_name,40,695 ,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,iSchedD.club_name,40,695 ,0);
             // tin0 is right-aligned so it ends at x = 501, and tin1 is left-aligned so it starts
             // at x = 502. The two parts of the number touch across that one-point gap.
-            cb.showTextAligned(2,getExtendedString(iSchedD.tin0,3),501,695 ,0);
-            cb.showTextAligned(0,getExtendedString(iSchedD.tin1,3),502,695 ,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,getExtendedString(iSchedD.tin0,3),501,695 ,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,getExtendedString(iSchedD.tin1,3),502,695 ,0);
 
             cb.setFontAndSize(normalCourier, 10F);
             // The individual gain rows are never printed on this page. They go on the attachment
             // pages further down, which are added only when ltcgRecords is not empty.
             cb.showTextAligned(PdfContentByte.ALIGN_CENTER,"See attachment", 130,635 ,0);
             cb.setFontAndSize(normalCourier, 9F);
-            cb.showTextAligned(2,iSchedD.gains_all, 560, 480, 0);
-            cb.showTextAligned(2,iSchedD.gain_dis,560, 502, 0);
-            cb.showTextAligned(2,iSchedD.ltcg_all,560, 540, 0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,iSchedD.gains_all, 560, 480, 0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,iSchedD.gain_dis,560, 502, 0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,iSchedD.ltcg_all,560, 540, 0);
 
             cb.endText();
         }
@@ -339,64 +339,64 @@ public partial class PDFGenerator
             cb.addTemplate(pFrmK1P1, 1, 0, 0, 1, 0, 0);
             cb.beginText();
             cb.setFontAndSize(normalCourier, 12F);
-	        cb.showTextAligned(0,"131", LocationX("iclubid_k1_p1"),LocationY("iclubid_k1_p1"),0);
+	        cb.showTextAligned(PdfContentByte.ALIGN_LEFT,"131", LocationX("iclubid_k1_p1"),LocationY("iclubid_k1_p1"),0);
 				
             if(IsDraftCA) this.ShowDraftText(ref cb);
 			
             cb.setFontAndSize(arialFont, 9F);
 
-            cb.showTextAligned(0,CUtils.formatSSN(k1.f1_6),180,697 ,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.formatSSN(k1.f1_6),180,697 ,0);
 
-            cb.showTextAligned(0,k1.f1_7,50,672 ,0);
-            cb.showTextAligned(0,k1.f1_8,50,655 ,0);
-            cb.showTextAligned(0,k1.f1_9,50,638 ,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,k1.f1_7,50,672 ,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,k1.f1_8,50,655 ,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,k1.f1_9,50,638 ,0);
 
-            cb.showTextAligned(0,k1.f1_10,320,665 ,0);
-            cb.showTextAligned(0,k1.f1_11,320,648 ,0);
-            cb.showTextAligned(0,k1.f1_12,320,633,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,k1.f1_10,320,665 ,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,k1.f1_11,320,648 ,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,k1.f1_12,320,633,0);
 
             // f1_4 and f1_5 are joined as strings before formatting, so formatEIN receives both
             // parts as one value.
-            cb.showTextAligned(0,CUtils.formatEIN(k1.f1_4 + k1.f1_5),470,697 ,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.formatEIN(k1.f1_4 + k1.f1_5),470,697 ,0);
             // This size is replaced on the next line before any text is drawn, so it has no effect
             // on the output.
             cb.setFontAndSize(normalCourier, 8F);
 
             cb.setFontAndSize(bf, 9F);
-            cb.showTextAligned(2,k1.f1_13,186,499,0);
-            cb.showTextAligned(2,k1.f1_14,186,488,0);
-            cb.showTextAligned(2,k1.f1_15,186,476,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,k1.f1_13,186,499,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,k1.f1_14,186,488,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,k1.f1_15,186,476,0);
 
-            cb.showTextAligned(2,k1.f1_16,272,499 ,0);
-            cb.showTextAligned(2,k1.f1_17,272,488 ,0);
-            cb.showTextAligned(2,k1.f1_18,272,476 ,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,k1.f1_16,272,499 ,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,k1.f1_17,272,488 ,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,k1.f1_18,272,476 ,0);
 
             // This offset is local to this loop and separate from the page 2 and page 3 offsets.
             // For example, the f1_33 row is drawn at y = 275 + 15 = 290.
             int iOffset = 15;
-            cb.showTextAligned(2,CUtils.setBraces(k1.f1_33),315,275 + iOffset,0);
-            cb.showTextAligned(2,CUtils.setBraces(k1.f1_33c),380,275 + iOffset,0);
-            cb.showTextAligned(2,CUtils.setBraces(k1.f1_34),315,258 + iOffset,0);
-            cb.showTextAligned(2,CUtils.setBraces(k1.f1_34c),380,258 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.setBraces(k1.f1_33),315,275 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.setBraces(k1.f1_33c),380,275 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.setBraces(k1.f1_34),315,258 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.setBraces(k1.f1_34c),380,258 + iOffset,0);
 
-            cb.showTextAligned(2,CUtils.setBraces(k1.f1_36),315,221 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.setBraces(k1.f1_36),315,221 + iOffset,0);
 
-            cb.showTextAligned(2,CUtils.setBraces(k1.f1_38),315,205 + iOffset,0);
-            cb.showTextAligned(2,CUtils.setBraces(k1.f1_39),315,127 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.setBraces(k1.f1_38),315,205 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.setBraces(k1.f1_39),315,127 + iOffset,0);
 
             // The last column is split at x = 465 and 466. The whole part from getIntPart ends at
             // 465, and the fraction from getFloatPart starts at 466.
-            cb.showTextAligned(2,CUtils.getIntPart(k1.f1_33t, false, false, true),465, 275 + iOffset,0);
-            cb.showTextAligned(2,CUtils.getIntPart(k1.f1_34t, false, false, true),465, 258 + iOffset,0);
-            cb.showTextAligned(2,CUtils.getIntPart(k1.f1_36, false, false, true), 465, 221 + iOffset,0);
-            cb.showTextAligned(2,CUtils.getIntPart(k1.f1_38, false, false, true), 465, 205 + iOffset,0);
-            cb.showTextAligned(2,CUtils.getIntPart(k1.f1_39, false, false, true), 465, 127 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.getIntPart(k1.f1_33t, false, false, true),465, 275 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.getIntPart(k1.f1_34t, false, false, true),465, 258 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.getIntPart(k1.f1_36, false, false, true), 465, 221 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.getIntPart(k1.f1_38, false, false, true), 465, 205 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.getIntPart(k1.f1_39, false, false, true), 465, 127 + iOffset,0);
 
-            cb.showTextAligned(0,CUtils.getFloatPart(k1.f1_33t),466,275 + iOffset,0);
-            cb.showTextAligned(0,CUtils.getFloatPart(k1.f1_34t),466,258 + iOffset,0);
-            cb.showTextAligned(0,CUtils.getFloatPart(k1.f1_36),466,221 + iOffset,0);
-            cb.showTextAligned(0,CUtils.getFloatPart(k1.f1_38),466,205 + iOffset,0);
-            cb.showTextAligned(0,CUtils.getFloatPart(k1.f1_39),466,127 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.getFloatPart(k1.f1_33t),466,275 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.getFloatPart(k1.f1_34t),466,258 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.getFloatPart(k1.f1_36),466,221 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.getFloatPart(k1.f1_38),466,205 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.getFloatPart(k1.f1_39),466,127 + iOffset,0);
             cb.endText();
 
             if(k1.c1_1) setCheckbox(cb,126,620);
@@ -418,7 +418,7 @@ public partial class PDFGenerator
             cb.addTemplate(pFrmK1P2, 1, 0, 0, 1, 0, 0);
             cb.beginText();
             cb.setFontAndSize(normalCourier, 12F);
-	        cb.showTextAligned(0,"131", LocationX("iclubid_k1_p2"),LocationY("iclubid_k1_p2"),0);
+	        cb.showTextAligned(PdfContentByte.ALIGN_LEFT,"131", LocationX("iclubid_k1_p2"),LocationY("iclubid_k1_p2"),0);
 			
             if(IsDraftCA) this.ShowDraftText(ref cb);
 
@@ -426,49 +426,49 @@ public partial class PDFGenerator
             // Page 2 moves its rows down by 2 points. For example, f1_43 is drawn at y = 663 - 2 =
             // 661.
             iOffset = -2;
-            cb.showTextAligned(0,k1.userName, 330,765 ,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,k1.userName, 330,765 ,0);
             cb.setFontAndSize(bf, 9F);
 
-            cb.showTextAligned(2,CUtils.setBraces(k1.f1_43),315,663 + iOffset,0);
-            cb.showTextAligned(2,CUtils.setBraces(k1.f1_45),315,579 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.setBraces(k1.f1_43),315,663 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.setBraces(k1.f1_45),315,579 + iOffset,0);
 
-            cb.showTextAligned(2,CUtils.setBraces(k1.f2_2),315,143 + iOffset,0);
-            cb.showTextAligned(2,CUtils.setBraces(k1.f2_2c),380,143 + iOffset,0);
-            cb.showTextAligned(2,CUtils.setBraces(k1.f2_3),315,130 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.setBraces(k1.f2_2),315,143 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.setBraces(k1.f2_2c),380,143 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.setBraces(k1.f2_3),315,130 + iOffset,0);
 
-            cb.showTextAligned(2,CUtils.setBraces(k1.f2_27),315,249 + iOffset,0);
-            cb.showTextAligned(2,CUtils.setBraces(k1.f2_27c),380,249 + iOffset,0);
-            cb.showTextAligned(2,CUtils.setBraces(k1.f2_28c),380,225 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.setBraces(k1.f2_27),315,249 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.setBraces(k1.f2_27c),380,249 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.setBraces(k1.f2_28c),380,225 + iOffset,0);
 
-            cb.showTextAligned(2,CUtils.setBraces(k1.f2_29),315,201 + iOffset,0);
-            cb.showTextAligned(2,CUtils.setBraces(k1.f2_30),315,182 + iOffset,0);
-            cb.showTextAligned(2,CUtils.setBraces(k1.f2_31),315,156 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.setBraces(k1.f2_29),315,201 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.setBraces(k1.f2_30),315,182 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.setBraces(k1.f2_31),315,156 + iOffset,0);
 
 
-            cb.showTextAligned(2,CUtils.getIntPart(k1.f1_43, false, false, true),465,663 + iOffset,0);
-            cb.showTextAligned(2,CUtils.getIntPart(k1.f1_45, false, false, true),465,579 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.getIntPart(k1.f1_43, false, false, true),465,663 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.getIntPart(k1.f1_45, false, false, true),465,579 + iOffset,0);
 
-            cb.showTextAligned(2,CUtils.getIntPart(k1.f2_2t, false, false, true),465,143 + iOffset,0);
-            cb.showTextAligned(2,CUtils.getIntPart(k1.f2_3, false, false, true),465,130 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.getIntPart(k1.f2_2t, false, false, true),465,143 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.getIntPart(k1.f2_3, false, false, true),465,130 + iOffset,0);
 
-            cb.showTextAligned(2,CUtils.getIntPart(k1.f2_29, false, false, true),465,201 + iOffset,0);
-            cb.showTextAligned(2,CUtils.getIntPart(k1.f2_30, false, false, true),465,182 + iOffset,0);
-            cb.showTextAligned(2,CUtils.getIntPart(k1.f2_31, false, false, true),465,156 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.getIntPart(k1.f2_29, false, false, true),465,201 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.getIntPart(k1.f2_30, false, false, true),465,182 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.getIntPart(k1.f2_31, false, false, true),465,156 + iOffset,0);
 
-            cb.showTextAligned(2,CUtils.getIntPart(k1.f2_27t, false, false, true),465,249 + iOffset,0);
-            cb.showTextAligned(2,CUtils.getIntPart(k1.f2_28t, false, false, true),465,225 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.getIntPart(k1.f2_27t, false, false, true),465,249 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.getIntPart(k1.f2_28t, false, false, true),465,225 + iOffset,0);
 
-            cb.showTextAligned(0,CUtils.getFloatPart(k1.f1_43),466,663 + iOffset,0);
-            cb.showTextAligned(0,CUtils.getFloatPart(k1.f1_45),466,579 + iOffset,0);
-            cb.showTextAligned(0,CUtils.getFloatPart(k1.f2_2t),466,143 + iOffset,0);
-            cb.showTextAligned(0,CUtils.getFloatPart(k1.f2_3),466,130 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.getFloatPart(k1.f1_43),466,663 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.getFloatPart(k1.f1_45),466,579 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.getFloatPart(k1.f2_2t),466,143 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.getFloatPart(k1.f2_3),466,130 + iOffset,0);
 
-            cb.showTextAligned(0,CUtils.getFloatPart(k1.f2_29),466,201 + iOffset,0);
-            cb.showTextAligned(0,CUtils.getFloatPart(k1.f2_30),466,182 + iOffset,0);
-            cb.showTextAligned(0,CUtils.getFloatPart(k1.f2_31),466,156 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.getFloatPart(k1.f2_29),466,201 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.getFloatPart(k1.f2_30),466,182 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.getFloatPart(k1.f2_31),466,156 + iOffset,0);
 
-            cb.showTextAligned(0,CUtils.getFloatPart(k1.f2_27t),466,249 + iOffset,0);
-            cb.showTextAligned(0,CUtils.getFloatPart(k1.f2_28t),466,225 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.getFloatPart(k1.f2_27t),466,249 + iOffset,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.getFloatPart(k1.f2_28t),466,225 + iOffset,0);
             cb.endText();
 
             //page 3
@@ -477,12 +477,12 @@ public partial class PDFGenerator
             cb.beginText();
             cb.setFontAndSize(normalCourier, 12F);
 				
-            cb.showTextAligned(0,"131", LocationX("iclubid_k1_p3"),LocationY("iclubid_k1_p3"),0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,"131", LocationX("iclubid_k1_p3"),LocationY("iclubid_k1_p3"),0);
 			
             if(IsDraftCA) this.ShowDraftText(ref cb);
 				
             cb.setFontAndSize(arialFont, 9F);
-            cb.showTextAligned(0,k1.userName, 330,765 ,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_LEFT,k1.userName, 330,765 ,0);
             cb.endText();
         }
 
@@ -493,7 +493,7 @@ public partial class PDFGenerator
             cb.addTemplate(pFrmSchedDAtt, 1, 0, 0, 1, 0, 0);
             cb.beginText();
             cb.setFontAndSize(bf, 14F);
-            cb.showTextAligned(1,iSchedD.club_name,300,720 ,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_CENTER,iSchedD.club_name,300,720 ,0);
             cb.setFontAndSize(normalCourier, 9F);
             // intCount is shared by all the attachment loops. Each loop resets it to 0 before its
             // own rows so that it starts at the top row.
@@ -510,7 +510,7 @@ public partial class PDFGenerator
                     cb.addTemplate(pFrmSchedDAtt, 1, 0, 0, 1, 0, 0);
                     cb.beginText();
                     cb.setFontAndSize(bf, 14F);
-                    cb.showTextAligned(1,iSchedD.club_name,300,720 ,0);
+                    cb.showTextAligned(PdfContentByte.ALIGN_CENTER,iSchedD.club_name,300,720 ,0);
                     cb.setFontAndSize(normalCourier, 9F);
                     intCount=0;
                 }
@@ -519,12 +519,12 @@ public partial class PDFGenerator
 
                 // The row spacing is 26.8421 points, and the cast to int drops the fraction. Row 0
                 // is at y = 602, and row 19 is at y = 602 - 509.9999 = 92.0001, which becomes 92.
-                cb.showTextAligned(1,r.a,130,(int)(602 - (intCount*26.8421)),0);
-                cb.showTextAligned(1,r.b,240,(int)(602 - (intCount*26.8421)),0);
-                cb.showTextAligned(1,r.c,295,(int)(602 - (intCount*26.8421)),0);
-                cb.showTextAligned(1,r.d,360,(int)(602 - (intCount*26.8421)),0);
-                cb.showTextAligned(1,r.e,425,(int)(602 - (intCount*26.8421)),0);
-                cb.showTextAligned(1,r.f,490,(int)(602 - (intCount*26.8421)),0);
+                cb.showTextAligned(PdfContentByte.ALIGN_CENTER,r.a,130,(int)(602 - (intCount*26.8421)),0);
+                cb.showTextAligned(PdfContentByte.ALIGN_CENTER,r.b,240,(int)(602 - (intCount*26.8421)),0);
+                cb.showTextAligned(PdfContentByte.ALIGN_CENTER,r.c,295,(int)(602 - (intCount*26.8421)),0);
+                cb.showTextAligned(PdfContentByte.ALIGN_CENTER,r.d,360,(int)(602 - (intCount*26.8421)),0);
+                cb.showTextAligned(PdfContentByte.ALIGN_CENTER,r.e,425,(int)(602 - (intCount*26.8421)),0);
+                cb.showTextAligned(PdfContentByte.ALIGN_CENTER,r.f,490,(int)(602 - (intCount*26.8421)),0);
                 intCount++;
             }
             cb.endText();
@@ -540,14 +540,14 @@ public partial class PDFGenerator
             cb.addTemplate(pFrm565AuxP1, 1, 0, 0, 1, 0, 0);
             cb.beginText();
             cb.setFontAndSize(bf, 12F);
-            cb.showTextAligned(1,i565.i4f.clubName,300,725 ,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i4f.clubName,300,725 ,0);
 
             cb.setFontAndSize(arialFont, 12F);
-            cb.showTextAligned(1,i565.i4f.title1,300,700 ,0);
-            cb.showTextAligned(1,i565.i4f.title2,300,685 ,0);
-            cb.showTextAligned(1,i565.i4f.title3,300,670 ,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i4f.title1,300,700 ,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i4f.title2,300,685 ,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i4f.title3,300,670 ,0);
 
-            cb.showTextAligned(1,i565.i4f.blinker,300,641 ,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i4f.blinker,300,641 ,0);
             cb.showTextAligned(PdfContentByte.ALIGN_LEFT,i565.i4f.line565, 77, 663 ,0);
 
             cb.setFontAndSize(normalCourier, 9F);
@@ -565,14 +565,14 @@ public partial class PDFGenerator
                     cb.addTemplate(pFrm565AuxP1, 1, 0, 0, 1, 0, 0);
                     cb.beginText();
                     cb.setFontAndSize(bf, 12F);
-                    cb.showTextAligned(1,i565.i4f.clubName,300,725 ,0);
+                    cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i4f.clubName,300,725 ,0);
 
                     cb.setFontAndSize(arialFont, 12F);
-                    cb.showTextAligned(1,i565.i4f.title1,300,700 ,0);
-                    cb.showTextAligned(1,i565.i4f.title2,300,685 ,0);
-                    cb.showTextAligned(1,i565.i4f.title3,300,670 ,0);
+                    cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i4f.title1,300,700 ,0);
+                    cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i4f.title2,300,685 ,0);
+                    cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i4f.title3,300,670 ,0);
 
-                    cb.showTextAligned(1,i565.i4f.blinker,300,641 ,0);
+                    cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i4f.blinker,300,641 ,0);
                     cb.showTextAligned(PdfContentByte.ALIGN_LEFT,i565.i4f.line565, 77, 663 ,0);
 
                     cb.setFontAndSize(normalCourier, 9F);
@@ -582,9 +582,9 @@ public partial class PDFGenerator
 
                 // The row spacing is 18.24 points, and the cast to int drops the fraction. Row 0
                 // is at y = 623, and row 29 is at y = 623 - 528.96 = 94.04, which becomes 94.
-                cb.showTextAligned(1,r.a,105,(int)(623 - (intCount*18.24)),0);
+                cb.showTextAligned(PdfContentByte.ALIGN_CENTER,r.a,105,(int)(623 - (intCount*18.24)),0);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT,r.b,170,(int)(623 - (intCount*18.24)),0);
-                cb.showTextAligned(1,r.c,470,(int)(623 - (intCount*18.24)),0);
+                cb.showTextAligned(PdfContentByte.ALIGN_CENTER,r.c,470,(int)(623 - (intCount*18.24)),0);
                 intCount++;
             }
             cb.endText();
@@ -597,14 +597,14 @@ public partial class PDFGenerator
             cb.addTemplate(pFrm565AuxP1, 1, 0, 0, 1, 0, 0);
             cb.beginText();
             cb.setFontAndSize(bf, 12F);
-            cb.showTextAligned(1,i565.i10.clubName,300,725 ,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i10.clubName,300,725 ,0);
 
             cb.setFontAndSize(arialFont, 12F);
-            cb.showTextAligned(1,i565.i10.title1,300,700 ,0);
-            cb.showTextAligned(1,i565.i10.title2,300,685 ,0);
-            cb.showTextAligned(1,i565.i10.title3,300,670 ,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i10.title1,300,700 ,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i10.title2,300,685 ,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i10.title3,300,670 ,0);
 
-            cb.showTextAligned(1,i565.i10.blinker,300,641 ,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i10.blinker,300,641 ,0);
             cb.showTextAligned(PdfContentByte.ALIGN_LEFT,i565.i10.line565, 77, 663 ,0);
 
             cb.setFontAndSize(normalCourier, 9F);
@@ -619,14 +619,14 @@ public partial class PDFGenerator
                     cb.addTemplate(pFrm565AuxP1, 1, 0, 0, 1, 0, 0);
                     cb.beginText();
                     cb.setFontAndSize(bf, 12F);
-                    cb.showTextAligned(1,i565.i10.clubName,300,725 ,0);
+                    cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i10.clubName,300,725 ,0);
 
                     cb.setFontAndSize(arialFont, 12F);
-                    cb.showTextAligned(1,i565.i10.title1,300,700 ,0);
-                    cb.showTextAligned(1,i565.i10.title2,300,685 ,0);
-                    cb.showTextAligned(1,i565.i10.title3,300,670 ,0);
+                    cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i10.title1,300,700 ,0);
+                    cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i10.title2,300,685 ,0);
+                    cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i10.title3,300,670 ,0);
 
-                    cb.showTextAligned(1,i565.i10.blinker,300,641 ,0);
+                    cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i10.blinker,300,641 ,0);
                     cb.showTextAligned(PdfContentByte.ALIGN_LEFT,i565.i10.line565, 77, 663 ,0);
 
                     cb.setFontAndSize(normalCourier, 9F);
@@ -634,11 +634,11 @@ public partial class PDFGenerator
                 }
                 ReportTaxPrinter2008.C565aux1record r = (ReportTaxPrinter2008.C565aux1record)i565.i10.records[i];
 
-                cb.showTextAligned(1,r.a,105,(int)(623 - (intCount*18.24)),0);
+                cb.showTextAligned(PdfContentByte.ALIGN_CENTER,r.a,105,(int)(623 - (intCount*18.24)),0);
                 // Only this list cuts the description. Anything longer than 45 characters is cut
                 // to its first 45, and shorter text is printed unchanged.
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT,r.b.Length>45?r.b.Substring(0,45):r.b,170,(int)(623 - (intCount*18.24)),0);
-                cb.showTextAligned(1,r.c,470,(int)(623 - (intCount*18.24)),0);
+                cb.showTextAligned(PdfContentByte.ALIGN_CENTER,r.c,470,(int)(623 - (intCount*18.24)),0);
 
                 intCount++;
             }
@@ -652,14 +652,14 @@ public partial class PDFGenerator
             cb.addTemplate(pFrm565AuxP1, 1, 0, 0, 1, 0, 0);
             cb.beginText();
             cb.setFontAndSize(bf, 12F);
-            cb.showTextAligned(1,i565.i22.clubName,300,725 ,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i22.clubName,300,725 ,0);
 
             cb.setFontAndSize(arialFont, 12F);
-            cb.showTextAligned(1,i565.i22.title1,300,700 ,0);
-            cb.showTextAligned(1,i565.i22.title2,300,685 ,0);
-            cb.showTextAligned(1,i565.i22.title3,300,670 ,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i22.title1,300,700 ,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i22.title2,300,685 ,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i22.title3,300,670 ,0);
 
-            cb.showTextAligned(1,i565.i22.blinker,300,641 ,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i22.blinker,300,641 ,0);
             cb.showTextAligned(PdfContentByte.ALIGN_LEFT,i565.i22.line565, 77, 663 ,0);
 
             cb.setFontAndSize(normalCourier, 9F);
@@ -674,14 +674,14 @@ public partial class PDFGenerator
                     cb.addTemplate(pFrm565AuxP1, 1, 0, 0, 1, 0, 0);
                     cb.beginText();
                     cb.setFontAndSize(bf, 12F);
-                    cb.showTextAligned(1,i565.i22.clubName,300,725 ,0);
+                    cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i22.clubName,300,725 ,0);
 
                     cb.setFontAndSize(arialFont, 12F);
-                    cb.showTextAligned(1,i565.i22.title1,300,700 ,0);
-                    cb.showTextAligned(1,i565.i22.title2,300,685 ,0);
-                    cb.showTextAligned(1,i565.i22.title3,300,670 ,0);
+                    cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i22.title1,300,700 ,0);
+                    cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i22.title2,300,685 ,0);
+                    cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i22.title3,300,670 ,0);
 
-                    cb.showTextAligned(1,i565.i22.blinker,300,641 ,0);
+                    cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i22.blinker,300,641 ,0);
                     cb.showTextAligned(PdfContentByte.ALIGN_LEFT,i565.i22.line565, 77, 663 ,0);
 
                     cb.setFontAndSize(normalCourier, 9F);
@@ -689,9 +689,9 @@ public partial class PDFGenerator
                 }
                 ReportTaxPrinter2008.C565aux1record r = (ReportTaxPrinter2008.C565aux1record)i565.i22.records[i];
 
-                cb.showTextAligned(1,r.a,105,(int)(623 - (intCount*18.24)),0);
+                cb.showTextAligned(PdfContentByte.ALIGN_CENTER,r.a,105,(int)(623 - (intCount*18.24)),0);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT,r.b,170,(int)(623 - (intCount*18.24)),0);
-                cb.showTextAligned(1,r.c,470,(int)(623 - (intCount*18.24)),0);
+                cb.showTextAligned(PdfContentByte.ALIGN_CENTER,r.c,470,(int)(623 - (intCount*18.24)),0);
                 intCount++;
             }
             cb.endText();
@@ -706,7 +706,7 @@ public partial class PDFGenerator
             cb.addTemplate(pFrm565Aux2P1, 1, 0, 0, 1, 0, 0);
             cb.beginText();
             cb.setFontAndSize(bf, 12F);
-            cb.showTextAligned(1,i565.i23.clubName,300,725 ,0);
+            cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i23.clubName,300,725 ,0);
 
             cb.setFontAndSize(arialFont, 12F);
             cb.showTextAligned(PdfContentByte.ALIGN_LEFT,i565.i23.line565, 77, 663 ,0);
@@ -723,7 +723,7 @@ public partial class PDFGenerator
                     cb.addTemplate(pFrm565Aux2P1, 1, 0, 0, 1, 0, 0);
                     cb.beginText();
                     cb.setFontAndSize(bf, 12F);
-                    cb.showTextAligned(1,i565.i23.clubName,300,725 ,0);
+                    cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i23.clubName,300,725 ,0);
 
                     cb.setFontAndSize(arialFont, 12F);
                     cb.showTextAligned(PdfContentByte.ALIGN_LEFT,i565.i23.line565, 77, 663 ,0);
@@ -733,12 +733,12 @@ public partial class PDFGenerator
 
                 ReportTaxPrinter2008.C565aux2record r = (ReportTaxPrinter2008.C565aux2record)i565.i23.records[i];
 
-                cb.showTextAligned(1,r.a,83,(int)(620 - (intCount*18.24)),0);
+                cb.showTextAligned(PdfContentByte.ALIGN_CENTER,r.a,83,(int)(620 - (intCount*18.24)),0);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT,r.b,120,(int)(620 - (intCount*18.24)),0);
-                cb.showTextAligned(1,r.c,265,(int)(620 - (intCount*18.24)),0);
-                cb.showTextAligned(1,r.d,335,(int)(620 - (intCount*18.24)),0);
+                cb.showTextAligned(PdfContentByte.ALIGN_CENTER,r.c,265,(int)(620 - (intCount*18.24)),0);
+                cb.showTextAligned(PdfContentByte.ALIGN_CENTER,r.d,335,(int)(620 - (intCount*18.24)),0);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT,r.e,380,(int)(620 - (intCount*18.24)),0);
-                cb.showTextAligned(1,r.f,490,(int)(620 - (intCount*18.24)),0);
+                cb.showTextAligned(PdfContentByte.ALIGN_CENTER,r.f,490,(int)(620 - (intCount*18.24)),0);
 
                 intCount++;
             }
