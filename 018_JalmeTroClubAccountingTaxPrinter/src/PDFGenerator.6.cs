@@ -60,27 +60,27 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF {
 					ShowDraftText(ref cb);
 
                 cb.setFontAndSize(HelveticaFont_small, 12);
-                cb.showTextAligned(0, "MA0800711248", 144, 649, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, "MA0800711248", 144, 649, 0);
                 // The print timestamp comes from the local clock and the current culture, so its
                 // format depends on the machine.
-                cb.showTextAligned(0, System.DateTime.Now.ToShortDateString() + "  " + System.DateTime.Now.ToShortTimeString(), 110, 62, 0);                
+                cb.showTextAligned(Element.ALIGN_LEFT, System.DateTime.Now.ToShortDateString() + "  " + System.DateTime.Now.ToShortTimeString(), 110, 62, 0);                
                 
-                cb.showTextAligned(0, "01012008", 96, 613, 0);	//date_started
-                cb.showTextAligned(0, "12312008", 182, 613, 0);	//date_ended
+                cb.showTextAligned(Element.ALIGN_LEFT, "01012008", 96, 613, 0);	//date_started
+                cb.showTextAligned(Element.ALIGN_LEFT, "12312008", 182, 613, 0);	//date_ended
 
-                cb.showTextAligned(0, iF3.club_name, 51, 566, 0);
-                cb.showTextAligned(0, iF3.club_ein, 289, 566, 0);
-                cb.showTextAligned(0, iF3.club_address, 51, 554, 0);
-                cb.showTextAligned(0, iF3.club_city, 231, 554, 0);
-                cb.showTextAligned(0, iF3.club_state, 409, 554, 0);
-                cb.showTextAligned(0, iF3.club_zip, 432, 554, 0);
-                cb.showTextAligned(0, iF3.club_date, 132, 506, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, iF3.club_name, 51, 566, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, iF3.club_ein, 289, 566, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, iF3.club_address, 51, 554, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, iF3.club_city, 231, 554, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, iF3.club_state, 409, 554, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, iF3.club_zip, 432, 554, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, iF3.club_date, 132, 506, 0);
                 // gross_income is passed with true and the f-lines with false, so the two may be
                 // formatted in different ways.
                 cb.showTextAligned(Element.ALIGN_RIGHT, chopCents(iF3.gross_income, true), 569, 422, 0);
-                cb.showTextAligned(0, "Investment Club", 160, 410, 0);	//Line 6
-                cb.showTextAligned(0, "1", 511, 314, 0);
-                cb.showTextAligned(0, "000000", 529, 314, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, "Investment Club", 160, 410, 0);	//Line 6
+                cb.showTextAligned(Element.ALIGN_LEFT, "1", 511, 314, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, "000000", 529, 314, 0);
                 cb.showTextAligned(Element.ALIGN_RIGHT, "" + iF3.num_of_partners, 569, 266, 0);
                 cb.endText();
 
@@ -115,9 +115,9 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF {
 				if(IsDraftMA)
 					ShowDraftText(ref cb);
                 cb.setFontAndSize(HelveticaFont_small, 12);
-                cb.showTextAligned(0, "MA0800721248", 51, 637, 0);
-                cb.showTextAligned(0, System.DateTime.Now.ToShortDateString() + "  " + System.DateTime.Now.ToShortTimeString(), 110, 62, 0);                
-                cb.showTextAligned(0, iF3.club_ein, 55, 601, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, "MA0800721248", 51, 637, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, System.DateTime.Now.ToShortDateString() + "  " + System.DateTime.Now.ToShortTimeString(), 110, 62, 0);                
+                cb.showTextAligned(Element.ALIGN_LEFT, iF3.club_ein, 55, 601, 0);
                 cb.endText();
 
                 document.newPage();
@@ -126,9 +126,9 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF {
 				if(IsDraftMA)
 					ShowDraftText(ref cb);
                 cb.setFontAndSize(HelveticaFont_small, 12);
-                cb.showTextAligned(0, "MA0800731248", 51, 637, 0);
-                cb.showTextAligned(0, System.DateTime.Now.ToShortDateString() + "  " + System.DateTime.Now.ToShortTimeString(), 110, 62, 0);                
-                cb.showTextAligned(0, iF3.club_ein, 55, 601, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, "MA0800731248", 51, 637, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, System.DateTime.Now.ToShortDateString() + "  " + System.DateTime.Now.ToShortTimeString(), 110, 62, 0);                
+                cb.showTextAligned(Element.ALIGN_LEFT, iF3.club_ein, 55, 601, 0);
                 
                 cb.showTextAligned(Element.ALIGN_RIGHT, chopCents(iF3.f15, false), 569, 566, 0);
                 cb.showTextAligned(Element.ALIGN_RIGHT, chopCents(iF3.f16, false), 569, 555, 0);
@@ -150,10 +150,10 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF {
 				if(IsDraftMA)
 					ShowDraftText(ref cb);
                 cb.setFontAndSize(HelveticaFont_small, 12);
-                cb.showTextAligned(0, "MA0800741248", 51, 637, 0);
-                cb.showTextAligned(0, System.DateTime.Now.ToShortDateString() + "  " + System.DateTime.Now.ToShortTimeString(), 110, 62, 0);                
-                cb.showTextAligned(0, iF3.club_ein, 55, 601, 0);
-                cb.showTextAligned(0, iF3.club_name, 55, 566, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, "MA0800741248", 51, 637, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, System.DateTime.Now.ToShortDateString() + "  " + System.DateTime.Now.ToShortTimeString(), 110, 62, 0);                
+                cb.showTextAligned(Element.ALIGN_LEFT, iF3.club_ein, 55, 601, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, iF3.club_name, 55, 566, 0);
                 cb.endText();
 
                 // Appendix A is added only when line 17 has a value, and Appendix B only when line
@@ -163,8 +163,8 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF {
                     cb.addTemplate(pageA, 1, 0, 0, 1, 0, 0);
                     cb.beginText();
                     cb.setFontAndSize(HelveticaFont_small, 9);
-                    cb.showTextAligned(0, iF3.club_name, 120, 697, 0);
-                    cb.showTextAligned(0, iF3.club_ein, 400, 697, 0);
+                    cb.showTextAligned(Element.ALIGN_LEFT, iF3.club_name, 120, 697, 0);
+                    cb.showTextAligned(Element.ALIGN_LEFT, iF3.club_ein, 400, 697, 0);
                     cb.endText();
                 }
                 if (iF3.f18.Length > 0) {
@@ -172,8 +172,8 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF {
                     cb.addTemplate(pageB, 1, 0, 0, 1, 0, 0);
                     cb.beginText();
                     cb.setFontAndSize(HelveticaFont_small, 9);
-                    cb.showTextAligned(0, iF3.club_name, 120, 697, 0);
-                    cb.showTextAligned(0, iF3.club_ein, 400, 697, 0);
+                    cb.showTextAligned(Element.ALIGN_LEFT, iF3.club_name, 120, 697, 0);
+                    cb.showTextAligned(Element.ALIGN_LEFT, iF3.club_ein, 400, 697, 0);
                     cb.endText();
                 }
             }
@@ -188,26 +188,26 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF {
 				if(IsDraftMA)
 					ShowDraftText(ref cb);
                 cb.setFontAndSize(HelveticaFont_small, 12);
-                cb.showTextAligned(0, "MA083K111248", 189, 649, 0);
-                cb.showTextAligned(0, System.DateTime.Now.ToShortDateString() + "  " + System.DateTime.Now.ToShortTimeString(), 110, 62, 0);                
+                cb.showTextAligned(Element.ALIGN_LEFT, "MA083K111248", 189, 649, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, System.DateTime.Now.ToShortDateString() + "  " + System.DateTime.Now.ToShortTimeString(), 110, 62, 0);                
                 
-                cb.showTextAligned(0, "01012008", 96, 613, 0);
-                cb.showTextAligned(0, "12312008", 182, 613, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, "01012008", 96, 613, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, "12312008", 182, 613, 0);
 
-                cb.showTextAligned(0, iK1.name, 51, 566, 0);
-                cb.showTextAligned(0, CUtils.formatSSN(iK1.ssn), 289, 566, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, iK1.name, 51, 566, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, CUtils.formatSSN(iK1.ssn), 289, 566, 0);
                 // Member addresses are cut to 25 characters so they do not run into the city
                 // column that starts at x = 231.
-                cb.showTextAligned(0, (iK1.address.Length <= 25 ? iK1.address : iK1.address.Substring(0, 25)), 51, 554, 0);
-                cb.showTextAligned(0, iK1.city, 231, 554, 0);
-                cb.showTextAligned(0, iK1.state, 409, 554, 0);
-                cb.showTextAligned(0, iK1.zip, 432, 554, 0);
-                cb.showTextAligned(0, iK1.club_name, 51, 542, 0);
-                cb.showTextAligned(0, iK1.club_ein, 289, 542, 0);
-                cb.showTextAligned(0, iK1.club_address, 51, 530, 0);
-                cb.showTextAligned(0, iK1.club_city, 231, 530, 0);
-                cb.showTextAligned(0, iK1.club_state, 409, 530, 0);
-                cb.showTextAligned(0, iK1.club_zip, 432, 530, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, (iK1.address.Length <= 25 ? iK1.address : iK1.address.Substring(0, 25)), 51, 554, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, iK1.city, 231, 554, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, iK1.state, 409, 554, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, iK1.zip, 432, 554, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, iK1.club_name, 51, 542, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, iK1.club_ein, 289, 542, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, iK1.club_address, 51, 530, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, iK1.club_city, 231, 530, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, iK1.club_state, 409, 530, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, iK1.club_zip, 432, 530, 0);
                 cb.showTextAligned(Element.ALIGN_RIGHT, iK1.f8, 569, 230, 0);	                
                 cb.showTextAligned(Element.ALIGN_RIGHT, iK1.f9, 569, 218, 0);	                
                 cb.showTextAligned(Element.ALIGN_RIGHT, iK1.f10, 569, 206, 0);	                
@@ -229,9 +229,9 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF {
 				if(IsDraftMA)
 					ShowDraftText(ref cb);
                 cb.setFontAndSize(HelveticaFont_small, 12);
-                cb.showTextAligned(0, "MA083K121248", 51, 637, 0);
-                cb.showTextAligned(0, System.DateTime.Now.ToShortDateString() + "  " + System.DateTime.Now.ToShortTimeString(), 110, 62, 0);                
-                cb.showTextAligned(0, CUtils.formatSSN(iK1.ssn), 55, 601, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, "MA083K121248", 51, 637, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, System.DateTime.Now.ToShortDateString() + "  " + System.DateTime.Now.ToShortTimeString(), 110, 62, 0);                
+                cb.showTextAligned(Element.ALIGN_LEFT, CUtils.formatSSN(iK1.ssn), 55, 601, 0);
 
                 cb.showTextAligned(Element.ALIGN_RIGHT, iK1.f14, 569, 554, 0);	                
                 // Signs are put in front of the value without checking it, so a flag set on an
@@ -247,19 +247,19 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF {
                 cb.showTextAligned(Element.ALIGN_RIGHT, (iK1.c30 ? "-" : "") + iK1.f30, 569, 314, 0);	                
 
                 cb.showTextAligned(Element.ALIGN_RIGHT, iK1.f31_1, 431, 278, 0);	                
-                cb.showTextAligned(0, iK1.f31_2, 440, 278, 0);	                
+                cb.showTextAligned(Element.ALIGN_LEFT, iK1.f31_2, 440, 278, 0);	                
                 cb.showTextAligned(Element.ALIGN_RIGHT, iK1.f31_3, 525, 278, 0);	                
-                cb.showTextAligned(0, iK1.f31_4, 533, 278, 0);	                
+                cb.showTextAligned(Element.ALIGN_LEFT, iK1.f31_4, 533, 278, 0);	                
 
                 cb.showTextAligned(Element.ALIGN_RIGHT, iK1.f32_1, 431, 266, 0);	                
-                cb.showTextAligned(0, iK1.f32_2, 440, 266, 0);	                
+                cb.showTextAligned(Element.ALIGN_LEFT, iK1.f32_2, 440, 266, 0);	                
                 cb.showTextAligned(Element.ALIGN_RIGHT, iK1.f32_3, 525, 266, 0);	                
-                cb.showTextAligned(0, iK1.f32_4, 533, 266, 0);	                 
+                cb.showTextAligned(Element.ALIGN_LEFT, iK1.f32_4, 533, 266, 0);	                 
 
                 cb.showTextAligned(Element.ALIGN_RIGHT, iK1.f33_1, 431, 254, 0);	                
-                cb.showTextAligned(0, iK1.f33_2, 440, 254, 0);	                
+                cb.showTextAligned(Element.ALIGN_LEFT, iK1.f33_2, 440, 254, 0);	                
                 cb.showTextAligned(Element.ALIGN_RIGHT, iK1.f33_3, 525, 254, 0);	                
-                cb.showTextAligned(0, iK1.f33_4, 533, 254, 0);	                
+                cb.showTextAligned(Element.ALIGN_LEFT, iK1.f33_4, 533, 254, 0);	                
                 cb.endText();
             }
 
@@ -325,19 +325,19 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF {
 				if(IsDraftCO)
 					ShowDraftText(ref cb);
                 cb.setFontAndSize(Courier_BoldFont_small, 10);
-                cb.showTextAligned(0, "1248", 45, 770, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, "1248", 45, 770, 0);
 
                 cb.setFontAndSize(HelveticaFont_small, 8);
-                cb.showTextAligned(0, i106.club_ein, 400, 570, 0);                
-                cb.showTextAligned(0, i106.colorado_id, 400, 610, 0);                
-                cb.showTextAligned(0, i106.club_name, 90, 620, 0);                
-                cb.showTextAligned(0, i106.club_address, 90, 578, 0);                
-                cb.showTextAligned(0, i106.club_city + " " + i106.club_state + " " + i106.club_zip, 90, 558, 0);                
-                cb.showTextAligned(0, i106.date_started, 210, 504, 0);                
-                cb.showTextAligned(0, "Finance", 160, 513, 0);                
-                cb.showTextAligned(0, "0", 300, 532, 0);              //SIC Code 1  
-                cb.showTextAligned(0, "0", 300, 522, 0);              //SIC Code 2
-                cb.showTextAligned(0, "" + i106.getNumOfPartners(), 270, 460, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, i106.club_ein, 400, 570, 0);                
+                cb.showTextAligned(Element.ALIGN_LEFT, i106.colorado_id, 400, 610, 0);                
+                cb.showTextAligned(Element.ALIGN_LEFT, i106.club_name, 90, 620, 0);                
+                cb.showTextAligned(Element.ALIGN_LEFT, i106.club_address, 90, 578, 0);                
+                cb.showTextAligned(Element.ALIGN_LEFT, i106.club_city + " " + i106.club_state + " " + i106.club_zip, 90, 558, 0);                
+                cb.showTextAligned(Element.ALIGN_LEFT, i106.date_started, 210, 504, 0);                
+                cb.showTextAligned(Element.ALIGN_LEFT, "Finance", 160, 513, 0);                
+                cb.showTextAligned(Element.ALIGN_LEFT, "0", 300, 532, 0);              //SIC Code 1  
+                cb.showTextAligned(Element.ALIGN_LEFT, "0", 300, 522, 0);              //SIC Code 2
+                cb.showTextAligned(Element.ALIGN_LEFT, "" + i106.getNumOfPartners(), 270, 460, 0);
 
                 cb.showTextAligned(Element.ALIGN_RIGHT, CUtils.getIntPart(i106.f1_2, false), 549, 415, 0);
                 cb.showTextAligned(Element.ALIGN_RIGHT, CUtils.getIntPart(i106.f1_3, false), 549, 403, 0);
@@ -370,11 +370,11 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF {
                 // The attachment shows this code only on its first page; continuation pages repeat
                 // only the name and tax ID.
                 cb.setFontAndSize(Courier_BoldFont_small, 10);
-                cb.showTextAligned(0, "1248", 45, 770, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, "1248", 45, 770, 0);
 
                 cb.setFontAndSize(HelveticaFont_small, 9);
-                cb.showTextAligned(0, i106.club_name, 120, 770, 0);
-                cb.showTextAligned(0, i106.club_ein, 420, 770, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, i106.club_name, 120, 770, 0);
+                cb.showTextAligned(Element.ALIGN_LEFT, i106.club_ein, 420, 770, 0);
 
                 int i = 0;
                 for (int numPartner = 0; numPartner < i106.getNumOfPartners(); numPartner++) {
@@ -388,17 +388,17 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF {
                         cb.addTemplate(page2, 1, 0, 0, 1, 0, 0);
                         cb.beginText();
                         cb.setFontAndSize(HelveticaFont_small, 9);
-                        cb.showTextAligned(0, i106.club_name, 120, 770, 0);
-                        cb.showTextAligned(0, i106.club_ein, 420, 770, 0);
+                        cb.showTextAligned(Element.ALIGN_LEFT, i106.club_name, 120, 770, 0);
+                        cb.showTextAligned(Element.ALIGN_LEFT, i106.club_ein, 420, 770, 0);
                     }
                     // Each partner block is 36 points tall, so row i's name line sits at 643 -
                     // 36*i; after 16 rows a fresh attachment page is started and i restarts at 0,
                     // e.g. the 17th partner prints at y = 643 on the second page.
                     int newY = i * 36;
-                    cb.showTextAligned(0, iRecord.name, 60, 643 - newY, 0);
-                    cb.showTextAligned(0, iRecord.address1, 60, 630 - newY, 0);
-                    cb.showTextAligned(0, iRecord.address2, 60, 620 - newY, 0);
-                    cb.showTextAligned(0, CUtils.formatSSN(iRecord.ssn), 315, 630 - newY, 0);
+                    cb.showTextAligned(Element.ALIGN_LEFT, iRecord.name, 60, 643 - newY, 0);
+                    cb.showTextAligned(Element.ALIGN_LEFT, iRecord.address1, 60, 630 - newY, 0);
+                    cb.showTextAligned(Element.ALIGN_LEFT, iRecord.address2, 60, 620 - newY, 0);
+                    cb.showTextAligned(Element.ALIGN_LEFT, CUtils.formatSSN(iRecord.ssn), 315, 630 - newY, 0);
                     // The share is rounded to three places, then shown with two, e.g. 12.3456
                     // becomes 12.346 and prints as "12.35".
                     cb.showTextAligned(Element.ALIGN_RIGHT, Math.Round(iRecord.percent, 3).ToString("0.00"), 465, 630 - newY, 0);
@@ -421,21 +421,21 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF {
                         cb.beginText();
                         cb.setFontAndSize(HelveticaFont_small, 12);
 
-                        cb.showTextAligned(0, "Additional Information for Use in Preparing 2008 CO Form 104", 50, 750, 0);
+                        cb.showTextAligned(Element.ALIGN_LEFT, "Additional Information for Use in Preparing 2008 CO Form 104", 50, 750, 0);
                         cb.setFontAndSize(HelveticaFont_small, 9);
-                        cb.showTextAligned(0, "CLUB NAME : " + i106.club_name, 50, 730, 0);
-                        cb.showTextAligned(0, "CLUB ADDRESS : " + i106.club_address + " " + i106.club_city + " " + i106.club_state + " " + i106.club_zip, 50, 710, 0);
-                        cb.showTextAligned(0, "CLUB TAX ID : " + i106.club_ein, 50, 690, 0);
-                        cb.showTextAligned(0, "TAX YEAR : 2008", 50, 670, 0);
-                        cb.showTextAligned(0, "TAX FORM : 106", 50, 650, 0);
-                        cb.showTextAligned(0, "PARTNER NAME: " + iRecord.name, 50, 580, 0);
-                        cb.showTextAligned(0, "PARTNER ADDRESS: " + iRecord.address1 + " " + iRecord.address2, 50, 560, 0);
-                        cb.showTextAligned(0, "PARTNER SSN: " + CUtils.formatSSN(iRecord.ssn), 50, 540, 0);
+                        cb.showTextAligned(Element.ALIGN_LEFT, "CLUB NAME : " + i106.club_name, 50, 730, 0);
+                        cb.showTextAligned(Element.ALIGN_LEFT, "CLUB ADDRESS : " + i106.club_address + " " + i106.club_city + " " + i106.club_state + " " + i106.club_zip, 50, 710, 0);
+                        cb.showTextAligned(Element.ALIGN_LEFT, "CLUB TAX ID : " + i106.club_ein, 50, 690, 0);
+                        cb.showTextAligned(Element.ALIGN_LEFT, "TAX YEAR : 2008", 50, 670, 0);
+                        cb.showTextAligned(Element.ALIGN_LEFT, "TAX FORM : 106", 50, 650, 0);
+                        cb.showTextAligned(Element.ALIGN_LEFT, "PARTNER NAME: " + iRecord.name, 50, 580, 0);
+                        cb.showTextAligned(Element.ALIGN_LEFT, "PARTNER ADDRESS: " + iRecord.address1 + " " + iRecord.address2, 50, 560, 0);
+                        cb.showTextAligned(Element.ALIGN_LEFT, "PARTNER SSN: " + CUtils.formatSSN(iRecord.ssn), 50, 540, 0);
                         // Each partner's amount is the club total times the partner's percent over
                         // 100, e.g. 25 percent of 1,234.00 gives 308.50.
-                        cb.showTextAligned(0, "Municipal interest from sources outside of Colorado (report on Form 104, line 3): " + Math.Round(iRecord.percent * i106.f1_3 / 100.0, 2).ToString("0.00"), 50, 520, 0);
-                        cb.showTextAligned(0, "US government interest (report on Form 104, line 6): " + Math.Round(iRecord.percent * i106.f1_6 / 100.0, 2).ToString("0.00"), 50, 500, 0);
-                        cb.showTextAligned(0, "Colorado source capital gain (report on Form 104, line 9): " + Math.Round(iRecord.percent * i106.ex_colorado_gain / 100.0, 2).ToString("0.00"), 50, 480, 0);
+                        cb.showTextAligned(Element.ALIGN_LEFT, "Municipal interest from sources outside of Colorado (report on Form 104, line 3): " + Math.Round(iRecord.percent * i106.f1_3 / 100.0, 2).ToString("0.00"), 50, 520, 0);
+                        cb.showTextAligned(Element.ALIGN_LEFT, "US government interest (report on Form 104, line 6): " + Math.Round(iRecord.percent * i106.f1_6 / 100.0, 2).ToString("0.00"), 50, 500, 0);
+                        cb.showTextAligned(Element.ALIGN_LEFT, "Colorado source capital gain (report on Form 104, line 9): " + Math.Round(iRecord.percent * i106.ex_colorado_gain / 100.0, 2).ToString("0.00"), 50, 480, 0);
                         cb.endText();
                     }
                 }
