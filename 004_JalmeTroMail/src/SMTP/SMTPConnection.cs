@@ -518,7 +518,7 @@ namespace JalmeTro.Mail.SMTP {
 
             // Stop the compiler warning us about default = null
             private void Hush() {
-                pNext = (IntPtr) 0;
+                pNext = IntPtr.Zero;
                 pName = null;
                 wType = 0;
                 wDataLength = 0;
@@ -542,7 +542,7 @@ namespace JalmeTro.Mail.SMTP {
 
             // Stop the compiler warning us about default = null
             private void Hush() {
-                pNext = (IntPtr) 0;
+                pNext = IntPtr.Zero;
                 pName = null;
                 wType = 0;
                 wDataLength = 0;
