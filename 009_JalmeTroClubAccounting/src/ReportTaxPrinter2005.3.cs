@@ -755,17 +755,17 @@ namespace JalmeTro.ClubAccounting
             club.DB.Param(dbCommand, "@start_date", StartDate);
             club.DB.Param(dbCommand, "@end_date", EndDate);
 
-            int num = 0;
+            int withdrawalCount = 0;
             using (IDataReader dr = dbCommand.ExecuteReader())
             {
                 while (dr.Read())
                 {
-                    // count(*) always returns exactly one row, so num is always set. The cast to
+                    // count(*) always returns exactly one row, so withdrawalCount is always set. The cast to
                     // int assumes the provider returns a 32-bit count.
-                    num = (int)dr["num_of_withd"];
+                    withdrawalCount = (int)dr["num_of_withd"];
                 }
             }
-            if (num > 0)
+            if (withdrawalCount > 0)
                 return true;
             return false;
         }

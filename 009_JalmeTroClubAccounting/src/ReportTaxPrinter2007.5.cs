@@ -123,10 +123,10 @@ namespace JalmeTro.ClubAccounting {
           // The type column is read as a byte, so it must be stored as a tinyint-sized value;
           // InsertSchedD_CA writes it with a (byte) cast to match. Rows whose type is neither
           // DIST_US_STCG nor DIST_US_LTCG are skipped without error.
-          byte temp = (byte)reader["tca4_type"];
-          if (temp == TAccount.DIST_US_STCG)
+          byte type = (byte)reader["tca4_type"];
+          if (type == TAccount.DIST_US_STCG)
             tempSchedD.addStcgRecord((string)reader["tca4_a"], (string)reader["tca4_b"], (string)reader["tca4_c"], (string)reader["tca4_d"], (string)reader["tca4_e"], (string)reader["tca4_f"]);
-          else if (temp == TAccount.DIST_US_LTCG)
+          else if (type == TAccount.DIST_US_LTCG)
             tempSchedD.addLtcgRecord((string)reader["tca4_a"], (string)reader["tca4_b"], (string)reader["tca4_c"], (string)reader["tca4_d"], (string)reader["tca4_e"], (string)reader["tca4_f"]);
         }
       }
@@ -313,15 +313,15 @@ namespace JalmeTro.ClubAccounting {
 
       using (IDataReader reader = Command.ExecuteReader()) {
         while (reader.Read()) {
-          byte temp = (byte)reader["tca5_type"];
+          byte type = (byte)reader["tca5_type"];
           // Type codes for the first attachment table map 0 to i4f, 1 to i10 and 2 to i22; any
           // other value is ignored. i23 is filled from the second attachment table instead,
           // because its rows carry six columns rather than three.
-          if (temp == 0)
+          if (type == 0)
             tempReport.i4f.addRecord((string)reader["tca5_a"], (string)reader["tca5_b"], (string)reader["tca5_c"]);
-          else if (temp == 1)
+          else if (type == 1)
             tempReport.i10.addRecord((string)reader["tca5_a"], (string)reader["tca5_b"], (string)reader["tca5_c"]);
-          else if (temp == 2)
+          else if (type == 2)
             tempReport.i22.addRecord((string)reader["tca5_a"], (string)reader["tca5_b"], (string)reader["tca5_c"]);
         }
       }

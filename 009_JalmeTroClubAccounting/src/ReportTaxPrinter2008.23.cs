@@ -221,8 +221,8 @@ namespace JalmeTro.ClubAccounting
             this.club.DB.Param(dbCommand, "@club", this.club.ID);
             // All members are loaded before the reader opens, so the scan below compares against a
             // fixed snapshot of the club's members.
-            System.Collections.ArrayList arrayList1 = this.club.loadAllMembers();
-            System.Collections.ArrayList arrayList2 = new System.Collections.ArrayList();
+            System.Collections.ArrayList allMembers = this.club.loadAllMembers();
+            System.Collections.ArrayList membersWithK1s = new System.Collections.ArrayList();
             using (IDataReader dataReader = dbCommand.ExecuteReader())
             {
                 while (dataReader.Read())
@@ -231,18 +231,18 @@ namespace JalmeTro.ClubAccounting
                     // the work grows as rows times members. An id with no loaded member is skipped
                     // silently. Two rows for the same member add that member twice. The result
                     // keeps the reader's row order.
-                    int num = (int)dataReader["tin2_member"];
-                    foreach (Member member in arrayList1)
+                    int memberId = (int)dataReader["tin2_member"];
+                    foreach (Member member in allMembers)
                     {
-                        if (member.ID == num)
+                        if (member.ID == memberId)
                         {
-                            arrayList2.Add((object)member);
+                            membersWithK1s.Add((object)member);
                             break;
                         }
                     }
                 }
             }
-            return arrayList2;
+            return membersWithK1s;
         }
 
         /// <summary>

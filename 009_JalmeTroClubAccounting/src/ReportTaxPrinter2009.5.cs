@@ -32,19 +32,19 @@ namespace JalmeTro.ClubAccounting
             club.DB.Param(cmd, "@start_date", StartDate);
             club.DB.Param(cmd, "@end_date", EndDate);
 
-            int num = 0;
+            int withdrawalCount = 0;
             // The count query returns one row, so the loop runs once. The cast to int assumes the
             // provider returns the count as a 32-bit integer.
             using (IDataReader dr = cmd.ExecuteReader())
             {
                 while (dr.Read())
                 {
-                    num = (int)dr["num_of_withd"];
+                    withdrawalCount = (int)dr["num_of_withd"];
                 }
             }
 
             // Any positive count means at least one withdrawal happened in the period.
-            if (num <= 0)
+            if (withdrawalCount <= 0)
                 return false;
             else
                 return true;

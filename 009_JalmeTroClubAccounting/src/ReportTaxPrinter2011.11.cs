@@ -633,49 +633,49 @@ namespace JalmeTro.ClubAccounting
             int j = 0;
             foreach (char c in i1065.p100_scanband_line)
             {
-                int num = 0;
+                int digitValue = 0;
                 if (c >= '0' && c <= '9')
                 {
-                    num = int.Parse(c.ToString());
+                    digitValue = int.Parse(c.ToString());
                 }
                 else
                 {
                     switch (c)
                     {
-                        case 'A': num = 1; break;
-                        case 'B': num = 2; break;
-                        case 'C': num = 3; break;
-                        case 'D': num = 4; break;
-                        case 'E': num = 5; break;
-                        case 'F': num = 6; break;
-                        case 'G': num = 7; break;
-                        case 'H': num = 8; break;
-                        case 'I': num = 9; break;
-                        case 'J': num = 1; break;
-                        case 'K': num = 2; break;
-                        case 'L': num = 3; break;
-                        case 'M': num = 4; break;
-                        case 'N': num = 5; break;
-                        case 'O': num = 6; break;
-                        case 'P': num = 7; break;
-                        case 'Q': num = 8; break;
-                        case 'R': num = 9; break;
-                        case 'S': num = 2; break;
-                        case 'T': num = 3; break;
-                        case 'U': num = 4; break;
-                        case 'V': num = 5; break;
-                        case 'W': num = 6; break;
-                        case 'X': num = 7; break;
-                        case 'Y': num = 8; break;
-                        case 'Z': num = 9; break;
-                        default: num = 0; break;
+                        case 'A': digitValue = 1; break;
+                        case 'B': digitValue = 2; break;
+                        case 'C': digitValue = 3; break;
+                        case 'D': digitValue = 4; break;
+                        case 'E': digitValue = 5; break;
+                        case 'F': digitValue = 6; break;
+                        case 'G': digitValue = 7; break;
+                        case 'H': digitValue = 8; break;
+                        case 'I': digitValue = 9; break;
+                        case 'J': digitValue = 1; break;
+                        case 'K': digitValue = 2; break;
+                        case 'L': digitValue = 3; break;
+                        case 'M': digitValue = 4; break;
+                        case 'N': digitValue = 5; break;
+                        case 'O': digitValue = 6; break;
+                        case 'P': digitValue = 7; break;
+                        case 'Q': digitValue = 8; break;
+                        case 'R': digitValue = 9; break;
+                        case 'S': digitValue = 2; break;
+                        case 'T': digitValue = 3; break;
+                        case 'U': digitValue = 4; break;
+                        case 'V': digitValue = 5; break;
+                        case 'W': digitValue = 6; break;
+                        case 'X': digitValue = 7; break;
+                        case 'Y': digitValue = 8; break;
+                        case 'Z': digitValue = 9; break;
+                        default: digitValue = 0; break;
                     }
                 }
 
                 // Each character is weighted by the repeating 1, 3, 7 pattern by its position. The
                 // weight table has 38 entries, so the line must never grow past 38 characters or
                 // indexing fails.
-                calcOut += num * multivals[j];
+                calcOut += digitValue * multivals[j];
                 j++;
             }
             // This takes the last decimal digit of the weighted sum. For example, a sum of 247

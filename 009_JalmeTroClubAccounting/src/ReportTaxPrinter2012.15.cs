@@ -14,7 +14,7 @@ namespace JalmeTro.ClubAccounting
         /// </summary>
         private int Insert1065_NJ(C1065NJ i1065)
         {
-            int num = 0;
+            int id = 0;
             // The column list and the values list are matched by position. Adding or removing a
             // field means editing both lists in the same place, plus a matching Param call.
             IDbCommand command = club.DB.Cmd("insert into " + club.DB.Prefix + "ICA_TAX12_NJ_1065 (       tnj1_club  \t\t\t    ,       tnj1_online \t\t\t    ,       tnj1_club_ein \t\t\t,       tnj1_club_factor \t\t,       tnj1_club_activity \t\t,       tnj1_club_start_date \t,       tnj1_club_name \t\t\t,       tnj1_club_address \t\t,       tnj1_club_city \t\t\t,       tnj1_club_state \t   \t    ,       tnj1_club_zip \t\t\t,       tnj1_num_res \t\t\t,       tnj1_num_with \t\t\t,       tnj1_num_without \t\t,       tnj1_line5 \t\t\t\t,       tnj1_line6 \t\t\t\t,       tnj1_line8 \t\t\t\t,       tnj1_line10 \t\t\t\t,       tnj1_line11 \t\t\t\t,       tnj1_line12 \t\t\t\t,       tnj1_line13b \t\t\t,       tnj1_line13c \t\t\t,       tnj1_line14 \t\t\t    ,       tnj1_interest_us \t\t,       tnj1_interest_nj \t\t,       tnj1_line15g \t\t\t,       tnj1_line15h \t\t\t,       tnj1_line16 \t\t\t    ,       tnj1_line16b \t\t\t,       tnj1_line19 \t\t\t    ,       tnj1_line19b \t\t\t,       tnj1_line21 \t\t\t    ,       tnj1_line21b \t\t\t\t,       tnj1_c1 \t\t\t\t\t\t,       tnj1_c2 \t\t\t\t\t\t,       tnj1_c3 \t\t\t\t\t\t,       tnj1_c4 \t\t\t\t\t\t,       tnj1_c5 \t\t\t\t\t\t,       tnj1_c6 \t\t\t\t\t\t,       tnj1_c7 \t\t\t\t\t\t,       tnj1_c8 \t\t\t\t\t\t,       tnj1_c9 \t\t\t\t\t\t,       tnj1_c10 \t   \t\t        ,       tnj1_schL_line5a \t   \t\t        ,       tnj1_schL_line6a \t   \t\t        ,       tnj1_schL_line8a \t   \t\t        ,       tnj1_schL_line8b \t   \t\t        ,       tnj1_schL_line8c \t   \t\t        ,       tnj1_schL_line8d \t   \t\t        ,       tnj1_schL_line8f \t   \t\t        ,       tnj1_schL_line10a \t   \t\t        ,       tnj1_schL_line10f \t   \t\t        ,       tnj1_schL_line11a \t   \t\t        ,       tnj1_schL_line11f \t   \t\t        ,       tnj1_schL_line12d \t   \t\t        ,       tnj1_schL_c1\t \t   \t\t        ,       tnj1_schL_c2\t \t   \t\t        ,       tnj1_schL_c3\t \t   \t\t        ,       tnj1_schL_c1_date_1 \t   \t\t        ,       tnj1_schL_c1_date_2 \t   \t\t        ,       tnj1_schL_c1_date_3 \t   \t\t        ,       tnj1_schL_c2_date_1 \t   \t\t        ,       tnj1_schL_c2_date_2 \t   \t\t        ,       tnj1_schL_c2_date_3 \t   \t\t        ,       tnj1_p100_num_res \t\t\t,       tnj1_p100_num_with \t\t\t,       tnj1_p100_num_without \t    ,       tnj1_p100_money_res \t\t    ,       tnj1_p100_money_with \t    ,       tnj1_p100_money_without \t    ,       tnj1_p100_corporate_factor   ,       tnj1_p100_total_fee \t  \t    ,       tnj1_p100_club_name \t\t    ,       tnj1_p100_club_address \t    ,       tnj1_p100_club_city \t        ,       tnj1_p100_club_state \t    ,       tnj1_p100_club_zip \t        ,       tnj1_p100_line1 \t\t\t\t,       tnj1_p100_line2 \t\t\t\t,       tnj1_p100_line3 \t\t\t\t,       tnj1_p100_line4 \t\t\t\t,       tnj1_p100_line5 \t\t\t\t,       tnj1_p100_line6 \t\t\t\t,       tnj1_p100_line7 \t\t\t\t,       tnj1_p100_line8 \t\t\t\t,       tnj1_p100_line9 \t\t\t\t,       tnj1_p100_vendor_id\t\t    ,       tnj1_p100_scanband_line \t    ,       tnj1_p100_ein \t\t\t    ,       tnj1_p100_amended \t\t    ,       tnj1_p100_refund \t\t    )  values (      @club                ,       @online \t\t\t    ,       @club_ein \t\t\t,       @club_factor \t\t,       @club_activity \t\t,       @club_start_date \t,       @club_name \t\t\t,       @club_address \t\t,       @club_city \t\t\t,       @club_state \t   \t    ,       @club_zip \t\t\t,       @num_res \t\t\t,       @num_with \t\t\t,       @num_without \t\t,       @line5 \t\t\t\t,       @line6 \t\t\t\t,       @line8 \t\t\t\t,       @line10 \t\t\t\t,       @line11 \t\t\t\t,       @line12 \t\t\t\t,       @line13b \t\t\t,       @line13c \t\t\t,       @line14 \t\t\t    ,       @interest_us \t\t,       @interest_nj \t\t,       @line15g \t\t\t,       @line15h \t\t\t,       @line16 \t\t\t    ,       @line16b \t\t\t,       @line19 \t\t\t    ,       @line19b \t\t\t,  \t   @line21 \t\t\t    , \t   @line21b \t\t\t, \t   @c1 \t\t\t\t\t, \t   @c2 \t\t\t\t\t,       @c3 \t\t\t\t\t,       @c4 \t\t\t\t\t,       @c5 \t\t\t\t\t,       @c6 \t\t\t\t\t,       @c7 \t\t\t\t\t,       @c8 \t\t\t\t\t,       @c9 \t\t\t\t\t,       @c10 \t   \t\t    ,       @schL_line5a \t   \t\t        ,       @schL_line6a \t   \t\t        ,       @schL_line8a \t   \t\t        ,       @schL_line8b \t   \t\t        ,       @schL_line8c \t   \t\t        ,       @schL_line8d \t   \t\t        ,       @schL_line8f \t   \t\t        ,       @schL_line10a \t   \t\t        ,       @schL_line10f \t   \t\t        ,       @schL_line11a \t   \t\t        ,       @schL_line11f \t   \t\t        ,       @schL_line12d \t   \t\t        ,       @schL_c1\t \t   \t\t        ,       @schL_c2\t \t   \t\t        ,       @schL_c3\t \t   \t\t        ,       @schL_c1_date_1 \t   \t\t        ,       @schL_c1_date_2 \t   \t\t        ,       @schL_c1_date_3 \t   \t\t        ,       @schL_c2_date_1 \t   \t\t        ,       @schL_c2_date_2 \t   \t\t        ,       @schL_c2_date_3 \t   \t\t        ,       @p100_num_res \t\t,       @p100_num_with \t\t,       @p100_num_without \t,       @p100_money_res \t\t,       @p100_money_with \t,       @p100_money_without \t,       @p100_corporate_factor,       @p100_total_fee \t  \t,       @p100_club_name \t\t,       @p100_club_address \t,       @p100_club_city \t,       @p100_club_state \t,       @p100_club_zip \t,       @p100_line1 \t\t\t,       @p100_line2 \t\t\t,       @p100_line3 \t\t\t,       @p100_line4 \t\t\t,       @p100_line5 \t\t\t,       @p100_line6 \t\t\t,       @p100_line7 \t\t\t,       @p100_line8 \t\t\t,       @p100_line9 \t\t\t,       @p100_vendor_id\t\t,       @p100_scanband_line \t,       @p100_ein \t\t\t,       @p100_amended \t\t,       @p100_refund \t\t)");
@@ -129,10 +129,10 @@ namespace JalmeTro.ClubAccounting
                 {
                     // The identity comes back as a numeric value and is parsed through its string
                     // form. A value beyond int range throws here.
-                    num = int.Parse(reader[0].ToString());
+                    id = int.Parse(reader[0].ToString());
                 }
             }
-            return num;
+            return id;
         }
 
         /// <summary>
@@ -146,19 +146,19 @@ namespace JalmeTro.ClubAccounting
             // Every member is loaded once and matched in memory, rather than queried per row. Each
             // statement row costs a scan of this list.
             ArrayList members = club.loadAllMembers();
-            ArrayList list2 = new ArrayList();
+            ArrayList membersWithK1s = new ArrayList();
             using (IDataReader reader = command.ExecuteReader())
             {
                 while (reader.Read())
                 {
                     // A statement row whose member id matches no loaded member is skipped
                     // silently. Two rows for the same member add that member twice.
-                    int num = (int) reader["tnj2_member"];
+                    int memberId = (int) reader["tnj2_member"];
                     foreach (Member member in members)
                     {
-                        if (member.ID == num)
+                        if (member.ID == memberId)
                         {
-                            list2.Add(member);
+                            membersWithK1s.Add(member);
                             // Member ids are taken as unique, so the scan stops at the first
                             // match.
                             break;
@@ -166,7 +166,7 @@ namespace JalmeTro.ClubAccounting
                     }
                 }
             }
-            return list2;
+            return membersWithK1s;
         }
 
         /// <summary>

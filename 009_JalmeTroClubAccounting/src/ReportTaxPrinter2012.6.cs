@@ -141,7 +141,7 @@ namespace JalmeTro.ClubAccounting
             // adj4 is always zero here, so adj1 is 0 and adj3 equals a2.
             double adj4 = 0.0d;
 
-            int num = Members.Keys.Count;
+            int memberCount = Members.Keys.Count;
 
             i165.amended = Amended;
             i165.generated = true;
@@ -154,7 +154,7 @@ namespace JalmeTro.ClubAccounting
             // The nonresident count is every member minus the residents table. It only balances
             // when every key in residents is also a member.
             i165.num_of_partners_r = residents.Count;
-            i165.num_of_partners_nr = num - residents.Count;
+            i165.num_of_partners_nr = memberCount - residents.Count;
 
             i165.adj1 = adj4;
             i165.adj2 = i165.a2;
