@@ -58,14 +58,14 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
 			}
 
 			ArrayList K1s = new ArrayList();
-			foreach(int num in members)
+			foreach(int memberId in members)
 			{
-				ReportTaxPrinter2012.CK1_PA member = report.getK1_PA(num);
+				ReportTaxPrinter2012.CK1_PA k1 = report.getK1_PA(memberId);
 				// Member data is still loaded when only the return is printed, but its statement
 				// is flagged not to print.
 				if (!GenerateK1s)
-					member.print = false;
-				K1s.Add(member);
+					k1.print = false;
+				K1s.Add(k1);
 			}
 
 			GeneratePA(j1065, K1s, ref os);		
