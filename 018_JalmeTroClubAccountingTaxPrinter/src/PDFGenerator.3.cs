@@ -823,18 +823,18 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF
             {
                 doc.newPage();
                 cb.addTemplate(pAttAtt, 1f, 0, 0, 1, 0, 0);
-                int num = 0;
+                int row = 0;
                 for (int p = 0; p < K1s.Count; p++)
                 {
                     ReportTaxPrinter2008.C700K1_GA K1_R = (ReportTaxPrinter2008.C700K1_GA)(K1s[p]);
-                    // num counts from 1 to 13 on each page. Reaching 14 starts a new attachment
+                    // row counts from 1 to 13 on each page. Reaching 14 starts a new attachment
                     // page, and that entry becomes row 1 there. So 13 partners fit per page, and
                     // 27 partners fill 3 pages.
-                    num++;
-                    if (num == 14)
+                    row++;
+                    if (row == 14)
                     {//Place on the second GA Attachment A
 
-                        num = 1;
+                        row = 1;
                         doc.newPage();
                         cb.addTemplate(pAttAtt, 1f, 0, 0, 1, 0, 0);
                     }
@@ -847,15 +847,15 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF
 
                     // The rows are 46.7 points apart, with the offset truncated to an int. For
                     // example, row 3 has its first line at 716 - 93 = 623.
-                    cb.showTextAligned(PdfContentByte.ALIGN_LEFT, K1_R.f1, 100, 716 - (int)((num - 1) * 46.7), 0);
-                    cb.showTextAligned(PdfContentByte.ALIGN_LEFT, K1_R.f2, 100, 705 - (int)((num - 1) * 46.7), 0);
-                    cb.showTextAligned(PdfContentByte.ALIGN_LEFT, K1_R.f3, 100, 694 - (int)((num - 1) * 46.7), 0);
-                    cb.showTextAligned(PdfContentByte.ALIGN_LEFT, CUtils.formatSSN(K1_R.f4), 100, 682 - (int)((num - 1) * 46.7), 0);
-                    cb.showTextAligned(PdfContentByte.ALIGN_LEFT, K1_R.f5, 350, 716 - (int)((num - 1) * 46.7), 0);
-                    cb.showTextAligned(PdfContentByte.ALIGN_LEFT, K1_R.f6, 470, 716 - (int)((num - 1) * 46.7), 0);
+                    cb.showTextAligned(PdfContentByte.ALIGN_LEFT, K1_R.f1, 100, 716 - (int)((row - 1) * 46.7), 0);
+                    cb.showTextAligned(PdfContentByte.ALIGN_LEFT, K1_R.f2, 100, 705 - (int)((row - 1) * 46.7), 0);
+                    cb.showTextAligned(PdfContentByte.ALIGN_LEFT, K1_R.f3, 100, 694 - (int)((row - 1) * 46.7), 0);
+                    cb.showTextAligned(PdfContentByte.ALIGN_LEFT, CUtils.formatSSN(K1_R.f4), 100, 682 - (int)((row - 1) * 46.7), 0);
+                    cb.showTextAligned(PdfContentByte.ALIGN_LEFT, K1_R.f5, 350, 716 - (int)((row - 1) * 46.7), 0);
+                    cb.showTextAligned(PdfContentByte.ALIGN_LEFT, K1_R.f6, 470, 716 - (int)((row - 1) * 46.7), 0);
                     // This sequence number runs across all attachment pages, not per page. It is
                     // placed to the left of each row.
-                    cb.showTextAligned(PdfContentByte.ALIGN_LEFT, (p + 1) + "", 60, 700 - (int)((num - 1) * 46.7), 0);
+                    cb.showTextAligned(PdfContentByte.ALIGN_LEFT, (p + 1) + "", 60, 700 - (int)((row - 1) * 46.7), 0);
                     cb.endText();
                 }
             }
