@@ -930,20 +930,20 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 		/// </summary>
 		private void setBlinker()
 		{
-			int flag = 0;
+			int selectCount = 0;
 
-			if (chbSchK.Checked) flag = flag + 1;
+			if (chbSchK.Checked) selectCount = selectCount + 1;
 
 			if (lstMember.SelectedIndices.Count == lstMember.Items.Count)
-				flag = flag + 2;
+				selectCount = selectCount + 2;
 			else if (lstMember.SelectedIndices.Count > 0)
-				flag = flag + 1;
+				selectCount = selectCount + 1;
 
-			if (flag == 3)
+			if (selectCount == 3)
 			{
 				blinker.Text = "Complete";
 			}
-			else if (flag > 0)
+			else if (selectCount > 0)
 			{
 				blinker.Text = "Partial";
 			}
@@ -956,7 +956,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 			// owns it.
 			if (CurrentStep == 4)
 			{
-				FinishButton.Enabled = flag > 0;
+				FinishButton.Enabled = selectCount > 0;
 			}
 		}
 
