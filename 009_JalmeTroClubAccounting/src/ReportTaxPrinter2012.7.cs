@@ -75,29 +75,29 @@ namespace JalmeTro.ClubAccounting
 
             // These six totals must stay the same set as the sums on f3_10, f3_12 and f3_14.
             // Otherwise the total lines stop matching the detail lines.
-            double dfg = GetDistributionTotal(TAccount.DIST_INTEREST);
-            double dfle = GetDistributionTotal(TAccount.DIST_DIVIDEND) + GetDistributionTotal( TAccount.DIST_MMDIVIDEND);
-            double dfsgin = GetDistributionTotal(TAccount.DIST_US_STCG);
-            double dfltg = GetDistributionTotal(TAccount.DIST_US_LTCG);
-            double dfgck = GetDistributionTotal(TAccount.DIST_US_5YCG);
-            double lti = GetDistributionTotal(TAccount.DIST_INCOME) ;
+            double interest = GetDistributionTotal(TAccount.DIST_INTEREST);
+            double dividends = GetDistributionTotal(TAccount.DIST_DIVIDEND) + GetDistributionTotal( TAccount.DIST_MMDIVIDEND);
+            double stcg = GetDistributionTotal(TAccount.DIST_US_STCG);
+            double ltcg = GetDistributionTotal(TAccount.DIST_US_LTCG);
+            double fiveYearGain = GetDistributionTotal(TAccount.DIST_US_5YCG);
+            double otherIncome = GetDistributionTotal(TAccount.DIST_INCOME) ;
 
-            i700.f3_5 = Math.Round(dfg, 0).ToString();
-            i700.f3_6 = Math.Round(dfle, 0).ToString();
-            i700.f3_7 = Math.Round(dfsgin, 0).ToString();
+            i700.f3_5 = Math.Round(interest, 0).ToString();
+            i700.f3_6 = Math.Round(dividends, 0).ToString();
+            i700.f3_7 = Math.Round(stcg, 0).ToString();
             // Long-term gains and the 5-year gains category are reported together on one line.
-            i700.f3_8 = Math.Round(dfltg + dfgck, 0).ToString();
-            i700.f3_9 = Math.Round(lti, 0).ToString();
+            i700.f3_8 = Math.Round(ltcg + fiveYearGain, 0).ToString();
+            i700.f3_9 = Math.Round(otherIncome, 0).ToString();
             // Each total is rounded from the unrounded sum, not from the rounded lines above it.
             // The printed detail lines can therefore add up to a figure one or two off this total.
-            i700.f3_10 = Math.Round(dfg + dfle + dfsgin + dfltg + dfgck + lti, 0).ToString();
+            i700.f3_10 = Math.Round(interest + dividends + stcg + ltcg + fiveYearGain + otherIncome, 0).ToString();
             i700.f3_11 = i700.f2_5;
             // This is the base income plus the C3 additions. For example, 1000 + 50 gives 1050.
-            i700.f3_12 = Math.Round(dfg + dfle + dfsgin + dfltg + dfgck + lti + C3, 0).ToString();
+            i700.f3_12 = Math.Round(interest + dividends + stcg + ltcg + fiveYearGain + otherIncome + C3, 0).ToString();
             i700.f3_13 = i700.f3_3 ;
             // This is the base income plus C3 minus C4. For example, 1000 + 50 - 20 gives 1030.
             // The result can be negative when C4 is larger.
-            i700.f3_14 = Math.Round(dfg + dfle + dfsgin + dfltg + dfgck + lti + C3 - C4, 0).ToString();
+            i700.f3_14 = Math.Round(interest + dividends + stcg + ltcg + fiveYearGain + otherIncome + C3 - C4, 0).ToString();
             // Page 1 reuses the page 3 net figure on f1_13, f1_14, f1_16 and f1_17. f1_15 is
             // always "0", so f1_16 equals f1_14.
             i700.f1_13 = i700.f3_14;
@@ -635,15 +635,15 @@ namespace JalmeTro.ClubAccounting
             double.TryParse(TFInterest, NumberStyles.Number,null,out i510.tf_interest);
             double.TryParse(GovInterest, NumberStyles.Number,null,out i510.gov_interest);
             
-            double dfg = GetDistributionTotal(TAccount.DIST_INTEREST);
-            double dfle = GetDistributionTotal(TAccount.DIST_DIVIDEND) + GetDistributionTotal (TAccount.DIST_MMDIVIDEND) ;
-            double dfsgin = GetDistributionTotal(TAccount.DIST_US_STCG);
-            double dfltg = GetDistributionTotal(TAccount.DIST_US_LTCG);
-            double dfgck = GetDistributionTotal(TAccount.DIST_US_5YCG);
-            double lti = GetDistributionTotal(TAccount.DIST_INCOME) ;
+            double interest = GetDistributionTotal(TAccount.DIST_INTEREST);
+            double dividends = GetDistributionTotal(TAccount.DIST_DIVIDEND) + GetDistributionTotal (TAccount.DIST_MMDIVIDEND) ;
+            double stcg = GetDistributionTotal(TAccount.DIST_US_STCG);
+            double ltcg = GetDistributionTotal(TAccount.DIST_US_LTCG);
+            double fiveYearGain = GetDistributionTotal(TAccount.DIST_US_5YCG);
+            double otherIncome = GetDistributionTotal(TAccount.DIST_INCOME) ;
 
 
-            double total =dfg + dfle + dfsgin + dfltg + dfgck + lti;
+            double total =interest + dividends + stcg + ltcg + fiveYearGain + otherIncome;
             // The total is adjusted by adding tax-free interest and subtracting government
             // interest. For example, 1000 + (50 - 10) gives 1040.
             i510.line2 = total + (i510.tf_interest - i510.gov_interest);
