@@ -286,39 +286,39 @@ namespace JalmeTro.ClubAccounting
 				if (p.Balance > 0.001) i565.c1_3 = false; 
 			}
 
-			double tojmc = GetDistributionTotal(TAccount.DIST_INTEREST);
-			double toochrica = GetDistributionTotal(TAccount.DIST_DIVIDEND) + GetDistributionTotal(TAccount.DIST_MMDIVIDEND);
-			double toitcg = GetDistributionTotal(TAccount.DIST_US_STCG);
-			double toitcgogs = GetDistributionTotal(TAccount.DIST_US_LTCG);
-			double toitcgfy = GetDistributionTotal(TAccount.DIST_US_5YCG);
-			double toiocoi = GetDistributionTotal(TAccount.DIST_INCOME);
+			double interest = GetDistributionTotal(TAccount.DIST_INTEREST);
+			double dividends = GetDistributionTotal(TAccount.DIST_DIVIDEND) + GetDistributionTotal(TAccount.DIST_MMDIVIDEND);
+			double stcg = GetDistributionTotal(TAccount.DIST_US_STCG);
+			double ltcg = GetDistributionTotal(TAccount.DIST_US_LTCG);
+			double fiveYearGain = GetDistributionTotal(TAccount.DIST_US_5YCG);
+			double otherIncome = GetDistributionTotal(TAccount.DIST_INCOME);
 			// Charity and expense distributions are negated, so these totals come out positive
 			// when the distributions are negative.
-			double toorpp = - GetDistributionTotal(TAccount.DIST_CHARITY);
-			double toog = - GetDistributionTotal(TAccount.DIST_EXPENSE);
-			double ttnaytnirifodtcnlotcfp = tojmc + toochrica + toiocoi;
-			double puna = toog;
-			double ttnral = TotalForTax;
+			double charity = - GetDistributionTotal(TAccount.DIST_CHARITY);
+			double expenses = - GetDistributionTotal(TAccount.DIST_EXPENSE);
+			double ordinaryIncome = interest + dividends + otherIncome;
+			double puna = expenses;
+			double totalForTax = TotalForTax;
 			double fctp = 0;
-			double ttftwi = - GetDistributionTotal(TAccount.DIST_FOREIGN_TAX);
-			double tfieeai = GetDistributionTotal(TAccount.DIST_TAX_FREE_INTEREST);
-			double eat = GetDistributionTotal(TAccount.DIST_EXPENSE_NODEDUCT);
+			double foreignTax = - GetDistributionTotal(TAccount.DIST_FOREIGN_TAX);
+			double taxFreeInterest = GetDistributionTotal(TAccount.DIST_TAX_FREE_INTEREST);
+			double nondeductibleExpenses = GetDistributionTotal(TAccount.DIST_EXPENSE_NODEDUCT);
 
 			double lcd = TotalCashWithdrawn;
 			double sd = TotalStockWithdrawn;
 
 			// This total includes the state adjustments. ccb keeps this value for page 4 before
 			// the recompute further down drops them.
-			double toitidmi = tojmc + toochrica + toitcg + toitcgogs + toitcgfy + toiocoi - toog
+			double totalIncome = interest + dividends + stcg + ltcg + fiveYearGain + otherIncome - expenses
 				+ tf_interest - gov_interest + tf_dividend - gov_dividend;
 
-			double ccb = toitidmi;
+			double ccb = totalIncome;
 
 			// Counts every member in Members, including those later skipped for having nothing to
 			// report.
 			int mem = this.Members.Keys.Count;
 			i565.c1_7 = Amended;
-			i565.c3_1 = ttftwi < 0.01;
+			i565.c3_1 = foreignTax < 0.01;
 			i565.generated = true;
 
 			// Page 1
@@ -336,67 +336,67 @@ namespace JalmeTro.ClubAccounting
 			i565.f2_18 = SchedB1Other;
 
 			// Page 3
-			toitidmi = tojmc + toochrica + toitcg + toitcgogs + toitcgfy + toiocoi - toog;
+			totalIncome = interest + dividends + stcg + ltcg + fiveYearGain + otherIncome - expenses;
 			// Each amount is written as a pair of fields, one from getIntPart and one from
 			// getFloatPart of the same value. Change both together.
-			i565.f3_11 = CUtils.getIntPart(tojmc, true);
-			i565.f3_12 = CUtils.getFloatPart(tojmc, true);
-			i565.f3_13 = CUtils.getIntPart(toochrica, true);
-			i565.f3_14 = CUtils.getFloatPart(toochrica, true);
+			i565.f3_11 = CUtils.getIntPart(interest, true);
+			i565.f3_12 = CUtils.getFloatPart(interest, true);
+			i565.f3_13 = CUtils.getIntPart(dividends, true);
+			i565.f3_14 = CUtils.getFloatPart(dividends, true);
 			// The "c" fields hold the state adjustment, tax-free minus government-source income.
 			// The "t" fields hold the federal amount plus that adjustment.
 			i565.f3_11c = CUtils.getIntPart(tf_interest - gov_interest, true);
 			i565.f3_12c = CUtils.getFloatPart(tf_interest - gov_interest, true);
 			i565.f3_13c = CUtils.getIntPart(tf_dividend - gov_dividend, true);
 			i565.f3_14c = CUtils.getFloatPart(tf_dividend - gov_dividend, true);
-			i565.f3_11t = CUtils.getIntPart(tf_interest - gov_interest + tojmc, true);
-			i565.f3_12t = CUtils.getFloatPart(tf_interest - gov_interest + tojmc, true);
-			i565.f3_13t = CUtils.getIntPart(tf_dividend - gov_dividend + toochrica, true);
-			i565.f3_14t = CUtils.getFloatPart(tf_dividend - gov_dividend + toochrica, true);
-			i565.f3_17 = CUtils.getIntPart(toitcg, true);
-			i565.f3_18 = CUtils.getFloatPart(toitcg, true);
-			i565.f3_19 = CUtils.getIntPart(toitcg + toitcgogs + toitcgfy, true);
-			i565.f3_20 = CUtils.getFloatPart(toitcg + toitcgogs + toitcgfy, true);
-			i565.f3_75 = Format.Financial(toitcgfy);
+			i565.f3_11t = CUtils.getIntPart(tf_interest - gov_interest + interest, true);
+			i565.f3_12t = CUtils.getFloatPart(tf_interest - gov_interest + interest, true);
+			i565.f3_13t = CUtils.getIntPart(tf_dividend - gov_dividend + dividends, true);
+			i565.f3_14t = CUtils.getFloatPart(tf_dividend - gov_dividend + dividends, true);
+			i565.f3_17 = CUtils.getIntPart(stcg, true);
+			i565.f3_18 = CUtils.getFloatPart(stcg, true);
+			i565.f3_19 = CUtils.getIntPart(stcg + ltcg + fiveYearGain, true);
+			i565.f3_20 = CUtils.getFloatPart(stcg + ltcg + fiveYearGain, true);
+			i565.f3_75 = Format.Financial(fiveYearGain);
 			// A value that rounds to 0.00 is left blank rather than printed as zero.
-			if (System.Math.Round(toitcgfy,2)==0) i565.f3_75 = "";
+			if (System.Math.Round(fiveYearGain,2)==0) i565.f3_75 = "";
 
-			i565.f3_21 = CUtils.getIntPart(toiocoi, true);
-			i565.f3_22 = CUtils.getFloatPart(toiocoi, true);
-			i565.f3_29 = CUtils.getIntPart(toorpp, true);
-			i565.f3_30 = CUtils.getFloatPart(toorpp, true);
-			i565.f3_33 = CUtils.getIntPart(toog, true);
-			i565.f3_34 = CUtils.getFloatPart(toog, true);
-			i565.f3_55 = CUtils.getIntPart(ttnaytnirifodtcnlotcfp, true);
-			i565.f3_56 = CUtils.getFloatPart(ttnaytnirifodtcnlotcfp, true);
+			i565.f3_21 = CUtils.getIntPart(otherIncome, true);
+			i565.f3_22 = CUtils.getFloatPart(otherIncome, true);
+			i565.f3_29 = CUtils.getIntPart(charity, true);
+			i565.f3_30 = CUtils.getFloatPart(charity, true);
+			i565.f3_33 = CUtils.getIntPart(expenses, true);
+			i565.f3_34 = CUtils.getFloatPart(expenses, true);
+			i565.f3_55 = CUtils.getIntPart(ordinaryIncome, true);
+			i565.f3_56 = CUtils.getFloatPart(ordinaryIncome, true);
 
 			i565.f3_55c = CUtils.getIntPart(tf_dividend - gov_dividend + tf_interest - gov_interest, true);
 			i565.f3_56c = CUtils.getFloatPart(tf_dividend - gov_dividend + tf_interest - gov_interest, true);
-			i565.f3_55t = CUtils.getIntPart(ttnaytnirifodtcnlotcfp + tf_dividend - gov_dividend + tf_interest - gov_interest, true);
-			i565.f3_56t = CUtils.getFloatPart(ttnaytnirifodtcnlotcfp + tf_dividend - gov_dividend + tf_interest - gov_interest, true);
+			i565.f3_55t = CUtils.getIntPart(ordinaryIncome + tf_dividend - gov_dividend + tf_interest - gov_interest, true);
+			i565.f3_56t = CUtils.getFloatPart(ordinaryIncome + tf_dividend - gov_dividend + tf_interest - gov_interest, true);
 
 			i565.f3_57 = CUtils.getIntPart(puna, true);
 			i565.f3_58 = CUtils.getFloatPart(puna, true);
 			i565.f3_103 = CUtils.getIntPart(fctp, true);
 			i565.f3_104 = CUtils.getFloatPart(fctp, true);
-			i565.f3_101 = Format.Financial(ttnral);
-			if (System.Math.Round(ttnral,2)==0) i565.f3_101 = "";
-			i565.f3_85 = CUtils.getIntPart(ttftwi, true);
-			i565.f3_86 = CUtils.getFloatPart(ttftwi, true);
-			i565.f3_91 = CUtils.getIntPart(tfieeai, true);
-			i565.f3_92 = CUtils.getFloatPart(tfieeai, true);
+			i565.f3_101 = Format.Financial(totalForTax);
+			if (System.Math.Round(totalForTax,2)==0) i565.f3_101 = "";
+			i565.f3_85 = CUtils.getIntPart(foreignTax, true);
+			i565.f3_86 = CUtils.getFloatPart(foreignTax, true);
+			i565.f3_91 = CUtils.getIntPart(taxFreeInterest, true);
+			i565.f3_92 = CUtils.getFloatPart(taxFreeInterest, true);
 			i565.f3_91c = CUtils.getIntPart(- tf_interest, true);
 			i565.f3_92c = CUtils.getFloatPart(- tf_interest, true);
-			i565.f3_91t = CUtils.getIntPart(- tf_interest + tfieeai, true);
-			i565.f3_92t = CUtils.getFloatPart(- tf_interest + tfieeai, true);
+			i565.f3_91t = CUtils.getIntPart(- tf_interest + taxFreeInterest, true);
+			i565.f3_92t = CUtils.getFloatPart(- tf_interest + taxFreeInterest, true);
 
 			i565.f3_93c = CUtils.getIntPart(- tf_dividend, true);
 			i565.f3_94c = CUtils.getFloatPart(- tf_dividend, true);
 			i565.f3_93t = CUtils.getIntPart(- tf_dividend, true);
 			i565.f3_94t = CUtils.getFloatPart(- tf_dividend, true);
 
-			i565.f3_95 = CUtils.getIntPart(- eat, true);
-			i565.f3_96 = CUtils.getFloatPart(- eat, true);
+			i565.f3_95 = CUtils.getIntPart(- nondeductibleExpenses, true);
+			i565.f3_96 = CUtils.getFloatPart(- nondeductibleExpenses, true);
 			i565.f3_97 = CUtils.getIntPart(lcd, true);
 			i565.f3_98 = CUtils.getFloatPart(lcd, true);
 			i565.f3_99 = CUtils.getIntPart(sd, true);
@@ -413,8 +413,8 @@ namespace JalmeTro.ClubAccounting
 			i565.f4_2t = CUtils.getFloatPart(ccb, true);
 
 			// Types 2, 3 and 4 report this total on f4_10. Every other type reports it on f4_4.
-			if (SchedB1 == 2 || SchedB1 == 3 || SchedB1 == 4) i565.f4_10 = Format.Financial(toitidmi);
-			else i565.f4_4 = Format.Financial(toitidmi);
+			if (SchedB1 == 2 || SchedB1 == 3 || SchedB1 == 4) i565.f4_10 = Format.Financial(totalIncome);
+			else i565.f4_4 = Format.Financial(totalIncome);
 
 			// Fill K-1 Forms for each member:
 			K1s = new ArrayList();
@@ -447,23 +447,23 @@ namespace JalmeTro.ClubAccounting
 				double gov_interest_pp = gov_interest * ppepp / 100;
 				double gov_dividend_pp = gov_dividend * ppepp / 100;
 
-				tojmc = GetMemberAllocation(memID,TAccount.DIST_INTEREST);
-				toochrica = GetMemberAllocation(memID,TAccount.DIST_DIVIDEND)+GetMemberAllocation(memID,TAccount.DIST_MMDIVIDEND);
-				toitcg = GetMemberAllocation(memID,TAccount.DIST_US_STCG);
-				toitcgogs = GetMemberAllocation(memID,TAccount.DIST_US_LTCG);
-				toitcgfy = GetMemberAllocation(memID,TAccount.DIST_US_5YCG);
-				toiocoi = GetMemberAllocation(memID,TAccount.DIST_INCOME);
-				toorpp = -GetMemberAllocation(memID,TAccount.DIST_CHARITY);
-				toog = -GetMemberAllocation(memID,TAccount.DIST_EXPENSE);
-				ttnaytnirifodtcnlotcfp = tojmc + toochrica + toiocoi;
-				puna = toog;
+				interest = GetMemberAllocation(memID,TAccount.DIST_INTEREST);
+				dividends = GetMemberAllocation(memID,TAccount.DIST_DIVIDEND)+GetMemberAllocation(memID,TAccount.DIST_MMDIVIDEND);
+				stcg = GetMemberAllocation(memID,TAccount.DIST_US_STCG);
+				ltcg = GetMemberAllocation(memID,TAccount.DIST_US_LTCG);
+				fiveYearGain = GetMemberAllocation(memID,TAccount.DIST_US_5YCG);
+				otherIncome = GetMemberAllocation(memID,TAccount.DIST_INCOME);
+				charity = -GetMemberAllocation(memID,TAccount.DIST_CHARITY);
+				expenses = -GetMemberAllocation(memID,TAccount.DIST_EXPENSE);
+				ordinaryIncome = interest + dividends + otherIncome;
+				puna = expenses;
 				// TotalForTax is also split by end-of-year percentage, so a member with no end
 				// units gets 0 here.
-				ttnral = TotalForTax * ppepp / 100;
+				totalForTax = TotalForTax * ppepp / 100;
 				fctp = 0;
-				ttftwi = -GetMemberAllocation(memID,TAccount.DIST_FOREIGN_TAX);
-				tfieeai = GetMemberAllocation(memID,TAccount.DIST_TAX_FREE_INTEREST);
-				eat = GetMemberAllocation(memID,TAccount.DIST_EXPENSE_NODEDUCT);
+				foreignTax = -GetMemberAllocation(memID,TAccount.DIST_FOREIGN_TAX);
+				taxFreeInterest = GetMemberAllocation(memID,TAccount.DIST_TAX_FREE_INTEREST);
+				nondeductibleExpenses = GetMemberAllocation(memID,TAccount.DIST_EXPENSE_NODEDUCT);
 				lcd = memb.CashWithdrawn;
 				sd = memb.StockWithdrawn;
 
@@ -471,14 +471,14 @@ namespace JalmeTro.ClubAccounting
 				// K-1.
 				if (Math.Abs(ppspp) < 0.00001 && Math.Abs(ppepp) < 0.00001 
 					&& Math.Abs(ppspa) < 0.00001 && Math.Abs(ppepa) < 0.00001 
-					&& Math.Abs(tojmc) < 0.00001 && Math.Abs(toochrica) < 0.00001 
-					&& Math.Abs(toitcg) < 0.00001 && Math.Abs(toitcgogs) < 0.00001 
-					&& Math.Abs(toitcgfy) < 0.00001 && Math.Abs(toiocoi) < 0.00001 
-					&& Math.Abs(toorpp) < 0.00001 && Math.Abs(toog) < 0.00001 
-					&& Math.Abs(ttnaytnirifodtcnlotcfp) < 0.00001 && Math.Abs(puna) < 0.00001 
-					&& Math.Abs(ttnral) < 0.00001 && Math.Abs(fctp) < 0.00001 
-					&& Math.Abs(ttftwi) < 0.00001 && Math.Abs(tfieeai) < 0.00001 
-					&& Math.Abs(eat) < 0.00001 && Math.Abs(lcd) < 0.00001 
+					&& Math.Abs(interest) < 0.00001 && Math.Abs(dividends) < 0.00001 
+					&& Math.Abs(stcg) < 0.00001 && Math.Abs(ltcg) < 0.00001 
+					&& Math.Abs(fiveYearGain) < 0.00001 && Math.Abs(otherIncome) < 0.00001 
+					&& Math.Abs(charity) < 0.00001 && Math.Abs(expenses) < 0.00001 
+					&& Math.Abs(ordinaryIncome) < 0.00001 && Math.Abs(puna) < 0.00001 
+					&& Math.Abs(totalForTax) < 0.00001 && Math.Abs(fctp) < 0.00001 
+					&& Math.Abs(foreignTax) < 0.00001 && Math.Abs(taxFreeInterest) < 0.00001 
+					&& Math.Abs(nondeductibleExpenses) < 0.00001 && Math.Abs(lcd) < 0.00001 
 					&& Math.Abs(sd) < 0.00001) continue;
 
 				if (memb.Withdrawn) i.c1_7 = true;
@@ -517,35 +517,35 @@ namespace JalmeTro.ClubAccounting
 				i.f1_17 = System.Math.Round(ppepp,2).ToString("0.00");
 				i.f1_18 = System.Math.Round(ppepa,2).ToString("0.00");
 				// The K-1 follows the 565 rule: amounts that round to 0.00 are left blank.
-				i.f1_33 = System.Math.Round(tojmc, 2) != 0 ? System.Math.Round(tojmc,2).ToString("0.00") : "";
-				i.f1_34 = System.Math.Round(toochrica, 2) != 0 ? System.Math.Round(toochrica,2).ToString("0.00") : "";
+				i.f1_33 = System.Math.Round(interest, 2) != 0 ? System.Math.Round(interest,2).ToString("0.00") : "";
+				i.f1_34 = System.Math.Round(dividends, 2) != 0 ? System.Math.Round(dividends,2).ToString("0.00") : "";
 				i.f1_33c = System.Math.Round(tf_interest_pp - gov_interest_pp,2) != 0 ? System.Math.Round(tf_interest_pp - gov_interest_pp,2).ToString("0.00") : "";
 				i.f1_34c = System.Math.Round(tf_dividend_pp - gov_dividend_pp,2) != 0 ? System.Math.Round(tf_dividend_pp - gov_dividend_pp,2).ToString("0.00") : "";
-				i.f1_33t = (System.Math.Round(tojmc + tf_interest_pp - gov_interest_pp,2)) != 0 ? System.Math.Round(tojmc + tf_interest_pp - gov_interest_pp,2).ToString("0.00"):"";
-				i.f1_34t = (System.Math.Round(toochrica + tf_dividend_pp - gov_dividend_pp,2)) != 0 ? System.Math.Round(toochrica + tf_dividend_pp - gov_dividend_pp,2).ToString("0.00"):"";
-				i.f1_36 = (System.Math.Round(toitcg,2)) != 0 ? System.Math.Round(toitcg,2).ToString("0.00"):"";
-				i.f1_38 = (System.Math.Round(toitcg + toitcgogs + toitcgfy,2)) != 0 ? System.Math.Round(toitcg + toitcgogs + toitcgfy,2).ToString("0.00"):"";
-				i.f1_37 = (System.Math.Round(toitcgfy,2)) != 0 ? System.Math.Round(toitcgfy,2).ToString("0.00"):"";
-				i.f1_39 = (System.Math.Round(toiocoi,2)) != 0 ? System.Math.Round(toiocoi,2).ToString("0.00"):"";
-				i.f1_43 = (System.Math.Round(toorpp,2)) != 0 ? System.Math.Round(toorpp,2).ToString("0.00"):"";
-				i.f1_45 = (System.Math.Round(toog,2)) != 0 ? System.Math.Round(toog,2).ToString("0.00"):"";
+				i.f1_33t = (System.Math.Round(interest + tf_interest_pp - gov_interest_pp,2)) != 0 ? System.Math.Round(interest + tf_interest_pp - gov_interest_pp,2).ToString("0.00"):"";
+				i.f1_34t = (System.Math.Round(dividends + tf_dividend_pp - gov_dividend_pp,2)) != 0 ? System.Math.Round(dividends + tf_dividend_pp - gov_dividend_pp,2).ToString("0.00"):"";
+				i.f1_36 = (System.Math.Round(stcg,2)) != 0 ? System.Math.Round(stcg,2).ToString("0.00"):"";
+				i.f1_38 = (System.Math.Round(stcg + ltcg + fiveYearGain,2)) != 0 ? System.Math.Round(stcg + ltcg + fiveYearGain,2).ToString("0.00"):"";
+				i.f1_37 = (System.Math.Round(fiveYearGain,2)) != 0 ? System.Math.Round(fiveYearGain,2).ToString("0.00"):"";
+				i.f1_39 = (System.Math.Round(otherIncome,2)) != 0 ? System.Math.Round(otherIncome,2).ToString("0.00"):"";
+				i.f1_43 = (System.Math.Round(charity,2)) != 0 ? System.Math.Round(charity,2).ToString("0.00"):"";
+				i.f1_45 = (System.Math.Round(expenses,2)) != 0 ? System.Math.Round(expenses,2).ToString("0.00"):"";
 
 				// Page 2
 
-				i.f2_2 = (System.Math.Round(ttnaytnirifodtcnlotcfp,2)) != 0 ? System.Math.Round(ttnaytnirifodtcnlotcfp,2).ToString("0.00"):"";
+				i.f2_2 = (System.Math.Round(ordinaryIncome,2)) != 0 ? System.Math.Round(ordinaryIncome,2).ToString("0.00"):"";
 				i.f2_2c = (System.Math.Round(tf_interest_pp - gov_interest_pp + tf_dividend_pp - gov_dividend_pp,2)) != 0 ? System.Math.Round(tf_interest_pp - gov_interest_pp + tf_dividend_pp - gov_dividend_pp,2).ToString("0.00"):"";
-				i.f2_2t = (System.Math.Round(ttnaytnirifodtcnlotcfp + tf_interest_pp - gov_interest_pp + tf_dividend_pp - gov_dividend_pp,2)) != 0 ? System.Math.Round(ttnaytnirifodtcnlotcfp + tf_interest_pp - gov_interest_pp + tf_dividend_pp - gov_dividend_pp,2).ToString("0.00"):"";
+				i.f2_2t = (System.Math.Round(ordinaryIncome + tf_interest_pp - gov_interest_pp + tf_dividend_pp - gov_dividend_pp,2)) != 0 ? System.Math.Round(ordinaryIncome + tf_interest_pp - gov_interest_pp + tf_dividend_pp - gov_dividend_pp,2).ToString("0.00"):"";
 
 				i.f2_3 = (System.Math.Round(puna,2)) != 0 ? System.Math.Round(puna,2).ToString("0.00"):"";
 				i.f2_14 = (System.Math.Round(fctp,2)) != 0 ? System.Math.Round(fctp,2).ToString("0.00"):"";
-				i.f2_15 = (System.Math.Round(ttnral,2)) != 0 ? System.Math.Round(ttnral,2).ToString("0.00"):"";
-				i.f2_23 = (System.Math.Round(ttftwi,2)) != 0 ? System.Math.Round(ttftwi,2).ToString("0.00"):"";
-				i.f2_27 = (System.Math.Round(tfieeai,2)) != 0 ? System.Math.Round(tfieeai,2).ToString("0.00"):"";
+				i.f2_15 = (System.Math.Round(totalForTax,2)) != 0 ? System.Math.Round(totalForTax,2).ToString("0.00"):"";
+				i.f2_23 = (System.Math.Round(foreignTax,2)) != 0 ? System.Math.Round(foreignTax,2).ToString("0.00"):"";
+				i.f2_27 = (System.Math.Round(taxFreeInterest,2)) != 0 ? System.Math.Round(taxFreeInterest,2).ToString("0.00"):"";
 				i.f2_27c = (System.Math.Round(- tf_interest_pp,2)) != 0 ? System.Math.Round(- tf_interest_pp,2).ToString("0.00"):"";
-				i.f2_27t = (System.Math.Round(- tf_interest_pp + tfieeai,2)) != 0 ? System.Math.Round(- tf_interest_pp + tfieeai,2).ToString("0.00"):"";
+				i.f2_27t = (System.Math.Round(- tf_interest_pp + taxFreeInterest,2)) != 0 ? System.Math.Round(- tf_interest_pp + taxFreeInterest,2).ToString("0.00"):"";
 				i.f2_28c = (System.Math.Round(- tf_dividend_pp,2)) != 0 ? System.Math.Round(- tf_dividend_pp,2).ToString("0.00"):"";
 				i.f2_28t = (System.Math.Round(- tf_dividend_pp,2)) != 0 ? System.Math.Round(- tf_dividend_pp,2).ToString("0.00"):"";
-				i.f2_29 = (System.Math.Round(-eat,2)) != 0 ? System.Math.Round(-eat,2).ToString("0.00"):"";
+				i.f2_29 = (System.Math.Round(-nondeductibleExpenses,2)) != 0 ? System.Math.Round(-nondeductibleExpenses,2).ToString("0.00"):"";
 				i.f2_30 = (System.Math.Round(lcd,2)) != 0 ? System.Math.Round(lcd,2).ToString("0.00"):"";
 				i.f2_31 = (System.Math.Round(sd,2)) != 0 ? System.Math.Round(sd,2).ToString("0.00"):"";
 
@@ -562,7 +562,7 @@ namespace JalmeTro.ClubAccounting
 					i.c1_2 = true;
 				}
 
-				i.c2_1 = (System.Math.Round(ttftwi,2) != 0);
+				i.c2_1 = (System.Math.Round(foreignTax,2) != 0);
 
 				if (Amended) i.c1_8 = true;
 
