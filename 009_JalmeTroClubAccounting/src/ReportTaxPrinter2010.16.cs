@@ -23,9 +23,9 @@ namespace JalmeTro.ClubAccounting
                 DisbandVote = GainAfterVote = FinalWithdrawal = "";
             }
 
-            C1065 mcheturn = new C1065();
-            CSchedD mcheturnSchedD = new CSchedD();
-            Load(mcheturn, mcheturnSchedD);
+            C1065 federalReturn = new C1065();
+            CSchedD federalSchedD = new CSchedD();
+            Load(federalReturn, federalSchedD);
 
             double dDINT = GetDistributionTotal(TAccount.DIST_INTEREST);
             double dDDIV = GetDistributionTotal(TAccount.DIST_DIVIDEND) + GetDistributionTotal(TAccount.DIST_MMDIVIDEND);
@@ -33,8 +33,8 @@ namespace JalmeTro.ClubAccounting
 
             double dDSTCG = GetDistributionTotal(TAccount.DIST_US_STCG);
             double dDLTCG = GetDistributionTotal(TAccount.DIST_US_LTCG);
-            double dDNTLTCG = GetDistributionTotal(TAccount.DIST_US_STCG_POST_55);
-            double dDNTSTCG = GetDistributionTotal(TAccount.DIST_US_LTCG_POST_55);
+            double dDNTSTCG = GetDistributionTotal(TAccount.DIST_US_STCG_POST_55);
+            double dDNTLTCG = GetDistributionTotal(TAccount.DIST_US_LTCG_POST_55);
             double dD5CG = GetDistributionTotal(TAccount.DIST_US_5YCG);
 
             double dDDON = GetDistributionTotal(TAccount.DIST_CHARITY);
