@@ -69,10 +69,10 @@ namespace JalmeTro.ClubAccounting
             double interest   = GetDistributionTotal(TAccount.DIST_INTEREST);
             double dividends  = GetDistributionTotal(TAccount.DIST_DIVIDEND) +
                                 GetDistributionTotal(TAccount.DIST_MMDIVIDEND);
-            double ust        = GetDistributionTotal(TAccount.DIST_US_STCG);
-            double ultomon    = GetDistributionTotal(TAccount.DIST_US_LTCG);
-            double ulto       = GetDistributionTotal(TAccount.DIST_US_5YCG);
-            double netincome  = GetDistributionTotal(TAccount.DIST_INCOME);
+            double stcg       = GetDistributionTotal(TAccount.DIST_US_STCG);
+            double ltcg       = GetDistributionTotal(TAccount.DIST_US_LTCG);
+            double fiveYearGain = GetDistributionTotal(TAccount.DIST_US_5YCG);
+            double otherIncome = GetDistributionTotal(TAccount.DIST_INCOME);
             double donation   = GetDistributionTotal(TAccount.DIST_CHARITY);
             double expenses   = -GetDistributionTotal(TAccount.DIST_EXPENSE);
             double forInc     = GetDistributionTotal(TAccount.DIST_FOREIGN_TAX);
@@ -643,26 +643,26 @@ namespace JalmeTro.ClubAccounting
             double interest  = GetDistributionTotal(TAccount.DIST_INTEREST);
             double dividends  = GetDistributionTotal(TAccount.DIST_DIVIDEND) +
                                 GetDistributionTotal(TAccount.DIST_MMDIVIDEND);
-            double ust        = GetDistributionTotal(TAccount.DIST_US_STCG);
-            double ultomon    = GetDistributionTotal(TAccount.DIST_US_LTCG);
-            double ulto       = GetDistributionTotal(TAccount.DIST_US_5YCG);
-            double netincome  = GetDistributionTotal(TAccount.DIST_INCOME);
+            double stcg       = GetDistributionTotal(TAccount.DIST_US_STCG);
+            double ltcg       = GetDistributionTotal(TAccount.DIST_US_LTCG);
+            double fiveYearGain = GetDistributionTotal(TAccount.DIST_US_5YCG);
+            double otherIncome = GetDistributionTotal(TAccount.DIST_INCOME);
 
             i700.f3_5  = Math.Round(interest,0).ToString();
             i700.f3_6  = Math.Round(dividends,0).ToString();
-            i700.f3_7  = Math.Round(ust,0).ToString();
+            i700.f3_7  = Math.Round(stcg,0).ToString();
             // Both long-term gain kinds share one line.
-            i700.f3_8  = Math.Round(ultomon+ulto,0).ToString();
-            i700.f3_9  = Math.Round(netincome,0).ToString();
-            i700.f3_10 = Math.Round(interest+dividends+ust+ultomon+ulto+netincome,0).ToString();
+            i700.f3_8  = Math.Round(ltcg+fiveYearGain,0).ToString();
+            i700.f3_9  = Math.Round(otherIncome,0).ToString();
+            i700.f3_10 = Math.Round(interest+dividends+stcg+ltcg+fiveYearGain+otherIncome,0).ToString();
 
             i700.f3_11 = i700.f2_5;
-            i700.f3_12 = Math.Round(interest+dividends+ust+ultomon+ulto+netincome+start_basis,0).ToString();
+            i700.f3_12 = Math.Round(interest+dividends+stcg+ltcg+fiveYearGain+otherIncome+start_basis,0).ToString();
 
             i700.f3_13 = i700.f3_3;
             // The result is income plus starting basis minus current loss, and it is copied to the
             // page-one total lines. Example: income 3000, basis 500 and loss 200 give 3300.
-            i700.f1_13 = i700.f3_14 = Math.Round(interest+dividends+ust+ultomon+ulto+netincome+start_basis-current_loss,0).ToString();
+            i700.f1_13 = i700.f3_14 = Math.Round(interest+dividends+stcg+ltcg+fiveYearGain+otherIncome+start_basis-current_loss,0).ToString();
             i700.f1_14 = i700.f1_13;
             i700.f1_15 = "0";
             i700.f1_16 = i700.f1_13;
