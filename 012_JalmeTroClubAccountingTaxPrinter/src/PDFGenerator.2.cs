@@ -46,11 +46,9 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF {
 			PdfImportedPage sd2 = writer.getImportedPage(f565sdAtt,1);
 			PdfImportedPage irsca = writer.getImportedPage(irs_ca,1);
 			
-			// The font variables do not match their names: these are Courier Bold, Courier and
-			// Helvetica Bold, in CP1252 and not embedded.
-			BaseFont _bfTimesBold = BaseFont.createFont(BaseFont.COURIER_BOLD,BaseFont.CP1252,false);
-			BaseFont _bfTimesNew = BaseFont.createFont(BaseFont.COURIER,BaseFont.CP1252,false);
-			BaseFont _bfCourierBold = BaseFont.createFont(BaseFont.HELVETICA_BOLD,BaseFont.CP1252,false);
+			BaseFont _bfCourierBold = BaseFont.createFont(BaseFont.COURIER_BOLD,BaseFont.CP1252,false);
+			BaseFont _bfCourier = BaseFont.createFont(BaseFont.COURIER,BaseFont.CP1252,false);
+			BaseFont _bfHelveticaBold = BaseFont.createFont(BaseFont.HELVETICA_BOLD,BaseFont.CP1252,false);
 
 			// The cover page is always emitted first, even when every input is null or empty.
 			document.newPage();
@@ -64,7 +62,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF {
 				document.newPage();
 				cb.addTemplate(g1,1,0,0,1,0,0);
 				cb.beginText();
-				cb.setFontAndSize(_bfCourierBold,9);
+				cb.setFontAndSize(_bfHelveticaBold,9);
 				cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.f1_1,90,680,0);
 				cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.f1_2,90,644,0);
 				cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.f1_3,95,610,0);	
@@ -95,7 +93,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF {
 				document.newPage();
 				cb.addTemplate(g2,1,0,0,1,0,0);
 				cb.beginText();
-				cb.setFontAndSize(_bfCourierBold,9);
+				cb.setFontAndSize(_bfHelveticaBold,9);
 				cb.showTextAligned(PdfContentByte.ALIGN_LEFT,i565.f2_201,120,765,0);
 				// formatEIN formats the identification number before it is placed in the page
 				// header. The same header is repeated on pages 2, 3 and 4.
@@ -188,10 +186,10 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF {
 				document.newPage();
 				cb.addTemplate(g3,1,0,0,1,0,0);
 				cb.beginText();
-				cb.setFontAndSize(_bfCourierBold,9);
+				cb.setFontAndSize(_bfHelveticaBold,9);
 				cb.showTextAligned(PdfContentByte.ALIGN_LEFT,i565.f3_201,120,765,0);
 				cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.formatEIN(i565.f3_202),430,765,0);
-				cb.setFontAndSize(_bfTimesBold,9);
+				cb.setFontAndSize(_bfCourierBold,9);
 				// Each amount is built as whole part + "." + fraction. notEmpty receives that
 				// combined string, so a field with both parts empty still passes ".". The x=416
 				// and x=480 columns hold the two amount columns.
@@ -256,7 +254,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF {
 				document.newPage();
 				cb.addTemplate(g4,1,0,0,1,0,0);
 				cb.beginText();
-				cb.setFontAndSize(_bfCourierBold,9);
+				cb.setFontAndSize(_bfHelveticaBold,9);
 				cb.showTextAligned(PdfContentByte.ALIGN_LEFT,i565.f4_201,120,765,0);
 				cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.formatEIN(i565.f4_202),430,765,0);
 				cb.endText();
@@ -270,17 +268,17 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF {
 				document.newPage();
 				cb.addTemplate(sd1,1,0,0,1,0,0);
 				cb.beginText();
-				cb.setFontAndSize(_bfCourierBold,12);
+				cb.setFontAndSize(_bfHelveticaBold,12);
 				cb.showTextAligned(PdfContentByte.ALIGN_LEFT,iSchedD.club_name,40,695,0);
 				// The TIN is drawn in two halves that meet at x=468/469. The first half is
 				// right-aligned and the second left-aligned, so they read as one number.
 				cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,getExtendedString(iSchedD.tin0,3),468,670,0);
 				cb.showTextAligned(PdfContentByte.ALIGN_LEFT,getExtendedString(iSchedD.tin1,3),469,670,0);
-				cb.setFontAndSize(_bfTimesNew,10);
+				cb.setFontAndSize(_bfCourier,10);
 				// The gains detail appears on the attachment pages added later, so this line only
 				// points the reader there.
 				cb.showTextAligned(PdfContentByte.ALIGN_CENTER,"See attachment",130,635,0);				
-				cb.setFontAndSize(_bfTimesNew,9);
+				cb.setFontAndSize(_bfCourier,9);
 				cb.showTextAligned(PdfContentByte.ALIGN_CENTER,iSchedD.gains_all,540,480,0);
 				cb.showTextAligned(PdfContentByte.ALIGN_CENTER,iSchedD.gain_dis,540,502,0);
 				cb.showTextAligned(PdfContentByte.ALIGN_CENTER,iSchedD.ltcg_all,540,540,0);
@@ -295,7 +293,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF {
 				document.newPage();
 				cb.addTemplate(k1,1,0,0,1,0,0);
 				cb.beginText();
-				cb.setFontAndSize(_bfCourierBold,9);
+				cb.setFontAndSize(_bfHelveticaBold,9);
 				cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.formatSSN(k1r.f1_6),180,697,0);
 				cb.showTextAligned(PdfContentByte.ALIGN_LEFT,k1r.f1_7,50,672,0);
 				cb.showTextAligned(PdfContentByte.ALIGN_LEFT,k1r.f1_8,50,655,0);
@@ -306,8 +304,8 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF {
 				// The two stored parts are joined before formatting.
 				cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.formatEIN(k1r.f1_4+
 					k1r.f1_5),470,697,0);
-				cb.setFontAndSize(_bfTimesNew,8);
-				cb.setFontAndSize(_bfTimesBold,9);
+				cb.setFontAndSize(_bfCourier,8);
+				cb.setFontAndSize(_bfCourierBold,9);
 				cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,k1r.f1_13,186,499,0);
 				cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,k1r.f1_14,186,488,0);
 				cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,k1r.f1_15,186,476,0);
@@ -358,10 +356,10 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF {
 				document.newPage();
 				cb.addTemplate(k2,1,0,0,1,0,0);
 				cb.beginText();
-				cb.setFontAndSize(_bfCourierBold,9);
+				cb.setFontAndSize(_bfHelveticaBold,9);
 				// Pages 2 and 3 carry only the member's name in the header.
 				cb.showTextAligned(PdfContentByte.ALIGN_LEFT,k1r.userName,330,765,0);			
-				cb.setFontAndSize(_bfTimesBold,9);
+				cb.setFontAndSize(_bfCourierBold,9);
 				cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.setBraces(k1r.f1_43),315,663,0);
 				cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.setBraces(k1r.f1_45),315,579,0);
 				cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,CUtils.setBraces(k1r.f2_2),315,143,0);
@@ -399,7 +397,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF {
 				document.newPage();
 				cb.addTemplate(k3,1,0,0,1,0,0);
 				cb.beginText();
-				cb.setFontAndSize(_bfCourierBold,9);
+				cb.setFontAndSize(_bfHelveticaBold,9);
 				cb.showTextAligned(PdfContentByte.ALIGN_LEFT,k1r.userName,330,765,0);			
 				cb.endText();
 			}
@@ -412,9 +410,9 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF {
 				document.newPage();
 				cb.addTemplate(sd2,1,0,0,1,0,0);
 				cb.beginText();
-				cb.setFontAndSize(_bfTimesBold,14);			
+				cb.setFontAndSize(_bfCourierBold,14);			
 				cb.showTextAligned(PdfContentByte.ALIGN_CENTER,iSchedD.club_name,300,720,0);
-				cb.setFontAndSize(_bfTimesNew,9);
+				cb.setFontAndSize(_bfCourier,9);
 
 				int recNo = 0;
 				for (int i=0;i<iSchedD.ltcgRecords.Count;i++) {
@@ -428,9 +426,9 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF {
 						document.newPage();
 						cb.addTemplate(sd2,1,0,0,1,0,0);
 						cb.beginText();
-						cb.setFontAndSize(_bfTimesBold,14);			
+						cb.setFontAndSize(_bfCourierBold,14);			
 						cb.showTextAligned(PdfContentByte.ALIGN_CENTER,iSchedD.club_name,300,720,0);
-						cb.setFontAndSize(_bfTimesNew,9);
+						cb.setFontAndSize(_bfCourier,9);
 						recNo = 0;
 					}
 
@@ -463,16 +461,16 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF {
 				document.newPage();
 				cb.addTemplate(s1,1,0,0,1,0,0);
 				cb.beginText();
-				cb.setFontAndSize(_bfTimesBold,12);			
+				cb.setFontAndSize(_bfCourierBold,12);			
 				cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i4f.clubName,300,725,0);
-				cb.setFontAndSize(_bfCourierBold,12);
+				cb.setFontAndSize(_bfHelveticaBold,12);
 				cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i4f.title1,300,700,0);
 				cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i4f.title2,300,685,0);
 				cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i4f.title3,300,670,0);
 				cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i4f.blinker,300,641,0);	
 				cb.showTextAligned(PdfContentByte.ALIGN_LEFT,i565.i4f.line565,77,663,0);
 
-				cb.setFontAndSize(_bfTimesNew,9);
+				cb.setFontAndSize(_bfCourier,9);
 
 				int recNo = 0;
 				for (int i=0;i<i565.i4f.records.Count;i++) {
@@ -485,15 +483,15 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF {
 						document.newPage();
 						cb.addTemplate(s1,1,0,0,1,0,0);
 						cb.beginText();
-						cb.setFontAndSize(_bfTimesBold,12);			
+						cb.setFontAndSize(_bfCourierBold,12);			
 						cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i4f.clubName,300,725,0);
-						cb.setFontAndSize(_bfCourierBold,12);
+						cb.setFontAndSize(_bfHelveticaBold,12);
 						cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i4f.title1,300,700,0);
 						cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i4f.title2,300,685,0);
 						cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i4f.title3,300,670,0);
 						cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i4f.blinker,300,641,0);	
 						cb.showTextAligned(PdfContentByte.ALIGN_LEFT,i565.i4f.line565,77,663,0);
-						cb.setFontAndSize(_bfTimesNew,9);
+						cb.setFontAndSize(_bfCourier,9);
 						
 					}
 					ReportTaxPrinter2007.C565aux1record rec =
@@ -513,15 +511,15 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF {
 				document.newPage();
 				cb.addTemplate(s1,1,0,0,1,0,0);
 				cb.beginText();
-				cb.setFontAndSize(_bfTimesBold,12);			
+				cb.setFontAndSize(_bfCourierBold,12);			
 				cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i10.clubName,300,725,0);
-				cb.setFontAndSize(_bfCourierBold,12);
+				cb.setFontAndSize(_bfHelveticaBold,12);
 				cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i10.title1,300,700,0);
 				cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i10.title2,300,685,0);
 				cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i10.title3,300,670,0);
 				cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i10.blinker,300,641,0);	
 				cb.showTextAligned(PdfContentByte.ALIGN_LEFT,i565.i10.line565,77,663,0);
-				cb.setFontAndSize(_bfTimesNew,9);
+				cb.setFontAndSize(_bfCourier,9);
 
 				int recNo = 0;
 				for (int i=0;i<i565.i10.records.Count;i++) {
@@ -531,15 +529,15 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF {
 						document.newPage();
 						cb.addTemplate(s1,1,0,0,1,0,0);
 						cb.beginText();
-						cb.setFontAndSize(_bfTimesBold,12);			
+						cb.setFontAndSize(_bfCourierBold,12);			
 						cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i10.clubName,300,725,0);
-						cb.setFontAndSize(_bfCourierBold,12);
+						cb.setFontAndSize(_bfHelveticaBold,12);
 						cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i10.title1,300,700,0);
 						cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i10.title2,300,685,0);
 						cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i10.title3,300,670,0);
 						cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i10.blinker,300,641,0);	
 						cb.showTextAligned(PdfContentByte.ALIGN_LEFT,i565.i10.line565,77,663,0);
-						cb.setFontAndSize(_bfTimesNew,9);
+						cb.setFontAndSize(_bfCourier,9);
 					}
 					ReportTaxPrinter2007.C565aux1record rec =
 						(ReportTaxPrinter2007.C565aux1record) i565.i10.records[i];
@@ -558,15 +556,15 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF {
 				document.newPage();
 				cb.addTemplate(s1,1,0,0,1,0,0);
 				cb.beginText();
-				cb.setFontAndSize(_bfTimesBold,12);			
+				cb.setFontAndSize(_bfCourierBold,12);			
 				cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i22.clubName,300,725,0);
-				cb.setFontAndSize(_bfCourierBold,12);
+				cb.setFontAndSize(_bfHelveticaBold,12);
 				cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i22.title1,300,700,0);
 				cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i22.title2,300,685,0);
 				cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i22.title3,300,670,0);
 				cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i22.blinker,300,641,0);	
 				cb.showTextAligned(PdfContentByte.ALIGN_LEFT,i565.i22.line565,77,663,0);
-				cb.setFontAndSize(_bfTimesNew,9);
+				cb.setFontAndSize(_bfCourier,9);
 
 				int recNo = 0;
 				for (int i=0;i<i565.i22.records.Count;i++) {
@@ -576,15 +574,15 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF {
 						document.newPage();
 						cb.addTemplate(s1,1,0,0,1,0,0);
 						cb.beginText();
-						cb.setFontAndSize(_bfTimesBold,12);			
+						cb.setFontAndSize(_bfCourierBold,12);			
 						cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i22.clubName,300,725,0);
-						cb.setFontAndSize(_bfCourierBold,12);
+						cb.setFontAndSize(_bfHelveticaBold,12);
 						cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i22.title1,300,700,0);
 						cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i22.title2,300,685,0);
 						cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i22.title3,300,670,0);
 						cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i22.blinker,300,641,0);	
 						cb.showTextAligned(PdfContentByte.ALIGN_LEFT,i565.i22.line565,77,663,0);
-						cb.setFontAndSize(_bfTimesNew,9);
+						cb.setFontAndSize(_bfCourier,9);
 					}
 					ReportTaxPrinter2007.C565aux1record rec =
 						(ReportTaxPrinter2007.C565aux1record) i565.i22.records[i];
@@ -607,11 +605,11 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF {
 				document.newPage();
 				cb.addTemplate(s2,1,0,0,1,0,0);
 				cb.beginText();
-				cb.setFontAndSize(_bfTimesBold,12);			
+				cb.setFontAndSize(_bfCourierBold,12);			
 				cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i23.clubName,300,725,0);
-				cb.setFontAndSize(_bfCourierBold,12);
+				cb.setFontAndSize(_bfHelveticaBold,12);
 				cb.showTextAligned(PdfContentByte.ALIGN_LEFT,i565.i23.line565,77,663,0);
-				cb.setFontAndSize(_bfTimesNew,9);
+				cb.setFontAndSize(_bfCourier,9);
 
 				int recNo = 0;
 				for (int i=0;i<i565.i23.records.Count;i++) {
@@ -621,11 +619,11 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF {
 						document.newPage();
 						cb.addTemplate(s2,1,0,0,1,0,0);
 						cb.beginText();
-						cb.setFontAndSize(_bfTimesBold,12);			
+						cb.setFontAndSize(_bfCourierBold,12);			
 						cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i23.clubName,300,725,0);
-						cb.setFontAndSize(_bfCourierBold,12);
+						cb.setFontAndSize(_bfHelveticaBold,12);
 						cb.showTextAligned(PdfContentByte.ALIGN_LEFT,i565.i23.line565,77,663,0);
-						cb.setFontAndSize(_bfTimesNew,9);
+						cb.setFontAndSize(_bfCourier,9);
 						
 					}
 					ReportTaxPrinter2007.C565aux2record rec =
