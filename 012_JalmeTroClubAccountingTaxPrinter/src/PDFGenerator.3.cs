@@ -98,8 +98,8 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF
 			PdfImportedPage pgi165k1nr = docw.getImportedPage(reader165k1nr,1);
 			PdfImportedPage pgi165ref = docw.getImportedPage(taxReference_Sched,1);
 
-			BaseFont bfTimesB = BaseFont.createFont("Courier-Bold", BaseFont.CP1252, false);
-			BaseFont bfTimesR = BaseFont.createFont("Courier", BaseFont.CP1252, false);
+			BaseFont bfCourierBold = BaseFont.createFont("Courier-Bold", BaseFont.CP1252, false);
+			BaseFont bfCourier = BaseFont.createFont("Courier", BaseFont.CP1252, false);
 			BaseFont bfHeading = BaseFont.createFont("Helvetica-Bold", BaseFont.CP1252, false);
 
 			// The reference sheet is always the first page, even when no return or K-1 is printed.
@@ -487,8 +487,8 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF
 			PdfImportedPage pgattach = docw.getImportedPage(readerAttach,1);
 			PdfImportedPage pgiGAref = docw.getImportedPage(taxReference_Sched,1);
 
-			BaseFont bfTimesB = BaseFont.createFont("Courier-Bold", BaseFont.CP1252, false);
-			BaseFont bfTimesR = BaseFont.createFont("Courier", BaseFont.CP1252, false);
+			BaseFont bfCourierBold = BaseFont.createFont("Courier-Bold", BaseFont.CP1252, false);
+			BaseFont bfCourier = BaseFont.createFont("Courier", BaseFont.CP1252, false);
 			BaseFont bfHeading = BaseFont.createFont("Helvetica-Bold", BaseFont.CP1252, false);
 
 			document.newPage();
