@@ -75,7 +75,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF
 			PdfImportedPage page510_1 = writer.getImportedPage(file510, 2);
 			PdfImportedPage page510att_0 = writer.getImportedPage(file510att, 1);
 			PdfImportedPage coverSheetPage = writer.getImportedPage(coverSheet, 1);
-			BaseFont helv = BaseFont.createFont(BaseFont.COURIER_BOLD, "Cp1252", false);
+			BaseFont courierBold = BaseFont.createFont(BaseFont.COURIER_BOLD, "Cp1252", false);
 			BaseFont Courier = BaseFont.createFont(BaseFont.COURIER, "Cp1252", false);			
 			BaseFont helvb = BaseFont.createFont(BaseFont.HELVETICA_BOLD, "Cp1252", false);
 
@@ -314,7 +314,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF
 			PdfImportedPage page1065_1 = writer.getImportedPage(file1065, 2);
 			PdfImportedPage pageK1_0 = writer.getImportedPage(fileK1, 1);
 			PdfImportedPage coverSheetPage = writer.getImportedPage(coverSheet, 1);
-			BaseFont helv = BaseFont.createFont(BaseFont.COURIER_BOLD, "Cp1252", false);
+			BaseFont courierBold = BaseFont.createFont(BaseFont.COURIER_BOLD, "Cp1252", false);
 			BaseFont Courier = BaseFont.createFont(BaseFont.COURIER, "Cp1252", false);			
 			BaseFont helvb = BaseFont.createFont(BaseFont.HELVETICA_BOLD, "Cp1252", false);
 
@@ -526,7 +526,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF
 			PdfImportedPage pageK1_0 = writer.getImportedPage(fileK1, 1);
 			PdfImportedPage pageK1_1 = writer.getImportedPage(fileK1, 2);
 			PdfImportedPage coverSheetPage = writer.getImportedPage(coverSheet, 1);
-			BaseFont helv = BaseFont.createFont(BaseFont.COURIER_BOLD, "Cp1252", false);
+			BaseFont courierBold = BaseFont.createFont(BaseFont.COURIER_BOLD, "Cp1252", false);
 			BaseFont Courier = BaseFont.createFont(BaseFont.COURIER, "Cp1252", false);			
 			BaseFont helvb = BaseFont.createFont(BaseFont.HELVETICA_BOLD, "Cp1252", false);
 
