@@ -36,9 +36,9 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011StatePDF {
             PdfImportedPage pageAttachment = writer.getImportedPage(irsAttachmentReader, 1);
             PdfImportedPage pageIRS = writer.getImportedPage(irsIRSReader, 1);
 
-            BaseFont arialn_bold = BaseFont.createFont("Courier-Bold", BaseFont.CP1252, false); 
-            BaseFont arialn = BaseFont.createFont("Courier", BaseFont.CP1252, false);
-            BaseFont arialn_bold2 = BaseFont.createFont("Helvetica-Bold", BaseFont.CP1252, false); 
+            BaseFont courierBold = BaseFont.createFont("Courier-Bold", BaseFont.CP1252, false); 
+            BaseFont courier = BaseFont.createFont("Courier", BaseFont.CP1252, false);
+            BaseFont helveticaBold = BaseFont.createFont("Helvetica-Bold", BaseFont.CP1252, false); 
 
             // The cover page is always emitted first, so the output has at least one page even
             // when i700 is null and K1s is empty.
@@ -52,7 +52,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011StatePDF {
                 // The font is set after the draft mark so that field text always uses 9pt
                 // Helvetica-Bold, whatever the mark left in effect.
                 if (IsDraftGA) ShowDraftText(ref cb);
-                cb.setFontAndSize(arialn_bold2, 9f);
+                cb.setFontAndSize(helveticaBold, 9f);
 
                 cb.showTextAligned(Element.ALIGN_LEFT, CUtils.formatEIN(i700.f1_1), LocationX("club_ein"), LocationY("club_ein"), 0);
                 cb.showTextAligned(Element.ALIGN_LEFT, i700.f1_2, LocationX("f1_2"), LocationY("f1_2"), 0);
@@ -113,7 +113,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011StatePDF {
                 cb.addTemplate(page2, 1, 0, 0, 1, 0, 0);
                 cb.beginText();
                 if (IsDraftGA) ShowDraftText(ref cb);
-                cb.setFontAndSize(arialn_bold2, 9f);
+                cb.setFontAndSize(helveticaBold, 9f);
 
                 cb.showTextAligned(Element.ALIGN_LEFT, i700.f2_1, LocationX("f2_1"), LocationY("f2_1"), 0);
                 cb.showTextAligned(Element.ALIGN_LEFT, CUtils.formatEIN(i700.f2_2), LocationX("f2_2"), LocationY("f2_2"), 0);
@@ -127,7 +127,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011StatePDF {
                 cb.addTemplate(page3, 1, 0, 0, 1, 0, 0);
                 cb.beginText();
                 if (IsDraftGA) ShowDraftText(ref cb);
-                cb.setFontAndSize(arialn_bold2, 9f);
+                cb.setFontAndSize(helveticaBold, 9f);
                 cb.showTextAligned(Element.ALIGN_RIGHT, i700.f2_6, LocationX("f2_6"), LocationY("f2_6"), 0);
 
                 cb.showTextAligned(Element.ALIGN_LEFT, i700.f3_1, LocationX("f3_1"), LocationY("f3_1"), 0);
@@ -168,7 +168,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011StatePDF {
 
                     cb.beginText();
                     if (IsDraftGA) ShowDraftText(ref cb);
-                    cb.setFontAndSize(arialn_bold2, 9f);
+                    cb.setFontAndSize(helveticaBold, 9f);
 
                     // Each member row is 46.7 points below the previous one, truncated after
                     // multiplying. Row 1 sits at y 716, row 2 at 716 - 46 = 670, and row 13 at 716
@@ -259,9 +259,9 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011StatePDF {
             PdfImportedPage page510K12 = writer.getImportedPage(form510K1Reader, 2);
             PdfImportedPage pageIRS = writer.getImportedPage(irsIRSReader, 1);
 
-            BaseFont arialn_bold = BaseFont.createFont("Courier-Bold", BaseFont.CP1252, false);
-            BaseFont arialn = BaseFont.createFont("Courier", BaseFont.CP1252, false);
-            BaseFont arialn_bold2 = BaseFont.createFont("Helvetica-Bold", BaseFont.CP1252, false);
+            BaseFont courierBold = BaseFont.createFont("Courier-Bold", BaseFont.CP1252, false);
+            BaseFont courier = BaseFont.createFont("Courier", BaseFont.CP1252, false);
+            BaseFont helveticaBold = BaseFont.createFont("Helvetica-Bold", BaseFont.CP1252, false);
 
             document.newPage();
             cb.addTemplate(pageIRS, 1, 0, 0, 1, 0, 0);
@@ -271,7 +271,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011StatePDF {
                 cb.addTemplate(page1, 1, 0, 0, 1, 0, 0);
                 cb.beginText();
                 if (IsDraftMD) ShowDraftText(ref cb);
-                cb.setFontAndSize(arialn_bold2, 8f);
+                cb.setFontAndSize(helveticaBold, 8f);
 
                 cb.showTextAligned(Element.ALIGN_LEFT, CUtils.formatEIN(i510.club_ein), LocationX("p1_ein"), LocationY("p1_ein"), 0);
                 cb.showTextAligned(Element.ALIGN_LEFT, i510.club_name, LocationX("p1_club_name"), LocationY("p1_club_name"), 0);
@@ -298,9 +298,9 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011StatePDF {
                 // "705" is printed at 12pt only when at least one non-resident partner exists. The
                 // font then goes back to 8pt for anything drawn later in this block.
                 if (i510.non_residents > 0) {
-                    cb.setFontAndSize(arialn_bold2, 12f);
+                    cb.setFontAndSize(helveticaBold, 12f);
                     cb.showTextAligned(Element.ALIGN_LEFT, "705", LocationX("p1_705"), LocationY("p1_705"), 0);
-                    cb.setFontAndSize(arialn_bold2, 8f);
+                    cb.setFontAndSize(helveticaBold, 8f);
                 }
                 
                 cb.endText();
@@ -334,7 +334,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011StatePDF {
                 cb.addTemplate(page2, 1, 0, 0, 1, 0, 0);
                 cb.beginText();
                 if (IsDraftMD) ShowDraftText(ref cb);
-                cb.setFontAndSize(arialn_bold2, 9f);
+                cb.setFontAndSize(helveticaBold, 9f);
 
                 cb.showTextAligned(Element.ALIGN_LEFT, i510.phone, LocationX("p2_phone"), LocationY("p2_phone"), 0);
                 cb.showTextAligned(Element.ALIGN_LEFT, "MARYLAND", LocationX("p2_maryland"), LocationY("p2_maryland"), 0);
@@ -361,7 +361,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011StatePDF {
                 document.newPage();
                 cb.addTemplate(page3, 1, 0, 0, 1, 0, 0);
                 cb.beginText();
-                cb.setFontAndSize(arialn_bold2, 9f);
+                cb.setFontAndSize(helveticaBold, 9f);
                 
                 cb.showTextAligned(Element.ALIGN_LEFT, i510.club_name, LocationX("b_club_name"), LocationY("b_club_name"), 0);
                 cb.showTextAligned(Element.ALIGN_LEFT, CUtils.formatEIN(i510.club_ein), LocationX("b_club_ein"), LocationY("b_club_ein"), 0);
@@ -381,7 +381,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011StatePDF {
                         document.newPage();
                         cb.addTemplate(page3, 1, 0, 0, 1, 0, 0);
                         cb.beginText();
-                        cb.setFontAndSize(arialn_bold2, 9f);
+                        cb.setFontAndSize(helveticaBold, 9f);
                         cb.showTextAligned(Element.ALIGN_LEFT, i510.club_name, LocationX("b_club_name"), LocationY("b_club_name"), 0);
                         cb.showTextAligned(Element.ALIGN_LEFT, CUtils.formatEIN(i510.club_ein), LocationX("b_club_ein"), LocationY("b_club_ein"), 0);
                     }
@@ -428,7 +428,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011StatePDF {
                     document.newPage();
                     cb.addTemplate(page510K11, 1, 0, 0, 1, 0, 0);
                     cb.beginText();
-                    cb.setFontAndSize(arialn_bold2, 9f);
+                    cb.setFontAndSize(helveticaBold, 9f);
                     cb.showTextAligned(Element.ALIGN_LEFT, i510.club_name, LocationX("k1_club_name"), LocationY("k1_club_name"), 0);
                     cb.showTextAligned(Element.ALIGN_LEFT, i510.club_ein, LocationX("k1_club_ein"), LocationY("k1_club_ein"), 0);
                     cb.showTextAligned(Element.ALIGN_LEFT, i510.club_address, LocationX("k1_club_address"), LocationY("k1_club_address"), 0);
@@ -471,7 +471,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011StatePDF {
                     document.newPage();
                     cb.addTemplate(page510K12, 1, 0, 0, 1, 0, 0);
                     cb.beginText();
-                    cb.setFontAndSize(arialn_bold2, 9f);
+                    cb.setFontAndSize(helveticaBold, 9f);
                     cb.endText();
                 }
 
