@@ -30,7 +30,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011StatePDF
 			PdfImportedPage attPageA = writer.getImportedPage(attA, 1);
 			PdfImportedPage attPageB = writer.getImportedPage(attB, 1);
 
-			BaseFont cLARENDON = BaseFont.createFont("Courier-Bold", "Cp1252", false);
+			BaseFont cCourierBold = BaseFont.createFont("Courier-Bold", "Cp1252", false);
 			BaseFont cCourier = BaseFont.createFont("Courier", "Cp1252", false);
 			BaseFont helvetica = BaseFont.createFont(BaseFont.HELVETICA_BOLD, BaseFont.CP1252,  false);
 
@@ -52,7 +52,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011StatePDF
 				}
 				// The "#248" tag is drawn in Courier-Bold 8 near the page foot, between two calls
 				// to ShowDraftText when IsDraftMO is set.
-				cb.setFontAndSize(cLARENDON, 8);
+				cb.setFontAndSize(cCourierBold, 8);
 				cb.showTextAligned(PdfContentByte.ALIGN_LEFT, "#248", 120, 25, 0);
 				if (IsDraftMO)
 				{
@@ -182,7 +182,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011StatePDF
 				{
 					ShowDraftText(ref cb);
 				}
-				cb.setFontAndSize(cLARENDON, 8);
+				cb.setFontAndSize(cCourierBold, 8);
 				cb.showTextAligned(PdfContentByte.ALIGN_LEFT,  "#248", 100, 20, 0);
 				if (IsDraftMO)
 				{
