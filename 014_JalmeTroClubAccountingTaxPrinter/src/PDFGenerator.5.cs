@@ -61,7 +61,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011StatePDF
             // The default no-embed fonts are not PDF/A or PDF/X compliant and should be avoided under normal circumstances. The best solution is to embed the fonts.
             BaseFont bfCourierBold = BaseFont.createFont(BaseFont.COURIER_BOLD, "Cp1252", BaseFont.NOT_EMBEDDED);
             BaseFont bfCourier = BaseFont.createFont(BaseFont.COURIER, "Cp1252", BaseFont.NOT_EMBEDDED);
-            BaseFont bfVerdanaBold = BaseFont.createFont(BaseFont.HELVETICA_BOLD, "Cp1252", BaseFont.NOT_EMBEDDED);
+            BaseFont bfHelveticaBold = BaseFont.createFont(BaseFont.HELVETICA_BOLD, "Cp1252", BaseFont.NOT_EMBEDDED);
 
             byte[] ocraFont = GetByteFromResource("OCRAEXT.TTF");
             // The font resource is copied to a file because createFont here takes a path. The .TTF
@@ -383,11 +383,11 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011StatePDF
                     doc.newPage();      // page 9
                     cb.beginText();
 
-                    cb.setFontAndSize(bfVerdanaBold, 12);
+                    cb.setFontAndSize(bfHelveticaBold, 12);
                     // The attachment title names the 2011 form regardless of the data.
                     cb.showTextAligned(Element.ALIGN_LEFT, "Attachment to 2011 Form IT-204", 50, 750, 0);
 
-                    cb.setFontAndSize(bfVerdanaBold, 9);
+                    cb.setFontAndSize(bfHelveticaBold, 9);
                     cb.showTextAligned(Element.ALIGN_LEFT, "CLUB NAME : " + i204.club_name, 50, 730, 0);
                     cb.showTextAligned(Element.ALIGN_LEFT, "CLUB ADDRESS : " + i204.club_address + " " + i204.club_city + " " + i204.club_state + " " + i204.club_zip, 50, 710, 0);
                     cb.showTextAligned(Element.ALIGN_LEFT, "CLUB TAX ID : " + CUtils.formatEIN(i204.club_ein), 50, 690, 0);
