@@ -72,8 +72,8 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011StatePDF
 
             com.lowagie.text.pdf.PdfImportedPage pageAttachments = writer.getImportedPage(oImportAttachments, 1);
 
-            com.lowagie.text.pdf.BaseFont bf_MICR_BOLD = com.lowagie.text.pdf.BaseFont.createFont("Courier-Bold", com.lowagie.text.pdf.BaseFont.CP1252, false);
-            com.lowagie.text.pdf.BaseFont bf_MICR = com.lowagie.text.pdf.BaseFont.createFont("Courier", com.lowagie.text.pdf.BaseFont.CP1252, false);
+            com.lowagie.text.pdf.BaseFont bf_COURIER_BOLD = com.lowagie.text.pdf.BaseFont.createFont("Courier-Bold", com.lowagie.text.pdf.BaseFont.CP1252, false);
+            com.lowagie.text.pdf.BaseFont bf_COURIER = com.lowagie.text.pdf.BaseFont.createFont("Courier", com.lowagie.text.pdf.BaseFont.CP1252, false);
 
             com.lowagie.text.pdf.BaseFont bf_HELVETICA_BOLD = com.lowagie.text.pdf.BaseFont.createFont("Helvetica-Bold", com.lowagie.text.pdf.BaseFont.CP1252, false);
 
