@@ -27,9 +27,9 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
 			PdfImportedPage page21 = writer.getImportedPage(reader1, 2);
 			PdfImportedPage page3 = writer.getImportedPage(reader3, 1);
 
-			BaseFont helvBold = BaseFont.createFont("Courier-Bold", "Cp1252", false);
-			BaseFont ocr = BaseFont.createFont("Courier", "Cp1252", false);
-			BaseFont helvBoldRegular = BaseFont.createFont("Helvetica-Bold", "Cp1252", false);
+			BaseFont courierBold = BaseFont.createFont("Courier-Bold", "Cp1252", false);
+			BaseFont courier = BaseFont.createFont("Courier", "Cp1252", false);
+			BaseFont helveticaBold = BaseFont.createFont("Helvetica-Bold", "Cp1252", false);
 
 			//*** 65_IN BEGIN
 			if (i65 != null) {
@@ -50,14 +50,14 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
 				cb.addTemplate(page1, 0, 0);
 
 				cb.beginText();
-				cb.setFontAndSize(helvBold, 10);
+				cb.setFontAndSize(courierBold, 10);
 				//nactp
 				cb.showTextAligned(PdfContentByte.ALIGN_LEFT, "1248", LocationX("nactp"), LocationY("nactp"), 0);
-				cb.setFontAndSize(helvBold, 10);
+				cb.setFontAndSize(courierBold, 10);
 				if (IsDraftIN)
 					ShowDraftText(ref cb);
 
-				cb.setFontAndSize(helvBoldRegular, 8);
+				cb.setFontAndSize(helveticaBold, 8);
 				cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i65.year_start_day, LocationX("year_start_day"), LocationY("year_start_day"), 0);
 				cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i65.year_start_month, LocationX("year_start_month"), LocationY("year_start_month"), 0);
 				cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i65.year_end_day, LocationX("year_end_day"), LocationY("year_end_day"), 0);
@@ -126,13 +126,13 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
 					cb.addTemplate(page1_2, 0, 0);
 
 					cb.beginText();
-					cb.setFontAndSize(helvBold, 10);
+					cb.setFontAndSize(courierBold, 10);
 					if (IsDraftIN)
 						ShowDraftText(ref cb);
-					cb.setFontAndSize(helvBold, 10);
+					cb.setFontAndSize(courierBold, 10);
 					//nactp
 					cb.showTextAligned(PdfContentByte.ALIGN_LEFT, "1248", LocationX("comp_nactp"), LocationY("comp_nactp"), 0);
-					cb.setFontAndSize(helvBoldRegular, 8);
+					cb.setFontAndSize(helveticaBold, 8);
 
 					int page = 1;
 					// Pages needed for nonresident rows at 20 per page, rounded up; for example 45
@@ -168,13 +168,13 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
 								document.newPage();
 								cb.addTemplate(page1_2, 0, 0);
 								cb.beginText();
-								cb.setFontAndSize(helvBold, 10);
+								cb.setFontAndSize(courierBold, 10);
 								if (IsDraftIN)
 									ShowDraftText(ref cb);
-								cb.setFontAndSize(helvBold, 10);
+								cb.setFontAndSize(courierBold, 10);
 								//nactp
 								cb.showTextAligned(PdfContentByte.ALIGN_LEFT, "1248", LocationX("comp_nactp"), LocationY("comp_nactp"), 0);
-								cb.setFontAndSize(helvBoldRegular, 8);
+								cb.setFontAndSize(helveticaBold, 8);
 								cb.showTextAligned(PdfContentByte.ALIGN_LEFT, "Page " + page + " of " + pageNum, LocationX("comp_page_num"), LocationY("comp_page_num"), 0);
 								cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i65.club_name, LocationX("comp_club_name"), LocationY("comp_club_name"), 0);
 								cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i65.club_ein, LocationX("comp_club_ein"), LocationY("comp_club_ein"), 0);
@@ -216,14 +216,14 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
 					cb.addTemplate(page21, 0, 0);
 
 					cb.beginText();
-					cb.setFontAndSize(helvBold, 10);
+					cb.setFontAndSize(courierBold, 10);
 					if (IsDraftIN)
 						ShowDraftText(ref cb);
 
-					cb.setFontAndSize(helvBold, 10);
+					cb.setFontAndSize(courierBold, 10);
 					//nactp
 					cb.showTextAligned(PdfContentByte.ALIGN_LEFT, "1248", LocationX("k1_nactp"), LocationY("k1_nactp"), 0);
-					cb.setFontAndSize(helvBoldRegular, 8);
+					cb.setFontAndSize(helveticaBold, 8);
 					cb.showTextAligned(PdfContentByte.ALIGN_LEFT, k1.year_start_day, LocationX("k1_year_start_day"), LocationY("k1_year_start_day"), 0);
 					cb.showTextAligned(PdfContentByte.ALIGN_LEFT, k1.year_start_month, LocationX("k1_year_start_month"), LocationY("k1_year_start_month"), 0);
 					cb.showTextAligned(PdfContentByte.ALIGN_LEFT, k1.year_end_day, LocationX("k1_year_end_day"), LocationY("k1_year_end_day"), 0);
@@ -238,7 +238,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
 					cb.showTextAligned(PdfContentByte.ALIGN_LEFT, k1.last_name.ToUpper(), LocationX("k1_last_name"), LocationY("k1_last_name"), 0);
 					cb.showTextAligned(PdfContentByte.ALIGN_LEFT, k1.state.ToUpper(), LocationX("k1_state"), LocationY("k1_state"), 0);
 
-					cb.setFontAndSize(helvBoldRegular, 10);
+					cb.setFontAndSize(helveticaBold, 10);
 					cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line5.ToString("0"), LocationX("k1_line5"), LocationY("k1_line5"), 0);
 					cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line6.ToString("0"), LocationX("k1_line6"), LocationY("k1_line6"), 0);
 					cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line8.ToString("0"), LocationX("k1_line8"), LocationY("k1_line8"), 0);
