@@ -118,9 +118,9 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
             com.lowagie.text.pdf.PdfImportedPage page4 = writer.getImportedPage(reader3, 1);
             com.lowagie.text.pdf.PdfImportedPage page5 = writer.getImportedPage(reader4, 1);
 
-            com.lowagie.text.pdf.BaseFont redCell = com.lowagie.text.pdf.BaseFont.createFont("Courier-Bold", "Cp1252", false);
-            com.lowagie.text.pdf.BaseFont normalCell = com.lowagie.text.pdf.BaseFont.createFont("Courier", "Cp1252", false);
-            com.lowagie.text.pdf.BaseFont normalCellBold = com.lowagie.text.pdf.BaseFont.createFont("Helvetica-Bold", "Cp1252", false);
+            com.lowagie.text.pdf.BaseFont courierBold = com.lowagie.text.pdf.BaseFont.createFont("Courier-Bold", "Cp1252", false);
+            com.lowagie.text.pdf.BaseFont courier = com.lowagie.text.pdf.BaseFont.createFont("Courier", "Cp1252", false);
+            com.lowagie.text.pdf.BaseFont helveticaBold = com.lowagie.text.pdf.BaseFont.createFont("Helvetica-Bold", "Cp1252", false);
 
             // This template page is always the first page, even when no return is generated.
             document.newPage();
@@ -138,7 +138,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 {
                     this.ShowDraftText(ref cb);
                 }
-                cb.setFontAndSize(normalCellBold, 9);
+                cb.setFontAndSize(helveticaBold, 9);
 
                 // "2012".Substring(2) is "12". Dates are read as MM/DD/YY, so "05/01/11" fills 05,
                 // 01 and 2011. The period dates are filled only when the start date does not end
@@ -284,7 +284,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 {
                     this.ShowDraftText(ref cb);
                 }
-                cb.setFontAndSize(normalCellBold, 9);
+                cb.setFontAndSize(helveticaBold, 9);
 
                 cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, i165.club_name, LocationX("165_p2_club_name"), LocationY("165_p2_club_name"), 0);
                 cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, CUtils.formatEIN(i165.ein), LocationX("165_p2_ein"), LocationY("165_p2_ein"), 0);
@@ -296,10 +296,10 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 // The partner schedule is drawn as plain text on a blank page, not on a template.
                 document.newPage();
                 cb.beginText();
-                cb.setFontAndSize(normalCellBold, 12);
+                cb.setFontAndSize(helveticaBold, 12);
 
                 cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, "Schedule E - Partner Information", 50, 750, 0);
-                cb.setFontAndSize(normalCellBold, 9);
+                cb.setFontAndSize(helveticaBold, 9);
                 cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, "Club Name: " + i165.club_name, 50, 730, 0);
                 cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, "Club EIN:  " + CUtils.formatEIN(i165.ein), 50, 710, 0);
                 // The total page count is ceil(K1s.Count / 9) at nine partners a page, so 20
@@ -323,10 +323,10 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
 
                         document.newPage();
                         cb.beginText();
-                        cb.setFontAndSize(normalCellBold, 12);
+                        cb.setFontAndSize(helveticaBold, 12);
 
                         cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, "Schedule E - Partner Information", 50, 750, 0);
-                        cb.setFontAndSize(normalCellBold, 9);
+                        cb.setFontAndSize(helveticaBold, 9);
                         cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, "Club Name: " + i165.club_name, 50, 730, 0);
                         cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, "Club EIN:  " + CUtils.formatEIN(i165.ein), 50, 710, 0);
                         // At c5_count 9 this gives ceil(1 + 1) = 2, and at 18 it gives 3.
@@ -370,7 +370,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                     {
                         this.ShowDraftText(ref cb);
                     }
-                    cb.setFontAndSize(normalCellBold, 9);
+                    cb.setFontAndSize(helveticaBold, 9);
 
 
                     if (resident)
