@@ -58,9 +58,9 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
 
 
             // These are standard PDF fonts with WinAnsi encoding and are not embedded.
-            BaseFont ocrb = BaseFont.createFont("Courier-Bold", BaseFont.WINANSI, false);
+            BaseFont courierBold = BaseFont.createFont("Courier-Bold", BaseFont.WINANSI, false);
             BaseFont courier = BaseFont.createFont("Courier", BaseFont.WINANSI, false);
-            BaseFont bold = BaseFont.createFont("Helvetica-Bold", BaseFont.WINANSI, false);
+            BaseFont helveticaBold = BaseFont.createFont("Helvetica-Bold", BaseFont.WINANSI, false);
 
 
             byte[] byteBuf = GetByteFromResource("OCRAEXT.TTF");
@@ -386,10 +386,10 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                     doc.newPage();
                     cb.beginText();
 
-                    cb.setFontAndSize(bold, 12);
+                    cb.setFontAndSize(helveticaBold, 12);
                     cb.showTextAligned(Element.ALIGN_LEFT, "Attachment to 2012 Form IT-204", 50, 750, 0);
 
-                    cb.setFontAndSize(bold, 9);
+                    cb.setFontAndSize(helveticaBold, 9);
                     cb.showTextAligned(Element.ALIGN_LEFT, "CLUB NAME : " + i204.club_name, 50, 730, 0);
                     cb.showTextAligned(Element.ALIGN_LEFT, "CLUB ADDRESS : " + i204.club_address + " " + i204.club_city + " " + i204.club_state + " " + i204.club_zip, 50, 710, 0);
                     cb.showTextAligned(Element.ALIGN_LEFT, "CLUB TAX ID : " + CUtils.formatEIN(i204.club_ein), 50, 690, 0);
