@@ -96,7 +96,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
             BaseFont bf = BaseFont.createFont(BaseFont.COURIER, BaseFont.CP1252, false);
             // This Helvetica Bold font is used for all filled-in text. The barcode-like lines and
             // the field values share the 12-point setting applied on each page.
-            BaseFont bf_barcode12 = BaseFont.createFont(BaseFont.HELVETICA_BOLD, BaseFont.CP1252, false);
+            BaseFont bfHelveticaBold = BaseFont.createFont(BaseFont.HELVETICA_BOLD, BaseFont.CP1252, false);
 
             // page 1
             document.newPage();
@@ -122,7 +122,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 if (IsDraftMA)
                     ShowDraftText(ref cb);
 
-                cb.setFontAndSize(bf_barcode12, 12);
+                cb.setFontAndSize(bfHelveticaBold, 12);
                 // "2012".Substring(2) yields "12", so this prints "MA1200711248". Each page has
                 // its own suffix, and changing the year means changing the literal on every page.
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, "MA" + "2012".Substring(2) + "00711248", LocationX("p1_bar_code_text"), LocationY("p1_bar_code_text"), 0);
@@ -185,7 +185,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 if (IsDraftMA)
                     ShowDraftText(ref cb);
 
-                cb.setFontAndSize(bf_barcode12, 12);
+                cb.setFontAndSize(bfHelveticaBold, 12);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, "MA" + "2012".Substring(2) + "00721248", LocationX("p2_bar_code_text"), LocationY("p2_bar_code_text"), 0);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, System.DateTime.Now.ToShortDateString() + "  " + System.DateTime.Now.ToShortTimeString(), LocationX("p2_date_time"), LocationY("p2_date_time"), 0);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, iF3.club_ein, LocationX("p2_club_ein"), LocationY("p2_club_ein"), 0);
@@ -209,7 +209,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 if (IsDraftMA)
                     ShowDraftText(ref cb);
 
-                cb.setFontAndSize(bf_barcode12, 12);
+                cb.setFontAndSize(bfHelveticaBold, 12);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, "MA" + "2012".Substring(2) + "00731248", LocationX("p3_bar_code_text"), LocationY("p3_bar_code_text"), 0);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, System.DateTime.Now.ToShortDateString() + "  " + System.DateTime.Now.ToShortTimeString(), LocationX("p3_date_time"), LocationY("p3_date_time"), 0);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, iF3.club_ein, LocationX("p3_club_ein"), LocationY("p3_club_ein"), 0);
@@ -235,7 +235,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 if (IsDraftMA)
                     ShowDraftText(ref cb);
 
-                cb.setFontAndSize(bf_barcode12, 12);
+                cb.setFontAndSize(bfHelveticaBold, 12);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, "MA" + "2012".Substring(2) + "00741248", LocationX("p4_bar_code_text"), LocationY("p4_bar_code_text"), 0);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, System.DateTime.Now.ToShortDateString() + "  " + System.DateTime.Now.ToShortTimeString(), LocationX("p4_date_time"), LocationY("p4_date_time"), 0);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, iF3.club_ein, LocationX("p4_club_ein"), LocationY("p4_club_ein"), 0);
@@ -250,7 +250,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 if (IsDraftMA)
                     ShowDraftText(ref cb);
 
-                cb.setFontAndSize(bf_barcode12, 12);
+                cb.setFontAndSize(bfHelveticaBold, 12);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, "MA" + "2012".Substring(2) + "00751248", LocationX("p5_bar_code_text"), LocationY("p5_bar_code_text"), 0);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, System.DateTime.Now.ToShortDateString() + "  " + System.DateTime.Now.ToShortTimeString(), LocationX("p5_date_time"), LocationY("p5_date_time"), 0);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, iF3.club_ein, LocationX("p5_club_ein"), LocationY("p5_club_ein"), 0);
@@ -267,7 +267,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 if (IsDraftMA)
                     ShowDraftText(ref cb);
 
-                cb.setFontAndSize(bf_barcode12, 12);
+                cb.setFontAndSize(bfHelveticaBold, 12);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, "MA" + "2012".Substring(2) + "US711248", LocationX("p6_bar_code_text"), LocationY("p6_bar_code_text"), 0);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, System.DateTime.Now.ToShortDateString() + "  " + System.DateTime.Now.ToShortTimeString(), LocationX("p6_date_time"), LocationY("p6_date_time"), 0);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, iF3.club_ein, LocationX("p6_club_ein"), LocationY("p6_club_ein"), 0);
@@ -281,7 +281,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 if (IsDraftMA)
                     ShowDraftText(ref cb);
 
-                cb.setFontAndSize(bf_barcode12, 12);
+                cb.setFontAndSize(bfHelveticaBold, 12);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, "MA" + "2012".Substring(2) + "US721248", LocationX("p7_bar_code_text"), LocationY("p7_bar_code_text"), 0);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, System.DateTime.Now.ToShortDateString() + "  " + System.DateTime.Now.ToShortTimeString(), LocationX("p7_date_time"), LocationY("p7_date_time"), 0);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, iF3.club_ein, LocationX("p7_club_ein"), LocationY("p7_club_ein"), 0);
@@ -331,7 +331,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 if (IsDraftMA)
                     ShowDraftText(ref cb);
 
-                cb.setFontAndSize(bf_barcode12, 12);
+                cb.setFontAndSize(bfHelveticaBold, 12);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, "MA" + "2012".Substring(2) + "US731248", LocationX("p8_bar_code_text"), LocationY("p8_bar_code_text"), 0);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, System.DateTime.Now.ToShortDateString() + "  " + System.DateTime.Now.ToShortTimeString(), LocationX("p8_date_time"), LocationY("p8_date_time"), 0);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, iF3.club_ein, LocationX("p8_club_ein"), LocationY("p8_club_ein"), 0);
@@ -363,7 +363,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 if (IsDraftMA)
                     ShowDraftText(ref cb);
 
-                cb.setFontAndSize(bf_barcode12, 12);
+                cb.setFontAndSize(bfHelveticaBold, 12);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, "MA" + "2012".Substring(2) + "US741248", LocationX("p9_bar_code_text"), LocationY("p9_bar_code_text"), 0);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, System.DateTime.Now.ToShortDateString() + "  " + System.DateTime.Now.ToShortTimeString(), LocationX("p9_date_time"), LocationY("p9_date_time"), 0);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, iF3.club_ein, LocationX("p9_club_ein"), LocationY("p9_club_ein"), 0);
@@ -378,7 +378,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 if (IsDraftMA)
                     ShowDraftText(ref cb);
 
-                cb.setFontAndSize(bf_barcode12, 12);
+                cb.setFontAndSize(bfHelveticaBold, 12);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, "MA" + "2012".Substring(2) + "US751248", LocationX("p10_bar_code_text"), LocationY("p10_bar_code_text"), 0);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, System.DateTime.Now.ToShortDateString() + "  " + System.DateTime.Now.ToShortTimeString(), LocationX("p10_date_time"), LocationY("p10_date_time"), 0);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, iF3.club_ein, LocationX("p10_club_ein"), LocationY("p10_club_ein"), 0);
@@ -394,7 +394,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                     document.newPage();
                     cb.addTemplate(pageMAApp_A, 1f, 0, 0, 1f, 0, 0);
                     cb.beginText();
-                    cb.setFontAndSize(bf_barcode12, 9);
+                    cb.setFontAndSize(bfHelveticaBold, 9);
                     cb.showTextAligned(PdfContentByte.ALIGN_LEFT, iF3.club_name, 120, 697, 0);
                     cb.showTextAligned(PdfContentByte.ALIGN_LEFT, iF3.club_ein, 400, 697, 0);
                     cb.endText();
@@ -406,7 +406,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                     document.newPage();
                     cb.addTemplate(pageMAApp_B, 1f, 0, 0, 1f, 0, 0);
                     cb.beginText();
-                    cb.setFontAndSize(bf_barcode12, 9);
+                    cb.setFontAndSize(bfHelveticaBold, 9);
                     cb.showTextAligned(PdfContentByte.ALIGN_LEFT, iF3.club_name, 120, 697, 0);
                     cb.showTextAligned(PdfContentByte.ALIGN_LEFT, iF3.club_ein, 400, 697, 0);
                     cb.endText();
@@ -425,7 +425,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 if (IsDraftMA)
                     ShowDraftText(ref cb);
 
-                cb.setFontAndSize(bf_barcode12, 12);
+                cb.setFontAndSize(bfHelveticaBold, 12);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, "MA" + "2012".Substring(2) + "3K111248", LocationX("k1p1_bar_code_text"), LocationY("k1p1_bar_code_text"), 0);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, System.DateTime.Now.ToShortDateString() + "  " + System.DateTime.Now.ToShortTimeString(), LocationX("k1p1_date_time"), LocationY("k1p1_date_time"), 0);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, K1.StartDate.ToString("MMddyyyy"), LocationX("k1p1_start_date"), LocationY("k1p1_start_date"), 0);
@@ -465,7 +465,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 if (IsDraftMA)
                     ShowDraftText(ref cb);
 
-                cb.setFontAndSize(bf_barcode12, 12);
+                cb.setFontAndSize(bfHelveticaBold, 12);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, "MA" + "2012".Substring(2) + "3K121248", LocationX("k1p2_bar_code_text"), LocationY("k1p2_bar_code_text"), 0);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, System.DateTime.Now.ToShortDateString() + "  " + System.DateTime.Now.ToShortTimeString(), LocationX("k1p2_date_time"), LocationY("k1p2_date_time"), 0);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, CUtils.formatSSN(K1.ssn), LocationX("k1p2_ssn"), LocationY("k1p2_ssn"), 0);
@@ -496,7 +496,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 if (IsDraftMA)
                     ShowDraftText(ref cb);
 
-                cb.setFontAndSize(bf_barcode12, 12);
+                cb.setFontAndSize(bfHelveticaBold, 12);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, "MA" + "2012".Substring(2) + "3K131248", LocationX("k1p3_bar_code_text"), LocationY("k1p3_bar_code_text"), 0);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, System.DateTime.Now.ToShortDateString() + "  " + System.DateTime.Now.ToShortTimeString(), LocationX("k1p3_date_time"), LocationY("k1p3_date_time"), 0);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, CUtils.formatSSN(K1.ssn), LocationX("k1p3_ssn"), LocationY("k1p3_ssn"), 0);
