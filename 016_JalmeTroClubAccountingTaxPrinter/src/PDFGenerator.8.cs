@@ -57,12 +57,11 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
             PdfImportedPage page9 = writer.getImportedPage(p_1278, 1);
             PdfImportedPage page10 = writer.getImportedPage(p_Att, 1);
 
-            // These go by the font each holds, not by the name. YR_helv is Courier Bold and prints
-            // only the "ICC 1248" marker. YR_courier is Helvetica Bold and prints all field
+            // courierBold prints only the "ICC 1248" marker. helveticaBold prints all field
             // values.
-            BaseFont YR_helv = BaseFont.createFont(BaseFont.COURIER_BOLD, BaseFont.CP1252, false);
-            BaseFont TR_courier = BaseFont.createFont(BaseFont.COURIER, BaseFont.CP1252, false);
-            BaseFont YR_courier = BaseFont.createFont(BaseFont.HELVETICA_BOLD, BaseFont.CP1252, false);
+            BaseFont courierBold = BaseFont.createFont(BaseFont.COURIER_BOLD, BaseFont.CP1252, false);
+            BaseFont courier = BaseFont.createFont(BaseFont.COURIER, BaseFont.CP1252, false);
+            BaseFont helveticaBold = BaseFont.createFont(BaseFont.HELVETICA_BOLD, BaseFont.CP1252, false);
 
             // When i1065 is null, the return pages are skipped and the output holds only schedule
             // pages.
@@ -83,7 +82,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 // This text block is drawn on the page opened just above. club_name, club_address,
                 // club_city, club_state and club_zip must be non-null, since ToUpper on null
                 // throws NullReferenceException.
-                cb.setFontAndSize(YR_courier, 10);
+                cb.setFontAndSize(helveticaBold, 10);
 
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i1065.club_name.ToUpper(), LocationX("waiver_club_name"), LocationY("waiver_club_name"), 0);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i1065.club_address.ToUpper(), LocationX("waiver_club_address"), LocationY("waiver_club_address"), 0);
@@ -100,8 +99,8 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 cb.addTemplate(page1, 0, 0);
 
                 cb.beginText();
-                cb.setFontAndSize(YR_helv, 10);
-                // The marker uses YR_helv at the "f3_CYVENO" position, and every page of p_F3
+                cb.setFontAndSize(courierBold, 10);
+                // The marker uses courierBold at the "f3_CYVENO" position, and every page of p_F3
                 // shares that key.
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, "ICC 1248", LocationX("f3_CYVENO"), LocationY("f3_CYVENO"), 0);
 
@@ -113,8 +112,8 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 }
                 
                 // The font is set again after the marker and the draft text, so field values
-                // always use YR_courier whatever was active before.
-                cb.setFontAndSize(YR_courier, 10);
+                // always use helveticaBold whatever was active before.
+                cb.setFontAndSize(helveticaBold, 10);
 
                 //1-5
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i1065.club_name.ToUpper(), LocationX("f3_club_name"), LocationY("f3_club_name"), 0);
@@ -151,14 +150,14 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 cb.addTemplate(page2, 0, 0);
 
                 cb.beginText();
-                cb.setFontAndSize(YR_helv, 10);
+                cb.setFontAndSize(courierBold, 10);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, "ICC 1248", LocationX("f3_CYVENO"), LocationY("f3_CYVENO"), 0);
                 
                 if (IsDraftWI)
                 {
                     ShowDraftText(ref cb);
                 }
-                cb.setFontAndSize(YR_courier, 10);
+                cb.setFontAndSize(helveticaBold, 10);
 
                 //top header
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i1065.club_name.ToUpper(), LocationX("header_club_name"), LocationY("header_club_name"), 0);
@@ -196,14 +195,14 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 cb.addTemplate(page3, 0, 0);
 
                 cb.beginText();
-                cb.setFontAndSize(YR_helv, 10);
+                cb.setFontAndSize(courierBold, 10);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, "ICC 1248", LocationX("f3_CYVENO"), LocationY("f3_CYVENO"), 0);
                 if (IsDraftWI)
                 {
                     ShowDraftText(ref cb);
                 }
 
-                cb.setFontAndSize(YR_courier, 10);
+                cb.setFontAndSize(helveticaBold, 10);
 
                 //top header
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i1065.club_name.ToUpper(), LocationX("header_club_name"), LocationY("header_club_name"), 0);
@@ -225,13 +224,13 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 cb.addTemplate(page4, 0, 0);
 
                 cb.beginText();
-                cb.setFontAndSize(YR_helv, 10);
+                cb.setFontAndSize(courierBold, 10);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, "ICC 1248", LocationX("f3_CYVENO"), LocationY("f3_CYVENO"), 0);
                 if (IsDraftWI)
                 {
                     ShowDraftText(ref cb);
                 }
-                cb.setFontAndSize(YR_courier, 10);
+                cb.setFontAndSize(helveticaBold, 10);
 
                 //top header
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i1065.club_name.ToUpper(), LocationX("header_club_name"), LocationY("header_club_name"), 0);
@@ -269,7 +268,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 cb.addTemplate(page10, 0, 0);
 
                 cb.beginText();
-                cb.setFontAndSize(YR_courier, 10);
+                cb.setFontAndSize(helveticaBold, 10);
 
                 //top header
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i1065.club_name.ToUpper(), LocationX("header_club_name"), LocationY("header_club_name"), 0);
@@ -298,14 +297,14 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                     cb.addTemplate(page5, 0, 0);
 
                     cb.beginText();
-                    cb.setFontAndSize(YR_helv, 10);
+                    cb.setFontAndSize(courierBold, 10);
                     cb.showTextAligned(PdfContentByte.ALIGN_LEFT, "ICC 1248", LocationX("k1_CYVENO"), LocationY("k1_CYVENO"), 0);
                     if (IsDraftWI)
                     {
                         ShowDraftText(ref cb);
                     }
 
-                    cb.setFontAndSize(YR_courier, 10);
+                    cb.setFontAndSize(helveticaBold, 10);
 
                     // The first schedule page prints the EIN raw. Its second page formats it
                     // through CUtils.formatEIN.
@@ -385,14 +384,14 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                     cb.addTemplate(page6, 0, 0);
 
                     cb.beginText();
-                    cb.setFontAndSize(YR_helv, 10);
+                    cb.setFontAndSize(courierBold, 10);
                     cb.showTextAligned(PdfContentByte.ALIGN_LEFT, "ICC 1248", LocationX("k1_CYVENO"), LocationY("k1_CYVENO"), 0);
                     if (IsDraftWI)
                     {
                         ShowDraftText(ref cb);
                     }
 
-                    cb.setFontAndSize(YR_courier, 10);
+                    cb.setFontAndSize(helveticaBold, 10);
 
                     //top header
                     cb.showTextAligned(PdfContentByte.ALIGN_LEFT, k1.club_name.ToUpper(), LocationX("header_club_name"), LocationY("header_club_name"), 0);
