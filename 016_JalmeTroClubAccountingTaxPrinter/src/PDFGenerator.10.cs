@@ -52,7 +52,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
             BaseFont bfCourierBold = BaseFont.createFont("Courier-Bold", BaseFont.CP1252, false);
             BaseFont bfCourier = BaseFont.createFont("Courier", BaseFont.CP1252, false);
 
-            BaseFont bfArialBold = BaseFont.createFont("Helvetica-Bold", BaseFont.CP1252, false);
+            BaseFont bfHelveticaBold = BaseFont.createFont("Helvetica-Bold", BaseFont.CP1252, false);
 
             // The OCR font is written to a temporary file because createFont is given a file path
             // here. The name gets ".TTF" added so the font is loaded as TrueType.
@@ -108,7 +108,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
 
                 // The font is set after the draft mark so field text is in Helvetica-Bold whatever
                 // the mark leaves set.
-                cb.setFontAndSize(bfArialBold, 10);
+                cb.setFontAndSize(bfHelveticaBold, 10);
 
                 // x is a vertical offset added to every page-one Y position, checkboxes included.
                 // It lifts the whole first page 5 points above the stored positions.
@@ -283,7 +283,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                     this.ShowDraftText(ref cb);
                 }
                 
-                cb.setFontAndSize(bfArialBold, 10);
+                cb.setFontAndSize(bfHelveticaBold, 10);
 
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i1065.club_name,
                     LocationX("p4_club_name"), LocationY("p4_club_name"), 0);
@@ -376,7 +376,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                         {
                             this.ShowDraftText(ref cb);
                         }
-                        cb.setFontAndSize(bfArialBold, 10);
+                        cb.setFontAndSize(bfHelveticaBold, 10);
 
                         cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i1065.club_name,
                             LocationX("p5_club_name"), LocationY("p5_club_name"), 0);
@@ -397,7 +397,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
 					float[] shifts = {LocationY("p5_shift_1"), LocationY("p5_shift_2"), LocationY("p5_shift_3"), LocationY("p5_shift_4")};
 					
                     cb.beginText();
-                    cb.setFontAndSize(bfArialBold, 10);
+                    cb.setFontAndSize(bfHelveticaBold, 10);
 
                     cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, i.d1_2,
                         LocationX("p5_d1_2"), LocationY("p5_d1_2") - cur * LocationY("p5_step") + shifts[cur], 0);
@@ -452,7 +452,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 {
                     this.ShowDraftText(ref cb);
                 }
-                cb.setFontAndSize(bfArialBold, 9);
+                cb.setFontAndSize(bfHelveticaBold, 9);
 
                 // The continuation page's header positions are reused here, 4 points higher and in
                 // a 9-point font.
@@ -551,7 +551,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 {
                     this.ShowDraftText(ref cb);
                 }
-                cb.setFontAndSize(bfArialBold, 9);
+                cb.setFontAndSize(bfHelveticaBold, 9);
 
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i1065.p100_club_name,
                     LocationX("p100_club_name"), LocationY("p100_club_name"), 0);
@@ -568,11 +568,11 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i1065.p100_club_zip,
                     LocationX("p100_club_zip"), LocationY("p100_club_zip"), 0);
 
-                cb.setFontAndSize(bfArialBold, 9);
+                cb.setFontAndSize(bfHelveticaBold, 9);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i1065.p100_ein,
                     LocationX("p100_ein"), LocationY("p100_ein"), 0);
 
-                cb.setFontAndSize(bfArialBold, 12);
+                cb.setFontAndSize(bfHelveticaBold, 12);
                 // Zero amounts print "0" directly. Others are rounded to whole units by
                 // ToString("0"), so 1234.49 becomes "1234", before going to getExtendedString.
                 // p100_extension is read through LocationX but is used as an integer argument
@@ -629,7 +629,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 cb.showTextAligned(PdfContentByte.ALIGN_RIGHT,"0",
                     LocationX("p100_line14new"), LocationY("p100_line14new"),  0);
 
-                cb.setFontAndSize(bfArialBold, 9);
+                cb.setFontAndSize(bfHelveticaBold, 9);
                 cb.endText();
 
                 if (i1065.p100_amended) this.setCross(cb,LocationX("p100_amended"),LocationY("p100_amended"));
@@ -644,7 +644,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 {
                     this.ShowDraftText(ref cb);
                 }
-                cb.setFontAndSize(bfArialBold, 9);
+                cb.setFontAndSize(bfHelveticaBold, 9);
 
                 // The count fields print member counts, but fall back to "0" whenever the matching
                 // money amount is zero. The count without money is always printed.
@@ -696,7 +696,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                     {
                         this.ShowDraftText(ref cb);
                     }
-                    cb.setFontAndSize(bfArialBold, 10);
+                    cb.setFontAndSize(bfHelveticaBold, 10);
 
                     cb.showTextAligned(PdfContentByte.ALIGN_LEFT, CUtils.formatSSN(i.ssn), LocationX("k1_ssn"), LocationY("k1_ssn"), 0);
                     cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i.name, LocationX("k1_name"), LocationY("k1_name"), 0);
