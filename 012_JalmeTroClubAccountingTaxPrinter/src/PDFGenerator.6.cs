@@ -99,7 +99,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF
 			// The built-in fonts use CP1252 and are not embedded. The bullet character on the
 			// nonresident page relies on that encoding.
 			BaseFont courier = BaseFont.createFont("Courier", BaseFont.CP1252, false);
-			BaseFont arialBold = BaseFont.createFont("Helvetica-Bold", BaseFont.CP1252, false);
+			BaseFont helveticaBold = BaseFont.createFont("Helvetica-Bold", BaseFont.CP1252, false);
 
 			// ***** OCR-A Extended Font ***** 
 			byte[] buffer  = this.GetByteFromResource("OCRAEXT.TTF");
@@ -576,10 +576,10 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF
 						cb.beginText();
 				
 						// set font
-						cb.setFontAndSize(arialBold, 12);
+						cb.setFontAndSize(helveticaBold, 12);
 						cb.showTextAligned(Element.ALIGN_LEFT, "Attachment to 2007 Form IT-204", 50, 750, 0);
 
-						cb.setFontAndSize(arialBold, 9);
+						cb.setFontAndSize(helveticaBold, 9);
 						cb.showTextAligned(Element.ALIGN_LEFT, "CLUB NAME : " + i204.club_name, 50, 730, 0);
 						cb.showTextAligned(Element.ALIGN_LEFT, "CLUB ADDRESS : " + i204.club_address + " " + i204.club_city + " " + i204.club_state + " " + i204.club_zip, 50, 710, 0);
 						cb.showTextAligned(Element.ALIGN_LEFT, "CLUB TAX ID : " + CUtils.formatEIN(i204.club_ein), 50, 690, 0);
