@@ -60,7 +60,7 @@ public partial class PDFGenerator
 
         BaseFont bf = BaseFont.createFont("Courier-Bold", "Cp1252", false);
         BaseFont normalCourier = BaseFont.createFont("Courier", "Cp1252", false);
-        BaseFont arialFont = BaseFont.createFont("Helvetica-Bold", "Cp1252", false);
+        BaseFont helveticaBold = BaseFont.createFont("Helvetica-Bold", "Cp1252", false);
 
         // The cover page is always the first page of the output, even when i565, iSchedD and K1s
         // are all empty.
@@ -83,7 +83,7 @@ public partial class PDFGenerator
             // after it, so the fields that follow use 9 pt whatever font the stamp leaves active.
             if(IsDraftCA) this.ShowDraftText(ref cb);
 
-            cb.setFontAndSize(arialFont, 9F);
+            cb.setFontAndSize(helveticaBold, 9F);
 
             cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.f1_1, LocationX("f1_1"), LocationY("f1_1"),0);
             cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.f1_2, LocationX("f1_2"), LocationY("f1_2"),0);
@@ -118,7 +118,7 @@ public partial class PDFGenerator
 		
             if(IsDraftCA) this.ShowDraftText(ref cb);
 
-            cb.setFontAndSize(arialFont, 9F);
+            cb.setFontAndSize(helveticaBold, 9F);
 
             // The page 2 form positions are fixed coordinates shifted by this offset. For example,
             // c2_10 lands at y = 514 + 28 = 542.
@@ -190,7 +190,7 @@ public partial class PDFGenerator
 		
             if(IsDraftCA) this.ShowDraftText(ref cb);
 
-            cb.setFontAndSize(arialFont, 9F);
+            cb.setFontAndSize(helveticaBold, 9F);
 
             cb.showTextAligned(PdfContentByte.ALIGN_LEFT,i565.f3_201,120,765 ,0);
             cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.formatEIN(i565.f3_202),430,765,0);
@@ -286,7 +286,7 @@ public partial class PDFGenerator
 		
             if(IsDraftCA) this.ShowDraftText(ref cb);
 
-            cb.setFontAndSize(arialFont, 9F);
+            cb.setFontAndSize(helveticaBold, 9F);
 
             cb.showTextAligned(PdfContentByte.ALIGN_LEFT,i565.f4_201,120,765 ,0);
             cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.formatEIN(i565.f4_202),430,765,0);
@@ -306,7 +306,7 @@ public partial class PDFGenerator
 				
             if(IsDraftCA) this.ShowDraftText(ref cb);
 
-            cb.setFontAndSize(arialFont, 12F);
+            cb.setFontAndSize(helveticaBold, 12F);
             cb.showTextAligned(PdfContentByte.ALIGN_LEFT,iSchedD.club_name,40,695 ,0);
             // tin0 is right-aligned so it ends at x = 501, and tin1 is left-aligned so it starts
             // at x = 502. The two parts of the number touch across that one-point gap.
@@ -343,7 +343,7 @@ public partial class PDFGenerator
 				
             if(IsDraftCA) this.ShowDraftText(ref cb);
 			
-            cb.setFontAndSize(arialFont, 9F);
+            cb.setFontAndSize(helveticaBold, 9F);
 
             cb.showTextAligned(PdfContentByte.ALIGN_LEFT,CUtils.formatSSN(k1.f1_6),180,697 ,0);
 
@@ -422,7 +422,7 @@ public partial class PDFGenerator
 			
             if(IsDraftCA) this.ShowDraftText(ref cb);
 
-            cb.setFontAndSize(arialFont, 9F);
+            cb.setFontAndSize(helveticaBold, 9F);
             // Page 2 moves its rows down by 2 points. For example, f1_43 is drawn at y = 663 - 2 =
             // 661.
             iOffset = -2;
@@ -481,7 +481,7 @@ public partial class PDFGenerator
 			
             if(IsDraftCA) this.ShowDraftText(ref cb);
 				
-            cb.setFontAndSize(arialFont, 9F);
+            cb.setFontAndSize(helveticaBold, 9F);
             cb.showTextAligned(PdfContentByte.ALIGN_LEFT,k1.userName, 330,765 ,0);
             cb.endText();
         }
@@ -542,7 +542,7 @@ public partial class PDFGenerator
             cb.setFontAndSize(bf, 12F);
             cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i4f.clubName,300,725 ,0);
 
-            cb.setFontAndSize(arialFont, 12F);
+            cb.setFontAndSize(helveticaBold, 12F);
             cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i4f.title1,300,700 ,0);
             cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i4f.title2,300,685 ,0);
             cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i4f.title3,300,670 ,0);
@@ -567,7 +567,7 @@ public partial class PDFGenerator
                     cb.setFontAndSize(bf, 12F);
                     cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i4f.clubName,300,725 ,0);
 
-                    cb.setFontAndSize(arialFont, 12F);
+                    cb.setFontAndSize(helveticaBold, 12F);
                     cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i4f.title1,300,700 ,0);
                     cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i4f.title2,300,685 ,0);
                     cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i4f.title3,300,670 ,0);
@@ -599,7 +599,7 @@ public partial class PDFGenerator
             cb.setFontAndSize(bf, 12F);
             cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i10.clubName,300,725 ,0);
 
-            cb.setFontAndSize(arialFont, 12F);
+            cb.setFontAndSize(helveticaBold, 12F);
             cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i10.title1,300,700 ,0);
             cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i10.title2,300,685 ,0);
             cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i10.title3,300,670 ,0);
@@ -621,7 +621,7 @@ public partial class PDFGenerator
                     cb.setFontAndSize(bf, 12F);
                     cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i10.clubName,300,725 ,0);
 
-                    cb.setFontAndSize(arialFont, 12F);
+                    cb.setFontAndSize(helveticaBold, 12F);
                     cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i10.title1,300,700 ,0);
                     cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i10.title2,300,685 ,0);
                     cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i10.title3,300,670 ,0);
@@ -654,7 +654,7 @@ public partial class PDFGenerator
             cb.setFontAndSize(bf, 12F);
             cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i22.clubName,300,725 ,0);
 
-            cb.setFontAndSize(arialFont, 12F);
+            cb.setFontAndSize(helveticaBold, 12F);
             cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i22.title1,300,700 ,0);
             cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i22.title2,300,685 ,0);
             cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i22.title3,300,670 ,0);
@@ -676,7 +676,7 @@ public partial class PDFGenerator
                     cb.setFontAndSize(bf, 12F);
                     cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i22.clubName,300,725 ,0);
 
-                    cb.setFontAndSize(arialFont, 12F);
+                    cb.setFontAndSize(helveticaBold, 12F);
                     cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i22.title1,300,700 ,0);
                     cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i22.title2,300,685 ,0);
                     cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i22.title3,300,670 ,0);
@@ -708,7 +708,7 @@ public partial class PDFGenerator
             cb.setFontAndSize(bf, 12F);
             cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i23.clubName,300,725 ,0);
 
-            cb.setFontAndSize(arialFont, 12F);
+            cb.setFontAndSize(helveticaBold, 12F);
             cb.showTextAligned(PdfContentByte.ALIGN_LEFT,i565.i23.line565, 77, 663 ,0);
 
             cb.setFontAndSize(normalCourier, 9F);
@@ -725,7 +725,7 @@ public partial class PDFGenerator
                     cb.setFontAndSize(bf, 12F);
                     cb.showTextAligned(PdfContentByte.ALIGN_CENTER,i565.i23.clubName,300,725 ,0);
 
-                    cb.setFontAndSize(arialFont, 12F);
+                    cb.setFontAndSize(helveticaBold, 12F);
                     cb.showTextAligned(PdfContentByte.ALIGN_LEFT,i565.i23.line565, 77, 663 ,0);
 
                     cb.setFontAndSize(normalCourier, 9F);
