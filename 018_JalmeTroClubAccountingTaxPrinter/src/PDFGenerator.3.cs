@@ -107,9 +107,9 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF
             //INSTRUCTIONS ONLY
             PdfImportedPage pirs = writer.getImportedPage(IRSFormE, 1);
             
-            BaseFont bold1 = BaseFont.createFont("Courier-Bold", BaseFont.CP1252, false);
-            BaseFont bold2 = BaseFont.createFont("Courier", BaseFont.CP1252, false);
-            BaseFont bold3 = BaseFont.createFont("Helvetica-Bold", BaseFont.CP1252, false);
+            BaseFont courierBold = BaseFont.createFont("Courier-Bold", BaseFont.CP1252, false);
+            BaseFont courier = BaseFont.createFont("Courier", BaseFont.CP1252, false);
+            BaseFont helveticaBold = BaseFont.createFont("Helvetica-Bold", BaseFont.CP1252, false);
 
             // The instructions page always comes first, even when neither the 165 nor any K-1 is
             // printed.
@@ -127,7 +127,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF
                 // appears on every form page while IsDraftAZ is set.
                 if (IsDraftAZ) ShowDraftText(ref cb);
 
-                cb.setFontAndSize(bold3, 9);
+                cb.setFontAndSize(helveticaBold, 9);
                 // A start date ending in "08" skips the whole period block, so a period starting
                 // in the form's own year leaves these boxes blank. The dates are read as MM/DD/YY:
                 // "03/01/07" gives month "03", day "01" and year "2007".
@@ -325,7 +325,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF
 
                 cb.beginText();
                 if (IsDraftAZ) ShowDraftText(ref cb);
-                cb.setFontAndSize (bold3, 9);
+                cb.setFontAndSize (helveticaBold, 9);
 
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i165.club_name,
                     LocationX("165_p2_club_name"), LocationY("165_p2_club_name"), 0);
@@ -338,12 +338,12 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF
                 doc.newPage();
                 cb.beginText();
 
-                cb.setFontAndSize(bold3, 12);
+                cb.setFontAndSize(helveticaBold, 12);
                 // This listing page has no form template behind it. Text is placed at fixed points
                 // from the page bottom-left.
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, "Schedule E - Partner Information", 50f, 750f, 0);
 
-                cb.setFontAndSize(bold3, 9);
+                cb.setFontAndSize(helveticaBold, 9);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, "Club Name: " + i165.club_name, 50f, 730f, 0);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, "Club EIN:  " + CUtils.formatEIN(i165.ein), 50f, 710f, 0);
                 // Nine partners fit on a page, so the page count is ceil(count / 9). For example,
@@ -367,10 +367,10 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF
                         doc.newPage();
                         cb.beginText();
 
-                        cb.setFontAndSize(bold3, 12);
+                        cb.setFontAndSize(helveticaBold, 12);
                         cb.showTextAligned(PdfContentByte.ALIGN_LEFT, "Schedule E - Partner Information", 50f, 750f, 0);
 
-                        cb.setFontAndSize(bold3, 9);
+                        cb.setFontAndSize(helveticaBold, 9);
                         cb.showTextAligned(PdfContentByte.ALIGN_LEFT, "Club Name: " + i165.club_name, 50f, 730f, 0);
                         cb.showTextAligned(PdfContentByte.ALIGN_LEFT, "Club EIN:  " + CUtils.formatEIN(i165.ein), 50f, 710f, 0);
                         // When the break happens, p is always a multiple of 9, so p / 9 + 1 is the
@@ -412,7 +412,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF
 
                     cb.beginText();
                     if (IsDraftAZ) ShowDraftText(ref cb);
-                    cb.setFontAndSize(bold3, 9);
+                    cb.setFontAndSize(helveticaBold, 9);
 
                     if (resident) {
                         // This uses the same "08" test and MM/DD/YY slicing as the 165 period.
@@ -673,9 +673,9 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF
             //INSTRUCTIONS ONLY
             PdfImportedPage pirs = writer.getImportedPage(IRSFormE, 1);
 
-            BaseFont bold1 = BaseFont.createFont("Courier-Bold", BaseFont.CP1252, false);
-            BaseFont bold2 = BaseFont.createFont("Courier", BaseFont.CP1252, false);
-            BaseFont bold3 = BaseFont.createFont("Helvetica-Bold", BaseFont.CP1252, false);
+            BaseFont courierBold = BaseFont.createFont("Courier-Bold", BaseFont.CP1252, false);
+            BaseFont courier = BaseFont.createFont("Courier", BaseFont.CP1252, false);
+            BaseFont helveticaBold = BaseFont.createFont("Helvetica-Bold", BaseFont.CP1252, false);
 
             // The instructions page always comes first, as with AZ.
             doc.newPage();
@@ -689,7 +689,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF
 
                 cb.beginText();
                 if (IsDraftGA) ShowDraftText(ref cb);
-                cb.setFontAndSize(bold3, 9);
+                cb.setFontAndSize(helveticaBold, 9);
 
                 // GA positions are fixed points on the page, not keys from a coordinate table.
                 // Moving a template field means editing these numbers.
@@ -761,7 +761,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF
 
                 cb.beginText();
                 if (IsDraftGA) ShowDraftText(ref cb);
-                cb.setFontAndSize(bold3, 9);
+                cb.setFontAndSize(helveticaBold, 9);
 
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i700.f2_1, 245, 742, 0);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, CUtils.formatEIN(i700.f2_2), 462, 742, 0);
@@ -780,7 +780,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF
 
                 cb.beginText();
                 if (IsDraftGA) ShowDraftText(ref cb);
-                cb.setFontAndSize(bold3, 9);
+                cb.setFontAndSize(helveticaBold, 9);
 
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i700.f3_1, 230, 750, 0);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, CUtils.formatEIN(i700.f3_2), 450, 750, 0);
@@ -843,7 +843,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF
                     // every row on the page.
                     cb.beginText();
                     if (IsDraftGA) ShowDraftText(ref cb);
-                    cb.setFontAndSize(bold3, 9);
+                    cb.setFontAndSize(helveticaBold, 9);
 
                     // The rows are 46.7 points apart, with the offset truncated to an int. For
                     // example, row 3 has its first line at 716 - 93 = 623.
