@@ -200,8 +200,8 @@ namespace JalmeTro.ClubAccounting
 		/// and endText.
 		/// </summary>
 		protected void ShowDraftText(ref PdfContentByte cb) {
-			BaseFont helv = BaseFont.createFont("Courier", "Cp1252", false);
-			cb.setFontAndSize(helv, 45);
+			BaseFont courier = BaseFont.createFont("Courier", "Cp1252", false);
+			cb.setFontAndSize(courier, 45);
 			cb.showTextAligned(Element.ALIGN_LEFT, "D R A F T", 200, 400, 30);
 			cb.showTextAligned(Element.ALIGN_LEFT, "Do not file", 210, 340, 30);
 		}
