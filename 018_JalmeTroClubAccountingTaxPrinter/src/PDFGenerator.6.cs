@@ -30,10 +30,10 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF {
             PdfImportedPage page3 = writer.getImportedPage(reader, 3);
             PdfImportedPage page4 = writer.getImportedPage(reader, 4);
 
-            PdfImportedPage page51 = writer.getImportedPage(readerK1, 1);
-            PdfImportedPage page52 = writer.getImportedPage(readerK1, 2);
+            PdfImportedPage pageK1_1 = writer.getImportedPage(readerK1, 1);
+            PdfImportedPage pageK1_2 = writer.getImportedPage(readerK1, 2);
 
-            PdfImportedPage page1088 = writer.getImportedPage(readerCover, 1);
+            PdfImportedPage pageCover = writer.getImportedPage(readerCover, 1);
             PdfImportedPage pageA = writer.getImportedPage(readerAppA, 1);
             PdfImportedPage pageB = writer.getImportedPage(readerAppB, 1);
 
@@ -44,7 +44,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF {
             
                 // The cover page is always the first page, even when no club return is given.
                 document.newPage();
-                cb.addTemplate(page1088, 1, 0, 0, 1, 0, 0);
+                cb.addTemplate(pageCover, 1, 0, 0, 1, 0, 0);
             
 
             //F3
@@ -182,7 +182,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF {
             //K1
             foreach (ReportTaxPrinter2008.CK1_MA iK1 in K1s) {
                 document.newPage();
-                cb.addTemplate(page51, 1, 0, 0, 1, 0, 0);
+                cb.addTemplate(pageK1_1, 1, 0, 0, 1, 0, 0);
                 
                 cb.beginText();
 				if(IsDraftMA)
@@ -224,7 +224,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF {
                     setCross(cb, 152, 481);
 
                 document.newPage();
-                cb.addTemplate(page52, 1, 0, 0, 1, 0, 0);
+                cb.addTemplate(pageK1_2, 1, 0, 0, 1, 0, 0);
                 cb.beginText();
 				if(IsDraftMA)
 					ShowDraftText(ref cb);
@@ -308,7 +308,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF {
 
             PdfImportedPage page1 = writer.getImportedPage(reader, 1);
             PdfImportedPage page2 = writer.getImportedPage(readerAtt, 1);
-            PdfImportedPage page51 = writer.getImportedPage(readerCover, 1);
+            PdfImportedPage pageCover = writer.getImportedPage(readerCover, 1);
 
             BaseFont Courier_BoldFont_small = BaseFont.createFont("Courier-Bold", BaseFont.CP1252, false);
             BaseFont CourierFont_small = BaseFont.createFont("Courier", BaseFont.CP1252, false);
@@ -316,7 +316,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF {
 
             // The cover page is always printed, even when i106 is null.
             document.newPage();
-            cb.addTemplate(page51, 1, 0, 0, 1, 0, 0);
+            cb.addTemplate(pageCover, 1, 0, 0, 1, 0, 0);
 
             if (i106 != null) {
                 document.newPage();
