@@ -87,9 +87,9 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011StatePDF
 
 			PdfReader mareader = new PdfReader(GetSByteFromResource("IRSForms.MA.irs_ma.pdf"));
 
-			PdfReader results3reader = new PdfReader(GetSByteFromResource("IRSForms.MA.app_A.pdf"));
+			PdfReader appAReader = new PdfReader(GetSByteFromResource("IRSForms.MA.app_A.pdf"));
 
-			PdfReader results1reader = new PdfReader(GetSByteFromResource("IRSForms.MA.app_B.pdf"));
+			PdfReader appBReader = new PdfReader(GetSByteFromResource("IRSForms.MA.app_B.pdf"));
 
 			// Every template is placed at the origin with an identity matrix, so the imported
 			// pages must all match this first form page's size.
@@ -119,9 +119,9 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011StatePDF
 
 			PdfImportedPage marep_page1 = writer.getImportedPage(mareader, 1);
 
-			PdfImportedPage results3 = writer.getImportedPage(results3reader, 1);
+			PdfImportedPage pageAppA = writer.getImportedPage(appAReader, 1);
 
-			PdfImportedPage results1 = writer.getImportedPage(results1reader, 1);
+			PdfImportedPage pageAppB = writer.getImportedPage(appBReader, 1);
 
 			string fontCourierBold = "Courier-Bold";
 			string fontCourier = "Courier";
@@ -397,7 +397,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011StatePDF
 				if (iF3.f17.Length > 0)
 				{
 					doc.newPage();
-					directContent.addTemplate(results3, 1, 0, 0, 1, 0, 0);
+					directContent.addTemplate(pageAppA, 1, 0, 0, 1, 0, 0);
 
 					directContent.beginText();
 
@@ -414,7 +414,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011StatePDF
 				if (iF3.f18.Length > 0)
 				{
 					doc.newPage();
-					directContent.addTemplate(results1, 1, 0, 0, 1, 0, 0);
+					directContent.addTemplate(pageAppB, 1, 0, 0, 1, 0, 0);
 
 					directContent.beginText();
 
