@@ -25,7 +25,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
             PdfReader p_K1   = new PdfReader(GetSByteFromResource("IRSForms.WI.ip-032.pdf"));
             PdfReader p_C1   = new PdfReader(GetSByteFromResource("IRSForms.WI.irs_wi.pdf"));
             PdfReader p_C2   = new PdfReader(GetSByteFromResource("IRSForms.WI.waiver_wi.pdf"));
-            PdfReader p_1278 = new PdfReader(GetSByteFromResource("IRSForms.WI.eft-102f.pdf"));
+            PdfReader p_EFT  = new PdfReader(GetSByteFromResource("IRSForms.WI.eft-102f.pdf"));
             PdfReader p_Att  = new PdfReader(GetSByteFromResource("IRSForms.WI.attachment.pdf"));
 
             //we need the measurements of the 1065, since the doc starts with it
@@ -54,7 +54,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
 
             PdfImportedPage page7 = writer.getImportedPage(p_C1, 1);
             PdfImportedPage page8 = writer.getImportedPage(p_C2, 1);
-            PdfImportedPage page9 = writer.getImportedPage(p_1278, 1);
+            PdfImportedPage pageEft = writer.getImportedPage(p_EFT, 1);
             PdfImportedPage page10 = writer.getImportedPage(p_Att, 1);
 
             // courierBold prints only the "ICC 1248" marker. helveticaBold prints all field
@@ -75,7 +75,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 cb.addTemplate(page8, 1, 0, 0, 1, 0, 0);
 
                 document.newPage();
-                cb.addTemplate(page9, 1, 0, 0, 1, 0, 0);
+                cb.addTemplate(pageEft, 1, 0, 0, 1, 0, 0);
 
                 //FEDERAL WAIVER
                 cb.beginText();
