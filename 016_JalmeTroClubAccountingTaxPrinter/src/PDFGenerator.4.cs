@@ -246,7 +246,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF {
         public void GenerateMN(ReportTaxPrinter2012.CM3MN iM3, ArrayList K1s, ref ByteArrayOutputStream os) {
             PdfReader reader = new PdfReader(GetSByteFromResource(@"IRSForms.MN.m3.pdf"));
             PdfReader reader1 = new PdfReader(GetSByteFromResource(@"IRSForms.MN.kpi.pdf"));
-            PdfReader reader22 = new PdfReader(GetSByteFromResource(@"IRSForms.MN.irs_mn.pdf"));
+            PdfReader readerCover = new PdfReader(GetSByteFromResource(@"IRSForms.MN.irs_mn.pdf"));
             Document doc = new Document(reader.getPageSizeWithRotation(1));
             PdfWriter writer = PdfWriter.getInstance(doc, os);
             doc.open();
@@ -257,7 +257,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF {
             PdfImportedPage page2_M3 = writer.getImportedPage(reader, 2);
             PdfImportedPage page1_K1 = writer.getImportedPage(reader1, 1);
             PdfImportedPage page2_K1 = writer.getImportedPage(reader1, 2);
-            PdfImportedPage page3_Notice = writer.getImportedPage(reader22, 1);
+            PdfImportedPage page3_Notice = writer.getImportedPage(readerCover, 1);
 
             BaseFont bf_bold = BaseFont.createFont("Courier-Bold", BaseFont.CP1252, false);
             BaseFont bf_normal = BaseFont.createFont("Courier", BaseFont.CP1252, false);
