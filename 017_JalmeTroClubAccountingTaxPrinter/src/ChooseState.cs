@@ -429,9 +429,9 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
             {
                 Boolean lOverrideDraftStatus = false;
 
-                Boolean lPALowIncomeWork = false;
-                Boolean lNYLowIncomeWork = false;
-                Boolean lMALowIncomeWork = false;
+                Boolean lPAUseGrids = false;
+                Boolean lNYUseGrids = false;
+                Boolean lMAUseGrids = false;
 
                 // Compares with ==, so only Ctrl alone or Shift alone counts. Ctrl+Shift or any
                 // other extra modifier leaves every flag false and confirms normally.
@@ -443,9 +443,9 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
                 {
                     lOverrideDraftStatus = true;
 
-                    lPALowIncomeWork = true;
-                    lNYLowIncomeWork = true;
-                    lMALowIncomeWork = true;
+                    lPAUseGrids = true;
+                    lNYUseGrids = true;
+                    lMAUseGrids = true;
                 }
 
                 if (ButtonArizona.Checked)
@@ -524,7 +524,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 
                     // Grid output exists only for MA, NY and PA. Shift with any other state only
                     // lifts the draft flag.
-                    if (lMALowIncomeWork)
+                    if (lMAUseGrids)
                     {
                         PDFGenerator.UseGridsForMA = true;
                     }
@@ -556,7 +556,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
                         PDFGenerator.IsDraftNY = false;
                     }
 
-                    if (lNYLowIncomeWork)
+                    if (lNYUseGrids)
                     {
                         PDFGenerator.UseGridsForNY = true;
                     }
@@ -579,7 +579,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
                         PDFGenerator.IsDraftPA = false;
                     }
 
-                    if (lPALowIncomeWork)
+                    if (lPAUseGrids)
                     {
                         PDFGenerator.UseGridsForPA = true;
                     }
