@@ -798,16 +798,16 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 			for(int i = k1MAs.Count-1; i >= 0; i--)
 			{
 				ReportTaxPrinter2012.CK1_MA k1MA = (ReportTaxPrinter2012.CK1_MA)k1MAs[i];
-				bool mjust = false;
+				bool selected = false;
 				foreach(int memId in selectedMemId)
 				{
 					if(k1MA.memId == memId)
 					{
-						mjust = true;
+						selected = true;
 						break;
 					}
 				}
-				if(!mjust)
+				if(!selected)
 				{
 					k1MAs.Remove(k1MA);
 				}
