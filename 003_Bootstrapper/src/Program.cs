@@ -5,7 +5,7 @@ using System.IO;
 
 namespace Bootstrapper
 {
-    class Whatever
+    class Program
     {
         [STAThread]
         static void Main (string [] args)
