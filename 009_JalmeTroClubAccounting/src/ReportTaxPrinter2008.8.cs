@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Data;
-using ClubData = JalmeTro.Data;
+using JalmeTro.Data;
 
 namespace JalmeTro.ClubAccounting
 {
@@ -365,29 +365,29 @@ namespace JalmeTro.ClubAccounting
 		
 			club.DB.Param(cmdIns, "@club", club.ID);
 			club.DB.Param(cmdIns, "@member", member_id);
-			club.DB.Param(cmdIns, "@start_date", new ClubData.StringFormat(30), k1.start_date);
-			club.DB.Param(cmdIns, "@end_date", new ClubData.StringFormat(30), k1.end_date);
+			club.DB.Param(cmdIns, "@start_date", new StringFormat(30), k1.start_date);
+			club.DB.Param(cmdIns, "@end_date", new StringFormat(30), k1.end_date);
 			club.DB.Param(cmdIns, "@amended", k1.amended);
-			club.DB.Param(cmdIns, "@ssn", new ClubData.StringFormat(100), k1.ssn);
-			club.DB.Param(cmdIns, "@ein", new ClubData.StringFormat(100), k1.ein);
-			club.DB.Param(cmdIns, "@addr1", new ClubData.StringFormat(100), k1.addr1);
-			club.DB.Param(cmdIns, "@addr2", new ClubData.StringFormat(100), k1.addr2);
-			club.DB.Param(cmdIns, "@addr3", new ClubData.StringFormat(100), k1.addr3);
-			club.DB.Param(cmdIns, "@club_addr1", new ClubData.StringFormat(100), k1.club_addr1);
-			club.DB.Param(cmdIns, "@club_addr2", new ClubData.StringFormat(100), k1.club_addr2);
-			club.DB.Param(cmdIns, "@club_addr3", new ClubData.StringFormat(100), k1.club_addr3);
-			club.DB.Param(cmdIns, "@ppb", new ClubData.StringFormat(15), k1.ppb);
-			club.DB.Param(cmdIns, "@plb", new ClubData.StringFormat(15), k1.plb);
-			club.DB.Param(cmdIns, "@pob", new ClubData.StringFormat(15), k1.pob);
-			club.DB.Param(cmdIns, "@ppa", new ClubData.StringFormat(15), k1.ppa);
-			club.DB.Param(cmdIns, "@pla", new ClubData.StringFormat(15), k1.pla);
-			club.DB.Param(cmdIns, "@poa", new ClubData.StringFormat(15), k1.poa);
+			club.DB.Param(cmdIns, "@ssn", new StringFormat(100), k1.ssn);
+			club.DB.Param(cmdIns, "@ein", new StringFormat(100), k1.ein);
+			club.DB.Param(cmdIns, "@addr1", new StringFormat(100), k1.addr1);
+			club.DB.Param(cmdIns, "@addr2", new StringFormat(100), k1.addr2);
+			club.DB.Param(cmdIns, "@addr3", new StringFormat(100), k1.addr3);
+			club.DB.Param(cmdIns, "@club_addr1", new StringFormat(100), k1.club_addr1);
+			club.DB.Param(cmdIns, "@club_addr2", new StringFormat(100), k1.club_addr2);
+			club.DB.Param(cmdIns, "@club_addr3", new StringFormat(100), k1.club_addr3);
+			club.DB.Param(cmdIns, "@ppb", new StringFormat(15), k1.ppb);
+			club.DB.Param(cmdIns, "@plb", new StringFormat(15), k1.plb);
+			club.DB.Param(cmdIns, "@pob", new StringFormat(15), k1.pob);
+			club.DB.Param(cmdIns, "@ppa", new StringFormat(15), k1.ppa);
+			club.DB.Param(cmdIns, "@pla", new StringFormat(15), k1.pla);
+			club.DB.Param(cmdIns, "@poa", new StringFormat(15), k1.poa);
 			// Amounts are stored with six decimal places, so line2's fraction of ownership keeps
 			// about four digits of percent precision.
-			club.DB.Param(cmdIns, "@line1", new ClubData.DecimalFormat(19,6), (decimal) k1.line1);
-			club.DB.Param(cmdIns, "@line2", new ClubData.DecimalFormat(19,6), (decimal) k1.line2);
-			club.DB.Param(cmdIns, "@line3", new ClubData.DecimalFormat(19,6), (decimal) k1.line3);
-			club.DB.Param(cmdIns, "@line12a", new ClubData.StringFormat(15), k1.line12a);
+			club.DB.Param(cmdIns, "@line1", new DecimalFormat(19,6), (decimal) k1.line1);
+			club.DB.Param(cmdIns, "@line2", new DecimalFormat(19,6), (decimal) k1.line2);
+			club.DB.Param(cmdIns, "@line3", new DecimalFormat(19,6), (decimal) k1.line3);
+			club.DB.Param(cmdIns, "@line12a", new StringFormat(15), k1.line12a);
 			club.DB.Param(cmdIns, "@memId", k1.memId);
 			club.DB.Param(cmdIns, "@resident", k1.resident);
 			cmdIns.ExecuteNonQuery();
@@ -467,36 +467,36 @@ namespace JalmeTro.ClubAccounting
 				"      @b3                ) ");
 			
 			club.DB.Param(cmdIns, "@club", club.ID);
-			club.DB.Param(cmdIns, "@start_date", new ClubData.StringFormat(100), i165.start_date);
-			club.DB.Param(cmdIns, "@end_date", new ClubData.StringFormat(100), i165.end_date);
+			club.DB.Param(cmdIns, "@start_date", new StringFormat(100), i165.start_date);
+			club.DB.Param(cmdIns, "@end_date", new StringFormat(100), i165.end_date);
 			club.DB.Param(cmdIns, "@amended", i165.amended);
-			club.DB.Param(cmdIns, "@club_name", new ClubData.StringFormat(100), i165.club_name);
-			club.DB.Param(cmdIns, "@club_addr1", new ClubData.StringFormat(100), i165.club_addr1);
-			club.DB.Param(cmdIns, "@club_addr2", new ClubData.StringFormat(100), i165.club_addr2);
-			club.DB.Param(cmdIns, "@ein", new ClubData.StringFormat(100), i165.ein);
+			club.DB.Param(cmdIns, "@club_name", new StringFormat(100), i165.club_name);
+			club.DB.Param(cmdIns, "@club_addr1", new StringFormat(100), i165.club_addr1);
+			club.DB.Param(cmdIns, "@club_addr2", new StringFormat(100), i165.club_addr2);
+			club.DB.Param(cmdIns, "@ein", new StringFormat(100), i165.ein);
 			club.DB.Param(cmdIns, "@first_return", i165.first_return);
 			club.DB.Param(cmdIns, "@address_change", i165.address_change);
 			club.DB.Param(cmdIns, "@num_of_partners_r", i165.num_of_partners_r);
 			club.DB.Param(cmdIns, "@num_of_partners_nr", i165.num_of_partners_nr);
-			club.DB.Param(cmdIns, "@club_start_date", new ClubData.StringFormat(100), i165.club_start_date);
+			club.DB.Param(cmdIns, "@club_start_date", new StringFormat(100), i165.club_start_date);
 			club.DB.Param(cmdIns, "@c1", i165.c1);
 			club.DB.Param(cmdIns, "@c2", i165.c2);
 			club.DB.Param(cmdIns, "@c3", i165.c3);
 			club.DB.Param(cmdIns, "@c4", i165.c4);
 			club.DB.Param(cmdIns, "@c5", i165.c5);
-			club.DB.Param(cmdIns, "@c2_text", new ClubData.StringFormat(100), i165.c2_text);
-			club.DB.Param(cmdIns, "@c3_text", new ClubData.StringFormat(100), i165.c3_text);
-			club.DB.Param(cmdIns, "@c5_text", new ClubData.StringFormat(100), i165.c5_text);
-			club.DB.Param(cmdIns, "@c6_text", new ClubData.StringFormat(100), i165.c6_text);
-			club.DB.Param(cmdIns, "@c7_text", new ClubData.StringFormat(100), i165.c7_text);
-			club.DB.Param(cmdIns, "@adj1", new ClubData.DecimalFormat(19,6), (decimal) i165.adj1);
-			club.DB.Param(cmdIns, "@adj2", new ClubData.DecimalFormat(19,6), (decimal) i165.adj2);
-			club.DB.Param(cmdIns, "@adj3", new ClubData.DecimalFormat(19,6), (decimal) i165.adj3);
-			club.DB.Param(cmdIns, "@adj4", new ClubData.DecimalFormat(19,6), (decimal) i165.adj4);
-			club.DB.Param(cmdIns, "@adj5", new ClubData.DecimalFormat(19,6), (decimal) i165.adj5);
-			club.DB.Param(cmdIns, "@adj6", new ClubData.DecimalFormat(19,6), (decimal) i165.adj6);
-			club.DB.Param(cmdIns, "@a2", new ClubData.DecimalFormat(19,6), (decimal) i165.a2);
-			club.DB.Param(cmdIns, "@b3", new ClubData.DecimalFormat(19,6), (decimal) i165.b3);
+			club.DB.Param(cmdIns, "@c2_text", new StringFormat(100), i165.c2_text);
+			club.DB.Param(cmdIns, "@c3_text", new StringFormat(100), i165.c3_text);
+			club.DB.Param(cmdIns, "@c5_text", new StringFormat(100), i165.c5_text);
+			club.DB.Param(cmdIns, "@c6_text", new StringFormat(100), i165.c6_text);
+			club.DB.Param(cmdIns, "@c7_text", new StringFormat(100), i165.c7_text);
+			club.DB.Param(cmdIns, "@adj1", new DecimalFormat(19,6), (decimal) i165.adj1);
+			club.DB.Param(cmdIns, "@adj2", new DecimalFormat(19,6), (decimal) i165.adj2);
+			club.DB.Param(cmdIns, "@adj3", new DecimalFormat(19,6), (decimal) i165.adj3);
+			club.DB.Param(cmdIns, "@adj4", new DecimalFormat(19,6), (decimal) i165.adj4);
+			club.DB.Param(cmdIns, "@adj5", new DecimalFormat(19,6), (decimal) i165.adj5);
+			club.DB.Param(cmdIns, "@adj6", new DecimalFormat(19,6), (decimal) i165.adj6);
+			club.DB.Param(cmdIns, "@a2", new DecimalFormat(19,6), (decimal) i165.a2);
+			club.DB.Param(cmdIns, "@b3", new DecimalFormat(19,6), (decimal) i165.b3);
 			cmdIns.ExecuteNonQuery();
 			// @@IDENTITY is read right after the insert, so no other insert may run on this
 			// connection in between.
