@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Globalization;
 using System.Collections;
-using TradeAccount = JalmeTro.ClubAccounting.TAccount;
 using JalmeTro.Data;
 
 namespace JalmeTro.ClubAccounting {
@@ -523,13 +522,13 @@ namespace JalmeTro.ClubAccounting {
             Double.TryParse (TFInterest, NumberStyles.Number, null, out i510.tf_interest);
             Double.TryParse (GovInterest, NumberStyles.Number, null, out i510.gov_interest);
 
-            double d_interest = GetDistributionTotal (TradeAccount.DIST_INTEREST);
-            double d_dividend = GetDistributionTotal (TradeAccount.DIST_DIVIDEND) 
-                              + GetDistributionTotal (TradeAccount.DIST_MMDIVIDEND);
-            double d_stcg = GetDistributionTotal (TradeAccount.DIST_US_STCG);
-            double d_ltcg = GetDistributionTotal (TradeAccount.DIST_US_LTCG);
-            double d_5ycg = GetDistributionTotal (TradeAccount.DIST_US_5YCG);
-            double d_income = GetDistributionTotal (TradeAccount.DIST_INCOME);
+            double d_interest = GetDistributionTotal (TAccount.DIST_INTEREST);
+            double d_dividend = GetDistributionTotal (TAccount.DIST_DIVIDEND) 
+                              + GetDistributionTotal (TAccount.DIST_MMDIVIDEND);
+            double d_stcg = GetDistributionTotal (TAccount.DIST_US_STCG);
+            double d_ltcg = GetDistributionTotal (TAccount.DIST_US_LTCG);
+            double d_5ycg = GetDistributionTotal (TAccount.DIST_US_5YCG);
+            double d_income = GetDistributionTotal (TAccount.DIST_INCOME);
 
 			double total_maryland_special = d_interest + d_dividend + d_stcg + d_income + d_ltcg + d_5ycg;
             
@@ -550,13 +549,13 @@ namespace JalmeTro.ClubAccounting {
 					matching_dm.SSN = (string)ssnmembers[id];
 				}
             
-                double d_m_interest = GetMemberAllocation (id, TradeAccount.DIST_INTEREST);
-                double d_m_dividend = GetMemberAllocation (id, TradeAccount.DIST_DIVIDEND) 
-                                    + GetMemberAllocation (id, TradeAccount.DIST_MMDIVIDEND);
-                double d_m_stcg = GetMemberAllocation (id, TradeAccount.DIST_US_STCG);
-                double d_m_ltcg = GetMemberAllocation (id, TradeAccount.DIST_US_LTCG);
-                double d_m_5ycg = GetMemberAllocation (id, TradeAccount.DIST_US_5YCG);
-				double d_m_income = GetMemberAllocation (id, TradeAccount.DIST_INCOME);
+                double d_m_interest = GetMemberAllocation (id, TAccount.DIST_INTEREST);
+                double d_m_dividend = GetMemberAllocation (id, TAccount.DIST_DIVIDEND) 
+                                    + GetMemberAllocation (id, TAccount.DIST_MMDIVIDEND);
+                double d_m_stcg = GetMemberAllocation (id, TAccount.DIST_US_STCG);
+                double d_m_ltcg = GetMemberAllocation (id, TAccount.DIST_US_LTCG);
+                double d_m_5ycg = GetMemberAllocation (id, TAccount.DIST_US_5YCG);
+				double d_m_income = GetMemberAllocation (id, TAccount.DIST_INCOME);
                 
 				double total_m_maryland_special = d_m_interest + d_m_dividend + d_m_stcg + d_m_ltcg + d_m_income + d_m_5ycg;
 				double member_maryland = 0;
