@@ -3,7 +3,6 @@ using System.Collections;
 using System.Data;
 using System.Web;
 using JalmeTro.Data;
-using icluba = JalmeTro.ClubAccounting;
 
 namespace JalmeTro.ClubAccounting {
 public partial class ReportTaxPrinter2005:JalmeTro.ClubAccounting.Report {
@@ -19,7 +18,7 @@ public partial class ReportTaxPrinter2005:JalmeTro.ClubAccounting.Report {
 			+" from "+club.DB.Prefix+"ICA_TAX05_MO_1065"
 			+" where tmo1_club = @club");
 		club.DB.Param(cmd,"@club",club.ID);
-		rpt = new icluba.ReportTaxPrinter2005.C1065MO();
+		rpt = new ReportTaxPrinter2005.C1065MO();
 		using(rdr = cmd.ExecuteReader()){
 			// Only the first row is read. If the club has no stored MO 1065, the header fields
 			// keep their defaults while partners are still loaded.
@@ -338,7 +337,7 @@ public partial class ReportTaxPrinter2005:JalmeTro.ClubAccounting.Report {
 			Hashtable residents2,
 			Hashtable residents3){
 
-		icluba.ReportTaxPrinter2005.C204NY i204;
+		ReportTaxPrinter2005.C204NY i204;
 
 		IDbCommand cmd;
 		// The existing NY rows for this club are deleted first so regenerating replaces the filing
@@ -383,14 +382,14 @@ public partial class ReportTaxPrinter2005:JalmeTro.ClubAccounting.Report {
 			Hashtable residents,
 			Hashtable residents2,
 			Hashtable residents3,
-			out icluba.ReportTaxPrinter2005.C204NY i204){
+			out ReportTaxPrinter2005.C204NY i204){
 
-		icluba.ReportTaxPrinter2005.C1065 i1065 = new icluba.ReportTaxPrinter2005.C1065();
-		icluba.ReportTaxPrinter2005.CSchedD i1065d = new icluba.ReportTaxPrinter2005.CSchedD();
+		ReportTaxPrinter2005.C1065 i1065 = new ReportTaxPrinter2005.C1065();
+		ReportTaxPrinter2005.CSchedD i1065d = new ReportTaxPrinter2005.CSchedD();
 
 		Load(i1065, i1065d);
 
-		i204 = new icluba.ReportTaxPrinter2005.C204NY();
+		i204 = new ReportTaxPrinter2005.C204NY();
 
 		// Any C1 value other than 1 or 2 leaves both boxes unticked.
 		i204.c1_1 = (C1 == 1);
@@ -465,7 +464,7 @@ public partial class ReportTaxPrinter2005:JalmeTro.ClubAccounting.Report {
 			+" from "+club.DB.Prefix+"ICA_TAX05_NY_204"
 			+" where tny1_club = @club");
 		club.DB.Param(cmd,"@club",club.ID);
-		rpt = new icluba.ReportTaxPrinter2005.C204NY();
+		rpt = new ReportTaxPrinter2005.C204NY();
 		using(rdr = cmd.ExecuteReader()){
 			if(rdr.Read()){
 				rpt.club_name = (string)rdr["tny1_club_name"];
@@ -530,7 +529,7 @@ public partial class ReportTaxPrinter2005:JalmeTro.ClubAccounting.Report {
 		return false;
 	}
 
-	private int Insert204_NY(icluba.ReportTaxPrinter2005.C204NY i204){
+	private int Insert204_NY(ReportTaxPrinter2005.C204NY i204){
 		int i204ID = 0;
 		IDbCommand cmd;
 		cmd = club.DB.Cmd("insert into "+club.DB.Prefix+"ICA_TAX05_NY_204 ("
@@ -639,7 +638,7 @@ public partial class ReportTaxPrinter2005:JalmeTro.ClubAccounting.Report {
 		// Same reuse as the Missouri attachment: parameters are cleared per row, and the index
 		// becomes tny2_line so get204_NY keeps the partner order.
 		for(int i=0; i<i204.getNumOfPartners(); i++){
-			icluba.ReportTaxPrinter2005.C204record_NY k1 = i204.getPartner(i);
+			ReportTaxPrinter2005.C204record_NY k1 = i204.getPartner(i);
 			cmd.Parameters.Clear();
 			club.DB.Param(cmd,"@club",club.ID);
 			club.DB.Param(cmd,"@line",i);
