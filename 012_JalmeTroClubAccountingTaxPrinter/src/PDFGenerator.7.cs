@@ -1,5 +1,5 @@
 using System;
-using Filer = JalmeTro.Data.DataSource;
+using JalmeTro.Data;
 using com.lowagie.text;
 using com.lowagie.text.pdf;
 using System.Collections;
@@ -26,7 +26,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF
 		/// filled from the database when it comes in empty.
 		/// </summary>
 		public void GenerateMA(bool GenerateF3, bool GenerateK1s, ArrayList members, ref ByteArrayOutputStream os) {
-			Filer oFiler = club.DB;
+			DataSource db = club.DB;
 			ReportTaxPrinter2007 oReport = new ReportTaxPrinter2007(club);
 
 			// F3 stays null unless GenerateF3 is set. The PDF step then skips the whole main
@@ -40,11 +40,11 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF
 			else {
 				// An empty list here means every member of the club, not none.
 				if (members.Count == 0) {
-					System.Data.IDbCommand cmd = oFiler.Cmd(
+					System.Data.IDbCommand cmd = db.Cmd(
 						"select tma2_member " +
-						"  from " + oFiler.Prefix + "ICA_TAX07_MA_K1 " +
+						"  from " + db.Prefix + "ICA_TAX07_MA_K1 " +
 						"  where tma2_club = @club");
-					oFiler.Param(cmd, "@club", club.ID);
+					db.Param(cmd, "@club", club.ID);
 					using (System.Data.IDataReader rs = cmd.ExecuteReader()) {
 						while (rs.Read())
 							members.Add((int)rs["tma2_member"]);
@@ -305,15 +305,15 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF
 		/// per-member filter.
 		/// </summary>
 		public void GenerateCO(ref ByteArrayOutputStream os) {
-			Filer oFiler = club.DB;
+			DataSource db = club.DB;
 			ReportTaxPrinter2007 oReport = new ReportTaxPrinter2007(club);
 			
 			ReportTaxPrinter2007.C106CO F106 = oReport.get106_CO();
-			System.Data.IDbCommand cmd = oFiler.Cmd(
+			System.Data.IDbCommand cmd = db.Cmd(
 				"select tco2_member " +
-				"  from " + oFiler.Prefix + "ICA_TAX07_CO_K1 " +
+				"  from " + db.Prefix + "ICA_TAX07_CO_K1 " +
 				"  where tco2_club = @club");
-			oFiler.Param(cmd, "@club", club.ID);
+			db.Param(cmd, "@club", club.ID);
 			System.Collections.ArrayList members = new System.Collections.ArrayList();
 
 			using (System.Data.IDataReader rs = cmd.ExecuteReader()) {
@@ -497,7 +497,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF
 		/// even when the share statements themselves are not wanted.
 		/// </summary>
 		public void GenerateWI(bool Generate1065, bool GenerateK1s, ArrayList members, ref ByteArrayOutputStream os) {
-			Filer oFiler = club.DB;
+			DataSource db = club.DB;
 			ReportTaxPrinter2007 oReport = new ReportTaxPrinter2007(club);
 
 			ReportTaxPrinter2007.C1065WI F1065 = null;
@@ -506,11 +506,11 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF
 			if (GenerateK1s || Generate1065) {
 				// An empty list means every member with a row in ICA_TAX07_WI_K1.
 				if (members.Count == 0) {
-					System.Data.IDbCommand cmd = oFiler.Cmd(
+					System.Data.IDbCommand cmd = db.Cmd(
 						"select twi2_member " +
-						"  from " + oFiler.Prefix + "ICA_TAX07_WI_K1 " +
+						"  from " + db.Prefix + "ICA_TAX07_WI_K1 " +
 						"  where twi2_club = @club");
-					oFiler.Param(cmd, "@club", club.ID);
+					db.Param(cmd, "@club", club.ID);
 					using (System.Data.IDataReader rs = cmd.ExecuteReader()) {
 						while (rs.Read())
 							members.Add((int)rs["twi2_member"]);
