@@ -54,7 +54,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF
                 cb.addTemplate(pageForm1, 0f, 0f);
                 cb.beginText();
                 cb.setFontAndSize(courBold, 10f);
-                cb.showTextAligned(0, "ICC 1248", this.LocationX("f3_CYVENO"), this.LocationY("f3_CYVENO"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_LEFT, "ICC 1248", this.LocationX("f3_CYVENO"), this.LocationY("f3_CYVENO"), 0f);
                 // The draft mark is drawn inside the open text block, and the font is set again
                 // right after it. That way the field text is always Helvetica-Bold 10, whatever
                 // the draft mark left set.
@@ -63,39 +63,39 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF
                     this.ShowDraftText(ref cb);
                 }
                 cb.setFontAndSize(helveticaBold, 10f);
-                cb.showTextAligned(0, i1065.club_name.ToUpper(), this.LocationX("f3_club_name"), this.LocationY("f3_club_name"), 0f);
-                cb.showTextAligned(0, i1065.club_ein, this.LocationX("f3_club_ein"), this.LocationY("f3_club_ein"), 0f);
-                cb.showTextAligned(0, i1065.club_address.ToUpper(), this.LocationX("f3_club_address"), this.LocationY("f3_club_address"), 0f);
-                cb.showTextAligned(0, i1065.club_business_code, this.LocationX("f3_club_business_code"), this.LocationY("f3_club_business_code"), 0f);
-                cb.showTextAligned(0, i1065.club_city.ToUpper(), this.LocationX("f3_club_city"), this.LocationY("f3_club_city"), 0f);
-                cb.showTextAligned(0, i1065.club_state.ToUpper(), this.LocationX("f3_club_state"), this.LocationY("f3_club_state"), 0f);
-                cb.showTextAligned(0, i1065.club_zip, this.LocationX("f3_club_zip"), this.LocationY("f3_club_zip"), 0f);
-                cb.showTextAligned(0, i1065.club_formation_state, this.LocationX("f3_club_formation_state"), this.LocationY("f3_club_formation_state"), 0f);
-                cb.showTextAligned(0, i1065.club_formation_year, this.LocationX("f3_club_formation_year"), this.LocationY("f3_club_formation_year"), 0f);
-                cb.showTextAligned(0, i1065.contact_person, this.LocationX("f3_contact_person"), this.LocationY("f3_contact_person"), 0f);
-                cb.showTextAligned(0, i1065.contact_phone, this.LocationX("f3_contact_phone"), this.LocationY("f3_contact_phone"), 0f);
-                cb.showTextAligned(0, i1065.contact_fax, this.LocationX("f3_contact_fax"), this.LocationY("f3_contact_fax"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i1065.club_name.ToUpper(), this.LocationX("f3_club_name"), this.LocationY("f3_club_name"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i1065.club_ein, this.LocationX("f3_club_ein"), this.LocationY("f3_club_ein"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i1065.club_address.ToUpper(), this.LocationX("f3_club_address"), this.LocationY("f3_club_address"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i1065.club_business_code, this.LocationX("f3_club_business_code"), this.LocationY("f3_club_business_code"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i1065.club_city.ToUpper(), this.LocationX("f3_club_city"), this.LocationY("f3_club_city"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i1065.club_state.ToUpper(), this.LocationX("f3_club_state"), this.LocationY("f3_club_state"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i1065.club_zip, this.LocationX("f3_club_zip"), this.LocationY("f3_club_zip"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i1065.club_formation_state, this.LocationX("f3_club_formation_state"), this.LocationY("f3_club_formation_state"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i1065.club_formation_year, this.LocationX("f3_club_formation_year"), this.LocationY("f3_club_formation_year"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i1065.contact_person, this.LocationX("f3_contact_person"), this.LocationY("f3_contact_person"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i1065.contact_phone, this.LocationX("f3_contact_phone"), this.LocationY("f3_contact_phone"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i1065.contact_fax, this.LocationX("f3_contact_fax"), this.LocationY("f3_contact_fax"), 0f);
                 // Counts are always printed, so a club with no nonresident members shows "0".
-                cb.showTextAligned(0, i1065.num_partners.ToString("0"), this.LocationX("f3_num_partners"), this.LocationY("f3_num_partners"), 0f);
-                cb.showTextAligned(0, i1065.num_nonres_partners.ToString("0"), this.LocationX("f3_num_nonres_partners"), this.LocationY("f3_num_nonres_partners"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i1065.num_partners.ToString("0"), this.LocationX("f3_num_partners"), this.LocationY("f3_num_partners"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i1065.num_nonres_partners.ToString("0"), this.LocationX("f3_num_nonres_partners"), this.LocationY("f3_num_nonres_partners"), 0f);
                 // Alignment 2 is right-aligned, so each coordinate is the right edge of its box.
                 // On this page and the next, a zero amount prints as an empty box rather than "0".
                 // Format "0" drops the cents, so 1234.6 prints as "1235".
-                cb.showTextAligned(2, (i1065.line5 == 0.0) ? "" : i1065.line5.ToString("0"), this.LocationX("f3_line5"), this.LocationY("f3_line5"), 0f);
-                cb.showTextAligned(2, (i1065.line5_2 == 0.0) ? "" : i1065.line5_2.ToString("0"), this.LocationX("f3_line5_2"), this.LocationY("f3_line5_2"), 0f);
-                cb.showTextAligned(2, (i1065.line5_3 == 0.0) ? "" : i1065.line5_3.ToString("0"), this.LocationX("f3_line5_3"), this.LocationY("f3_line5_3"), 0f);
-                cb.showTextAligned(2, (i1065.line6 == 0.0) ? "" : i1065.line6.ToString("0"), this.LocationX("f3_line6"), this.LocationY("f3_line6"), 0f);
-                cb.showTextAligned(2, (i1065.line6_3 == 0.0) ? "" : i1065.line6_3.ToString("0"), this.LocationX("f3_line6_3"), this.LocationY("f3_line6_3"), 0f);
-                cb.showTextAligned(2, (i1065.line8 == 0.0) ? "" : i1065.line8.ToString("0"), this.LocationX("f3_line8"), this.LocationY("f3_line8"), 0f);
-                cb.showTextAligned(2, (i1065.line8_3 == 0.0) ? "" : i1065.line8_3.ToString("0"), this.LocationX("f3_line8_3"), this.LocationY("f3_line8_3"), 0f);
-                cb.showTextAligned(2, (i1065.line9 == 0.0) ? "" : i1065.line9.ToString("0"), this.LocationX("f3_line9"), this.LocationY("f3_line9"), 0f);
-                cb.showTextAligned(2, (i1065.line9_3 == 0.0) ? "" : i1065.line9_3.ToString("0"), this.LocationX("f3_line9_3"), this.LocationY("f3_line9_3"), 0f);
-                cb.showTextAligned(2, (i1065.line11 == 0.0) ? "" : i1065.line11.ToString("0"), this.LocationX("f3_line11"), this.LocationY("f3_line11"), 0f);
-                cb.showTextAligned(2, (i1065.line11_3 == 0.0) ? "" : i1065.line11_3.ToString("0"), this.LocationX("f3_line11_3"), this.LocationY("f3_line11_3"), 0f);
-                cb.showTextAligned(2, (i1065.line13a == 0.0) ? "" : i1065.line13a.ToString("0"), this.LocationX("f3_line13a"), this.LocationY("f3_line13a"), 0f);
-                cb.showTextAligned(2, (i1065.line13a_3 == 0.0) ? "" : i1065.line13a_3.ToString("0"), this.LocationX("f3_line13a_3"), this.LocationY("f3_line13a_3"), 0f);
-                cb.showTextAligned(2, (i1065.line13d == 0.0) ? "" : i1065.line13d.ToString("0"), this.LocationX("f3_line13d"), this.LocationY("f3_line13d"), 0f);
-                cb.showTextAligned(2, (i1065.line13d_3 == 0.0) ? "" : i1065.line13d_3.ToString("0"), this.LocationX("f3_line13d_3"), this.LocationY("f3_line13d_3"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, (i1065.line5 == 0.0) ? "" : i1065.line5.ToString("0"), this.LocationX("f3_line5"), this.LocationY("f3_line5"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, (i1065.line5_2 == 0.0) ? "" : i1065.line5_2.ToString("0"), this.LocationX("f3_line5_2"), this.LocationY("f3_line5_2"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, (i1065.line5_3 == 0.0) ? "" : i1065.line5_3.ToString("0"), this.LocationX("f3_line5_3"), this.LocationY("f3_line5_3"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, (i1065.line6 == 0.0) ? "" : i1065.line6.ToString("0"), this.LocationX("f3_line6"), this.LocationY("f3_line6"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, (i1065.line6_3 == 0.0) ? "" : i1065.line6_3.ToString("0"), this.LocationX("f3_line6_3"), this.LocationY("f3_line6_3"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, (i1065.line8 == 0.0) ? "" : i1065.line8.ToString("0"), this.LocationX("f3_line8"), this.LocationY("f3_line8"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, (i1065.line8_3 == 0.0) ? "" : i1065.line8_3.ToString("0"), this.LocationX("f3_line8_3"), this.LocationY("f3_line8_3"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, (i1065.line9 == 0.0) ? "" : i1065.line9.ToString("0"), this.LocationX("f3_line9"), this.LocationY("f3_line9"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, (i1065.line9_3 == 0.0) ? "" : i1065.line9_3.ToString("0"), this.LocationX("f3_line9_3"), this.LocationY("f3_line9_3"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, (i1065.line11 == 0.0) ? "" : i1065.line11.ToString("0"), this.LocationX("f3_line11"), this.LocationY("f3_line11"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, (i1065.line11_3 == 0.0) ? "" : i1065.line11_3.ToString("0"), this.LocationX("f3_line11_3"), this.LocationY("f3_line11_3"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, (i1065.line13a == 0.0) ? "" : i1065.line13a.ToString("0"), this.LocationX("f3_line13a"), this.LocationY("f3_line13a"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, (i1065.line13a_3 == 0.0) ? "" : i1065.line13a_3.ToString("0"), this.LocationX("f3_line13a_3"), this.LocationY("f3_line13a_3"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, (i1065.line13d == 0.0) ? "" : i1065.line13d.ToString("0"), this.LocationX("f3_line13d"), this.LocationY("f3_line13d"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, (i1065.line13d_3 == 0.0) ? "" : i1065.line13d_3.ToString("0"), this.LocationX("f3_line13d_3"), this.LocationY("f3_line13d_3"), 0f);
                 cb.endText();
                 // Checkboxes are drawn only after endText closes the text block. Keep them there
                 // so whatever setCheckbox draws stays outside the text block. More than one
@@ -136,14 +136,14 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF
                     this.ShowDraftText(ref cb);
                 }
                 cb.setFontAndSize(helveticaBold, 10f);
-                cb.showTextAligned(0, i1065.club_name.ToUpper(), this.LocationX("header_club_name"), this.LocationY("header_club_name"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i1065.club_name.ToUpper(), this.LocationX("header_club_name"), this.LocationY("header_club_name"), 0f);
                 // Continuation headers run the EIN through formatEIN, while page one prints
                 // club_ein exactly as stored.
-                cb.showTextAligned(0, CUtils.formatEIN(i1065.club_ein), this.LocationX("header_club_ein"), this.LocationY("header_club_ein"), 0f);
-                cb.showTextAligned(2, (i1065.line16d == 0.0) ? "" : i1065.line16d.ToString("0"), this.LocationX("f3_line16d"), this.LocationY("f3_line16d"), 0f);
-                cb.showTextAligned(2, (i1065.line16d_3 == 0.0) ? "" : i1065.line16d_3.ToString("0"), this.LocationX("f3_line16d_3"), this.LocationY("f3_line16d_3"), 0f);
-                cb.showTextAligned(2, (i1065.line16l == 0.0) ? "" : i1065.line16l.ToString("0"), this.LocationX("f3_line16l"), this.LocationY("f3_line16l"), 0f);
-                cb.showTextAligned(2, (i1065.line16l_3 == 0.0) ? "" : i1065.line16l_3.ToString("0"), this.LocationX("f3_line16l_3"), this.LocationY("f3_line16l_3"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_LEFT, CUtils.formatEIN(i1065.club_ein), this.LocationX("header_club_ein"), this.LocationY("header_club_ein"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, (i1065.line16d == 0.0) ? "" : i1065.line16d.ToString("0"), this.LocationX("f3_line16d"), this.LocationY("f3_line16d"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, (i1065.line16d_3 == 0.0) ? "" : i1065.line16d_3.ToString("0"), this.LocationX("f3_line16d_3"), this.LocationY("f3_line16d_3"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, (i1065.line16l == 0.0) ? "" : i1065.line16l.ToString("0"), this.LocationX("f3_line16l"), this.LocationY("f3_line16l"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, (i1065.line16l_3 == 0.0) ? "" : i1065.line16l_3.ToString("0"), this.LocationX("f3_line16l_3"), this.LocationY("f3_line16l_3"), 0f);
                 cb.endText();
                 if (i1065.line16l != 0.0)
                 {
@@ -157,27 +157,27 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF
                     this.ShowDraftText(ref cb);
                 }
                 cb.setFontAndSize(helveticaBold, 10f);
-                cb.showTextAligned(0, i1065.club_name.ToUpper(), this.LocationX("header_club_name"), this.LocationY("header_club_name"), 0f);
-                cb.showTextAligned(0, CUtils.formatEIN(i1065.club_ein), this.LocationX("header_club_ein"), this.LocationY("header_club_ein"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i1065.club_name.ToUpper(), this.LocationX("header_club_name"), this.LocationY("header_club_name"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_LEFT, CUtils.formatEIN(i1065.club_ein), this.LocationX("header_club_ein"), this.LocationY("header_club_ein"), 0f);
                 // Unlike the first two pages, these amounts print even when zero, so an empty line
                 // shows "0".
-                cb.showTextAligned(2, i1065.line_18a.ToString("0"), this.LocationX("f3_line_18a"), this.LocationY("f3_line_18a"), 0f);
-                cb.showTextAligned(2, i1065.line_18a_2.ToString("0"), this.LocationX("f3_line_18a_2"), this.LocationY("f3_line_18a_2"), 0f);
-                cb.showTextAligned(2, i1065.line_18a_3.ToString("0"), this.LocationX("f3_line_18a_3"), this.LocationY("f3_line_18a_3"), 0f);
-                cb.showTextAligned(2, i1065.line_18c.ToString("0"), this.LocationX("f3_line_18c"), this.LocationY("f3_line_18c"), 0f);
-                cb.showTextAligned(2, i1065.line_18c_3.ToString("0"), this.LocationX("f3_line_18c_3"), this.LocationY("f3_line_18c_3"), 0f);
-                cb.showTextAligned(2, i1065.line_19a.ToString("0"), this.LocationX("f3_line_19a"), this.LocationY("f3_line_19a"), 0f);
-                cb.showTextAligned(2, i1065.line_19a_3.ToString("0"), this.LocationX("f3_line_19a_3"), this.LocationY("f3_line_19a_3"), 0f);
-                cb.showTextAligned(2, i1065.line_19b.ToString("0"), this.LocationX("f3_line_19b"), this.LocationY("f3_line_19b"), 0f);
-                cb.showTextAligned(2, i1065.line_19b_3.ToString("0"), this.LocationX("f3_line_19b_3"), this.LocationY("f3_line_19b_3"), 0f);
-                cb.showTextAligned(2, i1065.line_20a.ToString("0"), this.LocationX("f3_line_20a"), this.LocationY("f3_line_20a"), 0f);
-                cb.showTextAligned(2, i1065.line_20a_2.ToString("0"), this.LocationX("f3_line_20a_2"), this.LocationY("f3_line_20a_2"), 0f);
-                cb.showTextAligned(2, i1065.line_20a_3.ToString("0"), this.LocationX("f3_line_20a_3"), this.LocationY("f3_line_20a_3"), 0f);
-                cb.showTextAligned(2, i1065.line_20b.ToString("0"), this.LocationX("f3_line_20b"), this.LocationY("f3_line_20b"), 0f);
-                cb.showTextAligned(2, i1065.line_20b_3.ToString("0"), this.LocationX("f3_line_20b_3"), this.LocationY("f3_line_20b_3"), 0f);
-                cb.showTextAligned(2, i1065.line_21.ToString("0"), this.LocationX("f3_line_21"), this.LocationY("f3_line_21"), 0f);
-                cb.showTextAligned(2, i1065.line_21_3.ToString("0"), this.LocationX("f3_line_21_3"), this.LocationY("f3_line_21_3"), 0f);
-                cb.showTextAligned(2, i1065.line_22_3.ToString("0"), this.LocationX("f3_line_22_3"), this.LocationY("f3_line_22_3"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, i1065.line_18a.ToString("0"), this.LocationX("f3_line_18a"), this.LocationY("f3_line_18a"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, i1065.line_18a_2.ToString("0"), this.LocationX("f3_line_18a_2"), this.LocationY("f3_line_18a_2"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, i1065.line_18a_3.ToString("0"), this.LocationX("f3_line_18a_3"), this.LocationY("f3_line_18a_3"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, i1065.line_18c.ToString("0"), this.LocationX("f3_line_18c"), this.LocationY("f3_line_18c"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, i1065.line_18c_3.ToString("0"), this.LocationX("f3_line_18c_3"), this.LocationY("f3_line_18c_3"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, i1065.line_19a.ToString("0"), this.LocationX("f3_line_19a"), this.LocationY("f3_line_19a"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, i1065.line_19a_3.ToString("0"), this.LocationX("f3_line_19a_3"), this.LocationY("f3_line_19a_3"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, i1065.line_19b.ToString("0"), this.LocationX("f3_line_19b"), this.LocationY("f3_line_19b"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, i1065.line_19b_3.ToString("0"), this.LocationX("f3_line_19b_3"), this.LocationY("f3_line_19b_3"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, i1065.line_20a.ToString("0"), this.LocationX("f3_line_20a"), this.LocationY("f3_line_20a"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, i1065.line_20a_2.ToString("0"), this.LocationX("f3_line_20a_2"), this.LocationY("f3_line_20a_2"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, i1065.line_20a_3.ToString("0"), this.LocationX("f3_line_20a_3"), this.LocationY("f3_line_20a_3"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, i1065.line_20b.ToString("0"), this.LocationX("f3_line_20b"), this.LocationY("f3_line_20b"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, i1065.line_20b_3.ToString("0"), this.LocationX("f3_line_20b_3"), this.LocationY("f3_line_20b_3"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, i1065.line_21.ToString("0"), this.LocationX("f3_line_21"), this.LocationY("f3_line_21"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, i1065.line_21_3.ToString("0"), this.LocationX("f3_line_21_3"), this.LocationY("f3_line_21_3"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, i1065.line_22_3.ToString("0"), this.LocationX("f3_line_22_3"), this.LocationY("f3_line_22_3"), 0f);
                 cb.endText();
                 // The attachment page carries the header and three column totals. No draft mark is
                 // drawn on it.
@@ -185,11 +185,11 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF
                 cb.addTemplate(pageAttachment, 0f, 0f);
                 cb.beginText();
                 cb.setFontAndSize(helveticaBold, 10f);
-                cb.showTextAligned(0, i1065.club_name.ToUpper(), this.LocationX("header_club_name"), this.LocationY("header_club_name"), 0f);
-                cb.showTextAligned(0, CUtils.formatEIN(i1065.club_ein), this.LocationX("header_club_ein"), this.LocationY("header_club_ein"), 0f);
-                cb.showTextAligned(2, i1065.att_col1.ToString("0"), this.LocationX("att_col1"), this.LocationY("att_col1"), 0f);
-                cb.showTextAligned(2, i1065.att_col2.ToString("0"), this.LocationX("att_col2"), this.LocationY("att_col2"), 0f);
-                cb.showTextAligned(2, i1065.att_col3.ToString("0"), this.LocationX("att_col3"), this.LocationY("att_col3"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i1065.club_name.ToUpper(), this.LocationX("header_club_name"), this.LocationY("header_club_name"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_LEFT, CUtils.formatEIN(i1065.club_ein), this.LocationX("header_club_ein"), this.LocationY("header_club_ein"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, i1065.att_col1.ToString("0"), this.LocationX("att_col1"), this.LocationY("att_col1"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, i1065.att_col2.ToString("0"), this.LocationX("att_col2"), this.LocationY("att_col2"), 0f);
+                cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, i1065.att_col3.ToString("0"), this.LocationX("att_col3"), this.LocationY("att_col3"), 0f);
                 cb.endText();
             }
             // Statements are processed even when the return was skipped. Entries with print false
@@ -206,57 +206,57 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF
                     cb.addTemplate(pageK1_1, 0f, 0f);
                     cb.beginText();
                     cb.setFontAndSize(courBold, 10f);
-                    cb.showTextAligned(0, "ICC 1248", this.LocationX("k1_CYVENO"), this.LocationY("k1_CYVENO"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_LEFT, "ICC 1248", this.LocationX("k1_CYVENO"), this.LocationY("k1_CYVENO"), 0f);
                     if (IsDraftWI)
                     {
                         this.ShowDraftText(ref cb);
                     }
                     cb.setFontAndSize(helveticaBold, 10f);
-                    cb.showTextAligned(0, k1.club_ein, this.LocationX("k1_club_ein"), this.LocationY("k1_club_ein"), 0f);
-                    cb.showTextAligned(0, k1.club_name.ToUpper(), this.LocationX("k1_club_name"), this.LocationY("k1_club_name"), 0f);
-                    cb.showTextAligned(0, k1.club_address.ToUpper(), this.LocationX("k1_club_address"), this.LocationY("k1_club_address"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_LEFT, k1.club_ein, this.LocationX("k1_club_ein"), this.LocationY("k1_club_ein"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_LEFT, k1.club_name.ToUpper(), this.LocationX("k1_club_name"), this.LocationY("k1_club_name"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_LEFT, k1.club_address.ToUpper(), this.LocationX("k1_club_address"), this.LocationY("k1_club_address"), 0f);
                     // City and state are upper-cased but zip is not. For example, "anytown", "wi",
                     // "12345" prints as "ANYTOWN, WI 12345".
-                    cb.showTextAligned(0, (k1.club_city.ToUpper() + ", " + k1.club_state.ToUpper()) + " " + k1.club_zip, this.LocationX("k1_club_address2"), this.LocationY("k1_club_address2"), 0f);
-                    cb.showTextAligned(0, CUtils.formatSSN(k1.ssn), this.LocationX("k1_ssn"), this.LocationY("k1_ssn"), 0f);
-                    cb.showTextAligned(0, k1.name.ToUpper(), this.LocationX("k1_name"), this.LocationY("k1_name"), 0f);
-                    cb.showTextAligned(0, k1.address.ToUpper(), this.LocationX("k1_address"), this.LocationY("k1_address"), 0f);
-                    cb.showTextAligned(0, (k1.city.ToUpper() + ", " + k1.state.ToUpper()) + " " + k1.zip, this.LocationX("k1_address2"), this.LocationY("k1_address2"), 0f);
-                    cb.showTextAligned(0, k1.partner_type, this.LocationX("k1_partner_type"), this.LocationY("k1_partner_type"), 0f);
-                    cb.showTextAligned(0, k1.res_state, this.LocationX("k1_res_state"), this.LocationY("k1_res_state"), 0f);
-                    cb.showTextAligned(0, k1.irs_center, this.LocationX("k1_irs_center"), this.LocationY("k1_irs_center"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_LEFT, (k1.club_city.ToUpper() + ", " + k1.club_state.ToUpper()) + " " + k1.club_zip, this.LocationX("k1_club_address2"), this.LocationY("k1_club_address2"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_LEFT, CUtils.formatSSN(k1.ssn), this.LocationX("k1_ssn"), this.LocationY("k1_ssn"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_LEFT, k1.name.ToUpper(), this.LocationX("k1_name"), this.LocationY("k1_name"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_LEFT, k1.address.ToUpper(), this.LocationX("k1_address"), this.LocationY("k1_address"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_LEFT, (k1.city.ToUpper() + ", " + k1.state.ToUpper()) + " " + k1.zip, this.LocationX("k1_address2"), this.LocationY("k1_address2"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_LEFT, k1.partner_type, this.LocationX("k1_partner_type"), this.LocationY("k1_partner_type"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_LEFT, k1.res_state, this.LocationX("k1_res_state"), this.LocationY("k1_res_state"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_LEFT, k1.irs_center, this.LocationX("k1_irs_center"), this.LocationY("k1_irs_center"), 0f);
                     // These amounts keep two decimals, so 3.5 prints as "3.50". The whole-dollar
                     // lines below drop the cents.
-                    cb.showTextAligned(2, k1.d1_1.ToString("0.00"), this.LocationX("k1_d1_1"), this.LocationY("k1_d1_1"), 0f);
-                    cb.showTextAligned(2, k1.d1_2.ToString("0.00"), this.LocationX("k1_d1_2"), this.LocationY("k1_d1_2"), 0f);
-                    cb.showTextAligned(2, k1.d1_3.ToString("0.00"), this.LocationX("k1_d1_3"), this.LocationY("k1_d1_3"), 0f);
-                    cb.showTextAligned(2, k1.d2_1.ToString("0.00"), this.LocationX("k1_d2_1"), this.LocationY("k1_d2_1"), 0f);
-                    cb.showTextAligned(2, k1.d2_2.ToString("0.00"), this.LocationX("k1_d2_2"), this.LocationY("k1_d2_2"), 0f);
-                    cb.showTextAligned(2, k1.d2_3.ToString("0.00"), this.LocationX("k1_d2_3"), this.LocationY("k1_d2_3"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.d1_1.ToString("0.00"), this.LocationX("k1_d1_1"), this.LocationY("k1_d1_1"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.d1_2.ToString("0.00"), this.LocationX("k1_d1_2"), this.LocationY("k1_d1_2"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.d1_3.ToString("0.00"), this.LocationX("k1_d1_3"), this.LocationY("k1_d1_3"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.d2_1.ToString("0.00"), this.LocationX("k1_d2_1"), this.LocationY("k1_d2_1"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.d2_2.ToString("0.00"), this.LocationX("k1_d2_2"), this.LocationY("k1_d2_2"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.d2_3.ToString("0.00"), this.LocationX("k1_d2_3"), this.LocationY("k1_d2_3"), 0f);
                     // The percentage and the *_4 columns are already strings and are printed
                     // exactly as held.
-                    cb.showTextAligned(2, k1.app_percentage, this.LocationX("k1_app_percentage"), this.LocationY("k1_app_percentage"), 0f);
-                    cb.showTextAligned(2, k1.line5.ToString("0"), this.LocationX("k1_line5"), this.LocationY("k1_line5"), 0f);
-                    cb.showTextAligned(2, k1.line5_2.ToString("0"), this.LocationX("k1_line5_2"), this.LocationY("k1_line5_2"), 0f);
-                    cb.showTextAligned(2, k1.line5_3.ToString("0"), this.LocationX("k1_line5_3"), this.LocationY("k1_line5_3"), 0f);
-                    cb.showTextAligned(2, k1.line5_4, this.LocationX("k1_line5_4"), this.LocationY("k1_line5_4"), 0f);
-                    cb.showTextAligned(2, k1.line6.ToString("0"), this.LocationX("k1_line6"), this.LocationY("k1_line6"), 0f);
-                    cb.showTextAligned(2, k1.line6_3.ToString("0"), this.LocationX("k1_line6_3"), this.LocationY("k1_line6_3"), 0f);
-                    cb.showTextAligned(2, k1.line6_4, this.LocationX("k1_line6_4"), this.LocationY("k1_line6_4"), 0f);
-                    cb.showTextAligned(2, k1.line8.ToString("0"), this.LocationX("k1_line8"), this.LocationY("k1_line8"), 0f);
-                    cb.showTextAligned(2, k1.line8_3.ToString("0"), this.LocationX("k1_line8_3"), this.LocationY("k1_line8_3"), 0f);
-                    cb.showTextAligned(2, k1.line8_4, this.LocationX("k1_line8_4"), this.LocationY("k1_line8_4"), 0f);
-                    cb.showTextAligned(2, k1.line9.ToString("0"), this.LocationX("k1_line9"), this.LocationY("k1_line9"), 0f);
-                    cb.showTextAligned(2, k1.line9_3.ToString("0"), this.LocationX("k1_line9_3"), this.LocationY("k1_line9_3"), 0f);
-                    cb.showTextAligned(2, k1.line9_4, this.LocationX("k1_line9_4"), this.LocationY("k1_line9_4"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.app_percentage, this.LocationX("k1_app_percentage"), this.LocationY("k1_app_percentage"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line5.ToString("0"), this.LocationX("k1_line5"), this.LocationY("k1_line5"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line5_2.ToString("0"), this.LocationX("k1_line5_2"), this.LocationY("k1_line5_2"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line5_3.ToString("0"), this.LocationX("k1_line5_3"), this.LocationY("k1_line5_3"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line5_4, this.LocationX("k1_line5_4"), this.LocationY("k1_line5_4"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line6.ToString("0"), this.LocationX("k1_line6"), this.LocationY("k1_line6"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line6_3.ToString("0"), this.LocationX("k1_line6_3"), this.LocationY("k1_line6_3"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line6_4, this.LocationX("k1_line6_4"), this.LocationY("k1_line6_4"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line8.ToString("0"), this.LocationX("k1_line8"), this.LocationY("k1_line8"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line8_3.ToString("0"), this.LocationX("k1_line8_3"), this.LocationY("k1_line8_3"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line8_4, this.LocationX("k1_line8_4"), this.LocationY("k1_line8_4"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line9.ToString("0"), this.LocationX("k1_line9"), this.LocationY("k1_line9"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line9_3.ToString("0"), this.LocationX("k1_line9_3"), this.LocationY("k1_line9_3"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line9_4, this.LocationX("k1_line9_4"), this.LocationY("k1_line9_4"), 0f);
                     // Optional lines print only when their label text is non-empty. If the label
                     // is empty, the amounts on that line are left off even when they are nonzero.
                     if (k1.line11_text != "")
                     {
-                        cb.showTextAligned(0, k1.line11_text, this.LocationX("k1_line11_text"), this.LocationY("k1_line11_text"), 0f);
-                        cb.showTextAligned(2, k1.line11.ToString("0"), this.LocationX("k1_line11"), this.LocationY("k1_line11"), 0f);
-                        cb.showTextAligned(2, k1.line11_3.ToString("0"), this.LocationX("k1_line11_3"), this.LocationY("k1_line11_3"), 0f);
-                        cb.showTextAligned(2, k1.line11_4, this.LocationX("k1_line11_4"), this.LocationY("k1_line11_4"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_LEFT, k1.line11_text, this.LocationX("k1_line11_text"), this.LocationY("k1_line11_text"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line11.ToString("0"), this.LocationX("k1_line11"), this.LocationY("k1_line11"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line11_3.ToString("0"), this.LocationX("k1_line11_3"), this.LocationY("k1_line11_3"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line11_4, this.LocationX("k1_line11_4"), this.LocationY("k1_line11_4"), 0f);
                     }
                     cb.endText();
                     if (k1.c_general)
@@ -291,81 +291,81 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008StatePDF
                         this.ShowDraftText(ref cb);
                     }
                     cb.setFontAndSize(helveticaBold, 10f);
-                    cb.showTextAligned(0, k1.club_name.ToUpper(), this.LocationX("header_club_name"), this.LocationY("header_club_name"), 0f);
-                    cb.showTextAligned(0, CUtils.formatEIN(k1.club_ein), this.LocationX("header_club_ein"), this.LocationY("header_club_ein"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_LEFT, k1.club_name.ToUpper(), this.LocationX("header_club_name"), this.LocationY("header_club_name"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_LEFT, CUtils.formatEIN(k1.club_ein), this.LocationX("header_club_ein"), this.LocationY("header_club_ein"), 0f);
                     if (k1.line13a_text != "")
                     {
-                        cb.showTextAligned(0, k1.line13a_text, this.LocationX("k1_line13a_text"), this.LocationY("k1_line13a_text"), 0f);
-                        cb.showTextAligned(2, k1.line13a.ToString("0"), this.LocationX("k1_line13a"), this.LocationY("k1_line13a"), 0f);
-                        cb.showTextAligned(2, k1.line13a_3.ToString("0"), this.LocationX("k1_line13a_3"), this.LocationY("k1_line13a_3"), 0f);
-                        cb.showTextAligned(2, k1.line13a_4, this.LocationX("k1_line13a_4"), this.LocationY("k1_line13a_4"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_LEFT, k1.line13a_text, this.LocationX("k1_line13a_text"), this.LocationY("k1_line13a_text"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line13a.ToString("0"), this.LocationX("k1_line13a"), this.LocationY("k1_line13a"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line13a_3.ToString("0"), this.LocationX("k1_line13a_3"), this.LocationY("k1_line13a_3"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line13a_4, this.LocationX("k1_line13a_4"), this.LocationY("k1_line13a_4"), 0f);
                     }
                     if (k1.line13b_text != "")
                     {
-                        cb.showTextAligned(0, k1.line13b_text, this.LocationX("k1_line13b_text"), this.LocationY("k1_line13b_text"), 0f);
-                        cb.showTextAligned(2, k1.line13b.ToString("0"), this.LocationX("k1_line13b"), this.LocationY("k1_line13b"), 0f);
-                        cb.showTextAligned(2, k1.line13b_3.ToString("0"), this.LocationX("k1_line13b_3"), this.LocationY("k1_line13b_3"), 0f);
-                        cb.showTextAligned(2, k1.line13b_4, this.LocationX("k1_line13b_4"), this.LocationY("k1_line13b_4"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_LEFT, k1.line13b_text, this.LocationX("k1_line13b_text"), this.LocationY("k1_line13b_text"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line13b.ToString("0"), this.LocationX("k1_line13b"), this.LocationY("k1_line13b"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line13b_3.ToString("0"), this.LocationX("k1_line13b_3"), this.LocationY("k1_line13b_3"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line13b_4, this.LocationX("k1_line13b_4"), this.LocationY("k1_line13b_4"), 0f);
                     }
                     if (k1.line13c_text != "")
                     {
-                        cb.showTextAligned(0, k1.line13c_text, this.LocationX("k1_line13c_text"), this.LocationY("k1_line13c_text"), 0f);
-                        cb.showTextAligned(2, k1.line13c.ToString("0"), this.LocationX("k1_line13c"), this.LocationY("k1_line13c"), 0f);
-                        cb.showTextAligned(2, k1.line13c_3.ToString("0"), this.LocationX("k1_line13c_3"), this.LocationY("k1_line13c_3"), 0f);
-                        cb.showTextAligned(2, k1.line13c_4, this.LocationX("k1_line13c_4"), this.LocationY("k1_line13c_4"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_LEFT, k1.line13c_text, this.LocationX("k1_line13c_text"), this.LocationY("k1_line13c_text"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line13c.ToString("0"), this.LocationX("k1_line13c"), this.LocationY("k1_line13c"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line13c_3.ToString("0"), this.LocationX("k1_line13c_3"), this.LocationY("k1_line13c_3"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line13c_4, this.LocationX("k1_line13c_4"), this.LocationY("k1_line13c_4"), 0f);
                     }
                     if (k1.line16a_text != "")
                     {
-                        cb.showTextAligned(0, k1.line16a_text, this.LocationX("k1_line16a_text"), this.LocationY("k1_line16a_text"), 0f);
-                        cb.showTextAligned(2, k1.line16a.ToString("0"), this.LocationX("k1_line16a"), this.LocationY("k1_line16a"), 0f);
-                        cb.showTextAligned(2, k1.line16a_3.ToString("0"), this.LocationX("k1_line16a_3"), this.LocationY("k1_line16a_3"), 0f);
-                        cb.showTextAligned(2, k1.line16a_4, this.LocationX("k1_line16a_4"), this.LocationY("k1_line16a_4"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_LEFT, k1.line16a_text, this.LocationX("k1_line16a_text"), this.LocationY("k1_line16a_text"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line16a.ToString("0"), this.LocationX("k1_line16a"), this.LocationY("k1_line16a"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line16a_3.ToString("0"), this.LocationX("k1_line16a_3"), this.LocationY("k1_line16a_3"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line16a_4, this.LocationX("k1_line16a_4"), this.LocationY("k1_line16a_4"), 0f);
                     }
                     if (k1.line16b_text != "")
                     {
-                        cb.showTextAligned(0, k1.line16b_text, this.LocationX("k1_line16b_text"), this.LocationY("k1_line16b_text"), 0f);
-                        cb.showTextAligned(2, k1.line16b.ToString("0"), this.LocationX("k1_line16b"), this.LocationY("k1_line16b"), 0f);
-                        cb.showTextAligned(2, k1.line16b_3.ToString("0"), this.LocationX("k1_line16b_3"), this.LocationY("k1_line16b_3"), 0f);
-                        cb.showTextAligned(2, k1.line16b_4, this.LocationX("k1_line16b_4"), this.LocationY("k1_line16b_4"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_LEFT, k1.line16b_text, this.LocationX("k1_line16b_text"), this.LocationY("k1_line16b_text"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line16b.ToString("0"), this.LocationX("k1_line16b"), this.LocationY("k1_line16b"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line16b_3.ToString("0"), this.LocationX("k1_line16b_3"), this.LocationY("k1_line16b_3"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line16b_4, this.LocationX("k1_line16b_4"), this.LocationY("k1_line16b_4"), 0f);
                     }
                     if (k1.line16c_text != "")
                     {
-                        cb.showTextAligned(0, k1.line16c_text, this.LocationX("k1_line16c_text"), this.LocationY("k1_line16c_text"), 0f);
-                        cb.showTextAligned(2, k1.line16c.ToString("0"), this.LocationX("k1_line16c"), this.LocationY("k1_line16c"), 0f);
-                        cb.showTextAligned(2, k1.line16c_3.ToString("0"), this.LocationX("k1_line16c_3"), this.LocationY("k1_line16c_3"), 0f);
-                        cb.showTextAligned(2, k1.line16c_4, this.LocationX("k1_line16c_4"), this.LocationY("k1_line16c_4"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_LEFT, k1.line16c_text, this.LocationX("k1_line16c_text"), this.LocationY("k1_line16c_text"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line16c.ToString("0"), this.LocationX("k1_line16c"), this.LocationY("k1_line16c"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line16c_3.ToString("0"), this.LocationX("k1_line16c_3"), this.LocationY("k1_line16c_3"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line16c_4, this.LocationX("k1_line16c_4"), this.LocationY("k1_line16c_4"), 0f);
                     }
-                    cb.showTextAligned(2, k1.line18a.ToString("0"), this.LocationX("k1_line18a"), this.LocationY("k1_line18a"), 0f);
-                    cb.showTextAligned(2, k1.line18a_2.ToString("0"), this.LocationX("k1_line18a_2"), this.LocationY("k1_line18a_2"), 0f);
-                    cb.showTextAligned(2, k1.line18a_3.ToString("0"), this.LocationX("k1_line18a_3"), this.LocationY("k1_line18a_3"), 0f);
-                    cb.showTextAligned(2, k1.line18c.ToString("0"), this.LocationX("k1_line18c"), this.LocationY("k1_line18c"), 0f);
-                    cb.showTextAligned(2, k1.line18c_2.ToString("0"), this.LocationX("k1_line18c_2"), this.LocationY("k1_line18c_2"), 0f);
-                    cb.showTextAligned(2, k1.line18c_3.ToString("0"), this.LocationX("k1_line18c_3"), this.LocationY("k1_line18c_3"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line18a.ToString("0"), this.LocationX("k1_line18a"), this.LocationY("k1_line18a"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line18a_2.ToString("0"), this.LocationX("k1_line18a_2"), this.LocationY("k1_line18a_2"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line18a_3.ToString("0"), this.LocationX("k1_line18a_3"), this.LocationY("k1_line18a_3"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line18c.ToString("0"), this.LocationX("k1_line18c"), this.LocationY("k1_line18c"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line18c_2.ToString("0"), this.LocationX("k1_line18c_2"), this.LocationY("k1_line18c_2"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line18c_3.ToString("0"), this.LocationX("k1_line18c_3"), this.LocationY("k1_line18c_3"), 0f);
                     if (k1.line19a_text != "")
                     {
-                        cb.showTextAligned(0, k1.line19a_text, this.LocationX("k1_line19a_text"), this.LocationY("k1_line19a_text"), 0f);
-                        cb.showTextAligned(2, k1.line19a.ToString("0"), this.LocationX("k1_line19a"), this.LocationY("k1_line19a"), 0f);
-                        cb.showTextAligned(2, k1.line19a_2.ToString("0"), this.LocationX("k1_line19a_2"), this.LocationY("k1_line19a_2"), 0f);
-                        cb.showTextAligned(2, k1.line19a_3.ToString("0"), this.LocationX("k1_line19a_3"), this.LocationY("k1_line19a_3"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_LEFT, k1.line19a_text, this.LocationX("k1_line19a_text"), this.LocationY("k1_line19a_text"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line19a.ToString("0"), this.LocationX("k1_line19a"), this.LocationY("k1_line19a"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line19a_2.ToString("0"), this.LocationX("k1_line19a_2"), this.LocationY("k1_line19a_2"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line19a_3.ToString("0"), this.LocationX("k1_line19a_3"), this.LocationY("k1_line19a_3"), 0f);
                     }
                     if (k1.line19b_text != "")
                     {
-                        cb.showTextAligned(0, k1.line19b_text, this.LocationX("k1_line19b_text"), this.LocationY("k1_line19b_text"), 0f);
-                        cb.showTextAligned(2, k1.line19b.ToString("0"), this.LocationX("k1_line19b"), this.LocationY("k1_line19b"), 0f);
-                        cb.showTextAligned(2, k1.line19b_2.ToString("0"), this.LocationX("k1_line19b_2"), this.LocationY("k1_line19b_2"), 0f);
-                        cb.showTextAligned(2, k1.line19b_3.ToString("0"), this.LocationX("k1_line19b_3"), this.LocationY("k1_line19b_3"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_LEFT, k1.line19b_text, this.LocationX("k1_line19b_text"), this.LocationY("k1_line19b_text"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line19b.ToString("0"), this.LocationX("k1_line19b"), this.LocationY("k1_line19b"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line19b_2.ToString("0"), this.LocationX("k1_line19b_2"), this.LocationY("k1_line19b_2"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line19b_3.ToString("0"), this.LocationX("k1_line19b_3"), this.LocationY("k1_line19b_3"), 0f);
                     }
                     if (k1.line20_text != "")
                     {
-                        cb.showTextAligned(0, k1.line20_text, this.LocationX("k1_line20_text"), this.LocationY("k1_line20_text"), 0f);
-                        cb.showTextAligned(2, k1.line20.ToString("0"), this.LocationX("k1_line20"), this.LocationY("k1_line20"), 0f);
-                        cb.showTextAligned(2, k1.line20_2.ToString("0"), this.LocationX("k1_line20_2"), this.LocationY("k1_line20_2"), 0f);
-                        cb.showTextAligned(2, k1.line20_3.ToString("0"), this.LocationX("k1_line20_3"), this.LocationY("k1_line20_3"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_LEFT, k1.line20_text, this.LocationX("k1_line20_text"), this.LocationY("k1_line20_text"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line20.ToString("0"), this.LocationX("k1_line20"), this.LocationY("k1_line20"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line20_2.ToString("0"), this.LocationX("k1_line20_2"), this.LocationY("k1_line20_2"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line20_3.ToString("0"), this.LocationX("k1_line20_3"), this.LocationY("k1_line20_3"), 0f);
                     }
-                    cb.showTextAligned(2, k1.line21.ToString("0"), this.LocationX("k1_line21"), this.LocationY("k1_line21"), 0f);
+                    cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line21.ToString("0"), this.LocationX("k1_line21"), this.LocationY("k1_line21"), 0f);
                     if (k1.line21 != 0.0)
                     {
-                        cb.showTextAligned(2, k1.line5_4, this.LocationX("k1_line21_4"), this.LocationY("k1_line21_4"), 0f);
+                        cb.showTextAligned(PdfContentByte.ALIGN_RIGHT, k1.line5_4, this.LocationX("k1_line21_4"), this.LocationY("k1_line21_4"), 0f);
                     }
                     cb.endText();
                 }
