@@ -37,7 +37,7 @@ namespace JalmeTro.Mail
 
 		public IEnumerator GetEnumerator()
 		{
-			return (IEnumerator) this._impl.GetEnumerator();
+			return this._impl.GetEnumerator();
 		}
 
 		public void CopyTo( Array array, int index )

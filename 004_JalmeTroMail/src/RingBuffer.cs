@@ -303,7 +303,7 @@ namespace JalmeTro.Mail
         [TestCase(4)]
         void TestWrite()
         {
-            byte[] data = new byte[] { (byte)42 };
+            byte[] data = new byte[] { 42 };
 
             Write(data, 0, 1);
             Test.OK(Length == 1);
@@ -639,9 +639,9 @@ namespace JalmeTro.Mail
         {
             // check read past end of buffer
             Write("123");
-            Test.OK(ReadByte() == (int)'1');
-            Test.OK(ReadByte() == (int)'2');
-            Test.OK(ReadByte() == (int)'3');
+            Test.OK(ReadByte() == '1');
+            Test.OK(ReadByte() == '2');
+            Test.OK(ReadByte() == '3');
             bool passed = false;
 
             try { ReadByte(); }
@@ -774,7 +774,7 @@ namespace JalmeTro.Mail
         [TestCase(4)]
         void TestEqualsObject()
         {
-            Test.OK(!((object)new RingBuffer("ABC")).Equals(1), "(object) ABC != int");
+            Test.OK(!new RingBuffer("ABC").Equals(1), "(object) ABC != int");
             Test.OK(((object)new RingBuffer("ABC")).Equals(new RingBuffer("ABC")), "(object) ABC == ABC");
             Test.OK(!((object)new RingBuffer("AB")).Equals(new RingBuffer("ABCD")), "(object) ABC != ABCD");
             Test.OK(!((object)new RingBuffer("ABC")).Equals(new RingBuffer("DEF")), "(object) ABC != DEF");

@@ -19,11 +19,11 @@ namespace JalmeTro.Mail {
                 a.Write(a.Length, System.Text.Encoding.ASCII.GetBytes("ABC123"));
                 using (Storage s = new StreamStorage()) {
                     s.WriteStorage(a, FileMode.Truncate);
-                    Test.Eq((long)"ABC123".Length, s.Length);
+                    Test.Eq("ABC123".Length, s.Length);
                 }
             }
             using (Storage s = new StreamStorage(new MemoryStream(new byte[] { 1, 2, 3 }), true)) {
-                Test.Eq((long)3, s.Length);
+                Test.Eq(3, s.Length);
             }
         }
 
@@ -38,7 +38,7 @@ namespace JalmeTro.Mail {
                     sStore.CopyFrom(mStore);
                     byte[] data2 = new byte[sStore.Length];
                     sStore.Read(0, data2, 0, data2.Length);
-                    Test.Eq((long)data.Length, (long)data2.Length);
+                    Test.Eq(data.Length, data2.Length);
                     bool all = true;
                     for (int i = 0; i < data.Length; i++)
                         all &= data[i] == data2[i];

@@ -26,7 +26,7 @@ namespace JalmeTro.Mail.MIME {
         const byte dash = (byte) '-';
         // If the dash is not a literal byte, the encoder escapes it, so encoded output cannot
         // start a boundary line.
-        uint mask = Rules.LiteralTable[dash>>5] & (uint) (1<<(dash&0x1f));
+        uint mask = Rules.LiteralTable[dash>>5] & (1<<(dash&0x1f));
         bool ret = mask == 0;
         return ret;
       }

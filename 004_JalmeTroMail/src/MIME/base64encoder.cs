@@ -94,7 +94,7 @@ namespace JalmeTro.Mail.MIME {
 					data |= ((uint)c) << 8;
 					break;
 				case 3:
-					data |= (uint)c;
+					data |= c;
 					text[0] = Alphabet.Alphabet[(data & 0xFC0000) >> 18];
 					text[1] = Alphabet.Alphabet[(data & 0x03F000) >> 12];
 					text[2] = Alphabet.Alphabet[(data & 0x000FC0) >> 6];
