@@ -825,7 +825,7 @@ namespace JalmeTro.ClubAccounting.Desktop {
 			using (SmartStorage tf = new SmartStorage()) {
 				tf.Threshold = (int)(512.0 * 1024.0); // 512KB
 				using (ICSharpCode.SharpZipLib.Zip.ZipOutputStream zos = new ICSharpCode.SharpZipLib.Zip.ZipOutputStream(
-						((JalmeTro.Mail.Storage)tf).OpenStream(FileMode.Truncate, FileAccess.ReadWrite))) {
+						tf.OpenStream(FileMode.Truncate, FileAccess.ReadWrite))) {
 					zos.SetLevel(7);
 					zos.PutNextEntry(new ICSharpCode.SharpZipLib.Zip.ZipEntry(entryName));
 					byte[] buffer = new byte[8192];
@@ -834,7 +834,7 @@ namespace JalmeTro.ClubAccounting.Desktop {
 						zos.Write(buffer, 0, count);
 					}
 				}
-				using (Stream tfs = ((JalmeTro.Mail.Storage)tf).OpenStream(FileMode.Open, FileAccess.Read)) {
+				using (Stream tfs = tf.OpenStream(FileMode.Open, FileAccess.Read)) {
 					CopyStream(tfs, destination);
 				}
 			}
@@ -843,10 +843,10 @@ namespace JalmeTro.ClubAccounting.Desktop {
 		private static void Decompress(Stream source, Stream destination, string entryName) {
 			using (SmartStorage tf = new SmartStorage()) {
 				tf.Threshold = (int)(512.0 * 1024.0); // 512KB
-				using (Stream tfs = ((JalmeTro.Mail.Storage)tf).OpenStream(FileMode.Open, FileAccess.Write)) {
+				using (Stream tfs = tf.OpenStream(FileMode.Open, FileAccess.Write)) {
 					CopyStream(source, tfs);
 				}
-				using (Stream tfs = ((JalmeTro.Mail.Storage)tf).OpenStream(FileMode.Open, FileAccess.Read)) {
+				using (Stream tfs = tf.OpenStream(FileMode.Open, FileAccess.Read)) {
 					using (ICSharpCode.SharpZipLib.Zip.ZipInputStream zis = new ICSharpCode.SharpZipLib.Zip.ZipInputStream(tfs)) {
 						ICSharpCode.SharpZipLib.Zip.ZipEntry e;
 						while ((e = zis.GetNextEntry()) != null) {

@@ -32,7 +32,7 @@ namespace JalmeTro.ClubAccounting.Desktop
 
                 Label lbl = new Label();
                 lbl.Text = M.Name;
-                lbl.Font = new Font("Microsoft Sans Serif", 7.8F, FontStyle.Bold, GraphicsUnit.Point, ((Byte)(204)));
+                lbl.Font = new Font("Microsoft Sans Serif", 7.8F, FontStyle.Bold, GraphicsUnit.Point, 204);
                 // Each member takes a 65-pixel band: name and general box at 30 + i*65, limited
                 // box 20 below, state 40 below. For i = 2 that is 160, 180 and 200. The panel's
                 // AutoScroll reaches rows past its height.
@@ -44,7 +44,7 @@ namespace JalmeTro.ClubAccounting.Desktop
                 lbl.Size = new Size( 170, 20 );
                 CheckBox c1 = new CheckBox();
                 c1.Text = "General partner or LLC member";
-                c1.Font = new Font("Microsoft Sans Serif", 7.8F, FontStyle.Regular, GraphicsUnit.Point, ((Byte)(204)));
+                c1.Font = new Font("Microsoft Sans Serif", 7.8F, FontStyle.Regular, GraphicsUnit.Point, 204);
                 c1.Location = new Point( 200, 30 + i * 65 );
                 c1.TextAlign = ContentAlignment.MiddleLeft;
                 c1.Name = "general_" + M.ID.ToString();
@@ -55,7 +55,7 @@ namespace JalmeTro.ClubAccounting.Desktop
                 c1.CheckedChanged += new EventHandler( CheckedChanged );
                 CheckBox c2 = new CheckBox();
                 c2.Text = "Limited partner or other LLC member";
-                c2.Font = new Font("Microsoft Sans Serif", 7.8F, FontStyle.Regular, GraphicsUnit.Point, ((Byte)(204)));
+                c2.Font = new Font("Microsoft Sans Serif", 7.8F, FontStyle.Regular, GraphicsUnit.Point, 204);
                 c2.Location = new Point( 200, 50 + i * 65 );
                 c2.TextAlign = ContentAlignment.MiddleLeft;
                 c2.Name = "limited_" + M.ID.ToString();
@@ -63,14 +63,14 @@ namespace JalmeTro.ClubAccounting.Desktop
                 c2.CheckedChanged += new EventHandler( CheckedChanged );
                 Label lbl2 = new Label();
                 lbl2.Text = "State of residence:";
-                lbl2.Font = new Font("Microsoft Sans Serif", 7.8F, FontStyle.Regular, GraphicsUnit.Point, ((Byte)(204)));
+                lbl2.Font = new Font("Microsoft Sans Serif", 7.8F, FontStyle.Regular, GraphicsUnit.Point, 204);
                 lbl2.Location = new Point( 200, 70 + i * 65 );
                 lbl2.TextAlign = ContentAlignment.MiddleLeft;
                 lbl2.Name = "statelabel_" + M.ID.ToString();
                 lbl2.Size = new Size( 140, 20 );
                 TextBox t2 = new TextBox();
                 t2.Text = M.State;
-                t2.Font = new Font("Microsoft Sans Serif", 7.8F, FontStyle.Regular, GraphicsUnit.Point, ((Byte)(204)));
+                t2.Font = new Font("Microsoft Sans Serif", 7.8F, FontStyle.Regular, GraphicsUnit.Point, 204);
                 t2.Location = new Point( 370, 70 + i * 65 );
                 t2.Name = "state_" + M.ID.ToString();
                 t2.Size = new Size( 50, 20 );

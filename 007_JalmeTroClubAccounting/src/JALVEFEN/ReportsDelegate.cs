@@ -141,11 +141,11 @@ namespace JalmeTro.ClubAccounting.JALVEFEN {
 
 				// Transactions are loaded one security at a time and appended, so rows come out
 				// grouped by security in the order of securityIds.
-				report.loadTransactions(club.GetSecurityData((int) securityId).ID, startDate, endDate);
+				report.loadTransactions(club.GetSecurityData(securityId).ID, startDate, endDate);
 				foreach (ReportSecurityLedger.CEntry entry1 in report.Transactions) {
 					DataRow row = mainTable.NewRow();
 		
-					row["Security"]		 = club.GetSecurityData((int) securityId).cse_name;
+					row["Security"]		 = club.GetSecurityData(securityId).cse_name;
 					row["Date"]			 = entry1.DateStamp;
 					row["Transactions"]  = entry1.Type;
 					row["Shares"]		 = entry1.Shares;
@@ -197,7 +197,7 @@ namespace JalmeTro.ClubAccounting.JALVEFEN {
 			foreach (int securityId in	securityIds) {
 				// Positions in the caller's list are turned into security IDs before the single
 				// load call.
-				ids.Add(club.GetSecurityData((int) securityId).ID);
+				ids.Add(club.GetSecurityData(securityId).ID);
 			}
 			report.loadTransactions(ids, startDate, endDate, progressForm);
 			if (showProgress)
@@ -1085,7 +1085,7 @@ namespace JalmeTro.ClubAccounting.JALVEFEN {
 
 			ArrayList accountIds = new ArrayList();
 			foreach (int acctIndex in accounts) {
-				accountIds.Add(club.GetAccountData((int) acctIndex).cca_id);
+				accountIds.Add(club.GetAccountData(acctIndex).cca_id);
 			}
 
 
