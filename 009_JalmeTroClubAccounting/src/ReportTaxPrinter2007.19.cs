@@ -240,12 +240,12 @@ public partial class ReportTaxPrinter2007 : Report
 		// Converting a double to decimal throws OverflowException for NaN, infinity or values
 		// outside the decimal range, and then no row is written. The column format keeps 19 digits
 		// with 6 after the point, so 1234.5678901 is stored to six places as 1234.567890.
-		club.DB.Param (cmd, "@d1_1", new DecimalFormat (19,6), (decimal)(double)k1.d1_1);
-		club.DB.Param (cmd, "@d1_2", new DecimalFormat (19,6), (decimal)(double)k1.d1_2);
-		club.DB.Param (cmd, "@d1_3", new DecimalFormat (19,6), (decimal)(double)k1.d1_3);
-		club.DB.Param (cmd, "@d2_1", new DecimalFormat (19,6), (decimal)(double)k1.d2_1);
-		club.DB.Param (cmd, "@d2_2", new DecimalFormat (19,6), (decimal)(double)k1.d2_2);
-		club.DB.Param (cmd, "@d2_3", new DecimalFormat (19,6), (decimal)(double)k1.d2_3);
+		club.DB.Param (cmd, "@d1_1", new DecimalFormat (19,6), (decimal)k1.d1_1);
+		club.DB.Param (cmd, "@d1_2", new DecimalFormat (19,6), (decimal)k1.d1_2);
+		club.DB.Param (cmd, "@d1_3", new DecimalFormat (19,6), (decimal)k1.d1_3);
+		club.DB.Param (cmd, "@d2_1", new DecimalFormat (19,6), (decimal)k1.d2_1);
+		club.DB.Param (cmd, "@d2_2", new DecimalFormat (19,6), (decimal)k1.d2_2);
+		club.DB.Param (cmd, "@d2_3", new DecimalFormat (19,6), (decimal)k1.d2_3);
 		club.DB.Param (cmd, "@res_state", new StringFormat (100), k1.res_state);
 		club.DB.Param (cmd, "@c_apportionment", k1.c_apportionment);
 		// The apportionment percentage is stored as text and not as a decimal, so it keeps
@@ -253,78 +253,78 @@ public partial class ReportTaxPrinter2007 : Report
 		club.DB.Param (cmd, "@app_percentage", new StringFormat (100), k1.app_percentage);
 		club.DB.Param (cmd, "@c_final", k1.c_final);
 		club.DB.Param (cmd, "@c_amended", k1.c_amended);
-		club.DB.Param (cmd, "@line5", new DecimalFormat (19,6), (decimal)(double)k1.line5);
-		club.DB.Param (cmd, "@line5_2", new DecimalFormat (19,6), (decimal)(double)k1.line5_2);
-		club.DB.Param (cmd, "@line5_3", new DecimalFormat (19,6), (decimal)(double)k1.line5_3);
+		club.DB.Param (cmd, "@line5", new DecimalFormat (19,6), (decimal)k1.line5);
+		club.DB.Param (cmd, "@line5_2", new DecimalFormat (19,6), (decimal)k1.line5_2);
+		club.DB.Param (cmd, "@line5_3", new DecimalFormat (19,6), (decimal)k1.line5_3);
 		// The fourth column of lines 5 through 16 is text, while the other columns of those lines
 		// are decimals. Changing it to a decimal format would also need the column type and the
 		// form field changed.
 		club.DB.Param (cmd, "@line5_4", new StringFormat (100), k1.line5_4);
 		// Lines 6, 8, 9, 11, 13 and 16 have no second amount column, so their parameters go
 		// straight from the base amount to _3 and _4.
-		club.DB.Param (cmd, "@line6", new DecimalFormat (19,6), (decimal)(double)k1.line6);
-		club.DB.Param (cmd, "@line6_3", new DecimalFormat (19,6), (decimal)(double)k1.line6_3);
+		club.DB.Param (cmd, "@line6", new DecimalFormat (19,6), (decimal)k1.line6);
+		club.DB.Param (cmd, "@line6_3", new DecimalFormat (19,6), (decimal)k1.line6_3);
 		club.DB.Param (cmd, "@line6_4", new StringFormat (100), k1.line6_4);
-		club.DB.Param (cmd, "@line8", new DecimalFormat (19,6), (decimal)(double)k1.line8);
-		club.DB.Param (cmd, "@line8_3", new DecimalFormat (19,6), (decimal)(double)k1.line8_3);
+		club.DB.Param (cmd, "@line8", new DecimalFormat (19,6), (decimal)k1.line8);
+		club.DB.Param (cmd, "@line8_3", new DecimalFormat (19,6), (decimal)k1.line8_3);
 		club.DB.Param (cmd, "@line8_4", new StringFormat (100), k1.line8_4);
-		club.DB.Param (cmd, "@line9", new DecimalFormat (19,6), (decimal)(double)k1.line9);
-		club.DB.Param (cmd, "@line9_3", new DecimalFormat (19,6), (decimal)(double)k1.line9_3);
+		club.DB.Param (cmd, "@line9", new DecimalFormat (19,6), (decimal)k1.line9);
+		club.DB.Param (cmd, "@line9_3", new DecimalFormat (19,6), (decimal)k1.line9_3);
 		club.DB.Param (cmd, "@line9_4", new StringFormat (100), k1.line9_4);
 		// Lines with a label carry a _text column before their amounts, so a caption and its
 		// figures stay in one row.
 		club.DB.Param (cmd, "@line11_text", new StringFormat (100), k1.line11_text);
-		club.DB.Param (cmd, "@line11", new DecimalFormat (19,6), (decimal)(double)k1.line11);
-		club.DB.Param (cmd, "@line11_3", new DecimalFormat (19,6), (decimal)(double)k1.line11_3);
+		club.DB.Param (cmd, "@line11", new DecimalFormat (19,6), (decimal)k1.line11);
+		club.DB.Param (cmd, "@line11_3", new DecimalFormat (19,6), (decimal)k1.line11_3);
 		club.DB.Param (cmd, "@line11_4", new StringFormat (100), k1.line11_4);
 		club.DB.Param (cmd, "@line13a_text", new StringFormat (100), k1.line13a_text);
-		club.DB.Param (cmd, "@line13a", new DecimalFormat (19,6), (decimal)(double)k1.line13a);
-		club.DB.Param (cmd, "@line13a_3", new DecimalFormat (19,6), (decimal)(double)k1.line13a_3);
+		club.DB.Param (cmd, "@line13a", new DecimalFormat (19,6), (decimal)k1.line13a);
+		club.DB.Param (cmd, "@line13a_3", new DecimalFormat (19,6), (decimal)k1.line13a_3);
 		club.DB.Param (cmd, "@line13a_4", new StringFormat (100), k1.line13a_4);
 		club.DB.Param (cmd, "@line13b_text", new StringFormat (100), k1.line13b_text);
-		club.DB.Param (cmd, "@line13b", new DecimalFormat (19,6), (decimal)(double)k1.line13b);
-		club.DB.Param (cmd, "@line13b_3", new DecimalFormat (19,6), (decimal)(double)k1.line13b_3);
+		club.DB.Param (cmd, "@line13b", new DecimalFormat (19,6), (decimal)k1.line13b);
+		club.DB.Param (cmd, "@line13b_3", new DecimalFormat (19,6), (decimal)k1.line13b_3);
 		club.DB.Param (cmd, "@line13b_4", new StringFormat (100), k1.line13b_4);
 		club.DB.Param (cmd, "@line13c_text", new StringFormat (100), k1.line13c_text);
-		club.DB.Param (cmd, "@line13c", new DecimalFormat (19,6), (decimal)(double)k1.line13c);
-		club.DB.Param (cmd, "@line13c_3", new DecimalFormat (19,6), (decimal)(double)k1.line13c_3);
+		club.DB.Param (cmd, "@line13c", new DecimalFormat (19,6), (decimal)k1.line13c);
+		club.DB.Param (cmd, "@line13c_3", new DecimalFormat (19,6), (decimal)k1.line13c_3);
 		club.DB.Param (cmd, "@line13c_4", new StringFormat (100), k1.line13c_4);
 		club.DB.Param (cmd, "@line16a_text", new StringFormat (100), k1.line16a_text);
-		club.DB.Param (cmd, "@line16a", new DecimalFormat (19,6), (decimal)(double)k1.line16a);
-		club.DB.Param (cmd, "@line16a_3", new DecimalFormat (19,6), (decimal)(double)k1.line16a_3);
+		club.DB.Param (cmd, "@line16a", new DecimalFormat (19,6), (decimal)k1.line16a);
+		club.DB.Param (cmd, "@line16a_3", new DecimalFormat (19,6), (decimal)k1.line16a_3);
 		club.DB.Param (cmd, "@line16a_4", new StringFormat (100), k1.line16a_4);
 		club.DB.Param (cmd, "@line16b_text", new StringFormat (100), k1.line16b_text);
-		club.DB.Param (cmd, "@line16b", new DecimalFormat (19,6), (decimal)(double)k1.line16b);
-		club.DB.Param (cmd, "@line16b_3", new DecimalFormat (19,6), (decimal)(double)k1.line16b_3);
+		club.DB.Param (cmd, "@line16b", new DecimalFormat (19,6), (decimal)k1.line16b);
+		club.DB.Param (cmd, "@line16b_3", new DecimalFormat (19,6), (decimal)k1.line16b_3);
 		club.DB.Param (cmd, "@line16b_4", new StringFormat (100), k1.line16b_4);
 		club.DB.Param (cmd, "@line16c_text", new StringFormat (100), k1.line16c_text);
-		club.DB.Param (cmd, "@line16c", new DecimalFormat (19,6), (decimal)(double)k1.line16c);
-		club.DB.Param (cmd, "@line16c_3", new DecimalFormat (19,6), (decimal)(double)k1.line16c_3);
+		club.DB.Param (cmd, "@line16c", new DecimalFormat (19,6), (decimal)k1.line16c);
+		club.DB.Param (cmd, "@line16c_3", new DecimalFormat (19,6), (decimal)k1.line16c_3);
 		club.DB.Param (cmd, "@line16c_4", new StringFormat (100), k1.line16c_4);
 		// Lines 18 to 20 use _2 and _3 amount columns and have no _4 text column.
-		club.DB.Param (cmd, "@line18a", new DecimalFormat (19,6), (decimal)(double)k1.line18a);
-		club.DB.Param (cmd, "@line18a_2", new DecimalFormat (19,6), (decimal)(double)k1.line18a_2);
-		club.DB.Param (cmd, "@line18a_3", new DecimalFormat (19,6), (decimal)(double)k1.line18a_3);
-		club.DB.Param (cmd, "@line18b", new DecimalFormat (19,6), (decimal)(double)k1.line18b);
-		club.DB.Param (cmd, "@line18b_2", new DecimalFormat (19,6), (decimal)(double)k1.line18b_2);
-		club.DB.Param (cmd, "@line18b_3", new DecimalFormat (19,6), (decimal)(double)k1.line18b_3);
-		club.DB.Param (cmd, "@line18c", new DecimalFormat (19,6), (decimal)(double)k1.line18c);
-		club.DB.Param (cmd, "@line18c_2", new DecimalFormat (19,6), (decimal)(double)k1.line18c_2);
-		club.DB.Param (cmd, "@line18c_3", new DecimalFormat (19,6), (decimal)(double)k1.line18c_3);
+		club.DB.Param (cmd, "@line18a", new DecimalFormat (19,6), (decimal)k1.line18a);
+		club.DB.Param (cmd, "@line18a_2", new DecimalFormat (19,6), (decimal)k1.line18a_2);
+		club.DB.Param (cmd, "@line18a_3", new DecimalFormat (19,6), (decimal)k1.line18a_3);
+		club.DB.Param (cmd, "@line18b", new DecimalFormat (19,6), (decimal)k1.line18b);
+		club.DB.Param (cmd, "@line18b_2", new DecimalFormat (19,6), (decimal)k1.line18b_2);
+		club.DB.Param (cmd, "@line18b_3", new DecimalFormat (19,6), (decimal)k1.line18b_3);
+		club.DB.Param (cmd, "@line18c", new DecimalFormat (19,6), (decimal)k1.line18c);
+		club.DB.Param (cmd, "@line18c_2", new DecimalFormat (19,6), (decimal)k1.line18c_2);
+		club.DB.Param (cmd, "@line18c_3", new DecimalFormat (19,6), (decimal)k1.line18c_3);
 		club.DB.Param (cmd, "@line19a_text", new StringFormat (100), k1.line19a_text);
-		club.DB.Param (cmd, "@line19a", new DecimalFormat (19,6), (decimal)(double)k1.line19a);
-		club.DB.Param (cmd, "@line19a_2", new DecimalFormat (19,6), (decimal)(double)k1.line19a_2);
-		club.DB.Param (cmd, "@line19a_3", new DecimalFormat (19,6), (decimal)(double)k1.line19a_3);
+		club.DB.Param (cmd, "@line19a", new DecimalFormat (19,6), (decimal)k1.line19a);
+		club.DB.Param (cmd, "@line19a_2", new DecimalFormat (19,6), (decimal)k1.line19a_2);
+		club.DB.Param (cmd, "@line19a_3", new DecimalFormat (19,6), (decimal)k1.line19a_3);
 		club.DB.Param (cmd, "@line19b_text", new StringFormat (100), k1.line19b_text);
-		club.DB.Param (cmd, "@line19b", new DecimalFormat (19,6), (decimal)(double)k1.line19b);
-		club.DB.Param (cmd, "@line19b_2", new DecimalFormat (19,6), (decimal)(double)k1.line19b_2);
-		club.DB.Param (cmd, "@line19b_3", new DecimalFormat (19,6), (decimal)(double)k1.line19b_3);
+		club.DB.Param (cmd, "@line19b", new DecimalFormat (19,6), (decimal)k1.line19b);
+		club.DB.Param (cmd, "@line19b_2", new DecimalFormat (19,6), (decimal)k1.line19b_2);
+		club.DB.Param (cmd, "@line19b_3", new DecimalFormat (19,6), (decimal)k1.line19b_3);
 		club.DB.Param (cmd, "@line20_text", new StringFormat (100), k1.line20_text);
-		club.DB.Param (cmd, "@line20", new DecimalFormat (19,6), (decimal)(double)k1.line20);
-		club.DB.Param (cmd, "@line20_2", new DecimalFormat (19,6), (decimal)(double)k1.line20_2);
-		club.DB.Param (cmd, "@line20_3", new DecimalFormat (19,6), (decimal)(double)k1.line20_3);
+		club.DB.Param (cmd, "@line20", new DecimalFormat (19,6), (decimal)k1.line20);
+		club.DB.Param (cmd, "@line20_2", new DecimalFormat (19,6), (decimal)k1.line20_2);
+		club.DB.Param (cmd, "@line20_3", new DecimalFormat (19,6), (decimal)k1.line20_3);
 		// Line 21 is a single amount with no sub-columns.
-		club.DB.Param (cmd, "@line21", new DecimalFormat (19,6), (decimal)(double)k1.line21);
+		club.DB.Param (cmd, "@line21", new DecimalFormat (19,6), (decimal)k1.line21);
 
 		// Runs the insert as one statement, so the row is written in full or not at all. No
 		// transaction is opened here, so a failure leaves earlier rows from the same print run in

@@ -250,12 +250,12 @@ namespace JalmeTro.ClubAccounting
             // 1234567.1234567891 is stored as 1234567.12345679. A NaN, an infinity or a magnitude
             // beyond the decimal range throws OverflowException here. In that case nothing is
             // inserted, because the command has not run yet.
-            club.DB.Param( DBcmd, "@d1_1", new DecimalFormat(19, 6), (decimal)(double)k1.d1_1 );
-            club.DB.Param( DBcmd, "@d1_2", new DecimalFormat(19, 6), (decimal)(double)k1.d1_2 );
-            club.DB.Param( DBcmd, "@d1_3", new DecimalFormat(19, 6), (decimal)(double)k1.d1_3 );
-            club.DB.Param( DBcmd, "@d2_1", new DecimalFormat(19, 6), (decimal)(double)k1.d2_1 );
-            club.DB.Param( DBcmd, "@d2_2", new DecimalFormat(19, 6), (decimal)(double)k1.d2_2 );
-            club.DB.Param( DBcmd, "@d2_3", new DecimalFormat(19, 6), (decimal)(double)k1.d2_3 );
+            club.DB.Param( DBcmd, "@d1_1", new DecimalFormat(19, 6), (decimal)k1.d1_1 );
+            club.DB.Param( DBcmd, "@d1_2", new DecimalFormat(19, 6), (decimal)k1.d1_2 );
+            club.DB.Param( DBcmd, "@d1_3", new DecimalFormat(19, 6), (decimal)k1.d1_3 );
+            club.DB.Param( DBcmd, "@d2_1", new DecimalFormat(19, 6), (decimal)k1.d2_1 );
+            club.DB.Param( DBcmd, "@d2_2", new DecimalFormat(19, 6), (decimal)k1.d2_2 );
+            club.DB.Param( DBcmd, "@d2_3", new DecimalFormat(19, 6), (decimal)k1.d2_3 );
             // The residency state is saved as text next to the partner's mailing state, so the two
             // are kept separately.
             club.DB.Param( DBcmd, "@res_state", new StringFormat(100), k1.res_state );
@@ -268,77 +268,77 @@ namespace JalmeTro.ClubAccounting
             // Lines 5, 6, 8, 9, 11, 13 and 16 share one pattern: a base amount, a second amount in
             // the _3 column and text in the _4 column. Line 5 alone adds a _2 amount. Keep each
             // suffix bound with the same format as its neighbours.
-            club.DB.Param( DBcmd, "@line5", new DecimalFormat(19, 6), (decimal)(double)k1.line5 );
-            club.DB.Param( DBcmd, "@line5_2", new DecimalFormat(19, 6), (decimal)(double)k1.line5_2 );
-            club.DB.Param( DBcmd, "@line5_3", new DecimalFormat(19, 6), (decimal)(double)k1.line5_3 );
+            club.DB.Param( DBcmd, "@line5", new DecimalFormat(19, 6), (decimal)k1.line5 );
+            club.DB.Param( DBcmd, "@line5_2", new DecimalFormat(19, 6), (decimal)k1.line5_2 );
+            club.DB.Param( DBcmd, "@line5_3", new DecimalFormat(19, 6), (decimal)k1.line5_3 );
             // The _4 columns are text even though their siblings are amounts. They are bound with
             // StringFormat and do not go through the numeric conversion.
             club.DB.Param( DBcmd, "@line5_4", new StringFormat(100), k1.line5_4 );
-            club.DB.Param( DBcmd, "@line6", new DecimalFormat(19, 6), (decimal)(double)k1.line6 );
-            club.DB.Param( DBcmd, "@line6_3", new DecimalFormat(19, 6), (decimal)(double)k1.line6_3 );
+            club.DB.Param( DBcmd, "@line6", new DecimalFormat(19, 6), (decimal)k1.line6 );
+            club.DB.Param( DBcmd, "@line6_3", new DecimalFormat(19, 6), (decimal)k1.line6_3 );
             club.DB.Param( DBcmd, "@line6_4", new StringFormat(100), k1.line6_4 );
-            club.DB.Param( DBcmd, "@line8", new DecimalFormat(19, 6), (decimal)(double)k1.line8 );
-            club.DB.Param( DBcmd, "@line8_3", new DecimalFormat(19, 6), (decimal)(double)k1.line8_3 );
+            club.DB.Param( DBcmd, "@line8", new DecimalFormat(19, 6), (decimal)k1.line8 );
+            club.DB.Param( DBcmd, "@line8_3", new DecimalFormat(19, 6), (decimal)k1.line8_3 );
             club.DB.Param( DBcmd, "@line8_4", new StringFormat(100), k1.line8_4 );
-            club.DB.Param( DBcmd, "@line9", new DecimalFormat(19, 6), (decimal)(double)k1.line9 );
-            club.DB.Param( DBcmd, "@line9_3", new DecimalFormat(19, 6), (decimal)(double)k1.line9_3 );
+            club.DB.Param( DBcmd, "@line9", new DecimalFormat(19, 6), (decimal)k1.line9 );
+            club.DB.Param( DBcmd, "@line9_3", new DecimalFormat(19, 6), (decimal)k1.line9_3 );
             club.DB.Param( DBcmd, "@line9_4", new StringFormat(100), k1.line9_4 );
             // The _text fields hold the description that goes with each amount line. They are
             // bound before the amounts in the same order the statement lists them, although with
             // named parameters the binding order itself does not matter.
             club.DB.Param( DBcmd, "@line11_text", new StringFormat(100), k1.line11_text );
-            club.DB.Param( DBcmd, "@line11", new DecimalFormat(19, 6), (decimal)(double)k1.line11 );
-            club.DB.Param( DBcmd, "@line11_3", new DecimalFormat(19, 6), (decimal)(double)k1.line11_3 );
+            club.DB.Param( DBcmd, "@line11", new DecimalFormat(19, 6), (decimal)k1.line11 );
+            club.DB.Param( DBcmd, "@line11_3", new DecimalFormat(19, 6), (decimal)k1.line11_3 );
             club.DB.Param( DBcmd, "@line11_4", new StringFormat(100), k1.line11_4 );
             club.DB.Param( DBcmd, "@line13a_text", new StringFormat(100), k1.line13a_text );
-            club.DB.Param( DBcmd, "@line13a", new DecimalFormat(19, 6), (decimal)(double)k1.line13a );
-            club.DB.Param( DBcmd, "@line13a_3", new DecimalFormat(19, 6), (decimal)(double)k1.line13a_3 );
+            club.DB.Param( DBcmd, "@line13a", new DecimalFormat(19, 6), (decimal)k1.line13a );
+            club.DB.Param( DBcmd, "@line13a_3", new DecimalFormat(19, 6), (decimal)k1.line13a_3 );
             club.DB.Param( DBcmd, "@line13a_4", new StringFormat(100), k1.line13a_4 );
             club.DB.Param( DBcmd, "@line13b_text", new StringFormat(100), k1.line13b_text );
-            club.DB.Param( DBcmd, "@line13b", new DecimalFormat(19, 6), (decimal)(double)k1.line13b );
-            club.DB.Param( DBcmd, "@line13b_3", new DecimalFormat(19, 6), (decimal)(double)k1.line13b_3 );
+            club.DB.Param( DBcmd, "@line13b", new DecimalFormat(19, 6), (decimal)k1.line13b );
+            club.DB.Param( DBcmd, "@line13b_3", new DecimalFormat(19, 6), (decimal)k1.line13b_3 );
             club.DB.Param( DBcmd, "@line13b_4", new StringFormat(100), k1.line13b_4 );
             club.DB.Param( DBcmd, "@line13c_text", new StringFormat(100), k1.line13c_text );
-            club.DB.Param( DBcmd, "@line13c", new DecimalFormat(19, 6), (decimal)(double)k1.line13c );
-            club.DB.Param( DBcmd, "@line13c_3", new DecimalFormat(19, 6), (decimal)(double)k1.line13c_3 );
+            club.DB.Param( DBcmd, "@line13c", new DecimalFormat(19, 6), (decimal)k1.line13c );
+            club.DB.Param( DBcmd, "@line13c_3", new DecimalFormat(19, 6), (decimal)k1.line13c_3 );
             club.DB.Param( DBcmd, "@line13c_4", new StringFormat(100), k1.line13c_4 );
             club.DB.Param( DBcmd, "@line16a_text", new StringFormat(100), k1.line16a_text );
-            club.DB.Param( DBcmd, "@line16a", new DecimalFormat(19, 6), (decimal)(double)k1.line16a );
-            club.DB.Param( DBcmd, "@line16a_3", new DecimalFormat(19, 6), (decimal)(double)k1.line16a_3 );
+            club.DB.Param( DBcmd, "@line16a", new DecimalFormat(19, 6), (decimal)k1.line16a );
+            club.DB.Param( DBcmd, "@line16a_3", new DecimalFormat(19, 6), (decimal)k1.line16a_3 );
             club.DB.Param( DBcmd, "@line16a_4", new StringFormat(100), k1.line16a_4 );
             club.DB.Param( DBcmd, "@line16b_text", new StringFormat(100), k1.line16b_text );
-            club.DB.Param( DBcmd, "@line16b", new DecimalFormat(19, 6), (decimal)(double)k1.line16b );
-            club.DB.Param( DBcmd, "@line16b_3", new DecimalFormat(19, 6), (decimal)(double)k1.line16b_3 );
+            club.DB.Param( DBcmd, "@line16b", new DecimalFormat(19, 6), (decimal)k1.line16b );
+            club.DB.Param( DBcmd, "@line16b_3", new DecimalFormat(19, 6), (decimal)k1.line16b_3 );
             club.DB.Param( DBcmd, "@line16b_4", new StringFormat(100), k1.line16b_4 );
             club.DB.Param( DBcmd, "@line16c_text", new StringFormat(100), k1.line16c_text );
-            club.DB.Param( DBcmd, "@line16c", new DecimalFormat(19, 6), (decimal)(double)k1.line16c );
-            club.DB.Param( DBcmd, "@line16c_3", new DecimalFormat(19, 6), (decimal)(double)k1.line16c_3 );
+            club.DB.Param( DBcmd, "@line16c", new DecimalFormat(19, 6), (decimal)k1.line16c );
+            club.DB.Param( DBcmd, "@line16c_3", new DecimalFormat(19, 6), (decimal)k1.line16c_3 );
             club.DB.Param( DBcmd, "@line16c_4", new StringFormat(100), k1.line16c_4 );
             // Lines 18, 19 and 20 use a different pattern, with _2 and _3 amounts and no _4 text.
             // Lines 18a to 18c also carry no description text.
-            club.DB.Param( DBcmd, "@line18a", new DecimalFormat(19, 6), (decimal)(double)k1.line18a );
-            club.DB.Param( DBcmd, "@line18a_2", new DecimalFormat(19, 6), (decimal)(double)k1.line18a_2 );
-            club.DB.Param( DBcmd, "@line18a_3", new DecimalFormat(19, 6), (decimal)(double)k1.line18a_3 );
-            club.DB.Param( DBcmd, "@line18b", new DecimalFormat(19, 6), (decimal)(double)k1.line18b );
-            club.DB.Param( DBcmd, "@line18b_2", new DecimalFormat(19, 6), (decimal)(double)k1.line18b_2 );
-            club.DB.Param( DBcmd, "@line18b_3", new DecimalFormat(19, 6), (decimal)(double)k1.line18b_3 );
-            club.DB.Param( DBcmd, "@line18c", new DecimalFormat(19, 6), (decimal)(double)k1.line18c );
-            club.DB.Param( DBcmd, "@line18c_2", new DecimalFormat(19, 6), (decimal)(double)k1.line18c_2 );
-            club.DB.Param( DBcmd, "@line18c_3", new DecimalFormat(19, 6), (decimal)(double)k1.line18c_3 );
+            club.DB.Param( DBcmd, "@line18a", new DecimalFormat(19, 6), (decimal)k1.line18a );
+            club.DB.Param( DBcmd, "@line18a_2", new DecimalFormat(19, 6), (decimal)k1.line18a_2 );
+            club.DB.Param( DBcmd, "@line18a_3", new DecimalFormat(19, 6), (decimal)k1.line18a_3 );
+            club.DB.Param( DBcmd, "@line18b", new DecimalFormat(19, 6), (decimal)k1.line18b );
+            club.DB.Param( DBcmd, "@line18b_2", new DecimalFormat(19, 6), (decimal)k1.line18b_2 );
+            club.DB.Param( DBcmd, "@line18b_3", new DecimalFormat(19, 6), (decimal)k1.line18b_3 );
+            club.DB.Param( DBcmd, "@line18c", new DecimalFormat(19, 6), (decimal)k1.line18c );
+            club.DB.Param( DBcmd, "@line18c_2", new DecimalFormat(19, 6), (decimal)k1.line18c_2 );
+            club.DB.Param( DBcmd, "@line18c_3", new DecimalFormat(19, 6), (decimal)k1.line18c_3 );
             club.DB.Param( DBcmd, "@line19a_text", new StringFormat(100), k1.line19a_text );
-            club.DB.Param( DBcmd, "@line19a", new DecimalFormat(19, 6), (decimal)(double)k1.line19a );
-            club.DB.Param( DBcmd, "@line19a_2", new DecimalFormat(19, 6), (decimal)(double)k1.line19a_2 );
-            club.DB.Param( DBcmd, "@line19a_3", new DecimalFormat(19, 6), (decimal)(double)k1.line19a_3 );
+            club.DB.Param( DBcmd, "@line19a", new DecimalFormat(19, 6), (decimal)k1.line19a );
+            club.DB.Param( DBcmd, "@line19a_2", new DecimalFormat(19, 6), (decimal)k1.line19a_2 );
+            club.DB.Param( DBcmd, "@line19a_3", new DecimalFormat(19, 6), (decimal)k1.line19a_3 );
             club.DB.Param( DBcmd, "@line19b_text", new StringFormat(100), k1.line19b_text );
-            club.DB.Param( DBcmd, "@line19b", new DecimalFormat(19, 6), (decimal)(double)k1.line19b );
-            club.DB.Param( DBcmd, "@line19b_2", new DecimalFormat(19, 6), (decimal)(double)k1.line19b_2 );
-            club.DB.Param( DBcmd, "@line19b_3", new DecimalFormat(19, 6), (decimal)(double)k1.line19b_3 );
+            club.DB.Param( DBcmd, "@line19b", new DecimalFormat(19, 6), (decimal)k1.line19b );
+            club.DB.Param( DBcmd, "@line19b_2", new DecimalFormat(19, 6), (decimal)k1.line19b_2 );
+            club.DB.Param( DBcmd, "@line19b_3", new DecimalFormat(19, 6), (decimal)k1.line19b_3 );
             club.DB.Param( DBcmd, "@line20_text", new StringFormat(100), k1.line20_text );
-            club.DB.Param( DBcmd, "@line20", new DecimalFormat(19, 6), (decimal)(double)k1.line20 );
-            club.DB.Param( DBcmd, "@line20_2", new DecimalFormat(19, 6), (decimal)(double)k1.line20_2 );
-            club.DB.Param( DBcmd, "@line20_3", new DecimalFormat(19, 6), (decimal)(double)k1.line20_3 );
+            club.DB.Param( DBcmd, "@line20", new DecimalFormat(19, 6), (decimal)k1.line20 );
+            club.DB.Param( DBcmd, "@line20_2", new DecimalFormat(19, 6), (decimal)k1.line20_2 );
+            club.DB.Param( DBcmd, "@line20_3", new DecimalFormat(19, 6), (decimal)k1.line20_3 );
             // Line 21 is a single amount with no companion columns.
-            club.DB.Param( DBcmd, "@line21", new DecimalFormat(19, 6), (decimal)(double)k1.line21 );
+            club.DB.Param( DBcmd, "@line21", new DecimalFormat(19, 6), (decimal)k1.line21 );
             // Runs the insert. Any database error, such as a value too long for its column or a
             // constraint violation, propagates to the caller, and nothing here retries or catches
             // it. The affected-row count is not checked.
