@@ -46,7 +46,7 @@ namespace JalmeTro.ClubAccounting
 		club.DB.Param( stmt, "@ssn     ", new StringFormat( 100 ), k1.ssn );
 		// The percent is converted to double and then to decimal, and stored with 6 places in a
 		// 19-digit column. The same conversion is applied to the return's amounts below.
-		club.DB.Param( stmt, "@percent ", new DecimalFormat( 19, 6 ), (decimal)(double)(k1.percent) );
+		club.DB.Param( stmt, "@percent ", new DecimalFormat( 19, 6 ), (decimal)(k1.percent) );
 		
 
 		stmt.ExecuteNonQuery();
@@ -120,15 +120,15 @@ namespace JalmeTro.ClubAccounting
 		club.DB.Param( stmt, "@club_ein", new StringFormat( 100 ), i106.club_ein );
 		club.DB.Param( stmt, "@colorado_id", new StringFormat( 100 ), i106.colorado_id );
 		club.DB.Param( stmt, "@date_started", new StringFormat( 100 ), i106.date_started );
-		club.DB.Param( stmt, "@f1_2", new DecimalFormat( 19, 6 ), (decimal)(double)i106.f1_2 );
-		club.DB.Param( stmt, "@f1_3", new DecimalFormat( 19, 6 ), (decimal)(double)i106.f1_3 );
-		club.DB.Param( stmt, "@f1_4", new DecimalFormat( 19, 6 ), (decimal)(double)i106.f1_4 );
-		club.DB.Param( stmt, "@f1_5", new DecimalFormat( 19, 6 ), (decimal)(double)i106.f1_5 );
-		club.DB.Param( stmt, "@f1_6", new DecimalFormat( 19, 6 ), (decimal)(double)i106.f1_6 );
-		club.DB.Param( stmt, "@f1_7", new DecimalFormat( 19, 6 ), (decimal)(double)i106.f1_7 );
-		club.DB.Param( stmt, "@f1_8", new DecimalFormat( 19, 6 ), (decimal)(double)i106.f1_8 );
-		club.DB.Param( stmt, "@f1_9", new DecimalFormat( 19, 6 ), (decimal)(double)i106.f1_9 );
-		club.DB.Param( stmt, "@ex_colorado_gain", new DecimalFormat( 19, 6 ), (decimal)(double)i106.ex_colorado_gain );
+		club.DB.Param( stmt, "@f1_2", new DecimalFormat( 19, 6 ), (decimal)i106.f1_2 );
+		club.DB.Param( stmt, "@f1_3", new DecimalFormat( 19, 6 ), (decimal)i106.f1_3 );
+		club.DB.Param( stmt, "@f1_4", new DecimalFormat( 19, 6 ), (decimal)i106.f1_4 );
+		club.DB.Param( stmt, "@f1_5", new DecimalFormat( 19, 6 ), (decimal)i106.f1_5 );
+		club.DB.Param( stmt, "@f1_6", new DecimalFormat( 19, 6 ), (decimal)i106.f1_6 );
+		club.DB.Param( stmt, "@f1_7", new DecimalFormat( 19, 6 ), (decimal)i106.f1_7 );
+		club.DB.Param( stmt, "@f1_8", new DecimalFormat( 19, 6 ), (decimal)i106.f1_8 );
+		club.DB.Param( stmt, "@f1_9", new DecimalFormat( 19, 6 ), (decimal)i106.f1_9 );
+		club.DB.Param( stmt, "@ex_colorado_gain", new DecimalFormat( 19, 6 ), (decimal)i106.ex_colorado_gain );
 		
 
 		stmt.ExecuteNonQuery();

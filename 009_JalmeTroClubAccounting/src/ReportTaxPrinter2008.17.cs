@@ -253,18 +253,18 @@ namespace JalmeTro.ClubAccounting {
 			// double can hold, about 15 significant digits, before the value is sent at precision
 			// 19, scale 6. For example, 1234.56 is stored as 1234.560000. A double outside the
 			// decimal range, NaN or infinity throws OverflowException.
-			club.DB.Param(cmd,"@schL_line5a", new JalmeTro.Data.DecimalFormat(19,6), (decimal)(double)i1065.schL_line5a);
-			club.DB.Param(cmd,"@schL_line6a", new JalmeTro.Data.DecimalFormat(19,6), (decimal)(double)i1065.schL_line6a);
-			club.DB.Param(cmd,"@schL_line8a", new JalmeTro.Data.DecimalFormat(19,6), (decimal)(double)i1065.schL_line8a);
-			club.DB.Param(cmd,"@schL_line8b", new JalmeTro.Data.DecimalFormat(19,6), (decimal)(double)i1065.schL_line8b);
-			club.DB.Param(cmd,"@schL_line8c", new JalmeTro.Data.DecimalFormat(19,6), (decimal)(double)i1065.schL_line8c);
-			club.DB.Param(cmd,"@schL_line8d", new JalmeTro.Data.DecimalFormat(19,6), (decimal)(double)i1065.schL_line8d);
-			club.DB.Param(cmd,"@schL_line8f", new JalmeTro.Data.DecimalFormat(19,6), (decimal)(double)i1065.schL_line8f);
-			club.DB.Param(cmd,"@schL_line10a", new JalmeTro.Data.DecimalFormat(19,6), (decimal)(double)i1065.schL_line10a);
-			club.DB.Param(cmd,"@schL_line10f", new JalmeTro.Data.DecimalFormat(19,6), (decimal)(double)i1065.schL_line10f);
-			club.DB.Param(cmd,"@schL_line11a", new JalmeTro.Data.DecimalFormat(19,6), (decimal)(double)i1065.schL_line11a);
-			club.DB.Param(cmd,"@schL_line11f", new JalmeTro.Data.DecimalFormat(19,6), (decimal)(double)i1065.schL_line11f);
-			club.DB.Param(cmd,"@schL_line12d", new JalmeTro.Data.DecimalFormat(19,6), (decimal)(double)i1065.schL_line12d);
+			club.DB.Param(cmd,"@schL_line5a", new JalmeTro.Data.DecimalFormat(19,6), (decimal)i1065.schL_line5a);
+			club.DB.Param(cmd,"@schL_line6a", new JalmeTro.Data.DecimalFormat(19,6), (decimal)i1065.schL_line6a);
+			club.DB.Param(cmd,"@schL_line8a", new JalmeTro.Data.DecimalFormat(19,6), (decimal)i1065.schL_line8a);
+			club.DB.Param(cmd,"@schL_line8b", new JalmeTro.Data.DecimalFormat(19,6), (decimal)i1065.schL_line8b);
+			club.DB.Param(cmd,"@schL_line8c", new JalmeTro.Data.DecimalFormat(19,6), (decimal)i1065.schL_line8c);
+			club.DB.Param(cmd,"@schL_line8d", new JalmeTro.Data.DecimalFormat(19,6), (decimal)i1065.schL_line8d);
+			club.DB.Param(cmd,"@schL_line8f", new JalmeTro.Data.DecimalFormat(19,6), (decimal)i1065.schL_line8f);
+			club.DB.Param(cmd,"@schL_line10a", new JalmeTro.Data.DecimalFormat(19,6), (decimal)i1065.schL_line10a);
+			club.DB.Param(cmd,"@schL_line10f", new JalmeTro.Data.DecimalFormat(19,6), (decimal)i1065.schL_line10f);
+			club.DB.Param(cmd,"@schL_line11a", new JalmeTro.Data.DecimalFormat(19,6), (decimal)i1065.schL_line11a);
+			club.DB.Param(cmd,"@schL_line11f", new JalmeTro.Data.DecimalFormat(19,6), (decimal)i1065.schL_line11f);
+			club.DB.Param(cmd,"@schL_line12d", new JalmeTro.Data.DecimalFormat(19,6), (decimal)i1065.schL_line12d);
 
 			club.DB.Param(cmd,"@schL_c1", i1065.schL_c1);
 			club.DB.Param(cmd,"@schL_c2", i1065.schL_c2);
@@ -283,13 +283,13 @@ namespace JalmeTro.ClubAccounting {
 			club.DB.Param(cmd,"@p100_num_without", i1065.p100_num_without);
 			// The money amounts use the same double-to-decimal conversion as Schedule L, so the
 			// same range rules apply.
-			club.DB.Param(cmd,"@p100_money_res", new JalmeTro.Data.DecimalFormat(19,6), (decimal)(double)i1065.p100_money_res);
-			club.DB.Param(cmd,"@p100_money_with", new JalmeTro.Data.DecimalFormat(19,6), (decimal)(double)i1065.p100_money_with);
-			club.DB.Param(cmd,"@p100_money_without", new JalmeTro.Data.DecimalFormat(19,6), (decimal)(double)i1065.p100_money_without);
+			club.DB.Param(cmd,"@p100_money_res", new JalmeTro.Data.DecimalFormat(19,6), (decimal)i1065.p100_money_res);
+			club.DB.Param(cmd,"@p100_money_with", new JalmeTro.Data.DecimalFormat(19,6), (decimal)i1065.p100_money_with);
+			club.DB.Param(cmd,"@p100_money_without", new JalmeTro.Data.DecimalFormat(19,6), (decimal)i1065.p100_money_without);
 			// Unlike the other p100 money fields, the corporate factor is passed with no explicit
 			// format, so its database type comes from the field's own .NET type.
 			club.DB.Param(cmd,"@p100_corporate_factor", i1065.p100_corporate_factor);
-			club.DB.Param(cmd,"@p100_total_fee", new JalmeTro.Data.DecimalFormat(19,6), (decimal)(double)i1065.p100_total_fee);
+			club.DB.Param(cmd,"@p100_total_fee", new JalmeTro.Data.DecimalFormat(19,6), (decimal)i1065.p100_total_fee);
 			
 			club.DB.Param(cmd,"@p100_club_name", new JalmeTro.Data.StringFormat(100), i1065.p100_club_name);
 			club.DB.Param(cmd,"@p100_club_address", new JalmeTro.Data.StringFormat(100), i1065.p100_club_address);
@@ -297,15 +297,15 @@ namespace JalmeTro.ClubAccounting {
 			club.DB.Param(cmd,"@p100_club_state", new JalmeTro.Data.StringFormat(100), i1065.p100_club_state);
 			club.DB.Param(cmd,"@p100_club_zip", new JalmeTro.Data.StringFormat(100), i1065.p100_club_zip);
 			
-			club.DB.Param(cmd,"@p100_line1", new JalmeTro.Data.DecimalFormat(19,6), (decimal)(double)i1065.p100_line1);
-			club.DB.Param(cmd,"@p100_line2", new JalmeTro.Data.DecimalFormat(19,6), (decimal)(double)i1065.p100_line2);
-			club.DB.Param(cmd,"@p100_line3", new JalmeTro.Data.DecimalFormat(19,6), (decimal)(double)i1065.p100_line3);
-			club.DB.Param(cmd,"@p100_line4", new JalmeTro.Data.DecimalFormat(19,6), (decimal)(double)i1065.p100_line4);
-			club.DB.Param(cmd,"@p100_line5", new JalmeTro.Data.DecimalFormat(19,6), (decimal)(double)i1065.p100_line5);
-			club.DB.Param(cmd,"@p100_line6", new JalmeTro.Data.DecimalFormat(19,6), (decimal)(double)i1065.p100_line6);
-			club.DB.Param(cmd,"@p100_line7", new JalmeTro.Data.DecimalFormat(19,6), (decimal)(double)i1065.p100_line7);
-			club.DB.Param(cmd,"@p100_line8", new JalmeTro.Data.DecimalFormat(19,6), (decimal)(double)i1065.p100_line8);
-			club.DB.Param(cmd,"@p100_line9", new JalmeTro.Data.DecimalFormat(19,6), (decimal)(double)i1065.p100_line9);
+			club.DB.Param(cmd,"@p100_line1", new JalmeTro.Data.DecimalFormat(19,6), (decimal)i1065.p100_line1);
+			club.DB.Param(cmd,"@p100_line2", new JalmeTro.Data.DecimalFormat(19,6), (decimal)i1065.p100_line2);
+			club.DB.Param(cmd,"@p100_line3", new JalmeTro.Data.DecimalFormat(19,6), (decimal)i1065.p100_line3);
+			club.DB.Param(cmd,"@p100_line4", new JalmeTro.Data.DecimalFormat(19,6), (decimal)i1065.p100_line4);
+			club.DB.Param(cmd,"@p100_line5", new JalmeTro.Data.DecimalFormat(19,6), (decimal)i1065.p100_line5);
+			club.DB.Param(cmd,"@p100_line6", new JalmeTro.Data.DecimalFormat(19,6), (decimal)i1065.p100_line6);
+			club.DB.Param(cmd,"@p100_line7", new JalmeTro.Data.DecimalFormat(19,6), (decimal)i1065.p100_line7);
+			club.DB.Param(cmd,"@p100_line8", new JalmeTro.Data.DecimalFormat(19,6), (decimal)i1065.p100_line8);
+			club.DB.Param(cmd,"@p100_line9", new JalmeTro.Data.DecimalFormat(19,6), (decimal)i1065.p100_line9);
 			
 			club.DB.Param(cmd,"@p100_vendor_id", new JalmeTro.Data.StringFormat(100), i1065.p100_vendor_id);
 			
@@ -315,7 +315,7 @@ namespace JalmeTro.ClubAccounting {
 			// The amended flag and the c and schL_c flags are passed with no format, so whatever
 			// type their fields have reaches the database as is.
 			club.DB.Param(cmd,"@p100_amended", i1065.p100_amended);
-			club.DB.Param(cmd,"@p100_refund", new JalmeTro.Data.DecimalFormat(19,6), (decimal)(double)i1065.p100_refund);
+			club.DB.Param(cmd,"@p100_refund", new JalmeTro.Data.DecimalFormat(19,6), (decimal)i1065.p100_refund);
 			
 			
 			// Executes the insert. Any constraint failure throws here, before the identity is

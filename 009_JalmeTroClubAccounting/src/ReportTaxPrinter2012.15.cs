@@ -69,18 +69,18 @@ namespace JalmeTro.ClubAccounting
             // Schedule L and fee amounts pass through double before becoming decimal, then are
             // bound as precision 19, scale 6. A value with more digits than double can hold loses
             // them in that first step.
-            club.DB.Param(command, "@schL_line5a", new DecimalFormat(0x13, 6), (decimal) (double) i1065.schL_line5a);
-            club.DB.Param(command, "@schL_line6a", new DecimalFormat(0x13, 6), (decimal) (double) i1065.schL_line6a);
-            club.DB.Param(command, "@schL_line8a", new DecimalFormat(0x13, 6), (decimal) (double) i1065.schL_line8a);
-            club.DB.Param(command, "@schL_line8b", new DecimalFormat(0x13, 6), (decimal) (double) i1065.schL_line8b);
-            club.DB.Param(command, "@schL_line8c", new DecimalFormat(0x13, 6), (decimal) (double) i1065.schL_line8c);
-            club.DB.Param(command, "@schL_line8d", new DecimalFormat(0x13, 6), (decimal) (double) i1065.schL_line8d);
-            club.DB.Param(command, "@schL_line8f", new DecimalFormat(0x13, 6), (decimal) (double) i1065.schL_line8f);
-            club.DB.Param(command, "@schL_line10a", new DecimalFormat(0x13, 6), (decimal) (double) i1065.schL_line10a);
-            club.DB.Param(command, "@schL_line10f", new DecimalFormat(0x13, 6), (decimal) (double) i1065.schL_line10f);
-            club.DB.Param(command, "@schL_line11a", new DecimalFormat(0x13, 6), (decimal) (double) i1065.schL_line11a);
-            club.DB.Param(command, "@schL_line11f", new DecimalFormat(0x13, 6), (decimal) (double) i1065.schL_line11f);
-            club.DB.Param(command, "@schL_line12d", new DecimalFormat(0x13, 6), (decimal) (double) i1065.schL_line12d);
+            club.DB.Param(command, "@schL_line5a", new DecimalFormat(0x13, 6), (decimal) i1065.schL_line5a);
+            club.DB.Param(command, "@schL_line6a", new DecimalFormat(0x13, 6), (decimal) i1065.schL_line6a);
+            club.DB.Param(command, "@schL_line8a", new DecimalFormat(0x13, 6), (decimal) i1065.schL_line8a);
+            club.DB.Param(command, "@schL_line8b", new DecimalFormat(0x13, 6), (decimal) i1065.schL_line8b);
+            club.DB.Param(command, "@schL_line8c", new DecimalFormat(0x13, 6), (decimal) i1065.schL_line8c);
+            club.DB.Param(command, "@schL_line8d", new DecimalFormat(0x13, 6), (decimal) i1065.schL_line8d);
+            club.DB.Param(command, "@schL_line8f", new DecimalFormat(0x13, 6), (decimal) i1065.schL_line8f);
+            club.DB.Param(command, "@schL_line10a", new DecimalFormat(0x13, 6), (decimal) i1065.schL_line10a);
+            club.DB.Param(command, "@schL_line10f", new DecimalFormat(0x13, 6), (decimal) i1065.schL_line10f);
+            club.DB.Param(command, "@schL_line11a", new DecimalFormat(0x13, 6), (decimal) i1065.schL_line11a);
+            club.DB.Param(command, "@schL_line11f", new DecimalFormat(0x13, 6), (decimal) i1065.schL_line11f);
+            club.DB.Param(command, "@schL_line12d", new DecimalFormat(0x13, 6), (decimal) i1065.schL_line12d);
             club.DB.Param(command, "@schL_c1", i1065.schL_c1);
             club.DB.Param(command, "@schL_c2", i1065.schL_c2);
             club.DB.Param(command, "@schL_c3", i1065.schL_c3);
@@ -93,32 +93,32 @@ namespace JalmeTro.ClubAccounting
             club.DB.Param(command, "@p100_num_res", i1065.p100_num_res);
             club.DB.Param(command, "@p100_num_with", i1065.p100_num_with);
             club.DB.Param(command, "@p100_num_without", i1065.p100_num_without);
-            club.DB.Param(command, "@p100_money_res", new DecimalFormat(0x13, 6), (decimal) (double) i1065.p100_money_res);
-            club.DB.Param(command, "@p100_money_with", new DecimalFormat(0x13, 6), (decimal) (double) i1065.p100_money_with);
-            club.DB.Param(command, "@p100_money_without", new DecimalFormat(0x13, 6), (decimal) (double) i1065.p100_money_without);
+            club.DB.Param(command, "@p100_money_res", new DecimalFormat(0x13, 6), (decimal) i1065.p100_money_res);
+            club.DB.Param(command, "@p100_money_with", new DecimalFormat(0x13, 6), (decimal) i1065.p100_money_with);
+            club.DB.Param(command, "@p100_money_without", new DecimalFormat(0x13, 6), (decimal) i1065.p100_money_without);
             // The corporate factor, counts, check flags and amended flag are bound without an
             // explicit format, so their database type follows the field's own type.
             club.DB.Param(command, "@p100_corporate_factor", i1065.p100_corporate_factor);
-            club.DB.Param(command, "@p100_total_fee", new DecimalFormat(0x13, 6), (decimal) (double) i1065.p100_total_fee);
+            club.DB.Param(command, "@p100_total_fee", new DecimalFormat(0x13, 6), (decimal) i1065.p100_total_fee);
             club.DB.Param(command, "@p100_club_name", new StringFormat(100), i1065.p100_club_name);
             club.DB.Param(command, "@p100_club_address", new StringFormat(100), i1065.p100_club_address);
             club.DB.Param(command, "@p100_club_city", new StringFormat(100), i1065.p100_club_city);
             club.DB.Param(command, "@p100_club_state", new StringFormat(100), i1065.p100_club_state);
             club.DB.Param(command, "@p100_club_zip", new StringFormat(100), i1065.p100_club_zip);
-            club.DB.Param(command, "@p100_line1", new DecimalFormat(0x13, 6), (decimal) (double) i1065.p100_line1);
-            club.DB.Param(command, "@p100_line2", new DecimalFormat(0x13, 6), (decimal) (double) i1065.p100_line2);
-            club.DB.Param(command, "@p100_line3", new DecimalFormat(0x13, 6), (decimal) (double) i1065.p100_line3);
-            club.DB.Param(command, "@p100_line4", new DecimalFormat(0x13, 6), (decimal) (double) i1065.p100_line4);
-            club.DB.Param(command, "@p100_line5", new DecimalFormat(0x13, 6), (decimal) (double) i1065.p100_line5);
-            club.DB.Param(command, "@p100_line6", new DecimalFormat(0x13, 6), (decimal) (double) i1065.p100_line6);
-            club.DB.Param(command, "@p100_line7", new DecimalFormat(0x13, 6), (decimal) (double) i1065.p100_line7);
-            club.DB.Param(command, "@p100_line8", new DecimalFormat(0x13, 6), (decimal) (double) i1065.p100_line8);
-            club.DB.Param(command, "@p100_line9", new DecimalFormat(0x13, 6), (decimal) (double) i1065.p100_line9);
+            club.DB.Param(command, "@p100_line1", new DecimalFormat(0x13, 6), (decimal) i1065.p100_line1);
+            club.DB.Param(command, "@p100_line2", new DecimalFormat(0x13, 6), (decimal) i1065.p100_line2);
+            club.DB.Param(command, "@p100_line3", new DecimalFormat(0x13, 6), (decimal) i1065.p100_line3);
+            club.DB.Param(command, "@p100_line4", new DecimalFormat(0x13, 6), (decimal) i1065.p100_line4);
+            club.DB.Param(command, "@p100_line5", new DecimalFormat(0x13, 6), (decimal) i1065.p100_line5);
+            club.DB.Param(command, "@p100_line6", new DecimalFormat(0x13, 6), (decimal) i1065.p100_line6);
+            club.DB.Param(command, "@p100_line7", new DecimalFormat(0x13, 6), (decimal) i1065.p100_line7);
+            club.DB.Param(command, "@p100_line8", new DecimalFormat(0x13, 6), (decimal) i1065.p100_line8);
+            club.DB.Param(command, "@p100_line9", new DecimalFormat(0x13, 6), (decimal) i1065.p100_line9);
             club.DB.Param(command, "@p100_vendor_id", new StringFormat(100), i1065.p100_vendor_id);
             club.DB.Param(command, "@p100_scanband_line", new StringFormat(100), i1065.p100_scanband_line);
             club.DB.Param(command, "@p100_ein", new StringFormat(100), i1065.p100_ein);
             club.DB.Param(command, "@p100_amended", i1065.p100_amended);
-            club.DB.Param(command, "@p100_refund", new DecimalFormat(0x13, 6), (decimal) (double) i1065.p100_refund);
+            club.DB.Param(command, "@p100_refund", new DecimalFormat(0x13, 6), (decimal) i1065.p100_refund);
             // The identity query below must run on the same connection straight after this insert.
             // Any insert in between, including one fired by a trigger, would change what
             // @@IDENTITY returns.
