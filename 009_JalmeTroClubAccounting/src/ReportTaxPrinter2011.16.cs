@@ -377,12 +377,12 @@ namespace JalmeTro.ClubAccounting
           // scale 6. This allows 13 digits before the point and 6 after. Casting a double that is
           // NaN or infinite to decimal throws OverflowException, as does one too large for
           // decimal.
-          club.DB.Param(cmd, "@d1_1", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.d1_1);
-          club.DB.Param(cmd, "@d1_2", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.d1_2);
-          club.DB.Param(cmd, "@d1_3", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.d1_3);
-          club.DB.Param(cmd, "@d2_1", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.d2_1);
-          club.DB.Param(cmd, "@d2_2", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.d2_2);
-          club.DB.Param(cmd, "@d2_3", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.d2_3);
+          club.DB.Param(cmd, "@d1_1", new DecimalFormat(19, 6), (decimal)k1.d1_1);
+          club.DB.Param(cmd, "@d1_2", new DecimalFormat(19, 6), (decimal)k1.d1_2);
+          club.DB.Param(cmd, "@d1_3", new DecimalFormat(19, 6), (decimal)k1.d1_3);
+          club.DB.Param(cmd, "@d2_1", new DecimalFormat(19, 6), (decimal)k1.d2_1);
+          club.DB.Param(cmd, "@d2_2", new DecimalFormat(19, 6), (decimal)k1.d2_2);
+          club.DB.Param(cmd, "@d2_3", new DecimalFormat(19, 6), (decimal)k1.d2_3);
           club.DB.Param(cmd, "@res_state", new StringFormat(100), k1.res_state);
           club.DB.Param(cmd, "@c_apportionment", k1.c_apportionment);
           // The apportionment percentage is stored as text, not as a number, so it is kept exactly
@@ -392,75 +392,75 @@ namespace JalmeTro.ClubAccounting
           club.DB.Param(cmd, "@c_amended", k1.c_amended);
           // Each line has a numeric amount plus _2 and _3 amount columns, stored as decimal(19,6).
           // A value such as 1234.5 is stored as 1234.500000.
-          club.DB.Param(cmd, "@line5", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line5);
-          club.DB.Param(cmd, "@line5_2", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line5_2);
-          club.DB.Param(cmd, "@line5_3", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line5_3);
+          club.DB.Param(cmd, "@line5", new DecimalFormat(19, 6), (decimal)k1.line5);
+          club.DB.Param(cmd, "@line5_2", new DecimalFormat(19, 6), (decimal)k1.line5_2);
+          club.DB.Param(cmd, "@line5_3", new DecimalFormat(19, 6), (decimal)k1.line5_3);
           // The _4 companion of a line is bound as text of size 100, unlike the numeric columns
           // beside it.
           club.DB.Param(cmd, "@line5_4", new StringFormat(100), k1.line5_4);
-          club.DB.Param(cmd, "@line6", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line6);
-          club.DB.Param(cmd, "@line6_3", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line6_3);
+          club.DB.Param(cmd, "@line6", new DecimalFormat(19, 6), (decimal)k1.line6);
+          club.DB.Param(cmd, "@line6_3", new DecimalFormat(19, 6), (decimal)k1.line6_3);
           club.DB.Param(cmd, "@line6_4", new StringFormat(100), k1.line6_4);
-          club.DB.Param(cmd, "@line8", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line8);
-          club.DB.Param(cmd, "@line8_3", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line8_3);
+          club.DB.Param(cmd, "@line8", new DecimalFormat(19, 6), (decimal)k1.line8);
+          club.DB.Param(cmd, "@line8_3", new DecimalFormat(19, 6), (decimal)k1.line8_3);
           club.DB.Param(cmd, "@line8_4", new StringFormat(100), k1.line8_4);
-          club.DB.Param(cmd, "@line9", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line9);
-          club.DB.Param(cmd, "@line9_3", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line9_3);
+          club.DB.Param(cmd, "@line9", new DecimalFormat(19, 6), (decimal)k1.line9);
+          club.DB.Param(cmd, "@line9_3", new DecimalFormat(19, 6), (decimal)k1.line9_3);
           club.DB.Param(cmd, "@line9_4", new StringFormat(100), k1.line9_4);
           // The _text fields hold the description printed next to the line amount.
           club.DB.Param(cmd, "@line11_text", new StringFormat(100), k1.line11_text);
-          club.DB.Param(cmd, "@line11", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line11);
-          club.DB.Param(cmd, "@line11_3", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line11_3);
+          club.DB.Param(cmd, "@line11", new DecimalFormat(19, 6), (decimal)k1.line11);
+          club.DB.Param(cmd, "@line11_3", new DecimalFormat(19, 6), (decimal)k1.line11_3);
           club.DB.Param(cmd, "@line11_4", new StringFormat(100), k1.line11_4);
           club.DB.Param(cmd, "@line13a_text", new StringFormat(100), k1.line13a_text);
-          club.DB.Param(cmd, "@line13a", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line13a);
-          club.DB.Param(cmd, "@line13a_3", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line13a_3);
+          club.DB.Param(cmd, "@line13a", new DecimalFormat(19, 6), (decimal)k1.line13a);
+          club.DB.Param(cmd, "@line13a_3", new DecimalFormat(19, 6), (decimal)k1.line13a_3);
           club.DB.Param(cmd, "@line13a_4", new StringFormat(100), k1.line13a_4);
           club.DB.Param(cmd, "@line13b_text", new StringFormat(100), k1.line13b_text);
-          club.DB.Param(cmd, "@line13b", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line13b);
-          club.DB.Param(cmd, "@line13b_3", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line13b_3);
+          club.DB.Param(cmd, "@line13b", new DecimalFormat(19, 6), (decimal)k1.line13b);
+          club.DB.Param(cmd, "@line13b_3", new DecimalFormat(19, 6), (decimal)k1.line13b_3);
           club.DB.Param(cmd, "@line13b_4", new StringFormat(100), k1.line13b_4);
           club.DB.Param(cmd, "@line13c_text", new StringFormat(100), k1.line13c_text);
-          club.DB.Param(cmd, "@line13c", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line13c);
-          club.DB.Param(cmd, "@line13c_3", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line13c_3);
+          club.DB.Param(cmd, "@line13c", new DecimalFormat(19, 6), (decimal)k1.line13c);
+          club.DB.Param(cmd, "@line13c_3", new DecimalFormat(19, 6), (decimal)k1.line13c_3);
           club.DB.Param(cmd, "@line13c_4", new StringFormat(100), k1.line13c_4);
           club.DB.Param(cmd, "@line16a_text", new StringFormat(100), k1.line16a_text);
-          club.DB.Param(cmd, "@line16a", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line16a);
-          club.DB.Param(cmd, "@line16a_3", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line16a_3);
+          club.DB.Param(cmd, "@line16a", new DecimalFormat(19, 6), (decimal)k1.line16a);
+          club.DB.Param(cmd, "@line16a_3", new DecimalFormat(19, 6), (decimal)k1.line16a_3);
           club.DB.Param(cmd, "@line16a_4", new StringFormat(100), k1.line16a_4);
           club.DB.Param(cmd, "@line16b_text", new StringFormat(100), k1.line16b_text);
-          club.DB.Param(cmd, "@line16b", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line16b);
-          club.DB.Param(cmd, "@line16b_3", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line16b_3);
+          club.DB.Param(cmd, "@line16b", new DecimalFormat(19, 6), (decimal)k1.line16b);
+          club.DB.Param(cmd, "@line16b_3", new DecimalFormat(19, 6), (decimal)k1.line16b_3);
           club.DB.Param(cmd, "@line16b_4", new StringFormat(100), k1.line16b_4);
           club.DB.Param(cmd, "@line16c_text", new StringFormat(100), k1.line16c_text);
-          club.DB.Param(cmd, "@line16c", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line16c);
-          club.DB.Param(cmd, "@line16c_3", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line16c_3);
+          club.DB.Param(cmd, "@line16c", new DecimalFormat(19, 6), (decimal)k1.line16c);
+          club.DB.Param(cmd, "@line16c_3", new DecimalFormat(19, 6), (decimal)k1.line16c_3);
           club.DB.Param(cmd, "@line16c_4", new StringFormat(100), k1.line16c_4);
           // Lines 18 through 20 carry _2 and _3 amounts but no _4 text column, unlike lines 5
           // through 16.
-          club.DB.Param(cmd, "@line18a", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line18a);
-          club.DB.Param(cmd, "@line18a_2", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line18a_2);
-          club.DB.Param(cmd, "@line18a_3", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line18a_3);
-          club.DB.Param(cmd, "@line18b", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line18b);
-          club.DB.Param(cmd, "@line18b_2", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line18b_2);
-          club.DB.Param(cmd, "@line18b_3", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line18b_3);
-          club.DB.Param(cmd, "@line18c", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line18c);
-          club.DB.Param(cmd, "@line18c_2", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line18c_2);
-          club.DB.Param(cmd, "@line18c_3", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line18c_3);
+          club.DB.Param(cmd, "@line18a", new DecimalFormat(19, 6), (decimal)k1.line18a);
+          club.DB.Param(cmd, "@line18a_2", new DecimalFormat(19, 6), (decimal)k1.line18a_2);
+          club.DB.Param(cmd, "@line18a_3", new DecimalFormat(19, 6), (decimal)k1.line18a_3);
+          club.DB.Param(cmd, "@line18b", new DecimalFormat(19, 6), (decimal)k1.line18b);
+          club.DB.Param(cmd, "@line18b_2", new DecimalFormat(19, 6), (decimal)k1.line18b_2);
+          club.DB.Param(cmd, "@line18b_3", new DecimalFormat(19, 6), (decimal)k1.line18b_3);
+          club.DB.Param(cmd, "@line18c", new DecimalFormat(19, 6), (decimal)k1.line18c);
+          club.DB.Param(cmd, "@line18c_2", new DecimalFormat(19, 6), (decimal)k1.line18c_2);
+          club.DB.Param(cmd, "@line18c_3", new DecimalFormat(19, 6), (decimal)k1.line18c_3);
           club.DB.Param(cmd, "@line19a_text", new StringFormat(100), k1.line19a_text);
-          club.DB.Param(cmd, "@line19a", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line19a);
-          club.DB.Param(cmd, "@line19a_2", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line19a_2);
-          club.DB.Param(cmd, "@line19a_3", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line19a_3);
+          club.DB.Param(cmd, "@line19a", new DecimalFormat(19, 6), (decimal)k1.line19a);
+          club.DB.Param(cmd, "@line19a_2", new DecimalFormat(19, 6), (decimal)k1.line19a_2);
+          club.DB.Param(cmd, "@line19a_3", new DecimalFormat(19, 6), (decimal)k1.line19a_3);
           club.DB.Param(cmd, "@line19b_text", new StringFormat(100), k1.line19b_text);
-          club.DB.Param(cmd, "@line19b", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line19b);
-          club.DB.Param(cmd, "@line19b_2", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line19b_2);
-          club.DB.Param(cmd, "@line19b_3", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line19b_3);
+          club.DB.Param(cmd, "@line19b", new DecimalFormat(19, 6), (decimal)k1.line19b);
+          club.DB.Param(cmd, "@line19b_2", new DecimalFormat(19, 6), (decimal)k1.line19b_2);
+          club.DB.Param(cmd, "@line19b_3", new DecimalFormat(19, 6), (decimal)k1.line19b_3);
           club.DB.Param(cmd, "@line20_text", new StringFormat(100), k1.line20_text);
-          club.DB.Param(cmd, "@line20", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line20);
-          club.DB.Param(cmd, "@line20_2", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line20_2);
-          club.DB.Param(cmd, "@line20_3", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line20_3);
+          club.DB.Param(cmd, "@line20", new DecimalFormat(19, 6), (decimal)k1.line20);
+          club.DB.Param(cmd, "@line20_2", new DecimalFormat(19, 6), (decimal)k1.line20_2);
+          club.DB.Param(cmd, "@line20_3", new DecimalFormat(19, 6), (decimal)k1.line20_3);
           // Line 21 has a single amount and no companion columns.
-          club.DB.Param(cmd, "@line21", new DecimalFormat((byte) 19, (byte) 6), (decimal)k1.line21);
+          club.DB.Param(cmd, "@line21", new DecimalFormat(19, 6), (decimal)k1.line21);
 
           // The insert commits as its own statement. No transaction is opened here, so rows
           // inserted before a failure stay in the table.
