@@ -107,32 +107,32 @@ namespace JalmeTro.ClubAccounting
             this.club.DB.Param(dbCommand, "@member", memId);
             // Text values are bound with a StringFormat of 100. The numeric lines below use a
             // DecimalFormat of 19 and 6, which should agree with the column definitions.
-            this.club.DB.Param(dbCommand, "@year_start_month", new JalmeTro.Data.StringFormat((byte)100), k1.year_start_month);
-            this.club.DB.Param(dbCommand, "@year_start_day", new JalmeTro.Data.StringFormat((byte)100), k1.year_start_day);
-            this.club.DB.Param(dbCommand, "@year_end_month", new JalmeTro.Data.StringFormat((byte)100), k1.year_end_month);
-            this.club.DB.Param(dbCommand, "@year_end_day", new JalmeTro.Data.StringFormat((byte)100), k1.year_end_day);
-            this.club.DB.Param(dbCommand, "@year_end_year", new JalmeTro.Data.StringFormat((byte)100), k1.year_end_year);
-            this.club.DB.Param(dbCommand, "@club_ein", new JalmeTro.Data.StringFormat((byte)100), k1.club_ein);
-            this.club.DB.Param(dbCommand, "@club_name", new JalmeTro.Data.StringFormat((byte)100), k1.club_name);
-            this.club.DB.Param(dbCommand, "@ssn", new JalmeTro.Data.StringFormat((byte)100), k1.ssn);
-            this.club.DB.Param(dbCommand, "@first_name", new JalmeTro.Data.StringFormat((byte)100), k1.first_name);
-            this.club.DB.Param(dbCommand, "@last_name", new JalmeTro.Data.StringFormat((byte)100), k1.last_name);
-            this.club.DB.Param(dbCommand, "@state", new JalmeTro.Data.StringFormat((byte)100), k1.state);
-            this.club.DB.Param(dbCommand, "@tax_withheld", new JalmeTro.Data.StringFormat((byte)100), k1.tax_withheld);
+            this.club.DB.Param(dbCommand, "@year_start_month", new JalmeTro.Data.StringFormat(100), k1.year_start_month);
+            this.club.DB.Param(dbCommand, "@year_start_day", new JalmeTro.Data.StringFormat(100), k1.year_start_day);
+            this.club.DB.Param(dbCommand, "@year_end_month", new JalmeTro.Data.StringFormat(100), k1.year_end_month);
+            this.club.DB.Param(dbCommand, "@year_end_day", new JalmeTro.Data.StringFormat(100), k1.year_end_day);
+            this.club.DB.Param(dbCommand, "@year_end_year", new JalmeTro.Data.StringFormat(100), k1.year_end_year);
+            this.club.DB.Param(dbCommand, "@club_ein", new JalmeTro.Data.StringFormat(100), k1.club_ein);
+            this.club.DB.Param(dbCommand, "@club_name", new JalmeTro.Data.StringFormat(100), k1.club_name);
+            this.club.DB.Param(dbCommand, "@ssn", new JalmeTro.Data.StringFormat(100), k1.ssn);
+            this.club.DB.Param(dbCommand, "@first_name", new JalmeTro.Data.StringFormat(100), k1.first_name);
+            this.club.DB.Param(dbCommand, "@last_name", new JalmeTro.Data.StringFormat(100), k1.last_name);
+            this.club.DB.Param(dbCommand, "@state", new JalmeTro.Data.StringFormat(100), k1.state);
+            this.club.DB.Param(dbCommand, "@tax_withheld", new JalmeTro.Data.StringFormat(100), k1.tax_withheld);
             // The resident flag is bound as a plain bool without a format, like the check-box
             // flags in Insert65_IN.
             this.club.DB.Param(dbCommand, "@resident", k1.resident);
             // Each double is cast to Decimal before it is bound. NaN, infinity, or a magnitude
             // beyond Decimal's range throws OverflowException here, before the insert runs.
-            this.club.DB.Param(dbCommand, "@percentage", new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (Decimal)k1.percentage);
-            this.club.DB.Param(dbCommand, "@line5", new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (Decimal)k1.line5);
-            this.club.DB.Param(dbCommand, "@line6", new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (Decimal)k1.line6);
-            this.club.DB.Param(dbCommand, "@line8", new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (Decimal)k1.line8);
-            this.club.DB.Param(dbCommand, "@line9a", new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (Decimal)k1.line9a);
-            this.club.DB.Param(dbCommand, "@line11", new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (Decimal)k1.line11);
-            this.club.DB.Param(dbCommand, "@line14", new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (Decimal)k1.line14);
-            this.club.DB.Param(dbCommand, "@line15_2e", new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (Decimal)k1.line15_2e);
-            this.club.DB.Param(dbCommand, "@line15a", new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (Decimal)k1.line15a);
+            this.club.DB.Param(dbCommand, "@percentage", new JalmeTro.Data.DecimalFormat(19, 6), (Decimal)k1.percentage);
+            this.club.DB.Param(dbCommand, "@line5", new JalmeTro.Data.DecimalFormat(19, 6), (Decimal)k1.line5);
+            this.club.DB.Param(dbCommand, "@line6", new JalmeTro.Data.DecimalFormat(19, 6), (Decimal)k1.line6);
+            this.club.DB.Param(dbCommand, "@line8", new JalmeTro.Data.DecimalFormat(19, 6), (Decimal)k1.line8);
+            this.club.DB.Param(dbCommand, "@line9a", new JalmeTro.Data.DecimalFormat(19, 6), (Decimal)k1.line9a);
+            this.club.DB.Param(dbCommand, "@line11", new JalmeTro.Data.DecimalFormat(19, 6), (Decimal)k1.line11);
+            this.club.DB.Param(dbCommand, "@line14", new JalmeTro.Data.DecimalFormat(19, 6), (Decimal)k1.line14);
+            this.club.DB.Param(dbCommand, "@line15_2e", new JalmeTro.Data.DecimalFormat(19, 6), (Decimal)k1.line15_2e);
+            this.club.DB.Param(dbCommand, "@line15a", new JalmeTro.Data.DecimalFormat(19, 6), (Decimal)k1.line15a);
             dbCommand.ExecuteNonQuery();
         }
 
@@ -166,23 +166,23 @@ namespace JalmeTro.ClubAccounting
             // The club key is taken from this.club, not from i1065, so the stored row always
             // belongs to the club this report was built for.
             this.club.DB.Param(dbCommand, "@club", this.club.ID);
-            this.club.DB.Param(dbCommand, "@club_name", new JalmeTro.Data.StringFormat((byte)100), i1065.club_name);
-            this.club.DB.Param(dbCommand, "@club_ein", new JalmeTro.Data.StringFormat((byte)100), i1065.club_ein);
-            this.club.DB.Param(dbCommand, "@club_address", new JalmeTro.Data.StringFormat((byte)100), i1065.club_address);
-            this.club.DB.Param(dbCommand, "@club_business_code", new JalmeTro.Data.StringFormat((byte)100), i1065.club_business_code);
-            this.club.DB.Param(dbCommand, "@club_city", new JalmeTro.Data.StringFormat((byte)100), i1065.club_city);
-            this.club.DB.Param(dbCommand, "@club_state", new JalmeTro.Data.StringFormat((byte)100), i1065.club_state);
-            this.club.DB.Param(dbCommand, "@club_zip", new JalmeTro.Data.StringFormat((byte)100), i1065.club_zip);
-            this.club.DB.Param(dbCommand, "@club_phone", new JalmeTro.Data.StringFormat((byte)100), i1065.club_phone);
-            this.club.DB.Param(dbCommand, "@club_county", new JalmeTro.Data.StringFormat((byte)100), i1065.club_county);
-            this.club.DB.Param(dbCommand, "@club_founding_state", new JalmeTro.Data.StringFormat((byte)100), i1065.club_founding_state);
-            this.club.DB.Param(dbCommand, "@club_founding_year", new JalmeTro.Data.StringFormat((byte)100), i1065.club_founding_year);
-            this.club.DB.Param(dbCommand, "@initial_return_year", new JalmeTro.Data.StringFormat((byte)100), i1065.initial_return_year);
-            this.club.DB.Param(dbCommand, "@year_start_month", new JalmeTro.Data.StringFormat((byte)100), i1065.year_start_month);
-            this.club.DB.Param(dbCommand, "@year_start_day", new JalmeTro.Data.StringFormat((byte)100), i1065.year_start_day);
-            this.club.DB.Param(dbCommand, "@year_end_month", new JalmeTro.Data.StringFormat((byte)100), i1065.year_end_month);
-            this.club.DB.Param(dbCommand, "@year_end_day", new JalmeTro.Data.StringFormat((byte)100), i1065.year_end_day);
-            this.club.DB.Param(dbCommand, "@year_end_year", new JalmeTro.Data.StringFormat((byte)100), i1065.year_end_year);
+            this.club.DB.Param(dbCommand, "@club_name", new JalmeTro.Data.StringFormat(100), i1065.club_name);
+            this.club.DB.Param(dbCommand, "@club_ein", new JalmeTro.Data.StringFormat(100), i1065.club_ein);
+            this.club.DB.Param(dbCommand, "@club_address", new JalmeTro.Data.StringFormat(100), i1065.club_address);
+            this.club.DB.Param(dbCommand, "@club_business_code", new JalmeTro.Data.StringFormat(100), i1065.club_business_code);
+            this.club.DB.Param(dbCommand, "@club_city", new JalmeTro.Data.StringFormat(100), i1065.club_city);
+            this.club.DB.Param(dbCommand, "@club_state", new JalmeTro.Data.StringFormat(100), i1065.club_state);
+            this.club.DB.Param(dbCommand, "@club_zip", new JalmeTro.Data.StringFormat(100), i1065.club_zip);
+            this.club.DB.Param(dbCommand, "@club_phone", new JalmeTro.Data.StringFormat(100), i1065.club_phone);
+            this.club.DB.Param(dbCommand, "@club_county", new JalmeTro.Data.StringFormat(100), i1065.club_county);
+            this.club.DB.Param(dbCommand, "@club_founding_state", new JalmeTro.Data.StringFormat(100), i1065.club_founding_state);
+            this.club.DB.Param(dbCommand, "@club_founding_year", new JalmeTro.Data.StringFormat(100), i1065.club_founding_year);
+            this.club.DB.Param(dbCommand, "@initial_return_year", new JalmeTro.Data.StringFormat(100), i1065.initial_return_year);
+            this.club.DB.Param(dbCommand, "@year_start_month", new JalmeTro.Data.StringFormat(100), i1065.year_start_month);
+            this.club.DB.Param(dbCommand, "@year_start_day", new JalmeTro.Data.StringFormat(100), i1065.year_start_day);
+            this.club.DB.Param(dbCommand, "@year_end_month", new JalmeTro.Data.StringFormat(100), i1065.year_end_month);
+            this.club.DB.Param(dbCommand, "@year_end_day", new JalmeTro.Data.StringFormat(100), i1065.year_end_day);
+            this.club.DB.Param(dbCommand, "@year_end_year", new JalmeTro.Data.StringFormat(100), i1065.year_end_year);
             this.club.DB.Param(dbCommand, "@c_llc", i1065.c_llc);
             this.club.DB.Param(dbCommand, "@c_amended", i1065.c_amended);
             this.club.DB.Param(dbCommand, "@c_final", i1065.c_final);
@@ -194,11 +194,11 @@ namespace JalmeTro.ClubAccounting
             this.club.DB.Param(dbCommand, "@num_nonres_partners", i1065.num_nonres_partners);
             // The same double-to-Decimal conversion as the member schedule applies here. A NaN or
             // infinite line value stops the insert with OverflowException, and no row is written.
-            this.club.DB.Param(dbCommand, "@line1", new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (Decimal)i1065.line1);
-            this.club.DB.Param(dbCommand, "@line2e", new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (Decimal)i1065.line2e);
-            this.club.DB.Param(dbCommand, "@line2g", new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (Decimal)i1065.line2g);
-            this.club.DB.Param(dbCommand, "@line3", new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (Decimal)i1065.line3);
-            this.club.DB.Param(dbCommand, "@line4", new JalmeTro.Data.DecimalFormat((byte)19, (byte)6), (Decimal)i1065.line4);
+            this.club.DB.Param(dbCommand, "@line1", new JalmeTro.Data.DecimalFormat(19, 6), (Decimal)i1065.line1);
+            this.club.DB.Param(dbCommand, "@line2e", new JalmeTro.Data.DecimalFormat(19, 6), (Decimal)i1065.line2e);
+            this.club.DB.Param(dbCommand, "@line2g", new JalmeTro.Data.DecimalFormat(19, 6), (Decimal)i1065.line2g);
+            this.club.DB.Param(dbCommand, "@line3", new JalmeTro.Data.DecimalFormat(19, 6), (Decimal)i1065.line3);
+            this.club.DB.Param(dbCommand, "@line4", new JalmeTro.Data.DecimalFormat(19, 6), (Decimal)i1065.line4);
             dbCommand.ExecuteNonQuery();
             // The new key is read with a second command after the insert has run. If the reader
             // returns no row, the method returns 0. If the row holds a database null, ToString
@@ -236,7 +236,7 @@ namespace JalmeTro.ClubAccounting
                     {
                         if (member.ID == memberId)
                         {
-                            membersWithK1s.Add((object)member);
+                            membersWithK1s.Add(member);
                             break;
                         }
                     }
@@ -573,7 +573,7 @@ namespace JalmeTro.ClubAccounting
 
             public void addStcgRecord(ReportTaxPrinter2008.CSchedDrecord record)
             {
-                this.stcgRecords.Add((object)record);
+                this.stcgRecords.Add(record);
             }
 
             /// <summary>
@@ -582,12 +582,12 @@ namespace JalmeTro.ClubAccounting
             /// </summary>
             public void addStcgRecord(ReportTaxPrinter2008.CSchedDrecord record, int index)
             {
-                this.stcgRecords.Insert(index, (object)record);
+                this.stcgRecords.Insert(index, record);
             }
 
             public void addStcgRecord(string date_purch, string date_sold, string desc, string co_sales, string com, string cond)
             {
-                this.stcgRecords.Add((object)new ReportTaxPrinter2008.CSchedDrecord(date_purch, date_sold, desc, co_sales, com, cond));
+                this.stcgRecords.Add(new ReportTaxPrinter2008.CSchedDrecord(date_purch, date_sold, desc, co_sales, com, cond));
             }
 
             /// <summary>
@@ -596,7 +596,7 @@ namespace JalmeTro.ClubAccounting
             /// </summary>
             public void addStcgRecord(string date_purch, string date_sold, string desc, string co_sales, string com, string cond, int index)
             {
-                this.stcgRecords.Insert(index, (object)new ReportTaxPrinter2008.CSchedDrecord(date_purch, date_sold, desc, co_sales, com, cond));
+                this.stcgRecords.Insert(index, new ReportTaxPrinter2008.CSchedDrecord(date_purch, date_sold, desc, co_sales, com, cond));
             }
 
             public ReportTaxPrinter2008.CSchedDrecord getStcgRecord(int i)
@@ -608,7 +608,7 @@ namespace JalmeTro.ClubAccounting
 
             public void addLtcgRecord(ReportTaxPrinter2008.CSchedDrecord record)
             {
-                this.ltcgRecords.Add((object)record);
+                this.ltcgRecords.Add(record);
             }
 
             /// <summary>
@@ -617,17 +617,17 @@ namespace JalmeTro.ClubAccounting
             /// </summary>
             public void addLtcgRecord(ReportTaxPrinter2008.CSchedDrecord record, int index)
             {
-                this.ltcgRecords.Insert(index, (object)record);
+                this.ltcgRecords.Insert(index, record);
             }
 
             public void addLtcgRecord(string date_purch, string date_sold, string desc, string co_sales, string com, string cond)
             {
-                this.ltcgRecords.Add((object)new ReportTaxPrinter2008.CSchedDrecord(date_purch, date_sold, desc, co_sales, com, cond));
+                this.ltcgRecords.Add(new ReportTaxPrinter2008.CSchedDrecord(date_purch, date_sold, desc, co_sales, com, cond));
             }
 
             public void addLtcgRecord(string date_purch, string date_sold, string desc, string co_sales, string com, string cond, int index)
             {
-                this.ltcgRecords.Insert(index, (object)new ReportTaxPrinter2008.CSchedDrecord(date_purch, date_sold, desc, co_sales, com, cond));
+                this.ltcgRecords.Insert(index, new ReportTaxPrinter2008.CSchedDrecord(date_purch, date_sold, desc, co_sales, com, cond));
             }
 
             public ReportTaxPrinter2008.CSchedDrecord getLtcgRecord(int i)
@@ -703,12 +703,12 @@ namespace JalmeTro.ClubAccounting
 
             public void addRecord(ReportTaxPrinter2008.C1065aux1record record)
             {
-                this.records.Add((object)record);
+                this.records.Add(record);
             }
 
             public void addRecord(string a, string b, string c)
             {
-                this.records.Add((object)new ReportTaxPrinter2008.C1065aux1record(a, b, c));
+                this.records.Add(new ReportTaxPrinter2008.C1065aux1record(a, b, c));
             }
 
             /// <summary>
@@ -757,12 +757,12 @@ namespace JalmeTro.ClubAccounting
 
             public void addRecord(ReportTaxPrinter2008.C1065aux2record record)
             {
-                this.records.Add((object)record);
+                this.records.Add(record);
             }
 
             public void addRecord(string a, string b, string c, string d, string e, string f)
             {
-                this.records.Add((object)new ReportTaxPrinter2008.C1065aux2record(a, b, c, d, e, f));
+                this.records.Add(new ReportTaxPrinter2008.C1065aux2record(a, b, c, d, e, f));
             }
 
             /// <summary>
@@ -897,7 +897,7 @@ namespace JalmeTro.ClubAccounting
                 this.SSN = member.SSN;
                 // A member counts as withdrawn only when the balance is exactly zero after
                 // conversion to double. A tiny nonzero remainder leaves Withdrawn false.
-                this.Withdrawn = (double)member.Balance == 0.0;
+                this.Withdrawn = member.Balance == 0.0;
             }
         }
 
