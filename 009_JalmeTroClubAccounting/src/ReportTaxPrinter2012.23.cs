@@ -181,15 +181,15 @@ namespace JalmeTro.ClubAccounting
       club.DB.Param(cmd, "@year_end_month", new StringFormat(100), i1065.year_end_month);
       club.DB.Param(cmd, "@year_end_day", new StringFormat(100), i1065.year_end_day);
       club.DB.Param(cmd, "@year_end_year", new StringFormat(100), i1065.year_end_year);
-      club.DB.Param(cmd, "@c_llc", (bool)i1065.c_llc);
-      club.DB.Param(cmd, "@c_amended", (bool)i1065.c_amended);
-      club.DB.Param(cmd, "@c_final", (bool)i1065.c_final);
-      club.DB.Param(cmd, "@c_initial", (bool)i1065.c_initial);
-      club.DB.Param(cmd, "@c_cash", (bool)i1065.c_cash);
-      club.DB.Param(cmd, "@c_extension", (bool)i1065.c_extension);
-      club.DB.Param(cmd, "@c_member_of_other", (bool)i1065.c_member_of_other);
-      club.DB.Param(cmd, "@num_partners", (int)i1065.num_partners);
-      club.DB.Param(cmd, "@num_nonres_partners", (int)i1065.num_nonres_partners);
+      club.DB.Param(cmd, "@c_llc", i1065.c_llc);
+      club.DB.Param(cmd, "@c_amended", i1065.c_amended);
+      club.DB.Param(cmd, "@c_final", i1065.c_final);
+      club.DB.Param(cmd, "@c_initial", i1065.c_initial);
+      club.DB.Param(cmd, "@c_cash", i1065.c_cash);
+      club.DB.Param(cmd, "@c_extension", i1065.c_extension);
+      club.DB.Param(cmd, "@c_member_of_other", i1065.c_member_of_other);
+      club.DB.Param(cmd, "@num_partners", i1065.num_partners);
+      club.DB.Param(cmd, "@num_nonres_partners", i1065.num_nonres_partners);
       club.DB.Param(cmd, "@line1", new DecimalFormat(19,6), (decimal)i1065.line1);
       club.DB.Param(cmd, "@line2e", new DecimalFormat(19,6), (decimal)i1065.line2e);
       club.DB.Param(cmd, "@line2g", new DecimalFormat(19,6), (decimal)i1065.line2g);
@@ -255,7 +255,7 @@ namespace JalmeTro.ClubAccounting
       {
         get
         {
-         string[] names = f1_7.Split((char)' ');
+         string[] names = f1_7.Split(' ');
          if (names.Length <= 1)
           return "";
           else
@@ -266,7 +266,7 @@ namespace JalmeTro.ClubAccounting
       {
         get
         {
-        string[] names = f1_7.Split((char)' ');
+        string[] names = f1_7.Split(' ');
          if (names.Length <= 1)
           return "";
           else
