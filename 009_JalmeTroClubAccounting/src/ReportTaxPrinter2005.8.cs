@@ -112,14 +112,14 @@ namespace JalmeTro.ClubAccounting
 
                // The share base is the class-wide unit totals, read fresh for each member; every
                // member's percentages below are divided by these same totals.
-               double sum1  = (double) totalStartUnits;
-               double sum2  = (double) totalEndUnits;
+               double sum1  = totalStartUnits;
+               double sum2  = totalEndUnits;
                // End totals under 0.003 units count as zero, so a club whose units are almost all
                // withdrawn gives every member a 0% end share instead of inflated percentages from
                // dividing by a tiny remainder.
                if (sum2 < 0.003) sum2 = 0;
-               double sum3  = (double) totalStartUnitsPlusAnnounced;
-               double sum4  = (double) totalEndUnitsPlusAnnounced;
+               double sum3  = totalStartUnitsPlusAnnounced;
+               double sum4  = totalEndUnitsPlusAnnounced;
                if (sum4 < 0.003) sum4 = 0;
 
                double ppb   = sum1 != 0 ? 100 * mem.StartUnits / sum1 : 0;
@@ -687,11 +687,11 @@ namespace JalmeTro.ClubAccounting
 
                   C700K1_GA k1 = new C700K1_GA();
 
-                  double sum1  = (double) totalStartUnits;
-                  double sum2  = (double) totalEndUnits;
+                  double sum1  = totalStartUnits;
+                  double sum2  = totalEndUnits;
                   if (sum2 < 0.003) sum2 = 0;
-                  double sum3  = (double) totalStartUnitsPlusAnnounced;
-                  double sum4  = (double) totalEndUnitsPlusAnnounced;
+                  double sum3  = totalStartUnitsPlusAnnounced;
+                  double sum4  = totalEndUnitsPlusAnnounced;
                   if (sum4 < 0.003) sum4 = 0;
 
                   double ppb   = sum1 != 0 ? 100 * mem.StartUnits / sum1 : 0;

@@ -395,8 +395,8 @@ namespace JalmeTro.ClubAccounting
             IDataReader read = com.ExecuteReader();
             if (read.Read())
             {
-                i106.chb_adj = (Boolean) (bool) read["tco1_chb_adj"];
-                i106.chb_final = (Boolean) (bool) read["tco1_chb_final"];
+                i106.chb_adj = (bool) read["tco1_chb_adj"];
+                i106.chb_final = (bool) read["tco1_chb_final"];
                 i106.club_name = (String) read["tco1_club_name"];
                 i106.club_address = (String) read["tco1_club_address"];
                 i106.club_city = (String) read["tco1_club_city"];

@@ -572,7 +572,7 @@ namespace JalmeTro.ClubAccounting
 				// Lines are numbered from 1 within each type, so the first short term and the
 				// first long term record both have line 1. The type column is what tells them
 				// apart.
-				club.DB.Param(cmd, "@line", (int)(i+1));
+				club.DB.Param(cmd, "@line", i+1);
 				// Column a is sized 50 and the remaining columns 15, matching the widths used for
 				// the long term loop below.
 				club.DB.Param(cmd, "@a", new StringFormat(50), rec.a);
@@ -592,7 +592,7 @@ namespace JalmeTro.ClubAccounting
 				cmd.Parameters.Clear();
 				club.DB.Param(cmd, "@club", club.ID);
 				club.DB.Param(cmd, "@type", (byte)TAccount.DIST_US_LTCG);
-				club.DB.Param(cmd, "@line", (int)(i+1));
+				club.DB.Param(cmd, "@line", i+1);
 				club.DB.Param(cmd, "@a", new StringFormat(50), rec.a);
 				club.DB.Param(cmd, "@b", new StringFormat(15), rec.b);
 				club.DB.Param(cmd, "@c", new StringFormat(15), rec.c);

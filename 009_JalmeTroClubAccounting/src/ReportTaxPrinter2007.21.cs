@@ -340,7 +340,7 @@ namespace JalmeTro.ClubAccounting
                 City = member.City;
                 State = member.State;
                 SSN = member.SSN;
-                Withdrawn = (double)member.Balance == 0.0;
+                Withdrawn = member.Balance == 0.0;
             }
         }
 
