@@ -502,8 +502,8 @@ namespace JalmeTro.ClubAccounting
                     iF3.c26_neg = (bool)f3r["tma1_c26_neg"];
                     // Money columns come back as decimal and must be unboxed as decimal before
                     // conversion; a direct cast to double would throw.
-                    iF3.stcg = (double)(double)(decimal)f3r["tma1_stcg"];
-                    iF3.stcl = (double)(double)(decimal)f3r["tma1_stcl"];
+                    iF3.stcg = (double)(decimal)f3r["tma1_stcg"];
+                    iF3.stcl = (double)(decimal)f3r["tma1_stcl"];
                 }
             }
             finally

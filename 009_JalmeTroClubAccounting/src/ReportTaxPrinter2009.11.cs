@@ -242,8 +242,8 @@ namespace JalmeTro.ClubAccounting
             // A blank SSN on the member record is filled from the caller's table; the value is
             // also written back onto the member object.
             if (m.SSN == "")
-              if (ssnmembers.ContainsKey((Int32)memberidkey))
-                m.SSN = (string)ssnmembers[(Int32)memberidkey];
+              if (ssnmembers.ContainsKey(memberidkey))
+                m.SSN = (string)ssnmembers[memberidkey];
 
           K1.club_ein = EIN.Replace("-", "");
           K1.club_name = ClubName;

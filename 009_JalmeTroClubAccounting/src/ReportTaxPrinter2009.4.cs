@@ -538,7 +538,7 @@ namespace JalmeTro.ClubAccounting
                     {
                         DistMember cm = (DistMember)Members[member];
                         cm.EndUnits = cm.EndUnitsPlusAnnounced = value;
-                        totalEndUnits += (double)value;
+                        totalEndUnits += value;
                     }
                 }
             } // End End Units

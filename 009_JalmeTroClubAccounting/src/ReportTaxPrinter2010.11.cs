@@ -875,8 +875,8 @@ namespace JalmeTro.ClubAccounting {
 						iK1.club_name = i1065.club_name;
 						iK1.club_ein = i1065.club_ein;
 
-						iK1.member_name = (string)m.FirstName + " " + (string)m.LastName;
-						iK1.ssn = (string)m.SSN;
+						iK1.member_name = m.FirstName + " " + m.LastName;
+						iK1.ssn = m.SSN;
 						// Club totals and this member's allocations are placed side by side. Each
 						// is cut to its integer part, not rounded.
 						iK1.line5 = CUtils.getIntPart(

@@ -664,7 +664,7 @@ namespace JalmeTro.ClubAccounting
 
             // This takes the last decimal digit of the weighted sum through doubles. For example,
             // isum 137 gives 13.7 - 13 = 0.7, times 10 rounds to 7.
-            int checkerSum = (int)Math.Round((((double)isum) / 10.0 - Math.Floor(((double)isum) / 10.0)) * 10, 0);
+            int checkerSum = (int)Math.Round((isum / 10.0 - Math.Floor(isum / 10.0)) * 10, 0);
             // The check digit goes in at offset 17, right after the five-character prefix, the
             // nine EIN characters and the three zeros. It is 10 minus the sum mod 10, taken mod 10,
             // so a sum ending in 0 writes the single digit "0".

@@ -290,11 +290,11 @@ namespace JalmeTro.ClubAccounting {
 					// other value is dropped. Rows arrive in ct5_line order, so records are added
 					// in line order.
 					byte type = (byte)r["ct5_type"];
-					if (type == (byte)0)
+					if (type == 0)
 						t.i4f.addRecord((string)r["ct5_a"], (string)r["ct5_b"], (string)r["ct5_c"]);
-					else if (type == (byte)1)
+					else if (type == 1)
 						t.i10.addRecord((string)r["ct5_a"], (string)r["ct5_b"], (string)r["ct5_c"]);
-					else if (type == (byte)2)
+					else if (type == 2)
 						t.i22.addRecord((string)r["ct5_a"], (string)r["ct5_b"], (string)r["ct5_c"]);
 				}
 			}

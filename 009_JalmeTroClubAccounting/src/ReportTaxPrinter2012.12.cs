@@ -706,10 +706,10 @@ namespace JalmeTro.ClubAccounting
 
 
 
-            totalstart = (double)totalStartUnits;
+            totalstart = totalStartUnits;
             // Unit totals are converted to double, so the percentage arithmetic below is done in
             // floating point.
-            totalend = (double)totalEndUnits;
+            totalend = totalEndUnits;
                 // A remaining unit total below 0.003 is treated as zero, so end percentages come
                 // out as 0 instead of being divided by a near-zero leftover. With an end total of
                 // 0.002, every end percentage is 0.
