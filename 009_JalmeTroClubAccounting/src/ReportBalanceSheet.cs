@@ -245,7 +245,7 @@ namespace JalmeTro.ClubAccounting {
 			NetAssets += end.Invested;
 
 			// add unrealized gain/loss to net assets
-			this.Report.Add("UnrealizedGains", (double)(NetAssets - Liabilities));
+			this.Report.Add("UnrealizedGains", NetAssets - Liabilities);
 
 			this.Report.Add("Total", NetAssets);
 			// Income and expense lines are period amounts, the end totals minus the beginning

@@ -223,8 +223,8 @@ namespace JalmeTro.ClubAccounting
 					string symbol = (string)reader["cse_symbol"];
 					string SecName = (string)reader["cse_name"];
 					DateTime Date = (DateTime)reader["cin_date"];
-					double CostBasis = (double)0;
-					double SaleBasis = (double)0;
+					double CostBasis = 0;
+					double SaleBasis = 0;
 					// Income without a matching trade row has no shares, so it shows 0.
 					double Shares = (reader.IsDBNull(reader.GetOrdinal("ctr_shares")))?
 						0 : (double)(decimal)reader["ctr_shares"];

@@ -86,7 +86,7 @@ namespace JalmeTro.ClubAccounting
                     if (hshAmount[e.MemberID] != null)
                         hshAmount[e.MemberID] = (double)hshAmount[e.MemberID] + e.Amount;
 					else
-						hshAmount[e.MemberID] = (double) e.Amount;
+						hshAmount[e.MemberID] = e.Amount;
 
 					Result.Add(e);
 

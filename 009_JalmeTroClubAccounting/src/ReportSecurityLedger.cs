@@ -236,7 +236,7 @@ namespace JalmeTro.ClubAccounting
 
 					double Income1 = reader.IsDBNull(INCOME_AMOUNT) ? 0.0 : (double)reader.GetDecimal(INCOME_AMOUNT);
 					double Price1 = reader.IsDBNull(PRICE) ? 0.0 : (double)reader.GetDecimal(PRICE);
-					int IncomeType1 = reader.IsDBNull(INCOME_TYPE) ? 0 : (int)reader.GetByte(INCOME_TYPE);
+					int IncomeType1 = reader.IsDBNull(INCOME_TYPE) ? 0 : reader.GetByte(INCOME_TYPE);
 					double ServiceCharge1 = reader.IsDBNull(SERVICE_CHARGE) ? 0.0 : (double)reader.GetDecimal(SERVICE_CHARGE);
 					double Commission1 = reader.IsDBNull(COMMISSION) ? 0.0 : (double)reader.GetDecimal(COMMISSION);
 

@@ -365,7 +365,7 @@ namespace JalmeTro.ClubAccounting
 
 					if (reader.Read()) 
 					{
-						MemberInfo.PriorBasis = (reader.IsDBNull(CostBasis) ? (double)0 : (double)reader.GetDecimal(CostBasis));
+						MemberInfo.PriorBasis = (reader.IsDBNull(CostBasis) ? 0 : (double)reader.GetDecimal(CostBasis));
 					}
 				}
 			
