@@ -1509,7 +1509,7 @@ namespace JalmeTro.ClubAccounting {
 							// the key type has to match for ContainsKey to find it, so a long or
 							// decimal lot id would silently count as a different lot.
 							club.DB.Param(cmd, "@security_id", ce.Security);
-							club.DB.Param(cmd, "@tax_lot", new DecimalFormat(19, 6), (decimal) ce.TaxLot);
+							club.DB.Param(cmd, "@tax_lot", new DecimalFormat(19, 6), ce.TaxLot);
 							cmd.ExecuteNonQuery();
 						}
 
@@ -1518,7 +1518,7 @@ namespace JalmeTro.ClubAccounting {
 							club.DB.Param(cmd, "@club_id", club.ID);
 							club.DB.Param(cmd, "@transaction_id", ce.Transaction);
 							club.DB.Param(cmd, "@security_id", ce.Security);
-							club.DB.Param(cmd, "@tax_lot", new DecimalFormat(19, 6), (decimal) ce.TaxLot);
+							club.DB.Param(cmd, "@tax_lot", new DecimalFormat(19, 6), ce.TaxLot);
 							cmd.ExecuteNonQuery();
 						}
 

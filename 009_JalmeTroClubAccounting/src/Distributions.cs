@@ -1509,7 +1509,7 @@ namespace JalmeTro.ClubAccounting
 			if (qdiv > 0.99999) qdiv = 1;
 			else if (qdiv < 0.00001) qdiv = 0;
 
-			QDiv[transaction_id] = (double)qdiv;
+			QDiv[transaction_id] = qdiv;
 			return qdiv;
 		}
 

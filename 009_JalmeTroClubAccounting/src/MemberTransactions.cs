@@ -115,7 +115,7 @@ public sealed class MemberTransactions {
             // Removes only the deposit amount; any remark for this member in table2 is still
             // passed on and written again.
             txn.table.Remove(member);
-            ChangeDeposit(club, txn.Date, txn.AccountID, (int)txn.TransactionType, txn.table, txn.table2, txn.UserRemarks, txn.TransactionID, runAudit);
+            ChangeDeposit(club, txn.Date, txn.AccountID, txn.TransactionType, txn.table, txn.table2, txn.UserRemarks, txn.TransactionID, runAudit);
             club.DB.CommitTran();
             return true;
         }

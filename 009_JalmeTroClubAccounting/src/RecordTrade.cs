@@ -327,7 +327,7 @@ namespace JalmeTro.ClubAccounting
                     foreach (int taxLot in lots.Keys)
                     {
                         double shares1 = (double)lots[taxLot];
-                        if (shares1 != (double)0)
+                        if (shares1 != 0)
                         {
                             Main.InsertSecurityLedger(
                                 club,

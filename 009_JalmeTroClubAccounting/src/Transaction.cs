@@ -307,7 +307,7 @@ namespace JalmeTro.ClubAccounting {
               // by share.
               bool DistSchBool = (r["DistScheme"] is bool) ? (bool)r["DistScheme"] : ((byte)r["DistScheme"] != 0);
               transaction.DistScheme = DistSchBool ?
-                (int)TAccount.DISTSCHEME_BY_MEMBER : (int)TAccount.DISTSCHEME_BY_SHARE;
+                TAccount.DISTSCHEME_BY_MEMBER : TAccount.DISTSCHEME_BY_SHARE;
               transaction.Amount = (double)r.GetDecimal(r.GetOrdinal("Amount"));
               transaction.IsDeductible = (r["IsDeductible"] is bool) ? (bool)r["IsDeductible"] : ((byte)r["IsDeductible"] != 0);
               transaction.AccountID = (int)r["Account"];
@@ -336,7 +336,7 @@ namespace JalmeTro.ClubAccounting {
               transaction.TypeEnum = TAccount.CHARITY;
               transaction.DistScheme =
                 ((r["DistScheme"] is bool) ? (bool)r["DistScheme"] : ((byte)r["DistScheme"] != 0)) ?
-                (int)TAccount.DISTSCHEME_BY_MEMBER : (int)TAccount.DISTSCHEME_BY_SHARE;
+                TAccount.DISTSCHEME_BY_MEMBER : TAccount.DISTSCHEME_BY_SHARE;
               transaction.Amount = (double)r.GetDecimal(r.GetOrdinal("Amount"));
               transaction.IsDeductible = (r["IsDeductible"] is bool) ? (bool)r["IsDeductible"] : ((byte)r["IsDeductible"] != 0);
               transaction.AccountID = (int)r["Account"];
