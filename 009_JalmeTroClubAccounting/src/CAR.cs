@@ -44,7 +44,7 @@ namespace JalmeTro.ClubAccounting {
             foreach (CFlow cf in FlowArray) {
                 // Fractional years use 365.25 days. A rate below -1 makes the base negative, and
                 // Math.Pow then gives NaN for fractional exponents.
-                result += cf.Flow * Math.Pow((1.0 + rate), (double)cf.DaysAgo / 365.25);
+                result += cf.Flow * Math.Pow((1.0 + rate), cf.DaysAgo / 365.25);
             }
             return result;
         }
@@ -459,7 +459,7 @@ namespace JalmeTro.ClubAccounting {
                     security.CAR = Find_CAR((ArrayList)flow_data[security_id]);
                     // Turns the annual rate back into a total over the oldest counted flow. CAR
                     // 0.1 over MaxDays 730.5 gives 1.1^2-1 = 0.21.
-                    security.TotalReturn = Math.Pow((1.0 + security.CAR), (double)security.MaxDays / 365.25) - 1.0;
+                    security.TotalReturn = Math.Pow((1.0 + security.CAR), security.MaxDays / 365.25) - 1.0;
                     if (startdates.ContainsKey(security.ID))
                         security.first_date = (DateTime)startdates[security.ID];
                 }
@@ -467,7 +467,7 @@ namespace JalmeTro.ClubAccounting {
                 // One combined CAR across every flow of the requested securities, worked out as a
                 // single portfolio.
                 TotalCAR = Find_CAR(flow_array);
-                TotalReturn = Math.Pow((1.0 + TotalCAR), (double)maxx / 365.25) - 1.0;
+                TotalReturn = Math.Pow((1.0 + TotalCAR), maxx / 365.25) - 1.0;
             }
         }
 
@@ -614,10 +614,10 @@ namespace JalmeTro.ClubAccounting {
                         flow_array.Add(cf);
                     }
                     member.CAR = Find_CAR((ArrayList)flow_data[member_id]);
-                    member.TotalReturn = Math.Pow((1.0 + member.CAR), (double)member.DaysSinceOldestFlow / 365.25) - 1.0;
+                    member.TotalReturn = Math.Pow((1.0 + member.CAR), member.DaysSinceOldestFlow / 365.25) - 1.0;
                 }
                 TotalCAR = Find_CAR(flow_array);
-                TotalReturn = Math.Pow((1.0 + TotalCAR), (double)maxx / 365.25) - 1.0;
+                TotalReturn = Math.Pow((1.0 + TotalCAR), maxx / 365.25) - 1.0;
             }
         }
     }

@@ -129,7 +129,7 @@ namespace JalmeTro.ClubAccounting
         {
             if (obj is Security)
             {
-                Security x = (Security)this;
+                Security x = this;
                 Security y = (Security)obj;
                 if (y.active != x.active)
                 {

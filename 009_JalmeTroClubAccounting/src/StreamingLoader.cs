@@ -1677,7 +1677,7 @@ namespace JalmeTro.ClubAccounting {
 					
 					// Any transaction left with type 0, because its class or entry type is
 					// unrecognised, is stored as AccountIncome.
-					if( (byte) _transaction.Type == (byte) 0 )
+					if( _transaction.Type == 0 )
 						_transaction.Type = TransactionType.AccountIncome;
 
 					// The transaction must be buffered before the withdrawal block below, and
