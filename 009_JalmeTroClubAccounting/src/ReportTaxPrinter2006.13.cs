@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 using System.Collections;
-using X = System.Xml;
 using System.Xml;
 using System.Xml.Xsl;
 using JalmeTro.Data;

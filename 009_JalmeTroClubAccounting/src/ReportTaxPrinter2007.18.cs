@@ -1,5 +1,4 @@
 using System.Data;
-using system=System;
 
 
 namespace JalmeTro.ClubAccounting

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Collections;
-using UTIL = JalmeTro.Util;
 
 namespace JalmeTro.ClubAccounting
 {

@@ -1,4 +1,3 @@
-using NameValueColl = System.Collections.Specialized.NameValueCollection;
 using System.Data;
 using System.Web;
 using System.Web.SessionState;
