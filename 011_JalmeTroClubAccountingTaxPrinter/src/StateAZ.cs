@@ -666,7 +666,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 			// Set up class variables
 			components.Add(clubManager = _clubManager);
 			club = clubManager.CurrentClub;
-            ((Club) club).ConvertNoncommnIncomeToDividends(2007);
+            club.ConvertNoncommnIncomeToDividends(2007);
             
             // Check if user has a valid subscription to access TaxPrinter.
 			if(!ActivateProduct(club)) return false;
@@ -693,7 +693,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 				"Year End Tasks wizard to properly close your books for the year.");
 			
 			// Confirm whether this is a full-year return or a short-year (final) return
-			if (ReportTaxPrinter2007.ClubDissolvedNextYear((Club) club))
+			if (ReportTaxPrinter2007.ClubDissolvedNextYear(club))
 				calculateShortYearReturn = (DialogResult.Yes == MessageBox.Show(
 					"Your club has been dissolved in " + (Config.TaxYear+1) + ".  Would you like to use " +
 					"this software to calculate a " +
@@ -722,7 +722,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 			LoadK1Members();
 
 			// Load members and show the selection form
-			ArrayList members = ((Club) club).loadAllMembers();
+			ArrayList members = club.loadAllMembers();
 			// Walks backwards so that removing an entry does not shift the items still to be
 			// visited. Only members whose ID LoadK1Members put into memberID reach the resident
 			// dialog, so that call must come first.
@@ -771,13 +771,13 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 			SaveSchBSettings();
 			
 			// calculate report as normal
-			ReportTaxPrinter2007 Report = new ReportTaxPrinter2007((Club)club, calculateShortYearReturn);
+			ReportTaxPrinter2007 Report = new ReportTaxPrinter2007(club, calculateShortYearReturn);
 			ReportTaxPrinter2007.C165AZ C165 = new ReportTaxPrinter2007.C165AZ();
 			// Both C165 and C165K1 are filled by CalculateReportAZ through their out parameters.
 			ArrayList C165K1 = new ArrayList();
             Report.CalculateReportAZ(
-				((Club)club).Name, 
-				((Club)club).EIN, 
+				club.Name, 
+				club.EIN, 
 				street.Text, 
 				city.Text, 
 				"", 
@@ -791,7 +791,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 				out C165K1);
 
             // Fill out the PDF form and print
-			PDFGenerator Gen = new PDFGenerator((Club) club);
+			PDFGenerator Gen = new PDFGenerator(club);
 			java.io.ByteArrayOutputStream out_stream = new java.io.ByteArrayOutputStream();
 
 			// set certain members to be printed, and all others, not
@@ -869,7 +869,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 			// Defaults to the club's first transaction date, or January 1 of the current year if
 			// that cannot be found. A saved value read below overrides it.
 			DateTime firstDate = DateTime.Now;
-			if(AccountingBusinessLogic.FirstTransactionDate((Club)club, 0, 0, true, ref firstDate))
+			if(AccountingBusinessLogic.FirstTransactionDate(club, 0, 0, true, ref firstDate))
 			{
 				startDate.Value = firstDate;
 			}

@@ -558,7 +558,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State {
             components.Add(clubManager = _clubManager);
             club = clubManager.CurrentClub;
 
-            ((Club)club).ConvertNoncommnIncomeToDividends(2007);
+            club.ConvertNoncommnIncomeToDividends(2007);
             // Returning false tells the caller not to show the wizard.
             if (!ActivateProduct(club)) return false;
 
@@ -569,7 +569,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State {
             MessageBox.Show("Before running your taxes, make sure to go to the TOOLS menu and use the Year End Tasks wizard to properly close your books for the year.");
 
 
-            if (ReportTaxPrinter2007.ClubDissolvedNextYear((Club)club))
+            if (ReportTaxPrinter2007.ClubDissolvedNextYear(club))
                 calculateShortYearReturn = DialogResult.Yes == MessageBox.Show("Your club has been dissolved in " + (Config.TaxYear + 1) + ".  Would you like to use this software to calculate a " + (Config.TaxYear + 1) + " final return using " + Config.TaxYear + " tax forms?  \n\r\n\rClick 'No' if you need to calculate a "+Config.TaxYear+" return.", "Short-year final return", MessageBoxButtons.YesNo);
 
             // Earnings are distributed only for a regular return. A failed distribution aborts the
@@ -583,7 +583,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State {
             }
             
 			DateTime dt = DateTime.Now;
-			if (AccountingBusinessLogic.FirstTransactionDate((Club)club, ref dt))
+			if (AccountingBusinessLogic.FirstTransactionDate(club, ref dt))
 				startDate.Value = dt;
 
             // Must run after startDate is set from the first transaction, so a saved start date
@@ -591,7 +591,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State {
             LoadSchBSettings();
             // Reads calculateShortYearReturn, so it has to follow the dissolved-club prompt above.
             LoadK1Members();
-            ArrayList members = ((Club)club).loadAllMembers();
+            ArrayList members = club.loadAllMembers();
             // Walks backwards so that removing a member does not skip the next one. Only members
             // with a distribution in the tax window are kept.
             for (int x = members.Count - 1; x >= 0; x--)
@@ -667,12 +667,12 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State {
             
             if (chbSchK.Checked)
             {
-                ReportTaxPrinter2007 rp = new ReportTaxPrinter2007((Club)club, calculateShortYearReturn);
+                ReportTaxPrinter2007 rp = new ReportTaxPrinter2007(club, calculateShortYearReturn);
                 ReportTaxPrinter2007.C1065IA data = new ReportTaxPrinter2007.C1065IA();
 
                 rp.CalculateReportIA(
-                    ((Club)club).Name,
-                    ((Club)club).EIN,
+                    club.Name,
+                    club.EIN,
                     street.Text,
                     city.Text,
                     state.Text,
@@ -691,7 +691,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State {
 
                 // The PDF is built in memory, then written to final_ia.pdf in the current working
                 // directory, replacing any earlier file.
-                PDFGenerator GenForm = new PDFGenerator((Club)club);
+                PDFGenerator GenForm = new PDFGenerator(club);
                 java.io.ByteArrayOutputStream bufOut = new java.io.ByteArrayOutputStream();
                 GenForm.GenerateIA(data, ref bufOut);
 

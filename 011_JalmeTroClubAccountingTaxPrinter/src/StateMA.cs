@@ -575,7 +575,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 
 			club = clubManager.CurrentClub;
 
-			((Club)club).ConvertNoncommnIncomeToDividends(2007);
+			club.ConvertNoncommnIncomeToDividends(2007);
 
 			if(!ActivateProduct(club))
 				return false;
@@ -604,7 +604,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 
 			// Answering Yes shifts the member query to the following year and skips the earnings
 			// distribution below.
-			if (ReportTaxPrinter2007.ClubDissolvedNextYear((Club)club))
+			if (ReportTaxPrinter2007.ClubDissolvedNextYear(club))
 			{
 				calculateShortYearReturn =
 					(DialogResult.Yes ==
@@ -638,7 +638,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 			LoadSchBSettings();
 			LoadK1Members();
 
-			ArrayList members = ((Club)club).loadAllMembers();
+			ArrayList members = club.loadAllMembers();
 			// Walks backwards because members are removed in place. Only members who received a
 			// distribution in the return period are kept, so the resident choice covers the same
 			// people as the list.
@@ -684,7 +684,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 			// Saved before calculating, so entries persist even if the user cancels at the prompt
 			// below.
 			SaveSchBSettings();
-			ReportTaxPrinter2007 report = new ReportTaxPrinter2007((Club)club,calculateShortYearReturn);
+			ReportTaxPrinter2007 report = new ReportTaxPrinter2007(club,calculateShortYearReturn);
 			ReportTaxPrinter2007.CF3MA cf3MA = new ReportTaxPrinter2007.CF3MA();
 			ArrayList cK1Array = new ArrayList();
 
@@ -692,8 +692,8 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 			// when this returns false (the club is past the limits), and Cancel stops before any
 			// PDF is written.
 			bool calculateSuccessful = report.CalculateReportMA(
-				((Club)club).Name,
-				((Club)club).EIN,
+				club.Name,
+				club.EIN,
 				street.Text,
 				city.Text,state.Text,zip.Text,
 				this.chbAmended.Checked,
@@ -729,7 +729,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 				}
 			}
 
-			JalmeTro.ClubAccounting.TaxPrinter2007StatePDF.PDFGenerator generator = new JalmeTro.ClubAccounting.TaxPrinter2007StatePDF.PDFGenerator((Club)club);
+			JalmeTro.ClubAccounting.TaxPrinter2007StatePDF.PDFGenerator generator = new JalmeTro.ClubAccounting.TaxPrinter2007StatePDF.PDFGenerator(club);
 			java.io.ByteArrayOutputStream baos = new java.io.ByteArrayOutputStream();
 			ArrayList indexArray = new ArrayList();
 			// memberID and lstMember's items are filled in the same loop in LoadK1Members, so a
@@ -829,7 +829,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 				"       cdm_date>@start_date AND " +
 				"       cdm_date<=@end_date " +
 				" ORDER BY dmp_last_name, dmp_first_name");
-			db.Param(cmd, "@club", ((Club)club).ID);
+			db.Param(cmd, "@club", club.ID);
 			// The window excludes its start and includes its end. For TaxYear 2007 it is after
 			// 2007-01-01 up to and including 2008-01-01; for a short-year return it is after
 			// 2008-01-01 up to and including 2009-01-01.

@@ -712,7 +712,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
             // Adding the manager to components ties its disposal to this form's Dispose.
             components.Add(clubManager = _clubManager);
             club = clubManager.CurrentClub;
-            ((Club)club).ConvertNoncommnIncomeToDividends(2007);
+            club.ConvertNoncommnIncomeToDividends(2007);
             // Returning false tells the caller not to go on with the wizard. The income conversion
             // above has already run by then.
             if (!ActivateProduct(club)) { return false; }
@@ -740,7 +740,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
             //--------------------------------------------------------------------------------
             //  Is club dissolved during new year
             //--------------------------------------------------------------------------------
-            if(ReportTaxPrinter2007.ClubDissolvedNextYear((Club)club))
+            if(ReportTaxPrinter2007.ClubDissolvedNextYear(club))
             {
                 // Stays false unless the club is dissolved in the following year and the user
                 // answers Yes. Once true, it moves the member date window and the report to the
@@ -776,7 +776,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
             // on it. It must also precede the filter below, which keeps only members found in
             // memberID.
             LoadK1Members();
-            ArrayList allMemebers = ((Club)club).loadAllMembers();
+            ArrayList allMemebers = club.loadAllMembers();
             // Walks backwards so removing an entry does not shift the ones still to be checked.
             for (int i = allMemebers.Count - 1; i >= 0; i--)
             {
@@ -825,15 +825,15 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
             // generation fails afterwards.
             SaveSchBSettings();
 
-            ReportTaxPrinter2007 ktax = new ReportTaxPrinter2007((Club)club, calculateShortYearReturn);
+            ReportTaxPrinter2007 ktax = new ReportTaxPrinter2007(club, calculateShortYearReturn);
             
             ReportTaxPrinter2007.C1065NJ s1065NJ = new ReportTaxPrinter2007.C1065NJ();
             ArrayList s1fullList = new ArrayList();
 
             // The partnership type is passed as 1 to 4 in radio-button order; with none checked it
             // falls to 4.
-            ktax.CalculateReportNJ(((Club)club).Name,
-			                       ((Club)club).EIN,
+            ktax.CalculateReportNJ(club.Name,
+			                       club.EIN,
                                    street.Text, city.Text, state.Text, zip.Text,
                                    startDate.Value,
                                    c1_1.Checked ? 1 :
@@ -844,7 +844,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
                                    new Hashtable(), residents,
                                    out s1065NJ, out s1fullList);
 
-            PDFGenerator pdf = new PDFGenerator((Club)club);
+            PDFGenerator pdf = new PDFGenerator(club);
             ByteArrayOutputStream output = new ByteArrayOutputStream();
 
             ArrayList selectedIds = new ArrayList();
@@ -945,14 +945,14 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
             //--------------------------------------------------------------------------------
             DateTime firstTransaction = System.DateTime.Now;
             // A first transaction date, when one is found, replaces any stored start date.
-            if(AccountingBusinessLogic.FirstTransactionDate((Club)club, ref firstTransaction))
+            if(AccountingBusinessLogic.FirstTransactionDate(club, ref firstTransaction))
             {
                 startDate.Value = firstTransaction;
             }
 
             // Always recomputed from the club's last withdrawal, so the saved setting is not read
             // back here.
-            FinalWithdrawals.Text = (new ReportTaxPrinter2007((Club)club)).LastWithdrawal();
+            FinalWithdrawals.Text = (new ReportTaxPrinter2007(club)).LastWithdrawal();
             DisbandVote.Text = club.GetNodeString(Config.RegistryKey, "nj_DisbandVote", DisbandVote.Text);
             GainAfterVote.Text = club.GetNodeString(Config.RegistryKey, "nj_GainAfterVote", GainAfterVote.Text);
         }
@@ -973,7 +973,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
                        "       cdm_date<=@end_date" +
                        " ORDER BY dmp_last_name, dmp_first_name");
 
-            ds.Param(cmd, "@club",       ((Club)club).ID);
+            ds.Param(cmd, "@club",       club.ID);
             // The start bound is exclusive and the end inclusive. With TaxYear 2007 this reads
             // distributions dated after 1/1/2007 up to and including 1/1/2008. A short-year return
             // shifts both bounds a year, to after 1/1/2008 through 1/1/2009.

@@ -665,7 +665,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 			// Adding the manager to components means it is disposed along with this form.
 			components.Add(clubManager = _clubManager);
 			club = clubManager.CurrentClub;
-			((Club)club).ConvertNoncommnIncomeToDividends(2007);
+			club.ConvertNoncommnIncomeToDividends(2007);
 			// Go through licensing check
 			if (!ActivateProduct(club))
 				return false;
@@ -691,7 +691,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 			System.Windows.Forms.MessageBox.Show("Before running your taxes, make sure to go to the TOOLS menu and use the Year End Tasks wizard to properly close your books for the year.");
 			// This must run before LoadK1Members, because calculateShortYearReturn moves the K-1
 			// date window forward one year.
-			if (ReportTaxPrinter2007.ClubDissolvedNextYear((Club)club))
+			if (ReportTaxPrinter2007.ClubDissolvedNextYear(club))
             {
 				calculateShortYearReturn = System.Windows.Forms.MessageBox.Show("Your club has been dissolved in " + (Config.TaxYear + 1) +
 					".  Would you like to use this software to calculate a " + (Config.TaxYear + 1) + 
@@ -728,7 +728,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 			// filled.
 			LoadK1Members();
 
-            ArrayList members = ((Club)club).loadAllMembers();
+            ArrayList members = club.loadAllMembers();
             // The loop runs backwards so that removing an item does not skip the one after it.
             // Only members who received distributions in the window are shown in the resident and
             // partner dialogs.
@@ -790,7 +790,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 				"       cdm_date<=@end_date " + 
 				" ORDER BY dmp_last_name, dmp_first_name");
 
-			DB.Param(cmd, "@club", ((Club)club).ID);
+			DB.Param(cmd, "@club", club.ID);
 			// Tax year 2007 selects distributions with a date after 2007-01-01 and on or before
 			// 2008-01-01. A short-year return selects the 2008 equivalents. A distribution dated
 			// January 1 falls in the previous window.
@@ -845,7 +845,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
         {
 			SaveSchBSettings();
 
-			ReportTaxPrinter2007 report = new ReportTaxPrinter2007((Club)club, calculateShortYearReturn);
+			ReportTaxPrinter2007 report = new ReportTaxPrinter2007(club, calculateShortYearReturn);
             ReportTaxPrinter2007.C204NY pdfLib = new ReportTaxPrinter2007.C204NY();
 			report.CalculateReportNY(
 				club.Name, 

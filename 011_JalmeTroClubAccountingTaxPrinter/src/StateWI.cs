@@ -673,7 +673,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 			club = clubManager.CurrentClub;
 
 			// Convert non-commercial income to dividends
-			((Club)club).ConvertNoncommnIncomeToDividends(2007);
+			club.ConvertNoncommnIncomeToDividends(2007);
 
 			if (!ActivateProduct(club))
 				return false;
@@ -693,7 +693,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 
 			MessageBox.Show("Before running your taxes, make sure to go to the TOOLS menu and use the Year End Tasks wizard to properly close your books for the year.");
 			// dissolved next year
-			if (ReportTaxPrinter2007.ClubDissolvedNextYear((Club)club))
+			if (ReportTaxPrinter2007.ClubDissolvedNextYear(club))
 			{
 				// With TaxYear 2007, this asks whether to compute a 2008 final return on 2007
 				// forms.
@@ -715,7 +715,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 
 			LoadSchBSettings();
 			LoadK1Members();
-			ArrayList members = ((Club)club).loadAllMembers();
+			ArrayList members = club.loadAllMembers();
 			// Walks backward because members are removed during the loop. Only members who
 			// received a distribution in the period are kept.
 			for (int i = members.Count - 1; i >= 0; i--)
@@ -755,7 +755,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 		private void FinishButton_Click(object sender, System.EventArgs e)
 		{
 			SaveSchBSettings();
-			ReportTaxPrinter2007 report = new ReportTaxPrinter2007((Club)club, calculateShortYearReturn);
+			ReportTaxPrinter2007 report = new ReportTaxPrinter2007(club, calculateShortYearReturn);
 
 			ReportTaxPrinter2007.C1065WI report1065 = new ReportTaxPrinter2007.C1065WI();
 			ArrayList membersK = new ArrayList();
@@ -763,7 +763,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 			// The entity type is coded 1-4 for the first four radio buttons and 5 for Other or
 			// none checked. SaveSchBSettings and LoadSchBSettings use the same codes.
 			report.CalculateReportWI(
-				((Club)club).Name, ((Club)club).EIN,
+				club.Name, club.EIN,
 				street.Text, city.Text, state.Text, zip.Text, startDate.Value,
 				c1_1.Checked ? 1 : c1_2.Checked ? 2 : c1_3.Checked ? 3 : c1_4.Checked ? 4 : 5,
 				chbAmended.Checked, chbFinal.Checked,
@@ -772,7 +772,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 				new Hashtable(), partner_status, partner_state,
 				out report1065, out membersK);
 
-			JalmeTro.ClubAccounting.TaxPrinter2007StatePDF.PDFGenerator pdf = new JalmeTro.ClubAccounting.TaxPrinter2007StatePDF.PDFGenerator((Club)club);
+			JalmeTro.ClubAccounting.TaxPrinter2007StatePDF.PDFGenerator pdf = new JalmeTro.ClubAccounting.TaxPrinter2007StatePDF.PDFGenerator(club);
 
 			java.io.ByteArrayOutputStream buffer = new java.io.ByteArrayOutputStream();
 			ArrayList selectedMemberID = new ArrayList();
@@ -866,7 +866,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 
 			// A first transaction date, when one is found, overrides the stored start date.
 			DateTime date = DateTime.Now;
-			if (AccountingBusinessLogic.FirstTransactionDate((Club)club, ref date))
+			if (AccountingBusinessLogic.FirstTransactionDate(club, ref date))
 				startDate.Value = date;
 		}
 
@@ -886,7 +886,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007State
 								"       cdm_date>@start_date AND" +
 								"       cdm_date<=@end_date" +
 								" ORDER BY dmp_last_name, dmp_first_name");
-			objSource.Param(objCmd, "@club", ((Club)club).ID);
+			objSource.Param(objCmd, "@club", club.ID);
 			// The window excludes its start and includes its end. With TaxYear 2007 it is after
 			// 2007-01-01 up to 2008-01-01; for a short year it is after 2008-01-01 up to
 			// 2009-01-01.
