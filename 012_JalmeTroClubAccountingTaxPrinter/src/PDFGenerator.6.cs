@@ -201,7 +201,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF
 					int resp = 0;
 					for (int p = 0; p < i204.getNumOfPartners(); p++)
 					{
-						C204record_NY part = (C204record_NY)i204.getPartner(p);
+						C204record_NY part = i204.getPartner(p);
 
 						if (part.nys_full || part.nys_part) resp++;
 					}
@@ -416,7 +416,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF
 
 					for (int p = 0; p < i204.getNumOfPartners(); p++)
 					{
-						C204record_NY part = (C204record_NY)i204.getPartner(p);
+						C204record_NY part = i204.getPartner(p);
 
 						if (!part.nys_nonres) cpart++;
 					}
@@ -463,7 +463,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF
 					for (int p = 0; p < i204.getNumOfPartners(); p++)
 					{
 						// get partner num p
-						C204record_NY part = (C204record_NY)i204.getPartner(p);
+						C204record_NY part = i204.getPartner(p);
 
 						// Nonresidents are left off the list and only counted. A nonzero count
 						// adds the separate note page.
@@ -605,7 +605,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2007StatePDF
 					// whose id appears in members gets exactly one set of four pages.
 					for (int p = 0; p < i204.getNumOfPartners(); p++)
 					{
-						C204record_NY part = (C204record_NY)i204.getPartner(p);
+						C204record_NY part = i204.getPartner(p);
 
 						// members holds partner ids compared with Contains, so they must be the
 						// same boxed type as part.id.
