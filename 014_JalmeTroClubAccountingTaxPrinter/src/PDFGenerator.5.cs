@@ -148,7 +148,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011StatePDF
                 // state resident, even when both flags are set.
                 int NumOfRes = 0;
                 for (int i = 0; i < i204.getNumOfPartners(); ++i) {
-                    ReportTaxPrinter2011.C204record_NY rec = (ReportTaxPrinter2011.C204record_NY)i204.getPartner(i);
+                    ReportTaxPrinter2011.C204record_NY rec = i204.getPartner(i);
                     if (rec.nys_full || rec.nys_part)
                     {
                         NumOfRes++;
@@ -369,7 +369,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011StatePDF
                 int NumOfNonRes = 0;
                 for (int i = 0; i < i204.getNumOfPartners(); ++i)
                 {
-                    ReportTaxPrinter2011.C204record_NY rec = (ReportTaxPrinter2011.C204record_NY)i204.getPartner(i);
+                    ReportTaxPrinter2011.C204record_NY rec = i204.getPartner(i);
                     if (rec.nys_nonres)
                     {
                         NumOfNonRes++;

@@ -42,8 +42,8 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011StatePDF
 
             com.lowagie.text.pdf.PdfImportedPage page6 = pdfWriter.getImportedPage(nj_k1_form, 1);
 
-            com.lowagie.text.pdf.PdfImportedPage page6online = (com.lowagie.text.pdf.PdfImportedPage)pdfWriter.getImportedPage(nj_k1_form_online, 1);
-            com.lowagie.text.pdf.PdfImportedPage page6online2 = (com.lowagie.text.pdf.PdfImportedPage)pdfWriter.getImportedPage(nj_k1_form_online, 2);
+            com.lowagie.text.pdf.PdfImportedPage page6online = pdfWriter.getImportedPage(nj_k1_form_online, 1);
+            com.lowagie.text.pdf.PdfImportedPage page6online2 = pdfWriter.getImportedPage(nj_k1_form_online, 2);
 
 
             com.lowagie.text.pdf.BaseFont formfont = com.lowagie.text.pdf.BaseFont.createFont("Courier-Bold", com.lowagie.text.pdf.BaseFont.WINANSI, false);
