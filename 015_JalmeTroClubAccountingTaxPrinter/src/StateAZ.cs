@@ -737,7 +737,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 			components.Add( clubManager = _clubManager );
             club = clubManager.CurrentClub;
 			
-			((Club)club).ConvertNoncommnIncomeToDividends(2012);
+			club.ConvertNoncommnIncomeToDividends(2012);
 			
 			if( !ActivateProduct( club ) )
 			{
@@ -767,7 +767,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 			// warn the user that they should do year end tasks manually before running their taxes to close the books for the year
 			System.Windows.Forms.MessageBox.Show("Before running your taxes, make sure to go to the TOOLS menu and use the Year End Tasks wizard to properly close your books for the year.");
  
-			if( ReportTaxPrinter2012.ClubDissolvedNextYear( (Club)club ) )
+			if( ReportTaxPrinter2012.ClubDissolvedNextYear( club ) )
 			{
 				calculateShortYearReturn = System.Windows.Forms.MessageBox.Show( "Your club has been dissolved in " + (Config.TaxYear + 1).ToString( "d" ) +
 					".  Would you like to use this software to calculate a " + (Config.TaxYear + 1).ToString( "d" ) +
@@ -792,7 +792,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 			
 			LoadK1Members();
 
-			ArrayList members = ((Club)club).loadAllMembers();
+			ArrayList members = club.loadAllMembers();
 
 			// Iterates backwards so Remove does not shift unvisited items. This keeps only members
 			// with a distribution in the period.
@@ -837,13 +837,13 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 		{
 			SaveSchBSettings();
 
-			ReportTaxPrinter2012			c_165		= new ReportTaxPrinter2012( (Club)club, calculateShortYearReturn );
+			ReportTaxPrinter2012			c_165		= new ReportTaxPrinter2012( club, calculateShortYearReturn );
 			ReportTaxPrinter2012.C165AZ		c_165_AZ	= new ReportTaxPrinter2012.C165AZ();
 			ArrayList						c_165_k1_AZ	= new ArrayList();
 
 			// calculate report
 			c_165.CalculateReportAZ(
-				((Club)club).Name, ((Club)club).EIN, street.Text, city.Text, "", zip.Text,
+				club.Name, club.EIN, street.Text, city.Text, "", zip.Text,
 				startDate.Value, c1.Checked, c2_text.Text, c3_text.Text, c4.Checked,
 				c5_text.Text, c6.Checked, c6_text.Text, c7_street.Text, c7_city.Text,
 				c7_state.Text, c7_zip.Text, c8_text.Text, c9_text.Text, chbAmended.Checked,
@@ -851,7 +851,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 
 			// generate PDF files
 			JalmeTro.ClubAccounting.TaxPrinter2012StatePDF.PDFGenerator generator =
-				new JalmeTro.ClubAccounting.TaxPrinter2012StatePDF.PDFGenerator((Club)club);
+				new JalmeTro.ClubAccounting.TaxPrinter2012StatePDF.PDFGenerator(club);
 
 			java.io.ByteArrayOutputStream outputStream = new java.io.ByteArrayOutputStream();
 
@@ -934,7 +934,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 			// current year if that lookup fails. A saved value replaces either default.
 			DateTime start = DateTime.Now;
 
-			if( AccountingBusinessLogic.FirstTransactionDate( (Club)club, 0, 0, true, ref start ) )
+			if( AccountingBusinessLogic.FirstTransactionDate( club, 0, 0, true, ref start ) )
 			{
 				startDate.Value = start;
 			}
@@ -976,7 +976,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 				"        cdm_date>@start_date AND" +
 				"        cdm_date<=@end_date" +
 				"  ORDER BY dmp_last_name, dmp_first_name" );
-			club.DB.Param( cmd, "@club", ((Club)club).ID );
+			club.DB.Param( cmd, "@club", club.ID );
 			// The start date is exclusive and the end date inclusive. With TaxYear 2012 this takes
 			// dates after 2012-01-01 up to and including 2013-01-01; a short-year return moves
 			// both bounds one year later.

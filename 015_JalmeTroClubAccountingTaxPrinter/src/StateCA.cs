@@ -760,7 +760,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
             club = clubManager.CurrentClub;
 
 			// ADJUST INCOME/EXPENSE ACCOUNTS BEFORE MAKING CALCULATIONS
-			((Club)club).ConvertNoncommnIncomeToDividends(2012);
+			club.ConvertNoncommnIncomeToDividends(2012);
 
             if (!ActivateProduct(club))
             {
@@ -783,7 +783,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
             MessageBox.Show("Before running your taxes, make sure to go to the TOOLS menu and use the Year End Tasks wizard to properly close your books for the year.");
 
 
-            if (ReportTaxPrinter2012.ClubDissolvedNextYear((Club)club))
+            if (ReportTaxPrinter2012.ClubDissolvedNextYear(club))
             {
                 // This is offered only when the club is dissolved in the following year. Answering
                 // Yes shifts every year-based query in this form one year later.
@@ -822,13 +822,13 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 
             // This runs after LoadSchBSettings, so a distribution in the year ticks question 6
             // even when a saved answer said no.
-            if (Distributions.Distribution_Count((Club)club, new DateTime(Config.TaxYear + (calculateShortYearReturn ? 1 : 0), 1, 1), new DateTime(Config.TaxYear + (calculateShortYearReturn ? 1 : 0), 12, 31)) > 0)
+            if (Distributions.Distribution_Count(club, new DateTime(Config.TaxYear + (calculateShortYearReturn ? 1 : 0), 1, 1), new DateTime(Config.TaxYear + (calculateShortYearReturn ? 1 : 0), 12, 31)) > 0)
             {
                 c6.Checked = true;
             }
 
 
-            ArrayList memList = ((Club)club).loadAllMembers();
+            ArrayList memList = club.loadAllMembers();
             // This walks backwards so removals do not skip entries. Only members who received a
             // distribution in the year are offered for residency.
             for (int i = memList.Count - 1; i >= 0; i--)
@@ -914,15 +914,15 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
             // produced.
             SaveSchBSettings();
 
-            ReportTaxPrinter2012 taxPrinter = new ReportTaxPrinter2012((Club)club, calculateShortYearReturn);
+            ReportTaxPrinter2012 taxPrinter = new ReportTaxPrinter2012(club, calculateShortYearReturn);
 
             ReportTaxPrinter2012.C565 cRec = new ReportTaxPrinter2012.C565();
             ReportTaxPrinter2012.CSchedD csd = new ReportTaxPrinter2012.CSchedD();
             ArrayList K1Record = new ArrayList();
 
             taxPrinter.CalculateReportCA(
-                        ((Club)club).Name,
-                        ((Club)club).EIN,
+                        club.Name,
+                        club.EIN,
                         street.Text,
                         city.Text,
                         "",
@@ -961,7 +961,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
                 if (!chbSchK.Checked && K1Record.Count == 0) return; //there is no point in creating a pdf with only the cover 
             }
 
-            PDFGenerator pdfg = new PDFGenerator((Club)club);
+            PDFGenerator pdfg = new PDFGenerator(club);
 
 
             java.io.ByteArrayOutputStream bos = new java.io.ByteArrayOutputStream();
@@ -1044,7 +1044,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
             DateTime firstDate = DateTime.Now;
             // The default start date is the first transaction date, or January 1 of the current
             // year when there is none. A saved ca_startDate then overrides either one.
-            bool result = AccountingBusinessLogic.FirstTransactionDate((Club)club, 0, 0, true, ref firstDate);
+            bool result = AccountingBusinessLogic.FirstTransactionDate(club, 0, 0, true, ref firstDate);
             if (result)
             {
                 startDate.Value = firstDate;

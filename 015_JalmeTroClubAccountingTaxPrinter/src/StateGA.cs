@@ -643,7 +643,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 			// Adding the manager to components means it is disposed together with this form.
 			this.components.Add(clubManager = _clubManager);
 			this.club = clubManager.CurrentClub;
-			((Club)this.club).ConvertNoncommnIncomeToDividends(2012);
+			this.club.ConvertNoncommnIncomeToDividends(2012);
 
 			if(!ActivateProduct(this.club))
 				return false;
@@ -666,7 +666,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 
 			MessageBox.Show("Before running your taxes, make sure to go to the TOOLS menu and use the Year End Tasks wizard to properly close your books for the year.");
 
-			if (ReportTaxPrinter2012.ClubDissolvedNextYear((Club)club))
+			if (ReportTaxPrinter2012.ClubDissolvedNextYear(club))
 			{
 				calculateShortYearReturn = MessageBox.Show(
 					"Your club has been dissolved in " + (Config.TaxYear + 1) +
@@ -690,7 +690,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 			// This must run after calculateShortYearReturn is set, because it picks the date
 			// window from it.
 			LoadK1Members();
-			ArrayList members = ((Club)club).loadAllMembers();
+			ArrayList members = club.loadAllMembers();
 			// Walks backwards so that removing an entry doesn't skip the next one. Members with no
 			// distribution in the window are dropped.
 			for (int i = members.Count - 1; i >= 0; i--)
@@ -727,7 +727,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 				"       cdm_date>@start_date AND " +
 				"       cdm_date<=@end_date " +
 				" ORDER BY dmp_last_name, dmp_first_name" );
-			club.DB.Param(cmd, "@club", ((Club)club).ID);
+			club.DB.Param(cmd, "@club", club.ID);
 			// The window excludes the start date and includes the end date. For TaxYear 2012 that
 			// is 2012-01-01 < date <= 2013-01-01. A short-year return shifts both dates one year
 			// later.
@@ -764,13 +764,13 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 
 			if (chbSchK.Checked)
 			{
-				ReportTaxPrinter2012 rtp = new ReportTaxPrinter2012((Club)club, calculateShortYearReturn);
+				ReportTaxPrinter2012 rtp = new ReportTaxPrinter2012(club, calculateShortYearReturn);
 				ReportTaxPrinter2012.C700GA year;
 				ArrayList k1;
 
 				rtp.CalculateReportGA(
-					((Club)club).Name,
-					((Club)club).EIN,
+					club.Name,
+					club.EIN,
 					street.Text,
 					city.Text,
 					state.Text,
@@ -794,7 +794,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 					out year,
 					out k1);
 
-				PDFGenerator pdf = new PDFGenerator((Club)club);
+				PDFGenerator pdf = new PDFGenerator(club);
 				// The PDF is built in memory and then written to a relative path in the current
 				// directory, replacing any earlier file.
 				java.io.ByteArrayOutputStream baos = new java.io.ByteArrayOutputStream();

@@ -582,7 +582,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
             // Adding the manager to components means this form's Dispose also disposes it.
             this.components.Add(clubManager = _clubManager);
 			club = clubManager.CurrentClub;
-			((Club)club).ConvertNoncommnIncomeToDividends(2012);
+			club.ConvertNoncommnIncomeToDividends(2012);
 
 			if (!ActivateProduct(club))
 			{
@@ -614,7 +614,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 			 
 			// This must run before LoadK1Members, which uses calculateShortYearReturn to pick the
 			// member date window.
-			if (ReportTaxPrinter2012.ClubDissolvedNextYear((Club)club))
+			if (ReportTaxPrinter2012.ClubDissolvedNextYear(club))
 			{
 				calculateShortYearReturn = DialogResult.Yes == MessageBox.Show(
 					"Your club has been dissolved in " + (Config.TaxYear+1) + ".  Would you like to use this software to calculate a " + (Config.TaxYear+1) + " final return using " + Config.TaxYear + " tax forms?  \n\r\n\rClick 'No' if you need to calculate a " + Config.TaxYear + " return.", "Short-year final return", MessageBoxButtons.YesNo);
@@ -660,12 +660,12 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 			SaveSchBSettings();
 
 			// Generate report
-			ReportTaxPrinter2012 report = new ReportTaxPrinter2012((Club)club, calculateShortYearReturn);
+			ReportTaxPrinter2012 report = new ReportTaxPrinter2012(club, calculateShortYearReturn);
 			ReportTaxPrinter2012.CM3MN	m3 = new ReportTaxPrinter2012.CM3MN();
 			ArrayList					indivK= new ArrayList();
 			
-			report.CalculateReportMN(((Club)club).Name, 
-										((Club)club).EIN,
+			report.CalculateReportMN(club.Name, 
+										club.EIN,
 										street.Text,
 										city.Text,
 										state.Text,
@@ -681,7 +681,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 										new Hashtable(), 
 										out m3, out indivK); 
 			
-			PDFGenerator pdf  = new PDFGenerator((Club)club);
+			PDFGenerator pdf  = new PDFGenerator(club);
 			ByteArrayOutputStream ostrm = new ByteArrayOutputStream();
 			
 			ArrayList selid = new ArrayList();
@@ -755,7 +755,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 			DateTime		firstDate=DateTime.Now;
 			// This default is computed first so that it is the fallback when no start date has
 			// been stored. Without transactions it falls to January 1 of the current year.
-			startDate.Value = AccountingBusinessLogic.FirstTransactionDate((Club)club, 0, 0,	true,	ref firstDate) 
+			startDate.Value = AccountingBusinessLogic.FirstTransactionDate(club, 0, 0,	true,	ref firstDate) 
 				? firstDate : new DateTime(DateTime.Now.Year, 1, 1);
 			
 			// Each stored value overrides the control, and the control's current value is the
@@ -787,7 +787,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
                 + "INNER JOIN " + club.DB.Prefix + "DCA_MEMBER_PROFILE AS MP ON (D.cdm_club = MP.dmp_club) "
                 + "AND (D.cdm_member = MP.dmp_member) "
 				+"WHERE cdm_club=@club AND        cdm_date>@start_date AND        cdm_date<=@end_date  ORDER BY dmp_last_name, dmp_first_name");
-			ds.Param(cmd, "@club", ((Club)club).ID);
+			ds.Param(cmd, "@club", club.ID);
 			// The window is shifted one year for a short-year return, and the start bound is
 			// exclusive while the end is inclusive. For a 2012 tax year that means cdm_date >
 			// 2012-01-01 and <= 2013-01-01, or > 2013-01-01 and <= 2014-01-01 for a short year.

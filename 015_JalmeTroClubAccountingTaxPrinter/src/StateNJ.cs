@@ -750,7 +750,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 			LoadSchBSettings();
 			LoadK1Members();
 
-			ArrayList availableResidents = ((Club)club).loadAllMembers();
+			ArrayList availableResidents = club.loadAllMembers();
 
 			// This goes backwards because members are removed during the loop; only members that
 			// appear on a K-1 stay available.

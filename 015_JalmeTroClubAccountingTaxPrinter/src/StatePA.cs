@@ -818,7 +818,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
             components.Add(clubManager = _clubManager);
             club = clubManager.CurrentClub;
 
-            ((Club)club).ConvertNoncommnIncomeToDividends(2012);
+            club.ConvertNoncommnIncomeToDividends(2012);
 
             // If activation fails, PreLaunch returns before any dialog is shown or any data
             // changes.
@@ -855,7 +855,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
             // Ask if the club was dissolved in the next year.
             // If so, offer to calculate a short-year final return using this tax year's forms.
             //
-            if (ReportTaxPrinter2012.ClubDissolvedNextYear((Club)club))
+            if (ReportTaxPrinter2012.ClubDissolvedNextYear(club))
                 calculateShortYearReturn = (MessageBox.Show("Your club has been dissolved in " + (Config.TaxYear + 1) + ".  Would you like to use this software to calculate a " +
                                 (Config.TaxYear + 1) + " final return using " + Config.TaxYear +
                                 " tax forms?  \n\r\n\rClick 'No' if you need to calculate a " + Config.TaxYear + " return.",
@@ -877,7 +877,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
             // This must run after calculateShortYearReturn is set, because that flag picks the
             // distribution date window and so decides which members are listed.
             LoadK1Members();
-            ArrayList members = ((Club)club).loadAllMembers();
+            ArrayList members = club.loadAllMembers();
             // The loop walks backwards so that removing an item does not skip the next one. Only
             // members found by LoadK1Members are offered for residency selection.
             for (int i = members.Count - 1; i >= 0; i--)
@@ -914,19 +914,19 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
             // save Schedule B parameters
             SaveSchBSettings();
 
-            ReportTaxPrinter2012 reportPA = new ReportTaxPrinter2012((Club)club, calculateShortYearReturn);
+            ReportTaxPrinter2012 reportPA = new ReportTaxPrinter2012(club, calculateShortYearReturn);
             ReportTaxPrinter2012.C1065PA fInfo = new ReportTaxPrinter2012.C1065PA();
             ArrayList allMembersList = new ArrayList();
         
             // The partnership type is passed as 1 for General Partnership and 2 for LLC.
-            reportPA.CalculateReportPA(((Club)club).Name, ((Club)club).EIN, street.Text, city.Text, state.Text, zip.Text, startDate.Value,
+            reportPA.CalculateReportPA(club.Name, club.EIN, street.Text, city.Text, state.Text, zip.Text, startDate.Value,
                 c1_1.Checked ? 1 : 2, AccountPA.Text,
                 chbAmended.Checked, chbFinal.Checked, chbInitial.Checked, chbAddressChange.Checked, interest_us.Text, interest_pa.Text,
                 dividend_us.Text, dividend_pa.Text, gains.Text,
                 c2.Checked, c3.Checked, c4.Checked, c5.Checked, c6.Checked, c7.Checked, c8.Checked, c9.Checked, c10.Checked, c11.Checked,
                 ssn.Text, new Hashtable(), residents, out fInfo, out allMembersList);
 
-            PDFGenerator pdf = new PDFGenerator((Club)club);
+            PDFGenerator pdf = new PDFGenerator(club);
             java.io.ByteArrayOutputStream stream = new ByteArrayOutputStream();
 
             System.Collections.ArrayList selMembers = new System.Collections.ArrayList();
@@ -1045,7 +1045,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 
             DateTime dt = DateTime.Now;
             // When the club has a first transaction, that date replaces any stored start date.
-            if (AccountingBusinessLogic.FirstTransactionDate((Club)club, ref dt))
+            if (AccountingBusinessLogic.FirstTransactionDate(club, ref dt))
             {
                 startDate.Value = dt;
             }
@@ -1067,7 +1067,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
                  "       cdm_date>@start_date AND" +
                  "       cdm_date<=@end_date " +
                  " ORDER BY dmp_last_name, dmp_first_name");
-            db.Param(command, "@club", ((Club)club).ID);
+            db.Param(command, "@club", club.ID);
             // Both date bounds move one year later for a short-year return. With TaxYear 2012 a
             // normal run takes distributions after 2012-01-01 and up to and including 2013-01-01.
             // A short-year run takes those after 2013-01-01 and up to and including 2014-01-01.

@@ -693,7 +693,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 			// Adding the manager to components means the form's Dispose also disposes it.
 			this.components.Add(this.clubManager = _clubManager);
 			this.club = this.clubManager.CurrentClub;
-			((Club)this.club).ConvertNoncommnIncomeToDividends(2012);
+			this.club.ConvertNoncommnIncomeToDividends(2012);
 
 			// activate Product
 			if (!ActivateProduct(this.club)) 
@@ -766,7 +766,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 			LoadK1Members();
 
 			// load eligible member's names
-			ArrayList allMembers = ((Club)this.club).loadAllMembers();
+			ArrayList allMembers = this.club.loadAllMembers();
 			// The loop walks backwards so that Remove does not shift members that are still
 			// unvisited.
 			for (int i=allMembers.Count-1; i>=0; i--) 
@@ -821,14 +821,14 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 			SaveSchBSettings();
 
 			// fill values
-			ReportTaxPrinter2012 report = new ReportTaxPrinter2012((Club)this.club, this.calculateShortYearReturn);
+			ReportTaxPrinter2012 report = new ReportTaxPrinter2012(this.club, this.calculateShortYearReturn);
 			ReportTaxPrinter2012.C1065WI f1065 = new ReportTaxPrinter2012.C1065WI();
 			ArrayList k1 = new ArrayList();
 
 			// calculate report values
 			report.CalculateReportWI(
-				((Club)this.club).Name,
-				((Club)this.club).EIN,
+				this.club.Name,
+				this.club.EIN,
 				this.street.Text,
 				this.city.Text,
 				this.state.Text,
@@ -851,7 +851,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 			
 						
 			// show PDF
-			JalmeTro.ClubAccounting.TaxPrinter2012StatePDF.PDFGenerator pdf = new JalmeTro.ClubAccounting.TaxPrinter2012StatePDF.PDFGenerator((Club)this.club);
+			JalmeTro.ClubAccounting.TaxPrinter2012StatePDF.PDFGenerator pdf = new JalmeTro.ClubAccounting.TaxPrinter2012StatePDF.PDFGenerator(this.club);
 			java.io.ByteArrayOutputStream baos = new java.io.ByteArrayOutputStream();
 			// these are member ids, not member indices
 			ArrayList selectedPartners = new ArrayList();
@@ -961,7 +961,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 			// When a first transaction date is found, it replaces the stored start date.
 			// DateTime.Now only serves as the ref seed.
 			DateTime dia = DateTime.Now;
-			if (AccountingBusinessLogic.FirstTransactionDate((Club)this.club, ref dia))
+			if (AccountingBusinessLogic.FirstTransactionDate(this.club, ref dia))
 			{
 				this.startDate.Value = dia;
 			}
@@ -978,9 +978,9 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 				+"                  dmp_first_name as FirstName,"
 				+"                  dmp_last_name  as LastName "
 				+"FROM "
-				+ ((DataSource)club.DB).Prefix + "ICA_DISTRIBUTION_TO_MEMBER AS D "
+				+ club.DB.Prefix + "ICA_DISTRIBUTION_TO_MEMBER AS D "
 				+ "INNER JOIN " 
-				+ ((DataSource)club.DB).Prefix + "DCA_MEMBER_PROFILE AS MP "
+				+ club.DB.Prefix + "DCA_MEMBER_PROFILE AS MP "
 				+ "ON (D.cdm_club = MP.dmp_club) "
 				+ "AND (D.cdm_member = MP.dmp_member)" 
 				+ "  WHERE cdm_club=@club AND "
@@ -989,7 +989,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012State
 				+ " ORDER BY dmp_last_name, dmp_first_name" );
 
 
-			tb.Param( cmd, "@club", ((Club)club).ID);
+			tb.Param( cmd, "@club", club.ID);
 			// The date window is exclusive at the start and inclusive at the end. For tax year
 			// 2012 it covers dates after 2012-01-01 up to and including 2013-01-01. A short-year
 			// return shifts both bounds forward one year.
