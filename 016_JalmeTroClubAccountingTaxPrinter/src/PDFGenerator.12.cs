@@ -142,7 +142,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 }
                 // The OCR font is set after ShowDraftText, so the fields below always print in
                 // 12-point OCR, whatever font the draft text used.
-                cb.setFontAndSize(fOCR, (float)12);
+                cb.setFontAndSize(fOCR, 12);
 
                 cb.showTextAligned(Element.ALIGN_LEFT, i1065.club_name.ToUpper(), dxp65_shift + LocationX("p65_1_club_name"), dyp65_shift + LocationY("p65_1_club_name"), 0);
                 // Periods and "#" become spaces, so neither character is ever printed in an
@@ -221,7 +221,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 {
                     ShowDraftText(ref cb);
                 }
-                cb.setFontAndSize(fOCR, (float)12);
+                cb.setFontAndSize(fOCR, 12);
 
                 cb.showTextAligned(Element.ALIGN_LEFT, i1065.club_ein1 + i1065.club_ein2, dxp65_2_shift + LocationX("p65_2_club_ein1"), dyp65_2_shift + LocationY("p65_2_club_ein1"), 0);
                 cb.showTextAligned(Element.ALIGN_LEFT, i1065.club_name.ToUpper(), dxp65_2_shift + LocationX("p65_2_club_name"), dyp65_2_shift + LocationY("p65_2_club_name"), 0);
@@ -266,7 +266,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 {
                     ShowDraftText(ref cb);
                 }
-                cb.setFontAndSize(fOCR, (float)12);
+                cb.setFontAndSize(fOCR, 12);
 
                 cb.showTextAligned(Element.ALIGN_LEFT, i1065.club_ein1 + i1065.club_ein2, dxp65_3_shift + LocationX("p65_3_club_ein1"), dyp65_3_shift + LocationY("p65_3_club_ein1"), 0);
                 cb.showTextAligned(Element.ALIGN_LEFT, i1065.club_name.ToUpper(), dxp65_3_shift + LocationX("p65_3_club_name"), dyp65_3_shift + LocationY("p65_3_club_name"), 0);
@@ -310,7 +310,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 {
                     ShowDraftText(ref cb);
                 }
-                cb.setFontAndSize(fOCR, (float)12);
+                cb.setFontAndSize(fOCR, 12);
 
                 // On Schedules PA, PB and M, the EIN parts go into two separate fields instead of
                 // being joined.
@@ -339,7 +339,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 {
                     ShowDraftText(ref cb);
                 }
-                cb.setFontAndSize(fOCR, (float)12);
+                cb.setFontAndSize(fOCR, 12);
 
                 cb.showTextAligned(Element.ALIGN_LEFT, i1065.club_ein1, dxpa_shift + LocationX("pb_club_ein1"), dypa_shift + LocationY("pb_club_ein1"), 0);
                 cb.showTextAligned(Element.ALIGN_LEFT, i1065.club_ein2, dxpa_shift + LocationX("pb_club_ein2"), dypa_shift + LocationY("pb_club_ein2"), 0);
@@ -371,7 +371,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 {
                     ShowDraftText(ref cb);
                 }
-                cb.setFontAndSize(fOCR, (float)12);
+                cb.setFontAndSize(fOCR, 12);
 
                 cb.showTextAligned(Element.ALIGN_LEFT, i1065.club_ein1 + i1065.club_ein2, dxpds1_shift + LocationX("pd1_club_ein1"), dypds1_shift + LocationY("pd1_club_ein1"), 0);
                 cb.showTextAligned(Element.ALIGN_LEFT, i1065.club_name.ToUpper(), dxpds1_shift + LocationX("pd1_club_name"), dypds1_shift + LocationY("pd1_club_name"), 0);
@@ -412,7 +412,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 {
                     ShowDraftText(ref cb);
                 }
-                cb.setFontAndSize(fOCR, (float)12);
+                cb.setFontAndSize(fOCR, 12);
 
                 cb.showTextAligned(Element.ALIGN_LEFT, i1065.club_ein1 + i1065.club_ein2, dxpds2_shift + LocationX("pd2_club_ein1"), dypds2_shift + LocationY("pd2_club_ein1"), 0);
                 cb.showTextAligned(Element.ALIGN_LEFT, i1065.club_name.ToUpper(), dxpds2_shift + LocationX("pd2_club_name"), dypds2_shift + LocationY("pd2_club_name"), 0);
@@ -454,7 +454,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 {
                     ShowDraftText(ref cb);
                 }
-                cb.setFontAndSize(fOCR, (float)12);
+                cb.setFontAndSize(fOCR, 12);
 
                 cb.showTextAligned(Element.ALIGN_LEFT, i1065.club_ein1 + i1065.club_ein2, dxpds3_shift + LocationX("pd3_club_ein1"), dypds3_shift + LocationY("pd3_club_ein1"), 0);
                 cb.showTextAligned(Element.ALIGN_LEFT, i1065.club_name.ToUpper(), dxpds3_shift + LocationX("pd3_club_name"), dypds3_shift + LocationY("pd3_club_name"), 0);
@@ -488,7 +488,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 {
                     ShowDraftText(ref cb);
                 }
-                cb.setFontAndSize(fOCR, (float)12);
+                cb.setFontAndSize(fOCR, 12);
 
                 cb.showTextAligned(Element.ALIGN_LEFT, i1065.club_ein1 + i1065.club_ein2, dxpds4_shift + LocationX("pd4_club_ein1"), dypds4_shift + LocationY("pd4_club_ein1"), 0);
                 cb.showTextAligned(Element.ALIGN_LEFT, i1065.club_name.ToUpper(), dxpds4_shift + LocationX("pd4_club_name"), dypds4_shift + LocationY("pd4_club_name"), 0);
@@ -535,7 +535,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 {
                     ShowDraftText(ref cb);
                 }
-                cb.setFontAndSize(fOCR, (float)12);
+                cb.setFontAndSize(fOCR, 12);
 
                 cb.showTextAligned(Element.ALIGN_LEFT, i1065.club_ein1, dxpm_shift + LocationX("pm1_club_ein1"), dypm_shift + LocationY("pm1_club_ein1"), 0);
                 cb.showTextAligned(Element.ALIGN_LEFT, i1065.club_ein2, dxpm_shift + LocationX("pm1_club_ein2"), dypm_shift + LocationY("pm1_club_ein2"), 0);
@@ -572,7 +572,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 {
                     ShowDraftText(ref cb);
                 }
-                cb.setFontAndSize(fOCR, (float)12);
+                cb.setFontAndSize(fOCR, 12);
 
                 cb.showTextAligned(Element.ALIGN_LEFT, i1065.club_ein1, dxpm2_shift + LocationX("pm2_club_ein1"), dypm2_shift + LocationY("pm2_club_ein1"), 0);
                 cb.showTextAligned(Element.ALIGN_LEFT, i1065.club_ein2, dxpm2_shift + LocationX("pm2_club_ein2"), dypm2_shift + LocationY("pm2_club_ein2"), 0);
@@ -607,7 +607,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                         {
                             ShowDraftText(ref cb);
                         }
-                        cb.setFontAndSize(fOCR, (float)12);
+                        cb.setFontAndSize(fOCR, 12);
 
 
                         cb.showTextAligned(Element.ALIGN_LEFT, i1065.club_ein1 + i1065.club_ein2, dxpsd_shift + LocationX("psd_club_ein1"), dypsd_shift + LocationY("psd_club_ein1"), 0);
@@ -624,7 +624,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                     // has closed. The draft text is drawn only once per owner-list page, in the
                     // header block above, not once per row.
                     cb.beginText();
-                    cb.setFontAndSize(fOCR, (float)12);
+                    cb.setFontAndSize(fOCR, 12);
 
                     cb.showTextAligned(Element.ALIGN_LEFT, r.res_code, dxpsd_shift + LocationX("psd_res_code"), dypsd_shift + LocationY("psd_res_code") + dypstep * s, 0);
                     cb.showTextAligned(Element.ALIGN_LEFT, r.ssn1 + r.ssn2 + r.ssn3, dxpsd_shift + LocationX("psd_ssn"), dypsd_shift + LocationY("psd_ssn") + dypstep * s, 0);
@@ -665,7 +665,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                     {
                         ShowDraftText(ref cb);
                     }
-                    cb.setFontAndSize(fOCR, (float)12);
+                    cb.setFontAndSize(fOCR, 12);
 
                     // This test must stay identical to the template choice above, so the
                     // nonresident field set is drawn only on the nonresident page.
@@ -805,7 +805,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
 
                     cb.addTemplate(page_pattach, 0, 0);
                     cb.beginText();
-                    cb.setFontAndSize(fOCR, (float)12);
+                    cb.setFontAndSize(fOCR, 12);
 
                     // The attachment header uses LocationX/LocationY directly, with no page shift.
                     // Moving one of the *_shift entries does not move these fields.
@@ -823,7 +823,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                     document.newPage();
 
                     cb.beginText();
-                    cb.setFontAndSize(fSmall, (float)10);
+                    cb.setFontAndSize(fSmall, 10);
 
                     cb.showTextAligned(Element.ALIGN_LEFT, i1065.club_ein1 + i1065.club_ein2, LocationX("pam_club_ein"), LocationY("pam_club_ein"), 0);
                     cb.showTextAligned(Element.ALIGN_LEFT, i1065.club_name.ToUpper(), LocationX("pam_club_name"), LocationY("pam_club_name"), 0);

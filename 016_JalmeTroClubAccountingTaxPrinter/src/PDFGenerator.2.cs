@@ -304,12 +304,12 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, "Club EIN:  " + CUtils.formatEIN(i165.ein), 50, 710, 0);
                 // The total page count is ceil(K1s.Count / 9) at nine partners a page, so 20
                 // partners gives 3 pages.
-                cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, "Page 1 of " + (Math.Round(Math.Ceiling(((int)K1s.Count + 0.0) / 9.0), 0)), 500, 750, 0);
+                cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, "Page 1 of " + (Math.Round(Math.Ceiling((K1s.Count + 0.0) / 9.0), 0)), 500, 750, 0);
 
 
                 // Counts rows on the current schedule page and resets to 0 after the ninth row.
                 int c5_extra_page = 0;
-                for (int c5_count = 0; c5_count < (int)K1s.Count; c5_count++)
+                for (int c5_count = 0; c5_count < K1s.Count; c5_count++)
                 {
 
                     ReportTaxPrinter2012.C165K1_AZ K1 = (ReportTaxPrinter2012.C165K1_AZ)K1s[c5_count];
@@ -330,7 +330,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                         cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, "Club Name: " + i165.club_name, 50, 730, 0);
                         cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, "Club EIN:  " + CUtils.formatEIN(i165.ein), 50, 710, 0);
                         // At c5_count 9 this gives ceil(1 + 1) = 2, and at 18 it gives 3.
-                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, "Page " + (Math.Round(Math.Ceiling(((c5_count + 0.0) / 9.0) + 1), 0)) + " of " + (Math.Round(Math.Ceiling(((int)K1s.Count + 0.0) / 9.0), 0)), 500, 750, 0);
+                        cb.showTextAligned(com.lowagie.text.pdf.PdfContentByte.ALIGN_LEFT, "Page " + (Math.Round(Math.Ceiling(((c5_count + 0.0) / 9.0) + 1), 0)) + " of " + (Math.Round(Math.Ceiling((K1s.Count + 0.0) / 9.0), 0)), 500, 750, 0);
                     }
 
                     // Each partner takes three lines in a 70 point band, so the nine rows start at
