@@ -630,7 +630,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 			// Adding clubManager to components means disposing this form also disposes it.
 			components.Add(clubManager = _clubManager);
 			club = clubManager.CurrentClub;
-            ((Club)club).ConvertNoncommnIncomeToDividends(2008);
+            club.ConvertNoncommnIncomeToDividends(2008);
 	
 			if (!ActivateProduct(club))
 			{
@@ -658,7 +658,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 
 			MessageBox.Show("Before running your taxes, make sure to go to the TOOLS menu and use the Year End Tasks wizard to properly close your books for the year.");
 
-			if (ReportTaxPrinter2008.ClubDissolvedNextYear((Club)club))
+			if (ReportTaxPrinter2008.ClubDissolvedNextYear(club))
 			{
 				calculateShortYearReturn = MessageBox.Show("Your club has been dissolved in " + (Config.TaxYear+1) + ".  Would you like to use this software to calculate a " + (Config.TaxYear+1) + " final return using " + Config.TaxYear + " tax forms?  \n\r\n\rClick 'No' if you need to calculate a " + Config.TaxYear + " return.", "Short-year final return", MessageBoxButtons.YesNo) == DialogResult.Yes;
 			}
@@ -681,7 +681,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 			LoadSchBSettings();
 			LoadK1Members();
 
-			System.Collections.ArrayList AllMembers = ((Club)club).loadAllMembers();
+			System.Collections.ArrayList AllMembers = club.loadAllMembers();
 			// This walks backwards so that removing an entry does not skip the one after it.
 			for (int i=AllMembers.Count - 1; i >= 0; i--)
 			{
@@ -726,18 +726,18 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 		{
 			SaveSchBSettings();
 
-			ReportTaxPrinter2008 reportTaxPrinter2008 = new ReportTaxPrinter2008((Club)club, calculateShortYearReturn);
+			ReportTaxPrinter2008 reportTaxPrinter2008 = new ReportTaxPrinter2008(club, calculateShortYearReturn);
 			ReportTaxPrinter2008.C165AZ Form165 = new ReportTaxPrinter2008.C165AZ();
 			ArrayList K1 = new ArrayList();
 			
-			reportTaxPrinter2008.CalculateReportAZ((((Club)club).Name), ((Club)club).EIN,
+			reportTaxPrinter2008.CalculateReportAZ((club.Name), club.EIN,
 				street.Text, city.Text, "", zip.Text, startDate.Value, c1.Checked, c2_text.Text,
 				c3_text.Text, c4.Checked, c5_text.Text, c6.Checked, c6_text.Text, c7_text.Text,
 				c8_text.Text, c9_text.Text, chbAmended.Checked, new Hashtable(), residents,
 				out Form165, out K1);
 
 			
-			JalmeTro.ClubAccounting.TaxPrinter2008StatePDF.PDFGenerator pdf = new JalmeTro.ClubAccounting.TaxPrinter2008StatePDF.PDFGenerator((Club)club);
+			JalmeTro.ClubAccounting.TaxPrinter2008StatePDF.PDFGenerator pdf = new JalmeTro.ClubAccounting.TaxPrinter2008StatePDF.PDFGenerator(club);
 			java.io.ByteArrayOutputStream pdfBytes = new java.io.ByteArrayOutputStream();
 
 			ArrayList members = new ArrayList();
@@ -804,7 +804,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 			// The first transaction date is only a default. A saved az_startDate replaces it
 			// below.
 			System.DateTime test = DateTime.Now;
-			if (AccountingBusinessLogic.FirstTransactionDate((Club)club, 0, 0, true, ref test))
+			if (AccountingBusinessLogic.FirstTransactionDate(club, 0, 0, true, ref test))
 				startDate.Value = test;
 			else
 				startDate.Value = new DateTime(DateTime.Now.Year,1,1);
@@ -847,7 +847,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 				"       cdm_date>@start_date AND " +
 				"       cdm_date<=@end_date " +
 				" ORDER BY dmp_last_name, dmp_first_name");
-			db.Param(cmd, "@club", ((Club)club).ID);
+			db.Param(cmd, "@club", club.ID);
 			db.Param(cmd, "@start_date", new DateTime(Config.TaxYear+(calculateShortYearReturn ? 1 : 0), 1, 1));
 			// The window is (start, end]: with TaxYear 2008 it is after 2008-01-01 up to and
 			// including 2009-01-01. A short-year return moves both ends one year later. This reads

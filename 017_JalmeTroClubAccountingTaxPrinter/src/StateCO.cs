@@ -639,16 +639,16 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
                   dmp_tax_id     as SSN,
                   dmp_first_name as FirstName,
                   dmp_last_name  as LastName
-        FROM " + ((DataSource)club.DB).Prefix + @"ICA_DISTRIBUTION_TO_MEMBER AS D
-        INNER JOIN " + ((DataSource)club.DB).Prefix + @"DCA_MEMBER_PROFILE AS MP ON (D.cdm_club = MP.dmp_club) AND (D.cdm_member = MP.dmp_member)
+        FROM " + club.DB.Prefix + @"ICA_DISTRIBUTION_TO_MEMBER AS D
+        INNER JOIN " + club.DB.Prefix + @"DCA_MEMBER_PROFILE AS MP ON (D.cdm_club = MP.dmp_club) AND (D.cdm_member = MP.dmp_member)
         WHERE cdm_club=@club AND
         cdm_date>@start_date AND
         cdm_date<=@end_date
         ORDER BY dmp_last_name, dmp_first_name");
 
-			((DataSource)club.DB).Param(cmd, "@club", club.ID);
-			((DataSource)club.DB).Param(cmd, "@start_date", new DateTime(Config.TaxYear + (calculateShortYearReturn ? 1 : 0), 1, 1));
-			((DataSource)club.DB).Param(cmd, "@end_date", new DateTime(Config.TaxYear + 1 + (calculateShortYearReturn ? 1 : 0), 1, 1));
+			club.DB.Param(cmd, "@club", club.ID);
+			club.DB.Param(cmd, "@start_date", new DateTime(Config.TaxYear + (calculateShortYearReturn ? 1 : 0), 1, 1));
+			club.DB.Param(cmd, "@end_date", new DateTime(Config.TaxYear + 1 + (calculateShortYearReturn ? 1 : 0), 1, 1));
 
 			// Cleared so that a repeated load doesn't add the same IDs twice.
 			memberID.Clear();

@@ -588,7 +588,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 			// Adding the manager to components means it is disposed together with this form.
 			this.components.Add(clubManager = _clubManager);
 			this.club = clubManager.CurrentClub;
-			((Club)this.club).ConvertNoncommnIncomeToDividends(2008);
+			this.club.ConvertNoncommnIncomeToDividends(2008);
 
 			if(!ActivateProduct(this.club))
 				return false;
@@ -611,7 +611,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 
 			MessageBox.Show("Before running your taxes, make sure to go to the TOOLS menu and use the Year End Tasks wizard to properly close your books for the year.");
 
-			if (ReportTaxPrinter2008.ClubDissolvedNextYear((Club)club))
+			if (ReportTaxPrinter2008.ClubDissolvedNextYear(club))
 			{
 				calculateShortYearReturn = MessageBox.Show(
 					"Your club has been dissolved in " + (Config.TaxYear + 1) +
@@ -635,7 +635,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 			// This must run after calculateShortYearReturn is set, because it picks the date
 			// window from it.
 			LoadK1Members();
-			ArrayList members = ((Club)club).loadAllMembers();
+			ArrayList members = club.loadAllMembers();
 			// Walks backwards so that removing an entry doesn't skip the next one. Members with no
 			// distribution in the window are dropped.
 			for (int i = members.Count - 1; i >= 0; i--)
@@ -672,7 +672,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 				"       cdm_date>@start_date AND " +
 				"       cdm_date<=@end_date " +
 				" ORDER BY dmp_last_name, dmp_first_name" );
-			club.DB.Param(cmd, "@club", ((Club)club).ID);
+			club.DB.Param(cmd, "@club", club.ID);
 			// The window excludes the start date and includes the end date. For TaxYear 2008 that
 			// is 2008-01-01 < date <= 2009-01-01. A short-year return shifts both dates one year
 			// later.
@@ -709,13 +709,13 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 
 			if (chbSchK.Checked)
 			{
-				ReportTaxPrinter2008 rtp = new ReportTaxPrinter2008((Club)club, calculateShortYearReturn);
+				ReportTaxPrinter2008 rtp = new ReportTaxPrinter2008(club, calculateShortYearReturn);
 				ReportTaxPrinter2008.C700GA year;
 				ArrayList k1;
 
 				rtp.CalculateReportGA(
-					((Club)club).Name,
-					((Club)club).EIN,
+					club.Name,
+					club.EIN,
 					street.Text,
 					city.Text,
 					state.Text,
@@ -735,7 +735,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 					out year,
 					out k1);
 
-				PDFGenerator pdf = new PDFGenerator((Club)club);
+				PDFGenerator pdf = new PDFGenerator(club);
 				// The PDF is built in memory and then written to a relative path in the current
 				// directory, replacing any earlier file.
 				java.io.ByteArrayOutputStream baos = new java.io.ByteArrayOutputStream();

@@ -561,7 +561,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 			components.Add(clubManager = _clubManager);
 			club = clubManager.CurrentClub;
 
-			((Club)club).ConvertNoncommnIncomeToDividends(2008);
+			club.ConvertNoncommnIncomeToDividends(2008);
 
 			if(!ActivateProduct(club)) return false;
 
@@ -584,7 +584,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 				"go to the TOOLS menu and use the Year End Tasks " +
 				"wizard to properly close your books for the year.");
 
-			if(ReportTaxPrinter2008.ClubDissolvedNextYear((Club)club))
+			if(ReportTaxPrinter2008.ClubDissolvedNextYear(club))
 			{
 				calculateShortYearReturn = MessageBox.Show(
 					"Your club has been dissolved in " + (Config.TaxYear+1) + 
@@ -613,7 +613,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 			DateTime startDateTime = DateTime.Now;
 			// If no first transaction is found, the picker keeps DateTime.Now. LoadSchBSettings
 			// runs next, so a saved start date always overrides this value.
-			if(AccountingBusinessLogic.FirstTransactionDate((Club)club, ref startDateTime))
+			if(AccountingBusinessLogic.FirstTransactionDate(club, ref startDateTime))
 				startDate.Value = startDateTime;
 
 			// --- restore settings ---
@@ -623,7 +623,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 			LoadK1Members();
 
 			// get club member list
-			ArrayList members = ((Club)club).loadAllMembers();
+			ArrayList members = club.loadAllMembers();
 
 			// Walks backward so that removing an entry does not skip the one after it. Only
 			// members who received a distribution in the window are offered in the resident
@@ -655,7 +655,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 				"       cdm_date<=@end_date " +
 				" ORDER BY dmp_last_name, dmp_first_name");
 
-			DB.Param(cmd, "@club", ((Club)club).ID);
+			DB.Param(cmd, "@club", club.ID);
 			// The window is exclusive at the start and inclusive at the end. With TaxYear 2008 it
 			// keeps distributions after 1/1/2008 up to and including 1/1/2009; a short-year return
 			// moves both bounds a year later, to after 1/1/2009 through 1/1/2010.
@@ -700,13 +700,13 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 			if(chbSchK.Checked)
 			{
 				ReportTaxPrinter2008 report = 
-					new ReportTaxPrinter2008((Club)club, calculateShortYearReturn);
+					new ReportTaxPrinter2008(club, calculateShortYearReturn);
 
 				ReportTaxPrinter2008.C1065IA c1065 = new ReportTaxPrinter2008.C1065IA();
 	            
 				report.CalculateReportIA (
-					((Club)club).Name,
-					((Club)club).EIN, 
+					club.Name,
+					club.EIN, 
 					street.Text, 
 					city.Text, 
 					state.Text, 
@@ -722,7 +722,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 					residents, 
 					out c1065 );
 
-				PDFGenerator gen = new PDFGenerator((Club)club);
+				PDFGenerator gen = new PDFGenerator(club);
 				java.io.ByteArrayOutputStream os = new java.io.ByteArrayOutputStream();
 				gen.GenerateIA(c1065, ref os);
 
@@ -732,7 +732,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 
 				java.io.FileOutputStream fos = new java.io.FileOutputStream(fileName);
 				fos.write(os.toByteArray());
-				((java.io.OutputStream)fos).flush();
+				fos.flush();
 				fos.close();
 
 				Process procUSER_GUIDE = Process.Start(fileName);
@@ -766,7 +766,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 			zip.Text = club.GetNodeString(Config.RegistryKey, "ia_zip", zip.Text);
 			startDate.Value = club.GetNodeDateTime(Config.RegistryKey, "ia_startDate", startDate.Value);
 
-			int c1 = club.GetNodeInt(Config.RegistryKey, "ia_c1", (int)(c1_2.Checked ? 2 : 1));
+			int c1 = club.GetNodeInt(Config.RegistryKey, "ia_c1", c1_2.Checked ? 2 : 1);
 			// Any stored value other than 2 selects General Partnership.
 			if(c1 == 2) c1_2.Checked = true;
 			else c1_1.Checked = true;

@@ -173,10 +173,10 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 		public bool PreLaunch(JalmeTro.ClubAccounting.Desktop.ClubManager _clubManager)
 		{
 			this.components.Add(this.clubManager		= _clubManager);
-			this.club				= (DesktopClub)this.clubManager.CurrentClub;
+			this.club				= this.clubManager.CurrentClub;
 
 			// Convert noncommon income to dividends.
-			((Club)club).ConvertNoncommnIncomeToDividends(2008);
+			club.ConvertNoncommnIncomeToDividends(2008);
 
 			// Activate product
 			if (!this.ActivateProduct(club)) return false;
@@ -200,7 +200,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 				"menu and use the Year End Tasks wizard to properly close your books for the year.");
 
 			// Get short-year return if needed
-			if (ReportTaxPrinter2008.ClubDissolvedNextYear((Club)club))
+			if (ReportTaxPrinter2008.ClubDissolvedNextYear(club))
 			{
 				calculateShortYearReturn = MessageBox.Show("Your club has been dissolved in " +
 					(Config.TaxYear+1) + ".  Would you like to use " +
@@ -229,7 +229,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 			this.LoadK1Members();		// List of K-1 members
 
 			// Display only K-1 members
-			ArrayList memberList = ((Club)this.club).loadAllMembers();
+			ArrayList memberList = this.club.loadAllMembers();
 			// Walks backwards so removing an entry does not shift the indexes still to be visited.
 			for (int i = memberList.Count-1; i >= 0; i--)
 			{
@@ -780,8 +780,8 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 			ArrayList listIN_K1				= new ArrayList();
 
 			// Create report
-			ReportTaxPrinter2008 reportTaxPrinter2008 = new ReportTaxPrinter2008((Club)this.club, this.calculateShortYearReturn);
-			reportTaxPrinter2008.CalculateReportIN(((Club)this.club).Name, ((Club)this.club).EIN,
+			ReportTaxPrinter2008 reportTaxPrinter2008 = new ReportTaxPrinter2008(this.club, this.calculateShortYearReturn);
+			reportTaxPrinter2008.CalculateReportIN(this.club.Name, this.club.EIN,
 				this.street.Text, this.city.Text, this.state.Text, this.zip.Text, this.startDate.Value,
 				this.c1_2.Checked?2:1,
 				this.chbAmended.Checked, this.chbFinal.Checked, this.chbInitial.Checked, this.chbFederalExtension.Checked, this.chbMemberOfOtherPartnership.Checked,
@@ -791,7 +791,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 				out IN65, out listIN_K1);
 			
 			// Print
-			PDFGenerator pdfGenerator = new PDFGenerator((Club)this.club);
+			PDFGenerator pdfGenerator = new PDFGenerator(this.club);
 			java.io.ByteArrayOutputStream bo = new ByteArrayOutputStream();
 
 			// Convert selected members
@@ -889,7 +889,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 			// Get transaction date
 			DateTime firstTransactionDate = System.DateTime.Now;
 			// When the club has a first transaction, that date replaces any stored start date.
-			if (AccountingBusinessLogic.FirstTransactionDate((Club)this.club, ref firstTransactionDate))
+			if (AccountingBusinessLogic.FirstTransactionDate(this.club, ref firstTransactionDate))
 			{
 				this.startDate.Value				= firstTransactionDate;
 			}

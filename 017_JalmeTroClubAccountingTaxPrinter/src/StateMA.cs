@@ -599,7 +599,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 			club = clubManager.CurrentClub;
 
             // convert NCI to Dividends (if club earnings are distributed.)
-            ((Club)club).ConvertNoncommnIncomeToDividends(2008);
+            club.ConvertNoncommnIncomeToDividends(2008);
 
 			// Activate
 			if(!ActivateProduct(club)) return false;
@@ -637,7 +637,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 			MessageBox.Show("Before running your taxes, make sure to go to the TOOLS menu and use the Year End Tasks wizard to properly close your books for the year.");
             
             // Ask about a short-year return
-            if (ReportTaxPrinter2008.ClubDissolvedNextYear((Club)club))
+            if (ReportTaxPrinter2008.ClubDissolvedNextYear(club))
             {
                 // Answering Yes moves the member date range one year forward and skips
                 // DistributeEarnings below.
@@ -668,7 +668,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
             LoadK1Members();
 
             // Choose residents
-            ArrayList members = ((Club)club).loadAllMembers();
+            ArrayList members = club.loadAllMembers();
             // Keeps only members who had distributions in the period, so LoadK1Members must run
             // before this. With an empty memberID, every member would be dropped. Iterating from
             // the end keeps Remove from skipping entries.
@@ -705,12 +705,12 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
             SaveSchBSettings();
 
             // Get tax data
-            ReportTaxPrinter2008 report = new ReportTaxPrinter2008((Club)club, calculateShortYearReturn);
+            ReportTaxPrinter2008 report = new ReportTaxPrinter2008(club, calculateShortYearReturn);
 			ReportTaxPrinter2008.CF3MA f3ma = new ReportTaxPrinter2008.CF3MA();
             ArrayList k1_ma = new ArrayList();
             // CalculateReportMA returns false when the club meets an e-filing condition, hence the
             // negation.
-            bool mustEfile = !report.CalculateReportMA(((Club)club).Name, ((Club)club).EIN, street.Text, city.Text, state.Text, zip.Text,
+            bool mustEfile = !report.CalculateReportMA(club.Name, club.EIN, street.Text, city.Text, state.Text, zip.Text,
                 chbAmended.Checked, chbFinal.Checked, chbInitial.Checked, chbNameChange.Checked, chbAddressChange.Checked, 
                 ma_interest.Text, gov_interest.Text, nonma_interest.Text,
                 new Hashtable(), this.residents, out f3ma, out k1_ma);
@@ -734,7 +734,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
                     return;
 
             // Generate
-            PDFGenerator pdf = new PDFGenerator((Club)club);
+            PDFGenerator pdf = new PDFGenerator(club);
 
             // Create outputstream
             ByteArrayOutputStream baos = new ByteArrayOutputStream();
@@ -846,7 +846,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
             String tax_id = "";
 
             // Add filters
-            db.Param(cmd, "@club", ((Club)club).ID);
+            db.Param(cmd, "@club", club.ID);
 
             // The start bound is exclusive and the end bound inclusive, so a distribution dated
             // exactly January 1 counts toward the previous year. With TaxYear 2008 this selects

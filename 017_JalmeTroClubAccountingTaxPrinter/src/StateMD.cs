@@ -596,7 +596,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 			components.Add( clubManager = _clubManager );
 			club = clubManager.CurrentClub;
 			// convert non-common income to dividend income
-			((Club)club).ConvertNoncommnIncomeToDividends(2008);
+			club.ConvertNoncommnIncomeToDividends(2008);
 
 			if (!ActivateProduct(club))
 			{
@@ -626,7 +626,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 			MessageBox.Show("Before running your taxes, make sure to go to the TOOLS menu and "+
                             "use the Year End Tasks wizard to properly close your books for the year.");
 
-            if(ReportTaxPrinter2008.ClubDissolvedNextYear((Club)club))
+            if(ReportTaxPrinter2008.ClubDissolvedNextYear(club))
 			 {
 				 calculateShortYearReturn = MessageBox.Show(
 					 "Your club has been dissolved in "+(Config.TaxYear+1)+".  Would you like to use this software to calculate a "+(Config.TaxYear+1)+" final return using "+Config.TaxYear+" tax forms?  " +

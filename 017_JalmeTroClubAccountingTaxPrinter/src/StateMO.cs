@@ -49,9 +49,9 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 		{
 			// Adding the manager to components means it is disposed together with this form.
 			this.components.Add(this.clubManager = _clubManager);
-			this.club = (DesktopClub)clubManager.CurrentClub;
+			this.club = clubManager.CurrentClub;
 
-			((Club)club).ConvertNoncommnIncomeToDividends(2008);
+			club.ConvertNoncommnIncomeToDividends(2008);
 
 			if (!this.ActivateProduct(this.club))
 				return false;
@@ -75,7 +75,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 			MessageBox.Show("Before running your taxes, make sure to go to the TOOLS menu and use the Year End Tasks wizard to properly close your books for the year.");
 
 			// if club dissolved, ask if calculate short-year final return
-			if(ReportTaxPrinter2008.ClubDissolvedNextYear((Club)club))
+			if(ReportTaxPrinter2008.ClubDissolvedNextYear(club))
 			{
 				this.calculateShortYearReturn = MessageBox.Show("Your club has been dissolved in " + (Config.TaxYear+1) + ".  Would you like to use this software to calculate a " + (Config.TaxYear+1) + " final return using " + Config.TaxYear + " tax forms?  \n\r\n\rClick 'No' if you need to calculate a " + Config.TaxYear + " return.", "Short-year final return", MessageBoxButtons.YesNo)==DialogResult.Yes;
 			}
@@ -99,7 +99,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 			// calculateShortYearReturn.
 			LoadK1Members();
 
-			ArrayList sortedMembers = ((Club)club).loadAllMembers();
+			ArrayList sortedMembers = club.loadAllMembers();
 			// This walks backwards so that removing an entry does not shift the indexes still to
 			// be visited.
 			for(int i=sortedMembers.Count-1;i>-1;i--)
@@ -140,7 +140,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 				"        cdm_date>@start_date AND        " +
 				"        cdm_date<=@end_date  " +
 				"ORDER BY dmp_last_name, dmp_first_name");
-			db.Param(accountRcs, "@club", ((Club)club).ID);
+			db.Param(accountRcs, "@club", club.ID);
 			// The short-year flag shifts the window forward one year, so it must be settled before
 			// this runs. With TaxYear 2008 a normal return counts distributions dated after
 			// 2008-01-01 up to and including 2009-01-01. A short-year return counts those after
@@ -184,15 +184,15 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 
 			if (chbSchK.Checked)
 			{
-				ReportTaxPrinter2008	taxC = new ReportTaxPrinter2008((Club)club, this.calculateShortYearReturn);
+				ReportTaxPrinter2008	taxC = new ReportTaxPrinter2008(club, this.calculateShortYearReturn);
 				ReportTaxPrinter2008.C1065MO k = new ReportTaxPrinter2008.C1065MO();
 				ArrayList	k1s = new ArrayList();
 
-				taxC.CalculateReportMO(((Club)club).Name, ((Club)club).EIN, street.Text, city.Text, "", zip.Text, chbNewAddress.Checked, chbAmended.Checked, chbFinal.Checked, 
+				taxC.CalculateReportMO(club.Name, club.EIN, street.Text, city.Text, "", zip.Text, chbNewAddress.Checked, chbAmended.Checked, chbFinal.Checked, 
 					line4.Text, line11.Text, new Hashtable(), residents, out k, out k1s);
 
 				// ***************Launch the PDF Print!***********************************
-				PDFGenerator pdfGen = new PDFGenerator(club as Club);
+				PDFGenerator pdfGen = new PDFGenerator(club);
 				ByteArrayOutputStream ms = new ByteArrayOutputStream();
 				pdfGen.GenerateMO(k, k1s, ref ms);
 

@@ -713,7 +713,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
       club = clubManager.CurrentClub;
 
       // PROCESS - Convert 'Miscellaneous' che income to INT and DIV
-      ((Club)club).ConvertNoncommnIncomeToDividends(2008);
+      club.ConvertNoncommnIncomeToDividends(2008);
 
       if (!ActivateProduct(club))
       {
@@ -739,7 +739,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 		MessageBox.Show("Before running your taxes, make sure to go to the TOOLS menu and use the Year End Tasks wizard to properly close your books for the year.");
 
 	  // PROCESS - Determine if this is a short-year final return
-	  if (ReportTaxPrinter2008.ClubDissolvedNextYear((Club)club))
+	  if (ReportTaxPrinter2008.ClubDissolvedNextYear(club))
 	  {
 	        // This must be decided before LoadK1Members, whose date range depends on it, and
 	        // before earnings distribution, which is skipped for a short year.
@@ -767,7 +767,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
       LoadK1Members();
 
       // PROCESS - Select and store the members that are NJ residents
-	    ArrayList allMembers = ((Club)club).loadAllMembers();
+	    ArrayList allMembers = club.loadAllMembers();
 	    // Walks backwards so removing an item does not shift entries not yet visited. Members with
 	    // no distribution in the period are dropped.
 	    for (int i=allMembers.Count-1; i>=0; i--)
@@ -832,16 +832,16 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
       SaveSchBSettings();
 
       // Calculate all required amounts
-      ReportTaxPrinter2008 report = new ReportTaxPrinter2008((Club)club, this.calculateShortYearReturn);
+      ReportTaxPrinter2008 report = new ReportTaxPrinter2008(club, this.calculateShortYearReturn);
       ReportTaxPrinter2008.C1065NJ r1065NJ = new ReportTaxPrinter2008.C1065NJ();
       ArrayList list = new ArrayList();
 
       // The partnership type is encoded 1-4 in the order c1_1, c1_2, c1_3, with anything else as
       // c1_4.
-      report.CalculateReportNJ(((Club)club).Name, ((Club)club).EIN, street.Text, city.Text, state.Text, zip.Text, startDate.Value, c1_1.Checked==true?1:c1_2.Checked==true?2:c1_3.Checked==true?3:4, chbAmended.Checked, chbFinal.Checked, chbInitial.Checked, true, interest_us.Text, interest_nj.Text, gain.Text, payment.Text, DisbandVote.Text, FinalWithdrawals.Text, GainAfterVote.Text, new Hashtable(), residents, out r1065NJ, out list);
+      report.CalculateReportNJ(club.Name, club.EIN, street.Text, city.Text, state.Text, zip.Text, startDate.Value, c1_1.Checked==true?1:c1_2.Checked==true?2:c1_3.Checked==true?3:4, chbAmended.Checked, chbFinal.Checked, chbInitial.Checked, true, interest_us.Text, interest_nj.Text, gain.Text, payment.Text, DisbandVote.Text, FinalWithdrawals.Text, GainAfterVote.Text, new Hashtable(), residents, out r1065NJ, out list);
 
       // Fill pdf forms with calculated data
-      PDFGenerator taxes = new PDFGenerator((Club)club);
+      PDFGenerator taxes = new PDFGenerator(club);
       java.io.ByteArrayOutputStream output = new java.io.ByteArrayOutputStream();
 
       // Use selected members
@@ -955,12 +955,12 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
       // SET DATE: Default the start date as the first transaction of the membership year
       DateTime startDate = DateTime.Now;
       // A first transaction date, when found, replaces the start date loaded from settings above.
-      if (AccountingBusinessLogic.FirstTransactionDate((Club)club, ref startDate))
+      if (AccountingBusinessLogic.FirstTransactionDate(club, ref startDate))
       {
         this.startDate.Value = startDate;
       }
       // FInd the last withdrawal (outflow) date
-      this.FinalWithdrawals.Text = new ReportTaxPrinter2008((Club)club).LastWithdrawal();
+      this.FinalWithdrawals.Text = new ReportTaxPrinter2008(club).LastWithdrawal();
 
       this.DisbandVote.Text = club.GetNodeString(Config.RegistryKey, "nj_DisbandVote", this.DisbandVote.Text);
       this.GainAfterVote.Text = club.GetNodeString(Config.RegistryKey, "nj_GainAfterVote", this.GainAfterVote.Text);
@@ -977,7 +977,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
         "                 dmp_last_name  as LastName FROM " + club.DB.Prefix + "ICA_DISTRIBUTION_TO_MEMBER AS D INNER JOIN " + club.DB.Prefix + "DCA_MEMBER_PROFILE AS MP ON (D.cdm_club = MP.dmp_club) AND (D.cdm_member = MP.dmp_member)  WHERE cdm_club=@club AND " +
         "        cdm_date>@start_date AND " +
         "        cdm_date<=@end_date  ORDER BY dmp_last_name, dmp_first_name");
-      club.DB.Param(cmd, "@club", ((Club)club).ID);
+      club.DB.Param(cmd, "@club", club.ID);
       // The range is (Jan 1, next Jan 1], with the start excluded and the end included. For
       // TaxYear 2008 that covers 2008-01-02 through 2009-01-01, and a short-year return moves both
       // ends one year later.

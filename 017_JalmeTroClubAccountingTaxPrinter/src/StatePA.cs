@@ -764,7 +764,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State {
 			// Adding the manager to components means it is disposed together with this form.
 			components.Add(this.clubManager = _clubManager);
 			club = clubManager.CurrentClub;
-			((Club)club).ConvertNoncommnIncomeToDividends(2008);
+			club.ConvertNoncommnIncomeToDividends(2008);
 
 			if(!ActivateProduct(club))
 				return false;
@@ -786,7 +786,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State {
 
 			// The short-year question is asked only when the club is dissolved in the year after
 			// TaxYear. Otherwise calculateShortYearReturn stays false.
-			if(ReportTaxPrinter2008.ClubDissolvedNextYear((Club)club))
+			if(ReportTaxPrinter2008.ClubDissolvedNextYear(club))
 				calculateShortYearReturn = MessageBox.Show("Your club has been dissolved in " + (Config.TaxYear+1) + ".  Would you like to use this software to calculate a " + (Config.TaxYear+1) + " final return using " + Config.TaxYear + " tax forms?  \n\r\n\rClick 'No' if you need to calculate a " + Config.TaxYear + " return.", "Short-year final return", MessageBoxButtons.YesNo) == DialogResult.Yes;
 
 			// Earnings are distributed only for a regular-year return. A failed distribution
@@ -799,7 +799,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State {
 			LoadSchBSettings();
 			LoadK1Members();
 
-			ArrayList members = ((Club)club).loadAllMembers();
+			ArrayList members = club.loadAllMembers();
 			// Walk backwards so removing items does not shift the indexes still to be visited.
 			// This limits the residency dialog to members who received distributions in the
 			// window.
@@ -837,15 +837,15 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State {
 			// Answers are saved before calculating, so they persist even if the calculation or PDF
 			// step throws.
 			SaveSchBSettings();
-			ReportTaxPrinter2008 report = new ReportTaxPrinter2008((Club)club, calculateShortYearReturn);
+			ReportTaxPrinter2008 report = new ReportTaxPrinter2008(club, calculateShortYearReturn);
 
 			ReportTaxPrinter2008.C1065PA pa = new ReportTaxPrinter2008.C1065PA();
 			ArrayList k1 = new ArrayList();
 
 			// The partnership type is passed as 1 for a general partnership and 2 for an LLC.
 			report.CalculateReportPA(
-				((Club)club).Name,
-				((Club)club).EIN,
+				club.Name,
+				club.EIN,
 				street.Text,
 				city.Text,
 				state.Text,
@@ -878,7 +878,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State {
 				out k1
 				);
 
-			PDFGenerator pdf = new PDFGenerator((Club)club);
+			PDFGenerator pdf = new PDFGenerator(club);
 			ByteArrayOutputStream os = new ByteArrayOutputStream();
 
 			ArrayList printableMembers = new ArrayList();
@@ -981,7 +981,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State {
 			// When the club has a first transaction date, it replaces the start date that was just
 			// loaded from settings.
 			DateTime d = DateTime.Now;
-			if(AccountingBusinessLogic.FirstTransactionDate((Club)club, ref d)) startDate.Value = d;
+			if(AccountingBusinessLogic.FirstTransactionDate(club, ref d)) startDate.Value = d;
 		}
 
 		private void LoadK1Members() {
@@ -999,7 +999,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State {
 				" ORDER BY dmp_last_name, dmp_first_name"
 				);
 
-			db.Param(cmd, "@club", ((Club)club).ID);
+			db.Param(cmd, "@club", club.ID);
 			// The distribution window is after Jan 1 of the start year, up to and including Jan 1
 			// of the next year. For example, with TaxYear 2008 it is (2008-01-01, 2009-01-01]. A
 			// short-year return shifts it to (2009-01-01, 2010-01-01].

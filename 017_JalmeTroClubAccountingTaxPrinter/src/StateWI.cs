@@ -678,7 +678,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
             // Added to components so Dispose also disposes the club manager.
             components.Add(this.clubManager = _clubManager);
             club = clubManager.CurrentClub;
-            ((Club)club).ConvertNoncommnIncomeToDividends(2008);
+            club.ConvertNoncommnIncomeToDividends(2008);
 
             if (!ActivateProduct(club))
                 return false;
@@ -705,7 +705,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 
             #endregion
 
-            if (ReportTaxPrinter2008.ClubDissolvedNextYear((Club)club))
+            if (ReportTaxPrinter2008.ClubDissolvedNextYear(club))
                 calculateShortYearReturn = System.Windows.Forms.MessageBox.Show("Your club has been dissolved in "
                     + (Config.TaxYear + 1).ToString()
                     + ".  Would you like to use this software to calculate a "
@@ -732,7 +732,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
             LoadSchBSettings();
             LoadK1Members();
 
-            ArrayList members = ((Club)club).loadAllMembers();
+            ArrayList members = club.loadAllMembers();
             // Walks backwards so removing an entry doesn't skip the one after it. Only members
             // with a distribution in the window stay in the list.
             for (int i = members.Count - 1; i >= 0; i--)
@@ -777,7 +777,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 			SaveSchBSettings();
 
 			// create reports
-			ReportTaxPrinter2008 rep = new ReportTaxPrinter2008((Club)club, calculateShortYearReturn);
+			ReportTaxPrinter2008 rep = new ReportTaxPrinter2008(club, calculateShortYearReturn);
 			ReportTaxPrinter2008.C1065WI pg1 = new ReportTaxPrinter2008.C1065WI();
 
 			#region subform data prep
@@ -786,8 +786,8 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 
 			ArrayList ch_1065 = new ArrayList();
 			rep.CalculateReportWI(
-				((Club)club).Name,
-				((Club)club).EIN,
+				club.Name,
+				club.EIN,
 				street.Text,
 				city.Text,
 				state.Text,
@@ -807,7 +807,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 				out pg1,
 				out ch_1065);
 
-			PDFGenerator pdfFile = new PDFGenerator((Club)club);
+			PDFGenerator pdfFile = new PDFGenerator(club);
 
 			ByteArrayOutputStream baos = new ByteArrayOutputStream();
 
@@ -898,7 +898,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 
 			// A first transaction date, when one is found, replaces the start date just loaded.
 			DateTime firstDate = DateTime.Now;
-			if (AccountingBusinessLogic.FirstTransactionDate((Club)club, ref firstDate))
+			if (AccountingBusinessLogic.FirstTransactionDate(club, ref firstDate))
 				startDate.Value = firstDate;
 		}
 
@@ -917,7 +917,7 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2008State
 				"       cdm_date<=@end_date " +
 				" ORDER BY dmp_last_name, dmp_first_name");
 
-			club.DB.Param(cmd, "@club", ((Club)club).ID); 
+			club.DB.Param(cmd, "@club", club.ID); 
 			// The window runs from 1 January of the tax year, exclusive, to 1 January of the next
 			// year, inclusive; a short-year return shifts both ends one year on. With TaxYear 2008
 			// that is after 2008-01-01 up to 2009-01-01, or after 2009-01-01 up to 2010-01-01 for
