@@ -14,7 +14,7 @@ using Xunit;
 
 namespace JalmeTro.Tests {
     /// <summary>
-    /// The [TestCase] methods of JalmeTro.AppServices (part 001), one xunit case each.
+    /// The [TestCase] methods of JalmeTro.AppServices, one xunit case each.
     /// </summary>
     public class AppServicesCases {
         private const string MintsCode = "ProductActivation.TestActivation computes a valid activation code (for its test serial) to see it activate; no test here computes one.";
@@ -378,7 +378,7 @@ namespace JalmeTro.Tests {
     }
 
     /// <summary>
-    /// A program built on part 001 the way the products build theirs, run by the tests as its own
+    /// A program built on JalmeTro.AppServices the way the products build theirs, run by the tests as its own
     /// process: "errors", "lock NAME", "update", "register"; with no arguments, as the Bootstrapper
     /// restarts it, it notes the folder it runs in. A timer stands in for the user: it notes what
     /// each window shows in program.log and clicks what a user would.

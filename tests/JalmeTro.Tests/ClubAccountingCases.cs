@@ -4,7 +4,7 @@ using Xunit;
 
 namespace JalmeTro.Tests {
     /// <summary>
-    /// The [TestCase] methods of JalmeTro.ClubAccounting (part 009), one xunit case each.
+    /// The [TestCase] methods of JalmeTro.ClubAccounting, one xunit case each.
     /// </summary>
     public class ClubAccountingCases {
         public static IEnumerable<object[]> Cases {

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace JalmeTro.Tests {
     /// <summary>
-    /// The [TestCase] methods of JalmeTro.ClubAccounting.Desktop (part 007), one xunit case each.
+    /// The [TestCase] methods of JalmeTro.ClubAccounting.Desktop, one xunit case each.
     /// They open club databases through the Jet stand-in.
     /// </summary>
     public class DesktopCases {

@@ -21,7 +21,7 @@ using Record = JalmeTro.IO.Records.Record;
 
 namespace JalmeTro.Tests {
     /// <summary>
-    /// The [TestCase] methods of JalmeTro (part 005), one xunit case each.
+    /// The [TestCase] methods of JalmeTro, one xunit case each.
     /// </summary>
     public class JalmeTroCases {
         private const string SqlServer = "Connects to SQL Server at db.example, which cannot be had here.";
@@ -227,10 +227,10 @@ namespace JalmeTro.Tests {
         public void OleDbSourceKeepsCommittedWorkOnly() {
             // A blank club database, as DesktopClubAccountingFactory copies it.
             string blank = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(blank, "007_JalmeTroClubAccounting/src/Desktop/Blank.mdb")))
+            while (!File.Exists(Path.Combine(blank, "JalmeTro.ClubAccounting.Desktop/src/Desktop/Blank.mdb")))
                 blank = Path.GetDirectoryName(blank.TrimEnd('/'));
             string path = Path.GetTempFileName();
-            File.Copy(Path.Combine(blank, "007_JalmeTroClubAccounting/src/Desktop/Blank.mdb"), path, true);
+            File.Copy(Path.Combine(blank, "JalmeTro.ClubAccounting.Desktop/src/Desktop/Blank.mdb"), path, true);
 
             OleDbDataSource db = new OleDbDataSource("ICA");
             try {

@@ -10,7 +10,7 @@ using Lexer = JalmeTro.Mail.RFC822.FieldLexer;
 
 namespace JalmeTro.Tests {
     /// <summary>
-    /// The [TestCase] methods of JalmeTro.Mail (part 004), one xunit case each.
+    /// The [TestCase] methods of JalmeTro.Mail, one xunit case each.
     /// </summary>
     public class MailCases {
         private const string AnsiDefault = "Expects Encoding.Default to be a single-byte ANSI code page (Windows); under Mono it is UTF-8.";

@@ -16,7 +16,7 @@ using PDF2012 = JalmeTro.ClubAccounting.TaxPrinter2012StatePDF.PDFGenerator;
 
 namespace JalmeTro.Tests {
     /// <summary>
-    /// The state PDF generators (parts 012, 014, 016, 018), one state form each, as the state
+    /// The state PDF generators, one state form each, as the state
     /// printers join them: the year's calculation on a club database made by the library's own
     /// calls, then PDFGenerator.GenerateXX into a java.io.ByteArrayOutputStream. The PDF is read back
     /// with pdftotext (poppler-utils): its page count, and values printed where the year's location

@@ -15,7 +15,7 @@ using Xunit;
 
 namespace JalmeTro.Tests {
     /// <summary>
-    /// The 2008 State Tax Printer (017 with 018's generators). Each run is a program of its own
+    /// The 2008 State Tax Printer (with the 2008 StatePDF generators). Each run is a program of its own
     /// (State2008Driver) on a club database and registry of its own, holding the Trading club of
     /// 2008: Ann Lee 25%, Bob Ray 75%; 100 dividends and a 500 short-term gain, so Ann's share is
     /// 25 and 125, 150 in all. The test reads back the PDF the run wrote, page by page (each blank
@@ -96,7 +96,7 @@ namespace JalmeTro.Tests {
             private static string Compile() {
                 string exe = DriverProgram.Compile(Path.Combine(Path.GetTempPath(), "State2008Driver-" + Guid.NewGuid().ToString("N") + ".exe"),
                     "JalmeTro.Tests.State2008Driver.Main(args)", "[assembly: System.Reflection.AssemblyTitle(\"Tax Printer 2008 State\")]\n");
-                File.Copy(AppServicesTests.Repo("017_JalmeTroClubAccountingTaxPrinter/App.config"), exe + ".config");
+                File.Copy(AppServicesTests.Repo("JalmeTro.ClubAccounting.TaxPrinter2008State/App.config"), exe + ".config");
                 return exe;
             }
 

@@ -13,7 +13,7 @@ using StatePA = JalmeTro.ClubAccounting.TaxPrinter2011State.StatePA;
 
 namespace JalmeTro.Tests {
     /// <summary>
-    /// The 2011 State Tax Printer (013) from the activation gate on: its Pennsylvania form in a
+    /// The 2011 State Tax Printer from the activation gate on: its Pennsylvania form in a
     /// program of its own (State2011Driver) on a club database and registry of its own.
     /// </summary>
     public class State2011Tests {

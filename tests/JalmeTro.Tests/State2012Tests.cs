@@ -15,7 +15,7 @@ using PDF2012 = JalmeTro.ClubAccounting.TaxPrinter2012StatePDF.PDFGenerator;
 
 namespace JalmeTro.Tests {
     /// <summary>
-    /// The 2012 state tax printer (015 on 016): each state's form from the activation gate on, and
+    /// The 2012 state tax printer (on the 2012 StatePDF library): each state's form from the activation gate on, and
     /// the state picker. Each run is a program of its own (State2012Driver) on a club database and
     /// registry of its own; a state run takes the steps PreLaunch takes once activated, answers the
     /// residency dialog (Ann the state's resident), and clicks Finish; the test reads back the
@@ -119,7 +119,7 @@ namespace JalmeTro.Tests {
             private static string Compile() {
                 string exe = DriverProgram.Compile(Path.Combine(Path.GetTempPath(), "State2012Driver-" + Guid.NewGuid().ToString("N") + ".exe"),
                     "JalmeTro.Tests.State2012Driver.Main(args)", "[assembly: System.Reflection.AssemblyTitle(\"Tax Printer 2012 State\")]\n");
-                File.Copy(AppServicesTests.Repo("015_JalmeTroClubAccountingTaxPrinter/App.config"), exe + ".config");
+                File.Copy(AppServicesTests.Repo("JalmeTro.ClubAccounting.TaxPrinter2012State/App.config"), exe + ".config");
                 return exe;
             }
 

@@ -30,7 +30,7 @@ namespace JalmeTro.Tests {
             return residents;
         }
 
-        // The call of 010's Finish: Schedule B type 1, no other answers.
+        // The call of the 2007 tax printer's Finish: Schedule B type 1, no other answers.
         private static ArrayList Federal(Club club, bool shortYear, out ReportTaxPrinter2007.C1065 f1065, out ReportTaxPrinter2007.CSchedD schedD) {
             ArrayList k1s;
             new ReportTaxPrinter2007(club, shortYear).CalculateReport(club.Name, EIN, "1 Main St", "Lancaster", "", "", Start,

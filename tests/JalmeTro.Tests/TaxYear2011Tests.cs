@@ -20,7 +20,7 @@ namespace JalmeTro.Tests {
             return club;
         }
 
-        // The call of 002's Finish: Schedule B type 1, no other answers.
+        // The call of the 2011 tax printer's Finish: Schedule B type 1, no other answers.
         private static ArrayList Federal(Club club, bool shortYear, out ReportTaxPrinter2011.C1065 f1065, out ReportTaxPrinter2011.CSchedD schedD) {
             ArrayList k1s;
             new ReportTaxPrinter2011(club, shortYear).CalculateReport(club.Name, EIN, "1 Main St", "Lancaster", "", "", new DateTime(2011, 1, 1),

@@ -13,7 +13,7 @@ namespace JalmeTro.Tests {
     /// 10 ABC for 1000 on 1 Feb, earns 200 interest on 30 Jun and sells the 10 ABC at 140 on
     /// 4 Sep (a short-term gain of 400), and the year's earnings are distributed: Ann gets 50
     /// interest and 100 gain, Bob 150 and 300. Ann lives in the state, Bob does not.
-    /// The state returns are computed as 015's forms call them.
+    /// The state returns are computed as the 2012 state printer's forms call them.
     /// </summary>
     public class TaxYear2012Tests {
         private const string EIN = "12-3456789";
