@@ -199,6 +199,8 @@ namespace JalmeTro.Mail {
 
         public override void Write(long position, byte[] buffer, int offset, int count) {
             NotIfDisposed();
+            if ((_access & FileAccess.Write) == 0)
+                throw new NotSupportedException();
             if (position < 0 || position > _length)
                 throw new IOException("Write position falls outside bounds of buffer.");
             if (offset < 0 || offset > buffer.Length)
@@ -207,7 +209,7 @@ namespace JalmeTro.Mail {
                 throw new ArgumentException("Invalid byte count.", "count");
 
             // Writes may start at the end to append. Growing through Length enforces
-            // MaximumCapacity and write access before any bytes are written.
+            // MaximumCapacity before any bytes are written.
             if (position + count > _length)
                 Length = position + count;
 

@@ -177,6 +177,9 @@ namespace JalmeTro.Tests {
                 using (Stream stream = storage.OpenStream(FileMode.Truncate, FileAccess.Write))
                     Assert.Equal(0, stream.Length);
             }
+            // A storage opened for reading refuses a write inside its length as well.
+            using (Storage readOnly = new StreamStorage(new MemoryStream(data), FileAccess.Read, true))
+                Assert.Throws<NotSupportedException>(() => readOnly.Write(0, data, 0, 2));
         }
 
         [Fact]
