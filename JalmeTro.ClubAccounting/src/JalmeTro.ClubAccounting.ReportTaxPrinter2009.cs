@@ -347,24 +347,22 @@ namespace JalmeTro.ClubAccounting {
 			Hashtable ssnmembers) {
 			C106CO i106 = new C106CO();
 
-			// Earlier K-1 rows are deleted before the 106 row. Both deletes run before and outside
-			// the transaction below. If the calculation or the inserts fail, the club is left with
-			// no Colorado results.
-			IDbCommand cmd = club.DB.Cmd ("delete from " + club.DB.Prefix + "ICA_TAX09_CO_K1               where tco2_club =      @club");
-			club.DB.Param (cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
-
-			cmd = club.DB.Cmd ("delete from " + club.DB.Prefix + "ICA_TAX09_CO_106              where tco1_club =      @club");
-			club.DB.Param (cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
-
 			// This overload only computes into i106. Nothing is written until the transaction
 			// below.
 			CalculateReportCO (ClubName, EIN, Street, City, State, Zip, ColoradoID, FoundingDate, Final, Amended, Adjustments, Line3, Line6, ExColoradoGain,
 				ssnmembers, out i106);
-			// The return row and every K-1 row are committed together. If any insert fails before
-			// CommitTran, none of them is kept.
+			// The deletes, the return row and every K-1 row are committed together. If any insert
+			// fails before CommitTran, the club keeps its earlier Colorado results.
 			using (club.DB.BeginTran()) {
+				// Earlier K-1 rows are deleted before the 106 row.
+				IDbCommand cmd = club.DB.Cmd ("delete from " + club.DB.Prefix + "ICA_TAX09_CO_K1               where tco2_club =      @club");
+				club.DB.Param (cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
+
+				cmd = club.DB.Cmd ("delete from " + club.DB.Prefix + "ICA_TAX09_CO_106              where tco1_club =      @club");
+				club.DB.Param (cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
+
 				Insert106_CO (i106);
 				// Partners are the members accepted by the skip test in the calculation, in the
 				// order Members.Keys yielded them.
@@ -745,15 +743,6 @@ namespace JalmeTro.ClubAccounting {
 			ArrayList iK1s = new ArrayList();
 
 			IDbCommand		cmd;
-			// The NJ K-1 rows and the 1065 row are cleared before recalculating. This happens
-			// outside the transaction below, so a failure after it leaves no stored NJ results.
-			cmd = club.DB.Cmd ("delete from " + club.DB.Prefix + "ICA_TAX09_NJ_K1               where tnj2_club =      @club");
-			club.DB.Param (cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
-
-			cmd = club.DB.Cmd ("delete from " + club.DB.Prefix + "ICA_TAX09_NJ_1065             where tnj1_club =      @club");
-			club.DB.Param (cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
 
 			// This overload computes the return and K-1 list without writing them.
 			CalculateReportNJ (ClubName,
@@ -779,8 +768,17 @@ namespace JalmeTro.ClubAccounting {
 				residents,
 				out i1065,
 				out iK1s);
-			// The 1065 row and all K-1 rows commit together or not at all.
+			// The deletes, the 1065 row and all K-1 rows commit together or not at all.
 			using (club.DB.BeginTran()) {
+				// The NJ K-1 rows and the 1065 row are cleared before the new ones are written.
+				cmd = club.DB.Cmd ("delete from " + club.DB.Prefix + "ICA_TAX09_NJ_K1               where tnj2_club =      @club");
+				club.DB.Param (cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
+
+				cmd = club.DB.Cmd ("delete from " + club.DB.Prefix + "ICA_TAX09_NJ_1065             where tnj1_club =      @club");
+				club.DB.Param (cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
+
 				Insert1065_NJ (i1065);
 				// Every element of iK1s must be a CK1_NJ; any other type throws
 				// InvalidCastException in the foreach.
