@@ -229,16 +229,6 @@ namespace JalmeTro.ClubAccounting
             // These starting objects are replaced by the out arguments of the call below.
             C1065NJ report1065 = new C1065NJ();
             ArrayList K1s = new ArrayList();
-            // delete current entries for this club for this year
-            IDbCommand cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX11_NJ_K1 " +
-                "              where tnj2_club =      @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-            cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX11_NJ_1065 " +
-                "            where tnj1_club =      @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
             // This overload only computes the return and the member shares and hands them back
             // through the out parameters. All writing happens in the block below.
             this.CalculateReportNJ(
@@ -266,10 +256,20 @@ namespace JalmeTro.ClubAccounting
                 out report1065,
                 out K1s);
 
-            // Only the inserts are inside the transaction, so the return and its member shares are
-            // committed together. The deletes above are not part of it.
+            // The deletes and the inserts are inside the transaction, so the stored return is
+            // replaced by the new return and its member shares together, or kept if they fail.
             using (club.DB.BeginTran())
             {
+                // delete current entries for this club for this year
+                IDbCommand cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX11_NJ_K1 " +
+                    "              where tnj2_club =      @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+                cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX11_NJ_1065 " +
+                    "            where tnj1_club =      @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
                 this.Insert1065_NJ(report1065);
                 // Every share the calculation produced is stored; an empty list saves the return
                 // with no member rows.
