@@ -480,21 +480,6 @@ namespace JalmeTro.ClubAccounting {
 			ReportTaxPrinter2011.C1065WI i1065 = new ReportTaxPrinter2011.C1065WI();
 			ArrayList k1s = new ArrayList();
 
-			// The old rows are deleted before the new figures are calculated and outside the
-			// transaction below, so a failure in the calculation or the inserts leaves the club
-			// with no stored return for this state.
-			IDbCommand delk1s = club.DB.Cmd(@"delete from " + 
-				club.DB.Prefix + @"ICA_TAX11_WI_K1
-               where twi2_club =      @club");
-			club.DB.Param(delk1s, "@club", club.ID);
-			delk1s.ExecuteNonQuery();
-
-			IDbCommand del = club.DB.Cmd(@"delete from " + 
-				club.DB.Prefix + @"ICA_TAX11_WI_1065
-               where twi1_club =      @club");
-			club.DB.Param(del, "@club", club.ID);
-			del.ExecuteNonQuery();
-
 			// This overload does the actual calculation and hands back the return and the list of
 			// partner schedules through its out parameters; the values created above are replaced.
 			CalculateReportWI(
@@ -523,6 +508,20 @@ namespace JalmeTro.ClubAccounting {
 			// either the whole new set is stored or, if CommitTran is never reached, none of it
 			// is.
 			using (club.DB.BeginTran()) {
+				// The old rows are deleted inside this transaction, so a failure in the inserts
+				// leaves the club's stored return for this state in place.
+				IDbCommand delk1s = club.DB.Cmd(@"delete from " + 
+					club.DB.Prefix + @"ICA_TAX11_WI_K1
+               where twi2_club =      @club");
+				club.DB.Param(delk1s, "@club", club.ID);
+				delk1s.ExecuteNonQuery();
+
+				IDbCommand del = club.DB.Cmd(@"delete from " + 
+					club.DB.Prefix + @"ICA_TAX11_WI_1065
+               where twi1_club =      @club");
+				club.DB.Param(del, "@club", club.ID);
+				del.ExecuteNonQuery();
+
 				Insert1065_WI(i1065);
 
 				// Every item in the list is cast to the schedule type, so a different object in
