@@ -159,23 +159,6 @@ namespace JalmeTro.ClubAccounting
 			CM3MN iM3 = new CM3MN();
 			ArrayList K1s = new ArrayList();
 
-			// Old schedules and the return are deleted first, outside the transaction. If the
-			// later insert fails, the club is left with no MN data rather than the previous run's
-			// data.
-			IDbCommand dbCmd = club.DB.Cmd(
-				"delete from " + club.DB.Prefix + "ICA_TAX11_MN_K1 " + 
-				"where tmn2_club = @club");
-
-			club.DB.Param(dbCmd, "@club", club.ID);
-			dbCmd.ExecuteNonQuery();
-
-			dbCmd = club.DB.Cmd(
-				"delete from " + club.DB.Prefix + "ICA_TAX11_MN_M3 " + 
-				"where tmn1_club = @club");
-
-			club.DB.Param(dbCmd, "@club", club.ID);
-			dbCmd.ExecuteNonQuery();
-
 			CalculateReportMN(ClubName, EIN, Street, City, State, Zip, 
 				FoundingDate, OldAddress, MinnID, Amended, Final, LLC, 
 				TFInterest, GovInterest, ssnmembers, 
@@ -185,6 +168,22 @@ namespace JalmeTro.ClubAccounting
 			// meant to be discarded if an exception leaves the using block.
 			using (club.DB.BeginTran())
 			{
+				// Old schedules and the return are deleted inside the transaction. If a later insert
+				// fails, the club keeps the previous run's MN data.
+				IDbCommand dbCmd = club.DB.Cmd(
+					"delete from " + club.DB.Prefix + "ICA_TAX11_MN_K1 " + 
+					"where tmn2_club = @club");
+
+				club.DB.Param(dbCmd, "@club", club.ID);
+				dbCmd.ExecuteNonQuery();
+
+				dbCmd = club.DB.Cmd(
+					"delete from " + club.DB.Prefix + "ICA_TAX11_MN_M3 " + 
+					"where tmn1_club = @club");
+
+				club.DB.Param(dbCmd, "@club", club.ID);
+				dbCmd.ExecuteNonQuery();
+
 				InsertM3_MN(iM3);
 
 				foreach (CKPI_MN k1 in K1s)
@@ -583,26 +582,6 @@ namespace JalmeTro.ClubAccounting
 			C1065MO i1065 = new C1065MO();
 			ArrayList K1s = new ArrayList();
 			
-			// clear the existing K-1 data for this club
-			IDbCommand dbCmd = club.DB.Cmd(
-				"delete from " + club.DB.Prefix + "ICA_TAX11_MO_1065_ATT1 " + 
-				"        where tmo3_club =      @club");
-			club.DB.Param(dbCmd, "@club", club.ID);
-			dbCmd.ExecuteNonQuery();
-
-			// clear the existing K-1 data for this club
-			dbCmd = club.DB.Cmd(
-				"delete from " + club.DB.Prefix + "ICA_TAX11_MO_K1 " + 
-				"               where tmo2_club =      @club");
-			club.DB.Param(dbCmd, "@club", club.ID);
-			dbCmd.ExecuteNonQuery();
-
-			dbCmd = club.DB.Cmd(
-				"delete from " + club.DB.Prefix + "ICA_TAX11_MO_1065 " + 
-				"              where tmo1_club =      @club");
-			club.DB.Param(dbCmd, "@club", club.ID);
-			dbCmd.ExecuteNonQuery();
-			
 			// Calculate taxes
 			CalculateReportMO(ClubName, EIN, Street, City, State, Zip, NewAddress, Amended,
 				Final, Line4, Line11, ssnmembers, residents, 
@@ -610,6 +589,26 @@ namespace JalmeTro.ClubAccounting
 			
 			using (club.DB.BeginTran())
 			{
+				// clear the existing K-1 data for this club
+				IDbCommand dbCmd = club.DB.Cmd(
+					"delete from " + club.DB.Prefix + "ICA_TAX11_MO_1065_ATT1 " + 
+					"        where tmo3_club =      @club");
+				club.DB.Param(dbCmd, "@club", club.ID);
+				dbCmd.ExecuteNonQuery();
+
+				// clear the existing K-1 data for this club
+				dbCmd = club.DB.Cmd(
+					"delete from " + club.DB.Prefix + "ICA_TAX11_MO_K1 " + 
+					"               where tmo2_club =      @club");
+				club.DB.Param(dbCmd, "@club", club.ID);
+				dbCmd.ExecuteNonQuery();
+
+				dbCmd = club.DB.Cmd(
+					"delete from " + club.DB.Prefix + "ICA_TAX11_MO_1065 " + 
+					"              where tmo1_club =      @club");
+				club.DB.Param(dbCmd, "@club", club.ID);
+				dbCmd.ExecuteNonQuery();
+				
 				Insert1065_MO(i1065);
 	
 				foreach (CNRP_MO k1 in K1s)
