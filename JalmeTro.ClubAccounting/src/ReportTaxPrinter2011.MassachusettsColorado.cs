@@ -518,8 +518,8 @@ namespace JalmeTro.ClubAccounting
         }
 
         /// <summary>
-        /// This replaces the club's saved Colorado records. It deletes the existing K1 and 106
-        /// rows, recomputes the form, and then writes the new rows.
+        /// This replaces the club's saved Colorado records. It recomputes the form, then deletes
+        /// the existing K1 and 106 rows and writes the new rows in one transaction.
         /// </summary>
         public void CalculateReportCO(string ClubName, string EIN, string Street, string City, string State, string Zip, string ColoradoID, DateTime FoundingDate, bool Final, bool Amended, bool Adjustments, string Line3, string Line6, string ExColoradoGain, Hashtable ssnmembers)
 		{
@@ -527,28 +527,28 @@ namespace JalmeTro.ClubAccounting
 
             IDbCommand cmdCO;
 
-            // The deletes run before and outside the transaction. If the calculation or an insert
-            // fails, the old Colorado rows are already gone.
-            cmdCO = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX11_CO_K1" +
-                "               where tco2_club = " +
-                "     @club");
-            club.DB.Param(cmdCO, "@club", club.ID);
-
-            cmdCO.ExecuteNonQuery();
-
-            cmdCO = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX11_CO_106" +
-                "              where tco1_club = " +
-                "     @club");
-            club.DB.Param(cmdCO, "@club", club.ID);
-
-            cmdCO.ExecuteNonQuery();
-
             CalculateReportCO(ClubName, EIN, Street, City, State, Zip, ColoradoID, FoundingDate, Final, Amended, Adjustments, Line3, Line6, ExColoradoGain, ssnmembers, out i106);
 
             // The 106 row and all partner rows are committed together. The partner count comes
             // from the partners that were not skipped in the calculation.
             using (club.DB.BeginTran())
             {
+                // The deletes run inside the transaction. If an insert fails, the old Colorado rows
+                // stay.
+                cmdCO = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX11_CO_K1" +
+                    "               where tco2_club = " +
+                    "     @club");
+                club.DB.Param(cmdCO, "@club", club.ID);
+
+                cmdCO.ExecuteNonQuery();
+
+                cmdCO = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX11_CO_106" +
+                    "              where tco1_club = " +
+                    "     @club");
+                club.DB.Param(cmdCO, "@club", club.ID);
+
+                cmdCO.ExecuteNonQuery();
+
                 Insert106_CO(i106);
 
                 for (int i = 0; i < i106.getNumOfPartners(); i++)
