@@ -448,25 +448,6 @@ namespace JalmeTro.ClubAccounting
 		{
 			// This object is replaced by the out parameter before it is used.
 			C204NY i204 = new C204NY();
-			// Earlier New York rows are deleted, attachments before the main return, so running
-			// this again replaces the return instead of adding a second one. The deletes run
-			// outside the transaction below.
-			IDbCommand cmd = club.DB.Cmd 
-				(
-				 " delete from "+club.DB.Prefix+"ICA_TAX11_NY_204_ATT1 "
-				+" where tny2_club = @club " 
-				);
-			club.DB.Param(cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
-
-			cmd = club.DB.Cmd 
-				(
-				 " delete from "+club.DB.Prefix+"ICA_TAX11_NY_204 "
-				+" where tny1_club = @club " 
-				);
-			club.DB.Param(cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
-
 			CalculateReportNY(ClubName, EIN, Street, City, State, Zip
 				, FoundingDate, NewAddress, C1, Amended, Final, y2003, y2004, Reason, Audit
 				, TFInterest, GovInterest
@@ -475,6 +456,24 @@ namespace JalmeTro.ClubAccounting
 			// The new return is stored in one transaction, so it is all saved or none of it is.
 			using (club.DB.BeginTran())
 			{
+				// Earlier New York rows are deleted, attachments before the main return, so running
+				// this again replaces the return instead of adding a second one.
+				IDbCommand cmd = club.DB.Cmd 
+					(
+					 " delete from "+club.DB.Prefix+"ICA_TAX11_NY_204_ATT1 "
+					+" where tny2_club = @club " 
+					);
+				club.DB.Param(cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
+
+				cmd = club.DB.Cmd 
+					(
+					 " delete from "+club.DB.Prefix+"ICA_TAX11_NY_204 "
+					+" where tny1_club = @club " 
+					);
+				club.DB.Param(cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
+
 				Insert204_NY(i204);
 				club.DB.CommitTran();
 			}
