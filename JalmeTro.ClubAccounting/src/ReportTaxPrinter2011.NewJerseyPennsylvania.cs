@@ -373,18 +373,6 @@ namespace JalmeTro.ClubAccounting
 			C1065PA i1065 = new C1065PA ();
 			ArrayList arrK1s = new ArrayList ();
 
-			//reset existing data
-			IDbCommand cmd =
-				club.DB.Cmd ("delete from " + club.DB.Prefix + @"ICA_TAX11_PA_K1 
-              where tpa2_club =      @club");
-			club.DB.Param (cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery ();
-			cmd =
-				club.DB.Cmd ("delete from " + club.DB.Prefix + @"ICA_TAX11_PA_1065
-             where tpa1_club =      @club");
-			club.DB.Param (cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery ();
-
 			// This overload computes the figures without touching the database and hands them back
 			// through the out parameters. The values created above for i1065 and arrK1s are
 			// replaced, not filled in.
@@ -397,6 +385,18 @@ namespace JalmeTro.ClubAccounting
 			// insert. If any insert throws, leaving the using block ends the transaction without
 			// that commit.
 			using (club.DB.BeginTran ()) {
+				//reset existing data
+				IDbCommand cmd =
+					club.DB.Cmd ("delete from " + club.DB.Prefix + @"ICA_TAX11_PA_K1 
+              where tpa2_club =      @club");
+				club.DB.Param (cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery ();
+				cmd =
+					club.DB.Cmd ("delete from " + club.DB.Prefix + @"ICA_TAX11_PA_1065
+             where tpa1_club =      @club");
+				club.DB.Param (cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery ();
+
 				Insert1065_PA (i1065);
 				foreach (CK1_PA k1 in arrK1s) {
 					InsertK1_PA (k1);
