@@ -258,16 +258,6 @@ namespace JalmeTro.ClubAccounting
 		{
 			C65IN c1065 = new C65IN();
 			ArrayList K1s = new ArrayList();
-			// The old IN rows for this club are deleted before the recalculation. The delete runs
-			// outside the transaction, so a failed insert leaves the club with no stored return.
-			IDbCommand c = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX11_IN_K1 " +
-				"              where tin2_club =      @club" );
-			club.DB.Param(c, "@club", club.ID );
-			c.ExecuteNonQuery();
-			c = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX11_IN_1065 " +
-				"            where tin1_club =      @club" );
-			club.DB.Param(c, "@club", club.ID );
-			c.ExecuteNonQuery();
 			CalculateReportIN(ClubName, EIN, Street, City, State, Zip, ClubStartDate, PartnershipType, 
 				Amended, Final, Initial, FederalExtension, MemberOfOtherPartnership, InterestUS,
 				Phone, County, StateOfFormation, FirstReturn, ssnmembers, residents, out c1065, out K1s);
@@ -275,6 +265,16 @@ namespace JalmeTro.ClubAccounting
 			// before CommitTran leaves none of them stored.
 			using( club.DB.BeginTran() ) 
 			{
+				// The old IN rows for this club are deleted after the recalculation. The delete runs
+				// inside the transaction, so a failed insert leaves the club's stored return in place.
+				IDbCommand c = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX11_IN_K1 " +
+					"              where tin2_club =      @club" );
+				club.DB.Param(c, "@club", club.ID );
+				c.ExecuteNonQuery();
+				c = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX11_IN_1065 " +
+					"            where tin1_club =      @club" );
+				club.DB.Param(c, "@club", club.ID );
+				c.ExecuteNonQuery();
 				Insert65_IN(c1065);
 				foreach (CK1_IN k1 in K1s) 
 				{
