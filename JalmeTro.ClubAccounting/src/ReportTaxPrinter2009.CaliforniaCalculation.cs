@@ -85,8 +85,8 @@ namespace JalmeTro.ClubAccounting
 
         /// <summary>
         /// Recomputes the return and replaces the club's stored results. Earlier rows for this club
-        /// are deleted first, then the new return, its Schedule D and every member statement are
-        /// inserted together in one transaction.
+        /// are deleted, then the new return, its Schedule D and every member statement are
+        /// inserted, all together in one transaction.
         /// </summary>
         public void CalculateReportCA(string ClubName,
                                 string EIN,
@@ -107,39 +107,6 @@ namespace JalmeTro.ClubAccounting
             C565 r565 = new C565();
             CSchedD SchedD = new CSchedD();
             ArrayList K1s = new ArrayList();
-
-            // Attachment tables are cleared before the tables they belong to: ATT2 and ATT1 before
-            // the 565 row, and the Schedule D attachment before Schedule D. Keep this order if the
-            // tables reference each other.
-            IDbCommand cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX09_CA_565_ATT2 " +
-                                         "        where tca6_club =      @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
-            cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX09_CA_565_ATT1 " +
-                              "        where tca5_club =      @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
-            cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX09_CA_SCHED_D_ATT " +
-                              "        where tca4_club =      @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
-            cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX09_CA_SCHED_D " +
-                              "        where tca3_club =      @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
-            cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX09_CA_K1 " +
-                              "        where tca2_club =      @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
-            cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX09_CA_565 " +
-                              "        where tca1_club =      @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
 
             // The out overload only computes and writes nothing. All database writes happen in the
             // transaction below.
@@ -162,10 +129,43 @@ namespace JalmeTro.ClubAccounting
                                 out K1s
                             );
 
-            // All inserts run in one transaction, which is committed only after every member
-            // statement has been inserted.
+            // The deletes and all inserts run in one transaction, which is committed only after
+            // every member statement has been inserted.
             using (club.DB.BeginTran())
             {
+                // Attachment tables are cleared before the tables they belong to: ATT2 and ATT1 before
+                // the 565 row, and the Schedule D attachment before Schedule D. Keep this order if the
+                // tables reference each other.
+                IDbCommand cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX09_CA_565_ATT2 " +
+                                             "        where tca6_club =      @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
+                cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX09_CA_565_ATT1 " +
+                                  "        where tca5_club =      @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
+                cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX09_CA_SCHED_D_ATT " +
+                                  "        where tca4_club =      @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
+                cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX09_CA_SCHED_D " +
+                                  "        where tca3_club =      @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
+                cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX09_CA_K1 " +
+                                  "        where tca2_club =      @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
+                cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX09_CA_565 " +
+                                  "        where tca1_club =      @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
                 Insert565_CA(r565);
                 InsertSchedD_CA(SchedD);
                 foreach (C565K1 K1 in K1s)
