@@ -6,9 +6,9 @@ using System.Collections;
 public partial class ReportTaxPrinter2009 : Report {
 
 	/// <summary>
-	/// Public entry point. It removes this club's saved return, recomputes every figure through the
-	/// overload below and then stores the partnership return, Schedule D and one K1 per reported
-	/// member.
+	/// Public entry point. It recomputes every figure through the overload below and then, in one
+	/// transaction, removes this club's saved return and stores the partnership return, Schedule D
+	/// and one K1 per reported member.
 	/// </summary>
 	public void CalculateReport(
 		string ClubName,
@@ -50,37 +50,6 @@ public partial class ReportTaxPrinter2009 : Report {
 		
 		IDbCommand cmd;
 		
-		// Delete any previous returns
-		cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX09_1065_ATT2 " +
-			@"where ct6_club = 		@club");
-		club.DB.Param(cmd, "@club", club.ID);
-		cmd.ExecuteNonQuery();
-		
-		cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX09_1065_ATT1 " +
-			@"where ct5_club = 		@club");
-		club.DB.Param(cmd, "@club", club.ID);
-		cmd.ExecuteNonQuery();
-		
-		cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX09_SCHED_D_ATT " +
-			@"where ct4_club = 		@club");
-		club.DB.Param(cmd, "@club", club.ID);
-		cmd.ExecuteNonQuery();
-		
-		cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX09_SCHED_D " +
-			@"where ct3_club = 		@club");
-		club.DB.Param(cmd, "@club", club.ID);
-		cmd.ExecuteNonQuery();
-
-		cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX09_K1 " +
-			@"where ct2_club = 		@club");
-		club.DB.Param(cmd, "@club", club.ID);
-		cmd.ExecuteNonQuery();
-		
-		cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX09_1065 " +
-			@"where ct1_club = 		@club");
-		club.DB.Param(cmd, "@club", club.ID);
-		cmd.ExecuteNonQuery();
-		
 		
 		// Call calculate report
 		CalculateReport(ClubName, EIN, Street, City, State, Zip, FoundingDate, SchedB1, SchedB1Other, SchedB2, SchedB3, SchedB4, SchedB4Name, SchedB4SSN, 
@@ -91,9 +60,40 @@ public partial class ReportTaxPrinter2009 : Report {
 		
 		// Insert records into 1065 tables
 	IDisposable t = club.DB.BeginTran();
-		// All inserts commit together. If any insert throws, CommitTran is skipped and the
-		// transaction is disposed without being committed.
+		// The deletes and all inserts commit together. If any of them throws, CommitTran is
+		// skipped and the transaction is disposed without being committed.
 		try {
+			// Delete any previous returns
+			cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX09_1065_ATT2 " +
+				@"where ct6_club = 		@club");
+			club.DB.Param(cmd, "@club", club.ID);
+			cmd.ExecuteNonQuery();
+		
+			cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX09_1065_ATT1 " +
+				@"where ct5_club = 		@club");
+			club.DB.Param(cmd, "@club", club.ID);
+			cmd.ExecuteNonQuery();
+		
+			cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX09_SCHED_D_ATT " +
+				@"where ct4_club = 		@club");
+			club.DB.Param(cmd, "@club", club.ID);
+			cmd.ExecuteNonQuery();
+		
+			cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX09_SCHED_D " +
+				@"where ct3_club = 		@club");
+			club.DB.Param(cmd, "@club", club.ID);
+			cmd.ExecuteNonQuery();
+
+			cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX09_K1 " +
+				@"where ct2_club = 		@club");
+			club.DB.Param(cmd, "@club", club.ID);
+			cmd.ExecuteNonQuery();
+		
+			cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX09_1065 " +
+				@"where ct1_club = 		@club");
+			club.DB.Param(cmd, "@club", club.ID);
+			cmd.ExecuteNonQuery();
+		
 			Insert1065(i1065);
 			InsertSchedD(SchedD);
 		
