@@ -334,9 +334,9 @@ namespace JalmeTro.ClubAccounting
 		}
 
 		/// <summary>
-		/// Replaces this club's Wisconsin return. Existing rows are removed, the figures are
-		/// recalculated through the overload with out parameters, and then the new rows are
-		/// written.
+		/// Replaces this club's Wisconsin return. The figures are recalculated through the
+		/// overload with out parameters, and then the existing rows are removed and the new rows
+		/// written in one transaction.
 		/// </summary>
 		public void CalculateReportWI ( 
 			string ClubName,
@@ -361,19 +361,6 @@ namespace JalmeTro.ClubAccounting
 			C1065WI i1065 = new C1065WI();
 			ArrayList k1s = new ArrayList();
 
-
-			// delete prior rows
-			IDbCommand delk = club.DB.Cmd(
-				"delete from " + club.DB.Prefix + "ICA_TAX09_WI_K1 " +
-				"              where twi2_club =      @club");
-			club.DB.Param(delk, "@club", club.ID);
-			delk.ExecuteNonQuery();
-
-			delk = club.DB.Cmd(
-				"delete from " + club.DB.Prefix + "ICA_TAX09_WI_1065 " +
-				"            where twi1_club =      @club");
-			club.DB.Param(delk, "@club", club.ID);
-			delk.ExecuteNonQuery();
 
 
 			// The overload with out parameters fills i1065 and k1s. The objects created above are
@@ -408,6 +395,19 @@ namespace JalmeTro.ClubAccounting
 			// insert succeeds.
 			try 
 			{
+				// delete prior rows
+				IDbCommand delk = club.DB.Cmd(
+					"delete from " + club.DB.Prefix + "ICA_TAX09_WI_K1 " +
+					"              where twi2_club =      @club");
+				club.DB.Param(delk, "@club", club.ID);
+				delk.ExecuteNonQuery();
+
+				delk = club.DB.Cmd(
+					"delete from " + club.DB.Prefix + "ICA_TAX09_WI_1065 " +
+					"            where twi1_club =      @club");
+				club.DB.Param(delk, "@club", club.ID);
+				delk.ExecuteNonQuery();
+
 				Insert1065_WI(i1065);
 
 				foreach (CK1_WI k1 in k1s)
