@@ -174,13 +174,6 @@ namespace JalmeTro.ClubAccounting
             // Declare some stuff
             CM3MN iM3 = new CM3MN();
             ArrayList K1s = new ArrayList();
-            // First delete all previusly saved reports
-            IDbCommand c = club.DB.Cmd("delete from " + club.DB.Prefix + @"ICA_TAX09_MN_K1 where tmn2_club = @club");
-            club.DB.Param(c, "@club", club.ID);
-            c.ExecuteNonQuery();
-            c = club.DB.Cmd("delete from " + club.DB.Prefix + @"ICA_TAX09_MN_M3 where tmn1_club = @club");
-            club.DB.Param(c, "@club", club.ID);
-            c.ExecuteNonQuery();
 
             // calcurate the reports
             CalculateReportMN(ClubName, EIN, Street, City, State, Zip, FoundingDate, OldAddress, MinnID, Amended, Final,  LLC, TFInterest, GovInterest, ssnmembers, out iM3, out K1s);
@@ -188,6 +181,14 @@ namespace JalmeTro.ClubAccounting
             // Save em to DB
             using (club.DB.BeginTran())
             {
+                // First delete all previusly saved reports
+                IDbCommand c = club.DB.Cmd("delete from " + club.DB.Prefix + @"ICA_TAX09_MN_K1 where tmn2_club = @club");
+                club.DB.Param(c, "@club", club.ID);
+                c.ExecuteNonQuery();
+                c = club.DB.Cmd("delete from " + club.DB.Prefix + @"ICA_TAX09_MN_M3 where tmn1_club = @club");
+                club.DB.Param(c, "@club", club.ID);
+                c.ExecuteNonQuery();
+
                 InsertM3_MN(iM3);
                 foreach (CKPI_MN ki in K1s)
                 {
@@ -543,20 +544,6 @@ namespace JalmeTro.ClubAccounting
             C1065MO i1065 = new C1065MO();
             ArrayList K1s = new ArrayList();
 
-            // First delete all previusly saved reports
-            IDbCommand c = club.DB.Cmd(@"delete from " + club.DB.Prefix + @"ICA_TAX09_MO_1065_ATT1
-                                   where tmo3_club = @club");
-            club.DB.Param(c, "@club", club.ID);
-            c.ExecuteNonQuery();
-            c = club.DB.Cmd(@"delete from " + club.DB.Prefix + @"ICA_TAX09_MO_K1
-                              where tmo2_club = @club");
-            club.DB.Param(c, "@club", club.ID);
-            c.ExecuteNonQuery();
-            c = club.DB.Cmd(@"delete from " + club.DB.Prefix + @"ICA_TAX09_MO_1065
-                             where tmo1_club = @club");
-            club.DB.Param(c, "@club", club.ID);
-            c.ExecuteNonQuery();
-
             // Calcurate the reports
             CalculateReportMO(ClubName, EIN, Street, City, State, Zip, NewAddress, Amended, Final, Line4, Line11, 
                 ssnmembers, residents, out i1065, out K1s);
@@ -564,6 +551,20 @@ namespace JalmeTro.ClubAccounting
             // Save em to DB
             using (club.DB.BeginTran())
             {
+                // First delete all previusly saved reports
+                IDbCommand c = club.DB.Cmd(@"delete from " + club.DB.Prefix + @"ICA_TAX09_MO_1065_ATT1
+                                   where tmo3_club = @club");
+                club.DB.Param(c, "@club", club.ID);
+                c.ExecuteNonQuery();
+                c = club.DB.Cmd(@"delete from " + club.DB.Prefix + @"ICA_TAX09_MO_K1
+                              where tmo2_club = @club");
+                club.DB.Param(c, "@club", club.ID);
+                c.ExecuteNonQuery();
+                c = club.DB.Cmd(@"delete from " + club.DB.Prefix + @"ICA_TAX09_MO_1065
+                             where tmo1_club = @club");
+                club.DB.Param(c, "@club", club.ID);
+                c.ExecuteNonQuery();
+
                 Insert1065_MO(i1065);
                 foreach (CNRP_MO kpi in K1s)
                 {
