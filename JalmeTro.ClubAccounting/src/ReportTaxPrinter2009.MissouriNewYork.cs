@@ -390,9 +390,9 @@ namespace JalmeTro.ClubAccounting
         }
 
         /// <summary>
-        /// Clears the club's saved New York return and its partner attachment before computing
-        /// again, so each run replaces the stored data. The deletes run outside the transaction
-        /// that saves the new return, so a failed insert leaves the club with no saved return.
+        /// Computes the New York return again, then clears the club's saved return and its partner
+        /// attachment and saves the new return in one transaction, so each run replaces the stored
+        /// data. A failed insert rolls the deletes back and leaves the saved return in place.
         /// </summary>
         public void CalculateReportNY(string ClubName, string EIN, string Street,
             string City, string State, string Zip,
@@ -404,24 +404,24 @@ namespace JalmeTro.ClubAccounting
             C204NY i204;
             IDbCommand cmd;
 
-            // The attachment rows are deleted first, before the return rows they belong to.
-            cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX09_NY_204_ATT1 " +
-                "         where tny2_club = " +
-                "      @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
-            cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX09_NY_204 " +
-                "              where tny1_club = " +
-                "      @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
             CalculateReportNY(ClubName, EIN, Street, City, State, Zip, FoundingDate, NewAddress,
                 C1, Amended, Final, y2003, y2004, Reason, Audit, TFInterest, GovInterest,
                 ssnmembers, residents, residents2, residents3, partner_status, out i204);
             using (IDisposable tn = club.DB.BeginTran())
             {
+                // The attachment rows are deleted first, before the return rows they belong to.
+                cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX09_NY_204_ATT1 " +
+                    "         where tny2_club = " +
+                    "      @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
+                cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX09_NY_204 " +
+                    "              where tny1_club = " +
+                    "      @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
                 Insert204_NY(i204);
                 club.DB.CommitTran();
             }
