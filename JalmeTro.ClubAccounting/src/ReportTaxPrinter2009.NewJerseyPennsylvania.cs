@@ -362,8 +362,8 @@ public partial class ReportTaxPrinter2009 : Report
     return returnValue;
   }
   /// <summary>
-  /// Removes this club's stored Pennsylvania return and partner statements, recalculates both from
-  /// the arguments, and stores the new ones.
+  /// Recalculates this club's Pennsylvania return and partner statements from the arguments, then
+  /// removes the stored ones and stores the new ones in one transaction.
   /// </summary>
   public void CalculateReportPA(
   string ClubName,
@@ -402,22 +402,6 @@ public partial class ReportTaxPrinter2009 : Report
     // parameters.
     C1065PA c1065PA = new C1065PA();
     ArrayList k1PA = new ArrayList();
-    // Partner statements are deleted before the return, so the statement rows are gone before
-    // their return row is removed.
-    IDbCommand cmd = club.DB.Cmd
-    (
-    "delete from " + club.DB.Prefix + "ICA_TAX09_PA_K1" +
-    "              where tpa2_club =      @club"
-    );
-    club.DB.Param(cmd, "@club", club.ID);
-    cmd.ExecuteNonQuery();
-    cmd = club.DB.Cmd
-    (
-    "delete from " + club.DB.Prefix + "ICA_TAX09_PA_1065" +
-    "            where tpa1_club =      @club"
-    );
-    club.DB.Param(cmd, "@club", club.ID);
-    cmd.ExecuteNonQuery();
     // The overload with out parameters builds the return and one statement object per partner,
     // using ssnmembers and residents. It does not write them here; the inserts below do that.
     CalculateReportPA
@@ -456,10 +440,26 @@ public partial class ReportTaxPrinter2009 : Report
         out c1065PA,
         out k1PA
     );
-    // The return and every partner statement are inserted inside one transaction, so they are
-    // committed together.
+    // The stored rows are deleted, and the return and every partner statement are inserted,
+    // inside one transaction, so they are committed together.
     using (club.DB.BeginTran())
     {
+      // Partner statements are deleted before the return, so the statement rows are gone before
+      // their return row is removed.
+      IDbCommand cmd = club.DB.Cmd
+      (
+      "delete from " + club.DB.Prefix + "ICA_TAX09_PA_K1" +
+      "              where tpa2_club =      @club"
+      );
+      club.DB.Param(cmd, "@club", club.ID);
+      cmd.ExecuteNonQuery();
+      cmd = club.DB.Cmd
+      (
+      "delete from " + club.DB.Prefix + "ICA_TAX09_PA_1065" +
+      "            where tpa1_club =      @club"
+      );
+      club.DB.Param(cmd, "@club", club.ID);
+      cmd.ExecuteNonQuery();
       Insert1065_PA(c1065PA);
       // Each element must be a CK1_PA, because the foreach casts each item and throws on any other
       // type.
