@@ -255,19 +255,6 @@ namespace JalmeTro.ClubAccounting {
 			C65IN i1065;
 			ArrayList K1s;
 
-			// Both of the club's existing IN rows are deleted before recalculating, so each save
-			// replaces the old forms instead of adding duplicates. These deletes run outside the
-			// transaction used for the inserts.
-			IDbCommand cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX09_IN_K1 \r\n" +
-				"              where tin2_club = 	@club");
-			club.DB.Param(cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
-
-			cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX09_IN_1065 \r\n" +
-				"            where tin1_club = 	@club");
-			club.DB.Param(cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
-
 
 			CalculateReportIN(	ClubName, EIN, Street, City,
 				State, Zip, ClubStartDate,
@@ -277,9 +264,21 @@ namespace JalmeTro.ClubAccounting {
 				ssnmembers, residents,
 				out i1065, out K1s);
 
-			// The return and all K-1s are inserted in one transaction. The commit is reached only
-			// if every insert succeeds.
+			// The old rows are deleted, and the return and all K-1s inserted, in one transaction.
+			// The commit is reached only if every insert succeeds.
 			using (club.DB.BeginTran()) {
+				// Both of the club's existing IN rows are deleted before the inserts, so each save
+				// replaces the old forms instead of adding duplicates.
+				IDbCommand cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX09_IN_K1 \r\n" +
+					"              where tin2_club = 	@club");
+				club.DB.Param(cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
+
+				cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX09_IN_1065 \r\n" +
+					"            where tin1_club = 	@club");
+				club.DB.Param(cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
+
 				Insert65_IN(i1065);
 
 				foreach (CK1_IN k1 in K1s) {
