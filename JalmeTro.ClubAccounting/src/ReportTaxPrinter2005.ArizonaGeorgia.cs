@@ -536,8 +536,8 @@ namespace JalmeTro.ClubAccounting
 		#region GEORGIA CODE
       
          /// <summary>
-         /// Replaces any saved Georgia return for this club: old schedule and club rows are deleted
-         /// first, the return is recalculated, and the new rows are inserted in one transaction.
+         /// Replaces any saved Georgia return for this club: the return is recalculated, then the old
+         /// schedule and club rows are deleted and the new rows are inserted in one transaction.
          /// </summary>
          public void CalculateReportGA(
             string ClubName, string EIN,
@@ -550,21 +550,6 @@ namespace JalmeTro.ClubAccounting
          {
             C700GA i700 = new C700GA();
             ArrayList K1s = new ArrayList();
-
-            // Schedule rows are deleted before the club row, child rows first. These deletes run
-            // outside the transaction, so a failure during the insert leaves the club with no
-            // Georgia return at all.
-            IDbCommand delCmd1 = club.DB.Cmd(
-               "delete from " + club.DB.Prefix + "ICA_TAX05_GA_K1 " + 
-               "where tga2_club =      @club");
-            club.DB.Param(delCmd1, "@club", club.ID);
-            delCmd1.ExecuteNonQuery();
-
-            delCmd1 = club.DB.Cmd(
-               "delete from " + club.DB.Prefix + "ICA_TAX05_GA_700 " + 
-               "where tga1_club =      @club");
-            club.DB.Param(delCmd1, "@club", club.ID);
-            delCmd1.ExecuteNonQuery();
 
             this.CalculateReportGA(
                ClubName, EIN,
@@ -579,6 +564,19 @@ namespace JalmeTro.ClubAccounting
             // The club return and all schedules are committed together; if any insert throws,
             // disposing the transaction without a commit discards them all.
             using (IDisposable tran = club.DB.BeginTran()) {
+               // Schedule rows are deleted before the club row, child rows first.
+               IDbCommand delCmd1 = club.DB.Cmd(
+                  "delete from " + club.DB.Prefix + "ICA_TAX05_GA_K1 " + 
+                  "where tga2_club =      @club");
+               club.DB.Param(delCmd1, "@club", club.ID);
+               delCmd1.ExecuteNonQuery();
+
+               delCmd1 = club.DB.Cmd(
+                  "delete from " + club.DB.Prefix + "ICA_TAX05_GA_700 " + 
+                  "where tga1_club =      @club");
+               club.DB.Param(delCmd1, "@club", club.ID);
+               delCmd1.ExecuteNonQuery();
+
                this.Insert700_GA(i700);
 
                foreach(C700K1_GA k1 in K1s)
