@@ -435,8 +435,8 @@ namespace JalmeTro.ClubAccounting
 
         /// <summary>
         /// Recalculates the Arizona return for the current club and stores it in place of the saved
-        /// one. First the saved K-1 rows and the 165 row are deleted, then the values are
-        /// calculated, and then the new rows are inserted.
+        /// one. First the values are calculated, then the saved K-1 rows and the 165 row are
+        /// deleted and the new rows are inserted, in one transaction.
         /// </summary>
         public void CalculateReportAZ(string ClubName, string EIN, string Street, string City, string State, 
 			string Zip, DateTime FoundingDate, bool C1, string C2_Text, string C3_Text, bool C4, string C5_Text, 
@@ -447,31 +447,30 @@ namespace JalmeTro.ClubAccounting
             C165AZ i165 = new C165AZ();
             ArrayList iK1s = new ArrayList();
 
-			// delete the existing DB data:
-			// delete the K-1's
-			IDbCommand cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX05_AZ_K1" +
-										 "               where taz2_club =      @club" );
-			// The deletes are filtered by the club, so other clubs' Arizona data is left alone.
-			club.DB.Param(cmd,"@club", club.ID);
-			// The K-1 rows are deleted before the 165 row.
-			cmd.ExecuteNonQuery();
-						
-			// delete the I165
-			cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX05_AZ_165" +
-								"              where taz1_club =      @club" );
-			// Only the current club's 165 row is deleted.
-			club.DB.Param(cmd,"@club", club.ID);
-			cmd.ExecuteNonQuery();
-
             // The overload fills in the 165 form and the K-1 list from the arguments. Nothing from
-            // the deleted rows is read back.
+            // the saved rows is read back.
             CalculateReportAZ(ClubName, EIN, Street, City, State, Zip, FoundingDate, C1, C2_Text, C3_Text, C4, C5_Text, C6, C6_Text, C7_Text,
                 C8_Text, C9_Text, Amended, ssnmembers, residents, out i165, out iK1s);
 		
-			// insert the data
-			// We'll use a transaction just in case
+			// delete the existing DB data and insert the new data in one transaction
 			using (club.DB.BeginTran())
 			{
+				// delete the existing DB data:
+				// delete the K-1's
+				IDbCommand cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX05_AZ_K1" +
+											 "               where taz2_club =      @club" );
+				// The deletes are filtered by the club, so other clubs' Arizona data is left alone.
+				club.DB.Param(cmd,"@club", club.ID);
+				// The K-1 rows are deleted before the 165 row.
+				cmd.ExecuteNonQuery();
+						
+				// delete the I165
+				cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX05_AZ_165" +
+									"              where taz1_club =      @club" );
+				// Only the current club's 165 row is deleted.
+				club.DB.Param(cmd,"@club", club.ID);
+				cmd.ExecuteNonQuery();
+
 				// The 165 row is inserted before the member K-1 rows.
 				Insert165_AZ(i165);
 				// Each item in the list must be a C165K1_AZ, or the loop throws before the commit
