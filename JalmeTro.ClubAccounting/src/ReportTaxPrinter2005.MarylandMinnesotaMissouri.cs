@@ -107,27 +107,26 @@ namespace JalmeTro.ClubAccounting
 		{
 			C1065MO i1065;
 			ArrayList K1s;
-			// Old rows are removed child tables first (attachment, then K1, then the 1065) so that
-			// no row is left pointing at a parent that is already gone. These deletes run before
-			// the calculation and outside the transaction below.
-			IDbCommand cmd = club.DB.Cmd("delete from "+club.DB.Prefix+"ICA_TAX05_MO_1065_ATT1 " +
-				"        where tmo3_club =      @club");
-			club.DB.Param(cmd,"@club",club.ID);
-			cmd.ExecuteNonQuery();
-			cmd = club.DB.Cmd("delete from "+club.DB.Prefix+"ICA_TAX05_MO_K1 " +
-				"              where tmo2_club =      @club");
-			club.DB.Param(cmd,"@club",club.ID);
-			cmd.ExecuteNonQuery();
-			cmd = club.DB.Cmd("delete from "+club.DB.Prefix+"ICA_TAX05_MO_1065 " +
-				"             where tmo1_club =      @club");
-			club.DB.Param(cmd,"@club",club.ID);
-			cmd.ExecuteNonQuery();
-
 			CalculateReportMO(ClubName,EIN,Street,City,State,Zip,NewAddress,Amended, Final,Line4,Line11,ssnmembers,residents, out i1065, out K1s);
 			// The 1065 is inserted before its K1s, and all of them share one transaction, so they
 			// are committed together or not at all.
 			using(club.DB.BeginTran()) 
 			{
+				// Old rows are removed child tables first (attachment, then K1, then the 1065) so that
+				// no row is left pointing at a parent that is already gone.
+				IDbCommand cmd = club.DB.Cmd("delete from "+club.DB.Prefix+"ICA_TAX05_MO_1065_ATT1 " +
+					"        where tmo3_club =      @club");
+				club.DB.Param(cmd,"@club",club.ID);
+				cmd.ExecuteNonQuery();
+				cmd = club.DB.Cmd("delete from "+club.DB.Prefix+"ICA_TAX05_MO_K1 " +
+					"              where tmo2_club =      @club");
+				club.DB.Param(cmd,"@club",club.ID);
+				cmd.ExecuteNonQuery();
+				cmd = club.DB.Cmd("delete from "+club.DB.Prefix+"ICA_TAX05_MO_1065 " +
+					"             where tmo1_club =      @club");
+				club.DB.Param(cmd,"@club",club.ID);
+				cmd.ExecuteNonQuery();
+
 				Insert1065_MO(i1065);
 				foreach(CNRP_MO k1 in K1s)
 				{
@@ -397,16 +396,6 @@ namespace JalmeTro.ClubAccounting
 		{
 			CM3MN M3;
 			ArrayList K1s;
-			// Minnesota K1 rows are deleted before the M3 row, in the same child-first order as
-			// Missouri.
-			IDbCommand cmd = club.DB.Cmd("delete from "+club.DB.Prefix+"ICA_TAX05_MN_K1 " +
-				"  where tmn2_club = @club");
-			club.DB.Param(cmd,"@club",club.ID);
-			cmd.ExecuteNonQuery();
-			cmd = club.DB.Cmd("delete from "+club.DB.Prefix+"ICA_TAX05_MN_M3 " +
-				" where tmn1_club = @club");
-			club.DB.Param(cmd,"@club",club.ID);
-			cmd.ExecuteNonQuery();
 			CalculateReportMN(
 				ClubName,EIN,Street,City,State,Zip,FoundingDate,
 				OldAddress,MinnID,Amended,Final,LLC,TFInterest,GovInterest, ssnmembers,
@@ -414,6 +403,16 @@ namespace JalmeTro.ClubAccounting
 			// The M3 and its K1s are committed together in one transaction.
 			using(club.DB.BeginTran()) 
 			{
+				// Minnesota K1 rows are deleted before the M3 row, in the same child-first order as
+				// Missouri.
+				IDbCommand cmd = club.DB.Cmd("delete from "+club.DB.Prefix+"ICA_TAX05_MN_K1 " +
+					"  where tmn2_club = @club");
+				club.DB.Param(cmd,"@club",club.ID);
+				cmd.ExecuteNonQuery();
+				cmd = club.DB.Cmd("delete from "+club.DB.Prefix+"ICA_TAX05_MN_M3 " +
+					" where tmn1_club = @club");
+				club.DB.Param(cmd,"@club",club.ID);
+				cmd.ExecuteNonQuery();
 				InsertM3_MN(M3);
 				foreach(CKPI_MN k1 in K1s)
 				{
