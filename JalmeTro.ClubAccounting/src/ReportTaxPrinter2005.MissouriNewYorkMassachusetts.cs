@@ -340,19 +340,6 @@ public partial class ReportTaxPrinter2005:JalmeTro.ClubAccounting.Report {
 		ReportTaxPrinter2005.C204NY i204;
 
 		IDbCommand cmd;
-		// The existing NY rows for this club are deleted first so regenerating replaces the filing
-		// instead of adding a second one. The attachment rows are removed before their header.
-		// These deletes run outside the transaction below, so a failed insert leaves the club with
-		// no NY filing.
-		cmd = club.DB.Cmd("delete from "+club.DB.Prefix+"ICA_TAX05_NY_204_ATT1"
-			+"         where tny2_club = @club");
-		club.DB.Param(cmd,"@club",club.ID);
-		cmd.ExecuteNonQuery();
-		cmd = club.DB.Cmd("delete from "+club.DB.Prefix+"ICA_TAX05_NY_204"
-			+"              where tny1_club = @club");
-		club.DB.Param(cmd,"@club",club.ID);
-		cmd.ExecuteNonQuery();
-
 
 		CalculateReportNY(ClubName, EIN, Street, City, State, Zip,
 			FoundingDate, NewAddress, C1, Amended, Final,
@@ -360,9 +347,20 @@ public partial class ReportTaxPrinter2005:JalmeTro.ClubAccounting.Report {
 			ssnmembers, residents, residents2, residents3,
 			out i204);
 
-		// Only the inserts are in the transaction, so the header and its partner rows are
-		// committed together.
+		// The deletes and the inserts are in the transaction, so the old rows are replaced by the
+		// header and its partner rows together, or kept.
 		using(IDisposable trans = club.DB.BeginTran()){
+			// The existing NY rows for this club are deleted before the insert so regenerating
+			// replaces the filing instead of adding a second one. The attachment rows are removed
+			// before their header.
+			cmd = club.DB.Cmd("delete from "+club.DB.Prefix+"ICA_TAX05_NY_204_ATT1"
+				+"         where tny2_club = @club");
+			club.DB.Param(cmd,"@club",club.ID);
+			cmd.ExecuteNonQuery();
+			cmd = club.DB.Cmd("delete from "+club.DB.Prefix+"ICA_TAX05_NY_204"
+				+"              where tny1_club = @club");
+			club.DB.Param(cmd,"@club",club.ID);
+			cmd.ExecuteNonQuery();
 			Insert204_NY(i204);
 			club.DB.CommitTran();
 		}
