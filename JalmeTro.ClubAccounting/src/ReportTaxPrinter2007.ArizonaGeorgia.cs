@@ -637,20 +637,6 @@ namespace JalmeTro.ClubAccounting
 
 			ArrayList K1s = new ArrayList();				//Not touched
 
-			//remove this tax record
-			IDbCommand cmd = club.DB.Cmd(
-				"delete from " + club.DB.Prefix + "ICA_TAX07_GA_K1" +
-				"    where tga2_club = @club");
-			club.DB.Param(cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
-			
-			//remove this tax record
-			cmd = club.DB.Cmd(
-				"delete from " + club.DB.Prefix + "ICA_TAX07_GA_700" +
-				" where tga1_club = @club");
-			club.DB.Param(cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
-			
 			CalculateReportGA(
 				ClubName, EIN, Street, City, State, Zip, CountyCode, County,
                 OldAddress, C1, C2, C3_Text, C4_Text, Books, Telephone, Amended,
@@ -659,6 +645,20 @@ namespace JalmeTro.ClubAccounting
 			IDisposable tx = club.DB.BeginTran();
 			try
 			{
+				//remove this tax record
+				IDbCommand cmd = club.DB.Cmd(
+					"delete from " + club.DB.Prefix + "ICA_TAX07_GA_K1" +
+					"    where tga2_club = @club");
+				club.DB.Param(cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
+				
+				//remove this tax record
+				cmd = club.DB.Cmd(
+					"delete from " + club.DB.Prefix + "ICA_TAX07_GA_700" +
+					" where tga1_club = @club");
+				club.DB.Param(cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
+				
 				Insert700_GA(rt);
 				
 				foreach(C700K1_GA k1 in K1s)
