@@ -371,18 +371,6 @@ namespace JalmeTro.ClubAccounting
 			string Phone, string Years, bool PassThrough, string TFInterest, string GovInterest, 
 			Hashtable ssnmembers, Hashtable residents){			
 			
-			// Existing Maryland rows for this club are deleted first, so regenerating replaces the
-			// old form instead of adding a second set beside it. The K-1 rows are removed before
-			// the 510 row.
-			IDbCommand cmdClean = club.DB.Cmd("delete from "+club.DB.Prefix+"ICA_TAX07_MD_K1"+
-				"               where tmd2_club =      @club");			
-			club.DB.Param(cmdClean,"@club",club.ID);
-			cmdClean.ExecuteNonQuery();
-			cmdClean = club.DB.Cmd("delete from "+club.DB.Prefix+"ICA_TAX07_MD_510"+
-				"              where tmd1_club =      @club");			
-			club.DB.Param(cmdClean,"@club",club.ID);
-			cmdClean.ExecuteNonQuery();
-
 			C510MD i510;
 			CalculateReportMD(ClubName, EIN, Street, City, State, 
 				Zip, FoundingDate, NewAddress, C1, Amended, Final, 
@@ -392,6 +380,17 @@ namespace JalmeTro.ClubAccounting
 			// The 510 row and all partner rows are written inside one transaction. CommitTran is
 			// reached only after every insert has returned.
 			using(club.DB.BeginTran()){
+				// Existing Maryland rows for this club are deleted before the inserts, so regenerating
+				// replaces the old form instead of adding a second set beside it. The K-1 rows are
+				// removed before the 510 row.
+				IDbCommand cmdClean = club.DB.Cmd("delete from "+club.DB.Prefix+"ICA_TAX07_MD_K1"+
+					"               where tmd2_club =      @club");			
+				club.DB.Param(cmdClean,"@club",club.ID);
+				cmdClean.ExecuteNonQuery();
+				cmdClean = club.DB.Cmd("delete from "+club.DB.Prefix+"ICA_TAX07_MD_510"+
+					"              where tmd1_club =      @club");			
+				club.DB.Param(cmdClean,"@club",club.ID);
+				cmdClean.ExecuteNonQuery();
 				Insert510_MD(i510);
 				// Partners are written in the order addPartner received them. That order follows
 				// the Hashtable iteration in the calculation, which has no defined order.
