@@ -223,21 +223,21 @@ namespace JalmeTro.ClubAccounting
 			C1065WI i1065 = new C1065WI();
 			ArrayList K1s = new ArrayList();
 			
-			// delete any previous rows
-			IDbCommand cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX07_WI_K1 " +
-				"where twi2_club =      @club");
-			club.DB.Param(cmd,"@club",club.ID);
-			cmd.ExecuteNonQuery();
-			cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX07_WI_1065 " +
-				"where twi1_club =      @club");
-			club.DB.Param(cmd,"@club",club.ID);
-			cmd.ExecuteNonQuery();
-
 			CalculateReportWI(ClubName, EIN, Street, City, State, Zip, ClubStartDate, PartnershipType, Amended, Final, InterestUS, InterestWI,
 				ContactName, ContactPhone, ContactFax, ssnmembers, partner_status, partner_state, out i1065, out K1s);
 
 			// The 1065 and every K-1 are committed together, or none of them are.
 			using (IDisposable tran = club.DB.BeginTran()) {
+				// delete any previous rows
+				IDbCommand cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX07_WI_K1 " +
+					"where twi2_club =      @club");
+				club.DB.Param(cmd,"@club",club.ID);
+				cmd.ExecuteNonQuery();
+				cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX07_WI_1065 " +
+					"where twi1_club =      @club");
+				club.DB.Param(cmd,"@club",club.ID);
+				cmd.ExecuteNonQuery();
+
 				Insert1065_WI(i1065);
 				foreach (CK1_WI k1 in K1s)
 					InsertK1_WI(k1);
