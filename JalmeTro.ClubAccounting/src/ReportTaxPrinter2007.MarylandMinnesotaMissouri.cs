@@ -204,19 +204,6 @@ namespace JalmeTro.ClubAccounting
 			CM3MN iM3;
 			ArrayList K1s = new ArrayList();
 
-			// First delete the previous records of the club
-			IDbCommand cmd = club.DB.Cmd(
-				"delete from " + club.DB.Prefix + "ICA_TAX07_MN_K1 where tmn2_club = @club"
-				);
-			club.DB.Param( cmd, "@club", club.ID );			
-			cmd.ExecuteNonQuery();
-
-			cmd = club.DB.Cmd(
-				"delete from " + club.DB.Prefix + "ICA_TAX07_MN_M3 where tmn1_club = @club"
-				);
-			club.DB.Param( cmd, "@club", club.ID );			
-			cmd.ExecuteNonQuery();
-
 			CalculateReportMN( 
 				ClubName    ,
 				EIN         ,
@@ -240,6 +227,19 @@ namespace JalmeTro.ClubAccounting
 			// every insert has run.
 			using( club.DB.BeginTran() )
 			{
+				// First delete the previous records of the club
+				IDbCommand cmd = club.DB.Cmd(
+					"delete from " + club.DB.Prefix + "ICA_TAX07_MN_K1 where tmn2_club = @club"
+					);
+				club.DB.Param( cmd, "@club", club.ID );			
+				cmd.ExecuteNonQuery();
+
+				cmd = club.DB.Cmd(
+					"delete from " + club.DB.Prefix + "ICA_TAX07_MN_M3 where tmn1_club = @club"
+					);
+				club.DB.Param( cmd, "@club", club.ID );			
+				cmd.ExecuteNonQuery();
+
 				InsertM3_MN( iM3 );
 				foreach ( CKPI_MN K1 in K1s ) InsertK1_MN(K1);
 				club.DB.CommitTran();
@@ -723,28 +723,6 @@ namespace JalmeTro.ClubAccounting
 			ArrayList K1s = new ArrayList();
 			
 
-			// 0) First delete records to generate the form from the table		
-			IDbCommand cmd = club.DB.Cmd(
-				"delete from " + club.DB.Prefix + "ICA_TAX07_MO_1065_ATT1 "+
-				"         where tmo3_club =     @club"
-				);
-			club.DB.Param( cmd, "@club", club.ID );			
-			cmd.ExecuteNonQuery();
-
-			cmd = club.DB.Cmd(
-				"delete from " + club.DB.Prefix + "ICA_TAX07_MO_K1 "       +
-				"         where tmo2_club =     @club"
-				);
-			club.DB.Param( cmd, "@club", club.ID );			
-			cmd.ExecuteNonQuery();
-
-			cmd = club.DB.Cmd(
-				"delete from " + club.DB.Prefix + "ICA_TAX07_MO_1065 "     +
-				"         where tmo1_club =     @club"
-				);
-			club.DB.Param( cmd, "@club", club.ID );			
-			cmd.ExecuteNonQuery();
-
 			// 1) Calculate the form
 			CalculateReportMO( 
 			ClubName    ,
@@ -768,6 +746,28 @@ namespace JalmeTro.ClubAccounting
 			// 2) Insert the record in the tables
 			using( club.DB.BeginTran() )
 			{
+				// First delete records to generate the form from the table		
+				IDbCommand cmd = club.DB.Cmd(
+					"delete from " + club.DB.Prefix + "ICA_TAX07_MO_1065_ATT1 "+
+					"         where tmo3_club =     @club"
+					);
+				club.DB.Param( cmd, "@club", club.ID );			
+				cmd.ExecuteNonQuery();
+
+				cmd = club.DB.Cmd(
+					"delete from " + club.DB.Prefix + "ICA_TAX07_MO_K1 "       +
+					"         where tmo2_club =     @club"
+					);
+				club.DB.Param( cmd, "@club", club.ID );			
+				cmd.ExecuteNonQuery();
+
+				cmd = club.DB.Cmd(
+					"delete from " + club.DB.Prefix + "ICA_TAX07_MO_1065 "     +
+					"         where tmo1_club =     @club"
+					);
+				club.DB.Param( cmd, "@club", club.ID );			
+				cmd.ExecuteNonQuery();
+
 				Insert1065_MO( i1065 );
 
 				foreach ( CNRP_MO K1 in K1s ) InsertK1_MO(K1);
