@@ -341,28 +341,14 @@ namespace JalmeTro.ClubAccounting
 
 
         /// <summary>
-        /// This regenerates the club's stored return. Existing K1 and 106 rows for the club are
-        /// deleted first, then recomputed and inserted, so only one generated set exists per club.
-        /// The deletes run before the transaction opens, while the inserts are committed together.
+        /// This regenerates the club's stored return. The return is recomputed, then the existing
+        /// K1 and 106 rows for the club are deleted and the new ones inserted, so only one
+        /// generated set exists per club. The deletes and the inserts are committed together.
         /// </summary>
         public void CalculateReportCO(
             string ClubName, string EIN, string Street, string City, string State, string Zip, string ColoradoID, DateTime FoundingDate, bool Final, bool Amended, bool Adjustments, string Line3, string Line6, string ExColoradoGain, Hashtable ssnmembers)
         {
             C106CO i106;
-            // Rows for other clubs are untouched, because every delete and select here is scoped
-            // by club ID.
-            IDbCommand cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX07_CO_K1 " +
-                " where tco2_club =      @club");
-
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
-            cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX07_CO_106 " +
-                " where tco1_club =      @club");
-
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
             this.CalculateReportCO(
                 ClubName, EIN, Street, City, State, Zip, ColoradoID, FoundingDate, Final, Amended, Adjustments, Line3, Line6, ExColoradoGain, ssnmembers, out i106);
 
@@ -371,6 +357,20 @@ namespace JalmeTro.ClubAccounting
             // is committed.
             using (IDisposable tran = club.DB.BeginTran())
             {
+                // Rows for other clubs are untouched, because every delete and select here is scoped
+                // by club ID.
+                IDbCommand cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX07_CO_K1 " +
+                    " where tco2_club =      @club");
+
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
+                cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX07_CO_106 " +
+                    " where tco1_club =      @club");
+
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
                 Insert106_CO(i106);
 
                 // There is one K1 row per partner chosen by the 0.01% rule, so members who were
@@ -760,9 +760,9 @@ namespace JalmeTro.ClubAccounting
 
 
         /// <summary>
-        /// This is the same regenerate pattern for the other state. Old K1 and 1065 rows are
-        /// deleted, the overload computes the return and its K1 list, and the inserts run in one
-        /// transaction.
+        /// This is the same regenerate pattern for the other state. The overload computes the
+        /// return and its K1 list, then the old K1 and 1065 rows are deleted and the inserts run,
+        /// all in one transaction.
         /// </summary>
         public void CalculateReportNJ(
             string ClubName, string EIN, string Street, string City, string State, string Zip, DateTime ClubStartDate, int PartnershipType, bool Amended, bool Final, bool Initial, bool Hedge, string InterestUS, string InterestNJ, string Gain, string Payment, string DisbandVote, string FinalWithdrawal, string GainAfterVote, Hashtable ssnmembers, Hashtable residents)
@@ -770,23 +770,23 @@ namespace JalmeTro.ClubAccounting
             C1065NJ i1065;
             ArrayList k1list = new ArrayList();
 
-            IDbCommand cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX07_NJ_K1 " +
-                " where tnj2_club =      @club");
-
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
-            cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX07_NJ_1065 " +
-                " where tnj1_club =      @club");
-
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
             this.CalculateReportNJ(
                 ClubName, EIN, Street, City, State, Zip, ClubStartDate, PartnershipType, Amended, Final, Initial, Hedge, InterestUS, InterestNJ, Gain, Payment, DisbandVote, FinalWithdrawal, GainAfterVote, ssnmembers, residents, out i1065, out k1list);
 
             using (IDisposable tran = club.DB.BeginTran())
             {
+                IDbCommand cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX07_NJ_K1 " +
+                    " where tnj2_club =      @club");
+
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
+                cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX07_NJ_1065 " +
+                    " where tnj1_club =      @club");
+
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
                 Insert1065_NJ(i1065);
 
                 // k1list is replaced by the out parameter of the overload, so the empty list
