@@ -366,9 +366,9 @@ namespace JalmeTro.ClubAccounting
 			return s1;			
 		}
 		/// <summary>
-		/// Replaces the saved NY return for this club. Both delete statements run outside the
-		/// transaction, so a failure in the calculation or the insert leaves the club with no saved
-		/// return. The partner table is cleared before the header table.
+		/// Replaces the saved NY return for this club. Both delete statements run inside the
+		/// transaction with the insert, so a failure in the calculation or the insert leaves the
+		/// saved return in place. The partner table is cleared before the header table.
 		/// </summary>
 		public void CalculateReportNY(
 				string ClubName,
@@ -394,16 +394,6 @@ namespace JalmeTro.ClubAccounting
 				Hashtable partner_status)
 		{
 			C204NY temprep = new C204NY();
-			IDbCommand com = club.DB.Cmd(
-				"delete from " + club.DB.Prefix + "ICA_TAX07_NY_204_ATT1 " +
-				"        where tny2_club =      @club");
-			club.DB.Param(com, "@club", club.ID);
-			com.ExecuteNonQuery();
-			com = club.DB.Cmd(
-				"delete from " + club.DB.Prefix + "ICA_TAX07_NY_204 " +
-				"             where tny1_club =      @club");
-			club.DB.Param(com, "@club", club.ID);
-			com.ExecuteNonQuery();
 			CalculateReportNY(
 				ClubName,
 				EIN,
@@ -428,10 +418,20 @@ namespace JalmeTro.ClubAccounting
 				residents3,
 				partner_status,
 				out temprep);
-			// Only the insert runs inside the transaction. The deletes above are already committed
-			// by the time it starts.
+			// The deletes and the insert run inside this transaction, so they are committed or
+			// rolled back together.
 			using (club.DB.BeginTran())
 			{
+				IDbCommand com = club.DB.Cmd(
+					"delete from " + club.DB.Prefix + "ICA_TAX07_NY_204_ATT1 " +
+					"        where tny2_club =      @club");
+				club.DB.Param(com, "@club", club.ID);
+				com.ExecuteNonQuery();
+				com = club.DB.Cmd(
+					"delete from " + club.DB.Prefix + "ICA_TAX07_NY_204 " +
+					"             where tny1_club =      @club");
+				club.DB.Param(com, "@club", club.ID);
+				com.ExecuteNonQuery();
 				Insert204_NY(temprep);
 
 				club.DB.CommitTran();
