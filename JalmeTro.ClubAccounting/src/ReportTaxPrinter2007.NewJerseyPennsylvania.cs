@@ -350,9 +350,10 @@ namespace JalmeTro.ClubAccounting {
 		return layer1;
 	}
 	/// <summary>
-	/// Rebuilds this state's return for the current club: deletes its stored return and member
-	/// schedules, recalculates from the given form values and member tables, then stores the return
-	/// and every schedule. Calling it twice leaves only the second set of records.
+	/// Rebuilds this state's return for the current club: recalculates from the given form values
+	/// and member tables, then, in one transaction, deletes its stored return and member schedules
+	/// and stores the return and every schedule. Calling it twice leaves only the second set of
+	/// records.
 	/// </summary>
 	public void CalculateReportPA(
 		string ClubName,
@@ -383,16 +384,6 @@ namespace JalmeTro.ClubAccounting {
 
 
 
-		//clear out existing reports
-		System.Data.IDbCommand cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX07_PA_K1 " +
-			"              where tpa2_club =      @club");
-		club.DB.Param(cmd, "@club", club.ID);
-		cmd.ExecuteNonQuery();
-		cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX07_PA_1065 " +
-			"            where tpa1_club =      @club");
-		club.DB.Param(cmd, "@club", club.ID);
-		cmd.ExecuteNonQuery();
-
 		// This calls an overload that takes the same arguments plus two out parameters; it fills
 		// the return and the member schedule list, and the starting values assigned above are
 		// replaced by whatever it sets.
@@ -406,6 +397,16 @@ namespace JalmeTro.ClubAccounting {
 		// either all of them are stored or none are. If any insert throws, CommitTran is never
 		// reached and disposing the transaction leaves none of these rows in place.
 		using (club.DB.BeginTran()) {
+			//clear out existing reports
+			System.Data.IDbCommand cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX07_PA_K1 " +
+				"              where tpa2_club =      @club");
+			club.DB.Param(cmd, "@club", club.ID);
+			cmd.ExecuteNonQuery();
+			cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX07_PA_1065 " +
+				"            where tpa1_club =      @club");
+			club.DB.Param(cmd, "@club", club.ID);
+			cmd.ExecuteNonQuery();
+
 			this.Insert1065_PA(i1065);
 			foreach (ReportTaxPrinter2007.CK1_PA k in K1s) {
 				this.InsertK1_PA(k);
