@@ -326,8 +326,8 @@ namespace JalmeTro.ClubAccounting
 
 
 		/// <summary>
-		/// Replaces the club's stored Iowa return: clears the old rows, computes a new return, then
-		/// stores it with one row per partner.
+		/// Replaces the club's stored Iowa return: computes a new return, then clears the old rows
+		/// and stores it with one row per partner, in one transaction.
 		/// </summary>
 		public void CalculateReportIA 
 		(
@@ -348,19 +348,6 @@ namespace JalmeTro.ClubAccounting
 			Hashtable residents
 		)
 		{
-			// Old K-1 rows and the return row are deleted before recalculating so each club holds
-			// one Iowa return; the deletes run outside the transaction below, so a failure during
-			// the inserts leaves the club with no stored return.
-			IDbCommand cmd = club.DB.Cmd ("delete from " + club.DB.Prefix + "ICA_TAX07_IA_K1 " +
-				"              where tia2_club =      @club");
-			club.DB.Param (cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
-
-			cmd = club.DB.Cmd ("delete from " + club.DB.Prefix + "ICA_TAX07_IA_1065 " +
-				"             where tia1_club =      @club");
-			club.DB.Param (cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
-
 			C1065IA		i1065;
 
 			CalculateReportIA (ClubName, EIN, Street, City, State, Zip, FoundingDate, C1, InterestIowa, InterestFederal,
@@ -370,6 +357,19 @@ namespace JalmeTro.ClubAccounting
 			// block without CommitTran is expected to roll back all of them.
 			using (club.DB.BeginTran ())
 			{
+
+				// Old K-1 rows and the return row are deleted before the inserts so each club holds
+				// one Iowa return; the deletes run inside this transaction, so a failure during
+				// the inserts leaves the stored return in place.
+				IDbCommand cmd = club.DB.Cmd ("delete from " + club.DB.Prefix + "ICA_TAX07_IA_K1 " +
+					"              where tia2_club =      @club");
+				club.DB.Param (cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
+
+				cmd = club.DB.Cmd ("delete from " + club.DB.Prefix + "ICA_TAX07_IA_1065 " +
+					"             where tia1_club =      @club");
+				club.DB.Param (cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
 
 				Insert1065_IA (i1065);
 				for (int i = 0; i < i1065.getNumOfPartners (); i++)
