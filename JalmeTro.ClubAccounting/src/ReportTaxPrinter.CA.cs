@@ -630,25 +630,10 @@ values (
 		/// Calculate and insert data for the Arizona Report for 165
 		/// </summary>
 		public void CalculateReportAZ(string ClubName, string EIN, string Street, string City, string State, string Zip, DateTime FoundingDate, bool C1, string C2_Text, string C3_Text, bool C4, string C5_Text, bool C6, string C6_Text, string C7_Text, string C8_Text, string C9_Text, bool Amended, Hashtable ssnmembers, Hashtable residents) {
-			// Rebuilds the club's AZ 165 return: it clears the stored return and statements,
-			// recalculates them from the given details and members, and saves the results.
+			// Rebuilds the club's AZ 165 return: it recalculates the return and statements from
+			// the given details and members, then clears the stored ones and saves the results.
 			C165AZ i165 = new C165AZ();
 			ArrayList k1s = new ArrayList();
-			// delete K1s
-			IDbCommand cmd = club.DB.Cmd(
-@"delete from " + club.DB.Prefix + @"ICA_TAX07_AZ_K1 
-              where taz2_club =      @club");
-			club.DB.Param(cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
-			// delete report
-			cmd = club.DB.Cmd(
-@"delete from " + club.DB.Prefix + @"ICA_TAX07_AZ_165
-             where taz1_club =      @club");
-			club.DB.Param(cmd, "@club", club.ID);
-			// The statements are deleted before the return row for the same club, and both are
-			// cleared before recalculation, so each call replaces the club's AZ data instead of
-			// adding to it.
-			cmd.ExecuteNonQuery();
 			//calculate report
 			CalculateReportAZ(ClubName, EIN, Street, City, State, Zip, FoundingDate, C1, C2_Text, C3_Text, C4, C5_Text, C6, C6_Text, C7_Text, C8_Text, C9_Text, Amended, ssnmembers, residents, out i165, out k1s);
 			//INSERT REPORT
@@ -656,6 +641,21 @@ values (
 				// The 165 row and every statement row are written under one transaction, so they
 				// are committed together by CommitTran; leaving the using block without that
 				// commit covers the case where any insert throws.
+				// delete K1s
+				IDbCommand cmd = club.DB.Cmd(
+@"delete from " + club.DB.Prefix + @"ICA_TAX07_AZ_K1 
+              where taz2_club =      @club");
+				club.DB.Param(cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
+				// delete report
+				cmd = club.DB.Cmd(
+@"delete from " + club.DB.Prefix + @"ICA_TAX07_AZ_165
+             where taz1_club =      @club");
+				club.DB.Param(cmd, "@club", club.ID);
+				// The statements are deleted before the return row for the same club, and both are
+				// cleared before the inserts, so each call replaces the club's AZ data instead of
+				// adding to it.
+				cmd.ExecuteNonQuery();
 				Insert165_AZ(i165);
 				// Each entry in k1s must be a C165K1_AZ, or the foreach cast throws partway
 				// through the transaction.
