@@ -648,8 +648,8 @@ namespace JalmeTro.ClubAccounting
 
 		}
 		/// <summary>
-		/// Recomputes and stores the club's whole return. Everything saved earlier for this club is
-		/// deleted first, then the new rows are inserted.
+		/// Recomputes and stores the club's whole return. After the recalculation, everything saved
+		/// earlier for this club is deleted and the new rows are inserted, in one transaction.
 		/// </summary>
 		public void CalculateReport(
 			string	ClubName, 
@@ -688,43 +688,6 @@ namespace JalmeTro.ClubAccounting
 			// These start values are replaced by the out arguments of the calculation overload.
 			CSchedD SchedD=new CSchedD();
 			ArrayList arrayK1=new ArrayList();
-
-			// Se borran los datos
-			IDbCommand cmd=DB.Cmd(""+
-				"delete from	"+DB.Prefix+"ICA_TAX07_1065_ATT2        where ct6_club =      @club");
-			// The attachment tables are emptied before the tables they belong to: ATT2 and ATT1
-			// before the 1065 table, and SCHED_D_ATT before SCHED_D. Every delete filters only on
-			// the club key, so other clubs' rows are not touched.
-			DB.Param(cmd,"@club", club.ID);
-			cmd.ExecuteNonQuery();
-			
-			cmd=DB.Cmd(""+
-				"delete from	"+DB.Prefix+"ICA_TAX07_1065_ATT1        where ct5_club =      @club");
-			DB.Param(cmd,"@club", club.ID);
-			cmd.ExecuteNonQuery();
-			
-			cmd=DB.Cmd(""+
-				"delete from	"+DB.Prefix+"ICA_TAX07_SCHED_D_ATT      where ct4_club =      @club");
-			DB.Param(cmd,"@club", club.ID);
-			cmd.ExecuteNonQuery();
-			
-			cmd=DB.Cmd(""+
-				"delete from	"+DB.Prefix+"ICA_TAX07_SCHED_D          where ct3_club =      @club");
-			DB.Param(cmd,"@club", club.ID);
-			cmd.ExecuteNonQuery();
-		
-			// Share statements are removed for every member of the club, not only for members
-			// still present in ssnmembers.
-			cmd=DB.Cmd(""+
-				"delete from	"+DB.Prefix+"ICA_TAX07_K1               where ct2_club =      @club");
-			DB.Param(cmd,"@club", club.ID);
-			cmd.ExecuteNonQuery();
-			
-			cmd=DB.Cmd(""+
-				"delete from	"+DB.Prefix+"ICA_TAX07_1065             where ct1_club =      @club");
-			DB.Param(cmd,"@club", club.ID);
-			// The deletes above run before the transaction below is begun.
-			cmd.ExecuteNonQuery();
 
 			// Se calculan los datos
 			CalculateReport(
@@ -767,6 +730,42 @@ namespace JalmeTro.ClubAccounting
 			// finally block disposes the transaction on both paths.
 			try
 			{
+				// Se borran los datos
+				IDbCommand cmd=DB.Cmd(""+
+					"delete from	"+DB.Prefix+"ICA_TAX07_1065_ATT2        where ct6_club =      @club");
+				// The attachment tables are emptied before the tables they belong to: ATT2 and ATT1
+				// before the 1065 table, and SCHED_D_ATT before SCHED_D. Every delete filters only on
+				// the club key, so other clubs' rows are not touched.
+				DB.Param(cmd,"@club", club.ID);
+				cmd.ExecuteNonQuery();
+				
+				cmd=DB.Cmd(""+
+					"delete from	"+DB.Prefix+"ICA_TAX07_1065_ATT1        where ct5_club =      @club");
+				DB.Param(cmd,"@club", club.ID);
+				cmd.ExecuteNonQuery();
+				
+				cmd=DB.Cmd(""+
+					"delete from	"+DB.Prefix+"ICA_TAX07_SCHED_D_ATT      where ct4_club =      @club");
+				DB.Param(cmd,"@club", club.ID);
+				cmd.ExecuteNonQuery();
+				
+				cmd=DB.Cmd(""+
+					"delete from	"+DB.Prefix+"ICA_TAX07_SCHED_D          where ct3_club =      @club");
+				DB.Param(cmd,"@club", club.ID);
+				cmd.ExecuteNonQuery();
+			
+				// Share statements are removed for every member of the club, not only for members
+				// still present in ssnmembers.
+				cmd=DB.Cmd(""+
+					"delete from	"+DB.Prefix+"ICA_TAX07_K1               where ct2_club =      @club");
+				DB.Param(cmd,"@club", club.ID);
+				cmd.ExecuteNonQuery();
+				
+				cmd=DB.Cmd(""+
+					"delete from	"+DB.Prefix+"ICA_TAX07_1065             where ct1_club =      @club");
+				DB.Param(cmd,"@club", club.ID);
+				cmd.ExecuteNonQuery();
+
 				// 1065
 				Insert1065(i1065);
 				// Sched D
