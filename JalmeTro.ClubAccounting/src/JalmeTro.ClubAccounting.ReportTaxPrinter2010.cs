@@ -212,40 +212,38 @@ namespace JalmeTro.ClubAccounting
 		ClubAccounting.ReportTaxPrinter2010.C1065NJ c1065 = new ReportTaxPrinter2010.C1065NJ();
 		ArrayList k1s = new ArrayList();
 		
-		// Both old New Jersey tables for this club are cleared first, so a recalculation replaces
-		// the earlier return instead of adding a second copy. The delete runs before the
-		// transaction, so it remains in effect even if the inserts below fail.
-		IDbCommand cmdD = club.DB.Cmd 
-				("delete from " + club.DB.Prefix + "ICA_TAX10_NJ_K1 " +
-				"              where tnj2_club =      @club");
-		
-		club.DB.Param( cmdD, "@club", this.club.ID );
-		
-		cmdD.ExecuteNonQuery();
-		
-		
-
-		cmdD = club.DB.Cmd 
-				("delete from " + club.DB.Prefix + "ICA_TAX10_NJ_1065 " +
-				"            where tnj1_club =      @club");
-		
-		club.DB.Param( cmdD, "@club", this.club.ID );
-		
-		cmdD.ExecuteNonQuery();
-		
-		
-		
-		// The overload with out parameters does the calculation itself. This method only clears,
-		// calculates and stores.
+		// The overload with out parameters does the calculation itself. This method only
+		// calculates, clears and stores.
 		CalculateReportNJ(ClubName, EIN, Street, City, State, Zip, ClubStartDate, PartnershipType, Amended, Final, Initial, Hedge
 						, InterestUS, InterestNJ, Gain, Payment, DisbandVote, FinalWithdrawal, GainAfterVote
 						, ssnmembers, residents
 						, out c1065, out k1s);
 			
 		// The return and every member share are committed together. If any insert throws, nothing
-		// is committed and the tables stay empty after the deletes above.
+		// is committed and the earlier return stays in the tables.
 		using ( club.DB.BeginTran() )
 			{
+			// Both old New Jersey tables for this club are cleared first, so a recalculation replaces
+			// the earlier return instead of adding a second copy. The deletes run inside the
+			// transaction, so they are undone if the inserts below fail.
+			IDbCommand cmdD = club.DB.Cmd 
+					("delete from " + club.DB.Prefix + "ICA_TAX10_NJ_K1 " +
+					"              where tnj2_club =      @club");
+		
+			club.DB.Param( cmdD, "@club", this.club.ID );
+		
+			cmdD.ExecuteNonQuery();
+		
+		
+
+			cmdD = club.DB.Cmd 
+					("delete from " + club.DB.Prefix + "ICA_TAX10_NJ_1065 " +
+					"            where tnj1_club =      @club");
+		
+			club.DB.Param( cmdD, "@club", this.club.ID );
+		
+			cmdD.ExecuteNonQuery();
+			
 			Insert1065_NJ(c1065);
 			
 			foreach (CK1_NJ k1 in k1s)
