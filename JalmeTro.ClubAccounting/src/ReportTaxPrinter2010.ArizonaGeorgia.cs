@@ -575,8 +575,9 @@ namespace JalmeTro.ClubAccounting
         #region GA STUFF
 
         /// <summary>
-        /// Regenerates the Georgia return. It first deletes every stored Georgia schedule and
-        /// return for this club, then writes the new ones.
+        /// Regenerates the Georgia return. It first calculates the new one, then deletes every
+        /// stored Georgia schedule and return for this club and writes the new ones in one
+        /// transaction.
         /// </summary>
         public void CalculateReportGA(
             string ClubName, string EIN, string Street, string City, string State, string Zip, 
@@ -588,16 +589,6 @@ namespace JalmeTro.ClubAccounting
             C700GA i700 = new C700GA();
 
             ArrayList K1s = new ArrayList();
-            //clean up
-            IDbCommand cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX10_GA_K1 " +
-                "              where tga2_club =   @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-            cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX10_GA_700 " +
-                "              where tga1_club =   @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-            //done clean up
 
             CalculateReportGA(
                     ClubName, EIN, Street, City, State, Zip, 
@@ -609,6 +600,17 @@ namespace JalmeTro.ClubAccounting
             // last schedule is written.
             using (club.DB.BeginTran())
             {
+                //clean up
+                IDbCommand cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX10_GA_K1 " +
+                    "              where tga2_club =   @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+                cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX10_GA_700 " +
+                    "              where tga1_club =   @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+                //done clean up
+
                 Insert700_GA(i700);
                 foreach (C700K1_GA k1 in K1s)
                 {
