@@ -619,9 +619,9 @@ namespace JalmeTro.ClubAccounting {
         }
 
         /// <summary>
-        /// Rebuilds the Arizona 165 return and its member K1s for the current club. It clears the
-        /// stored AZ rows, has the overload with out parameters compute fresh values, and then
-        /// stores them in one transaction.
+        /// Rebuilds the Arizona 165 return and its member K1s for the current club. It has the
+        /// overload with out parameters compute fresh values, and then clears the stored AZ rows
+        /// and stores the new ones in one transaction.
         /// </summary>
         public void CalculateReportAZ(
             string ClubName, string EIN, string Street, string City,
@@ -634,20 +634,6 @@ namespace JalmeTro.ClubAccounting {
             C165AZ i165 = new C165AZ();
             ArrayList aK1s = new ArrayList();
 
-            // The K1 rows are deleted before the 165 row. Both deletes are filtered by club only,
-            // so every stored AZ row for this club is removed.
-            IDbCommand cmd = club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX10_AZ_K1 " +
-                "              where taz2_club =      @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
-            cmd = club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX10_AZ_165 " +
-                "             where taz1_club =      @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
 
             // The overload with out parameters does the calculation. This method only clears the
             // old rows and saves the result.
@@ -658,6 +644,20 @@ namespace JalmeTro.ClubAccounting {
 
             //guardar datos
             using (club.DB.BeginTran()) {
+                // The K1 rows are deleted before the 165 row. Both deletes are filtered by club only,
+                // so every stored AZ row for this club is removed.
+                IDbCommand cmd = club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX10_AZ_K1 " +
+                    "              where taz2_club =      @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
+                cmd = club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX10_AZ_165 " +
+                    "             where taz1_club =      @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
                 //Insert165_AZ
                 Insert165_AZ(i165);
                 //K1s
