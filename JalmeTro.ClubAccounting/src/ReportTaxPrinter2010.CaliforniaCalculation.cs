@@ -89,8 +89,8 @@ namespace JalmeTro.ClubAccounting
         }
 
         /// <summary>
-        /// Replaces the club's stored return. Old rows are deleted, the return is computed, and the
-        /// new rows are inserted in one transaction.
+        /// Replaces the club's stored return. The return is computed, and then the old rows are
+        /// deleted and the new rows are inserted in one transaction.
         /// </summary>
         public void CalculateReportCA(
             string ClubName, 
@@ -126,31 +126,6 @@ namespace JalmeTro.ClubAccounting
             CSchedD SchedD = new CSchedD();
             ArrayList K1s = new ArrayList();
 
-            // Delete previously generated ones
-            IDbCommand cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX10_CA_565_ATT2" + "         where tca6_club =      @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
-            cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX10_CA_565_ATT1" + "         where tca5_club =      @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-            
-            cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX10_CA_SCHED_D_ATT" + "      where tca4_club =      @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
-            cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX10_CA_SCHED_D"  + "          where tca3_club =      @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
-            cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX10_CA_K1"       + "               where tca2_club =      @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
-            cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX10_CA_565"      + "              where tca1_club =      @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
             // *******************************************
             // **** GENERATE A NEW REPORT
             // *******************************************
@@ -181,6 +156,31 @@ namespace JalmeTro.ClubAccounting
             // Disposing the scope without reaching CommitTran happens on any exception.
             using (club.DB.BeginTran())
             {
+                // Delete previously generated ones
+                IDbCommand cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX10_CA_565_ATT2" + "         where tca6_club =      @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
+                cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX10_CA_565_ATT1" + "         where tca5_club =      @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+            
+                cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX10_CA_SCHED_D_ATT" + "      where tca4_club =      @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
+                cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX10_CA_SCHED_D"  + "          where tca3_club =      @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
+                cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX10_CA_K1"       + "               where tca2_club =      @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
+                cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX10_CA_565"      + "              where tca1_club =      @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
                 // **************** INSERT INTO TABLE::565   *******************
                 this.Insert565_CA(i565);
 
