@@ -55,31 +55,6 @@ namespace JalmeTro.ClubAccounting
 
 			IDbCommand cmd;
 
-			//clean up the old info sometimes it gets screwed up.
-			cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX10_1065_ATT2        where ct6_club =      @club");
-			club.DB.Param(cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
-
-			cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX10_1065_ATT1        where ct5_club =      @club");
-			club.DB.Param(cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
-
-			cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX10_SCHED_D_ATT      where ct4_club =      @club");
-			club.DB.Param(cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
-
-			cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX10_SCHED_D          where ct3_club =      @club");
-			club.DB.Param(cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
-
-			cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX10_K1               where ct2_club =      @club");
-			club.DB.Param(cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
-
-			cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX10_1065             where ct1_club =      @club");
-			club.DB.Param(cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
-
 			this.CalculateReport(
 				ClubName,				EIN,						Street,				City,
 				State,					Zip,						FoundingDate,		SchedB1,
@@ -98,6 +73,31 @@ namespace JalmeTro.ClubAccounting
 			// without saving.
 			using (club.DB.BeginTran())
 			{
+				//clean up the old info sometimes it gets screwed up.
+				cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX10_1065_ATT2        where ct6_club =      @club");
+				club.DB.Param(cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
+
+				cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX10_1065_ATT1        where ct5_club =      @club");
+				club.DB.Param(cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
+
+				cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX10_SCHED_D_ATT      where ct4_club =      @club");
+				club.DB.Param(cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
+
+				cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX10_SCHED_D          where ct3_club =      @club");
+				club.DB.Param(cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
+
+				cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX10_K1               where ct2_club =      @club");
+				club.DB.Param(cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
+
+				cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX10_1065             where ct1_club =      @club");
+				club.DB.Param(cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
+
 				this.Insert1065(f1065);
 				this.InsertSchedD(SchedD);
 				foreach( C1065K1 k1 in K1s )
