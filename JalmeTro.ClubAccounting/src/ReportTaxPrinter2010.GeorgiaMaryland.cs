@@ -425,22 +425,6 @@ namespace JalmeTro.ClubAccounting
 
 			C510MD cc;
 
-			//delete both amounts
-			System.Data.IDbCommand cmd;
-			cmd = club.DB.Cmd(
-			    "delete from " + club.DB.Prefix + "ICA_TAX10_MD_K1" +
-			    "  where tmd2_club =      @club"
-			    );
-			club.DB.Param(cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
-
-			cmd = club.DB.Cmd(
-			    "delete from " + club.DB.Prefix + "ICA_TAX10_MD_510" +
-			    "  where tmd1_club =      @club"
-			    );
-			club.DB.Param(cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
-
 			CalculateReportMD(ClubName, EIN
 			                  , Street, City, State, Zip
 			                  , FoundingDate
@@ -458,6 +442,22 @@ namespace JalmeTro.ClubAccounting
 			// store it all
 			using (club.DB.BeginTran())
 			{
+
+				//delete both amounts
+				System.Data.IDbCommand cmd;
+				cmd = club.DB.Cmd(
+				    "delete from " + club.DB.Prefix + "ICA_TAX10_MD_K1" +
+				    "  where tmd2_club =      @club"
+				    );
+				club.DB.Param(cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
+
+				cmd = club.DB.Cmd(
+				    "delete from " + club.DB.Prefix + "ICA_TAX10_MD_510" +
+				    "  where tmd1_club =      @club"
+				    );
+				club.DB.Param(cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
 
 				Insert510_MD(cc);
 				for (int i = 0; i < cc.getNumOfPartners(); i++)
