@@ -380,9 +380,9 @@ namespace JalmeTro.ClubAccounting {
 		#region CalculateReportWI
 
 		/// <summary>
-		/// Rebuilds the club's WI return. It deletes the stored WI 1065 and K1 rows, recalculates
-		/// them from the given values and member tables, then inserts the new return and its K1s
-		/// together.
+		/// Rebuilds the club's WI return. It recalculates the WI 1065 and K1 rows from the given
+		/// values and member tables, then deletes the stored rows and inserts the new return and
+		/// its K1s together.
 		/// </summary>
 		public void CalculateReportWI(string ClubName 
 				,string EIN
@@ -407,22 +407,6 @@ namespace JalmeTro.ClubAccounting {
 			C1065WI i1065wi = new C1065WI();
 			ArrayList arlK1s = new ArrayList();
 
-			// Old WI rows for this club are cleared first so the inserts below never add a second
-			// return or duplicate K1s for the same club.
-			IDbCommand command = club.DB.Cmd(
-				"delete from " + club.DB.Prefix + "ICA_TAX10_WI_K1 " +				
-				"              where twi2_club =      @club");
-			
-			club.DB.Param(command, "@club", club.ID);
-			command.ExecuteNonQuery();
-
-			command = club.DB.Cmd(
-				"delete from " + club.DB.Prefix + "ICA_TAX10_WI_1065 " +
-				"            where twi1_club =      @club");
-
-			club.DB.Param(command, "@club", club.ID);
-			command.ExecuteNonQuery();
-
 			// The out overload must assign both arguments, so the objects created above are always
 			// replaced by the calculated return and K1 list.
 			CalculateReportWI(ClubName 
@@ -446,11 +430,26 @@ namespace JalmeTro.ClubAccounting {
 				,out i1065wi
 				,out arlK1s);
 			
-			// Only the inserts share this transaction. The two deletes above have already run on
-			// their own, so a failure here leaves the club with no WI rows until the report is
-			// recalculated.
+			// The deletes and the inserts share this transaction, so a failure here leaves the
+			// club's stored WI rows as they were.
 			IDisposable tran = club.DB.BeginTran();
 			try {
+				// Old WI rows for this club are cleared first so the inserts below never add a second
+				// return or duplicate K1s for the same club.
+				IDbCommand command = club.DB.Cmd(
+					"delete from " + club.DB.Prefix + "ICA_TAX10_WI_K1 " +				
+					"              where twi2_club =      @club");
+			
+				club.DB.Param(command, "@club", club.ID);
+				command.ExecuteNonQuery();
+
+				command = club.DB.Cmd(
+					"delete from " + club.DB.Prefix + "ICA_TAX10_WI_1065 " +
+					"            where twi1_club =      @club");
+
+				club.DB.Param(command, "@club", club.ID);
+				command.ExecuteNonQuery();
+
 				Insert1065_WI(i1065wi);
 				// Each K1 is inserted after the 1065 row, inside the same transaction.
 				foreach (CK1_WI k1 in arlK1s) {
