@@ -142,8 +142,8 @@ namespace JalmeTro.ClubAccounting {
 		#region methods 
 
 		/// <summary>
-		/// Replaces this club's stored Minnesota return. It deletes the old K1 and M3 rows,
-		/// computes the new ones with the overload below, then inserts them.
+		/// Replaces this club's stored Minnesota return. It computes the new K1 and M3 rows with
+		/// the overload below, then deletes the old ones and inserts the new ones.
 		/// </summary>
 		public void CalculateReportMN(
 			string ClubName,
@@ -164,21 +164,6 @@ namespace JalmeTro.ClubAccounting {
 		) {
 			CM3MN iM3 = new CM3MN();
 			ArrayList K1s = new ArrayList();
-
-			// first delete any existing computations:
-			IDbCommand cmd = club.DB.Cmd(
-				"delete from " + club.DB.Prefix + "ICA_TAX10_MN_K1 " +
-				"where tmn2_club = @club"
-				);
-			club.DB.Param(cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
-
-			cmd = club.DB.Cmd(
-				"delete from " + club.DB.Prefix + "ICA_TAX10_MN_M3 " +
-				"where tmn1_club = @club"
-				);
-			club.DB.Param(cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
 
 
 			// generate the report
@@ -206,6 +191,21 @@ namespace JalmeTro.ClubAccounting {
 			// The M3 row and every K1 row are committed together. If the transaction is left
 			// without CommitTran, none of the new rows are kept.
 			using (club.DB.BeginTran()) {
+
+				// first delete any existing computations:
+				IDbCommand cmd = club.DB.Cmd(
+					"delete from " + club.DB.Prefix + "ICA_TAX10_MN_K1 " +
+					"where tmn2_club = @club"
+					);
+				club.DB.Param(cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
+
+				cmd = club.DB.Cmd(
+					"delete from " + club.DB.Prefix + "ICA_TAX10_MN_M3 " +
+					"where tmn1_club = @club"
+					);
+				club.DB.Param(cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
 
 				InsertM3_MN(iM3);
 
@@ -646,8 +646,8 @@ namespace JalmeTro.ClubAccounting {
 		#region methods 
 
 		/// <summary>
-		/// Replaces this club's stored Missouri return. It deletes the attachment, K1 and 1065
-		/// rows, in that order, then recomputes and inserts inside one transaction.
+		/// Replaces this club's stored Missouri return. It recomputes it, then deletes the
+		/// attachment, K1 and 1065 rows, in that order, and inserts inside one transaction.
 		/// </summary>
 		public void CalculateReportMO(
 			string ClubName,
@@ -667,25 +667,6 @@ namespace JalmeTro.ClubAccounting {
 			C1065MO i1065 = new C1065MO();
 			CSchedD schedD=new CSchedD();
 			ArrayList K1s = new ArrayList();
-
-			// first delete any existing computations:
-			IDbCommand cmd = club.DB.Cmd(
-				"delete from " + club.DB.Prefix + "ICA_TAX10_MO_1065_ATT1 " +
-				"        where tmo3_club =      @club");
-			club.DB.Param(cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
-
-			cmd = club.DB.Cmd(
-				"delete from " + club.DB.Prefix + "ICA_TAX10_MO_K1       " +
-				"        where tmo2_club =      @club");
-			club.DB.Param(cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
-
-			cmd = club.DB.Cmd(
-				"delete from " + club.DB.Prefix + "ICA_TAX10_MO_1065      " +
-				"        where tmo1_club =      @club");
-			club.DB.Param(cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
 
 			// generate the report
 			CalculateReportMO(
@@ -709,6 +690,25 @@ namespace JalmeTro.ClubAccounting {
 
 			using (club.DB.BeginTran()) {
 			
+				// first delete any existing computations:
+				IDbCommand cmd = club.DB.Cmd(
+					"delete from " + club.DB.Prefix + "ICA_TAX10_MO_1065_ATT1 " +
+					"        where tmo3_club =      @club");
+				club.DB.Param(cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
+
+				cmd = club.DB.Cmd(
+					"delete from " + club.DB.Prefix + "ICA_TAX10_MO_K1       " +
+					"        where tmo2_club =      @club");
+				club.DB.Param(cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
+
+				cmd = club.DB.Cmd(
+					"delete from " + club.DB.Prefix + "ICA_TAX10_MO_1065      " +
+					"        where tmo1_club =      @club");
+				club.DB.Param(cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
+
 				Insert1065_MO(i1065);
 
 				foreach (CNRP_MO k1 in K1s) {
