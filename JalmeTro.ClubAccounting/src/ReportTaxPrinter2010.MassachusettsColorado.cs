@@ -497,8 +497,8 @@ namespace JalmeTro.ClubAccounting {
 
       #region CO Report
       /// <summary>
-      /// Regenerates the stored Colorado return for this club: deletes the old rows, recalculates,
-      /// then saves the return and one schedule per partner.
+      /// Regenerates the stored Colorado return for this club: recalculates, then deletes the old
+      /// rows and saves the return and one schedule per partner.
       /// </summary>
       public void CalculateReportCO(
          string ClubName,
@@ -518,23 +518,6 @@ namespace JalmeTro.ClubAccounting {
          Hashtable ssnmembers
          ) {
          C106CO i106;
-
-         // Schedules are deleted before the 106 row, and both deletes run outside the transaction
-         // below. If the calculation or the inserts fail, the club is left with no saved Colorado
-         // return.
-         IDbCommand Command = club.DB.Cmd(
-            "delete from " + club.DB.Prefix + "ICA_TAX10_CO_K1 " +
-            "              where tco2_club =      @club" +
-            "");
-         club.DB.Param(Command, "@club", club.ID);
-         Command.ExecuteNonQuery();
-
-         Command = club.DB.Cmd(
-            "delete from " + club.DB.Prefix + "ICA_TAX10_CO_106 " +
-            "             where tco1_club =      @club" +
-            "");
-         club.DB.Param(Command, "@club", club.ID);
-         Command.ExecuteNonQuery();
 
          CalculateReportCO(
             ClubName,
@@ -558,6 +541,23 @@ namespace JalmeTro.ClubAccounting {
          // Save Results to DB
 
          using (club.DB.BeginTran()) {
+            // Schedules are deleted before the 106 row, and both deletes run inside this
+            // transaction. If the calculation or the inserts fail, the club keeps its saved
+            // Colorado return.
+            IDbCommand Command = club.DB.Cmd(
+               "delete from " + club.DB.Prefix + "ICA_TAX10_CO_K1 " +
+               "              where tco2_club =      @club" +
+               "");
+            club.DB.Param(Command, "@club", club.ID);
+            Command.ExecuteNonQuery();
+
+            Command = club.DB.Cmd(
+               "delete from " + club.DB.Prefix + "ICA_TAX10_CO_106 " +
+               "             where tco1_club =      @club" +
+               "");
+            club.DB.Param(Command, "@club", club.ID);
+            Command.ExecuteNonQuery();
+
             Insert106_CO(i106);
 
             for (int i = 0; i < i106.getNumOfPartners(); i++) {
