@@ -386,22 +386,7 @@ namespace JalmeTro.ClubAccounting {
 				  Hashtable partner_status
 		) {
 
-			// Old NY rows are deleted before recalculating so each club keeps one return. The
-			// attachment rows go first because they belong to the 204 row. These deletes run
-			// before, and outside, the transaction that writes the new rows.
 			C204NY i204;
-			IDbCommand cmd = club.DB.Cmd (
-					  "delete from " + club.DB.Prefix + "ICA_TAX10_NY_204_ATT1 " +
-					  "        where tny2_club =      @club"
-			);
-			club.DB.Param (cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
-			cmd = club.DB.Cmd (
-					  "delete from " + club.DB.Prefix + "ICA_TAX10_NY_204 " +
-					  "        where tny1_club =      @club"
-			);
-			club.DB.Param (cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
 			
 			CalculateReportNY(
 						ClubName, EIN, 
@@ -418,8 +403,24 @@ namespace JalmeTro.ClubAccounting {
 						partner_status,
 						out i204
 				);
-			// Only the insert of the new return is inside the transaction.
+			// The deletes and the insert of the new return are inside the transaction.
 			using (club.DB.BeginTran()) {
+				// Old NY rows are deleted before the new rows are written so each club keeps one
+				// return. The attachment rows go first because they belong to the 204 row. These
+				// deletes run inside the transaction that writes the new rows.
+				IDbCommand cmd = club.DB.Cmd (
+						  "delete from " + club.DB.Prefix + "ICA_TAX10_NY_204_ATT1 " +
+						  "        where tny2_club =      @club"
+				);
+				club.DB.Param (cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
+				cmd = club.DB.Cmd (
+						  "delete from " + club.DB.Prefix + "ICA_TAX10_NY_204 " +
+						  "        where tny1_club =      @club"
+				);
+				club.DB.Param (cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
+
 				Insert204_NY(i204);
 				club.DB.CommitTran();
 			}
