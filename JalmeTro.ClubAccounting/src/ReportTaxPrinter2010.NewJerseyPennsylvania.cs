@@ -348,8 +348,8 @@ namespace JalmeTro.ClubAccounting {
 			return MembersWithK1s;
 		}
 		/// <summary>
-		/// Rebuilds the second state's return for this club. It clears the stored statements and
-		/// return first, recalculates both from the given inputs, then inserts the new rows. The
+		/// Rebuilds the second state's return for this club. It recalculates the statements and
+		/// return from the given inputs, then clears the stored ones and inserts the new rows. The
 		/// ssnmembers and residents tables are passed through to the calculation unchanged.
 		/// </summary>
 		public void CalculateReportPA(string ClubName, string EIN, string Street, 
@@ -364,19 +364,6 @@ namespace JalmeTro.ClubAccounting {
 			// They exist only to give the variables a value.
 			C1065PA i1065 = new C1065PA();
 			ArrayList K1s = new ArrayList();
-			// Member statement rows are cleared before the return row, then the return is cleared.
-			// Both deletes match on the club alone, so every stored row for this club in these
-			// tables is removed.
-			IDbCommand cmd = club.DB.Cmd(
-				"delete from "+club.DB.Prefix+"ICA_TAX10_PA_K1	" +
-				"              where tpa2_club =      @club");
-			club.DB.Param(cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
-			cmd = club.DB.Cmd(
-				"delete from "+club.DB.Prefix+"ICA_TAX10_PA_1065  " +
-				"            where tpa1_club =      @club");
-			club.DB.Param(cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
 			// This overload with out parameters does the calculation. It fills the return object
 			// and the list of member statements that are written below.
 			CalculateReportPA(ClubName, EIN, Street, 
@@ -392,6 +379,19 @@ namespace JalmeTro.ClubAccounting {
 			// reached only if every insert succeeds, and an exception leaves the using block
 			// without committing.
 			using (this.club.DB.BeginTran()) {
+				// Member statement rows are cleared before the return row, then the return is cleared.
+				// Both deletes match on the club alone, so every stored row for this club in these
+				// tables is removed.
+				IDbCommand cmd = club.DB.Cmd(
+					"delete from "+club.DB.Prefix+"ICA_TAX10_PA_K1	" +
+					"              where tpa2_club =      @club");
+				club.DB.Param(cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
+				cmd = club.DB.Cmd(
+					"delete from "+club.DB.Prefix+"ICA_TAX10_PA_1065  " +
+					"            where tpa1_club =      @club");
+				club.DB.Param(cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
 				this.Insert1065_PA(i1065);
 				// Every item in K1s must be a CK1_PA. The foreach cast throws InvalidCastException
 				// on any other type.
