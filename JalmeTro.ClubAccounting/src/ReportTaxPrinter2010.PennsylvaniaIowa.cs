@@ -490,9 +490,9 @@ namespace JalmeTro.ClubAccounting
         #region Iowa
 
         /// <summary>
-        /// Deletes this club's stored Iowa return and K-1s, rebuilds them, and then stores the new
-        /// set. The deletes run outside the transaction. If the calculation or an insert fails, the
-        /// club is left with no Iowa return at all.
+        /// Rebuilds this club's Iowa return and K-1s, and then deletes the stored ones and stores
+        /// the new set. The deletes run inside the transaction. If the calculation or an insert
+        /// fails, the club keeps its stored Iowa return.
         /// </summary>
         public void CalculateReportIA(string ClubName, string EIN, string Street, string City, string State, string Zip,
             DateTime FoundingDate,
@@ -504,18 +504,6 @@ namespace JalmeTro.ClubAccounting
             // This instance is replaced by the out parameter of the call below before it is ever
             // used.
             C1065IA i1065 = new C1065IA();
-            // The K-1 rows are deleted before the 1065 rows, so any link from K-1 rows to their
-            // return is gone before the return itself is removed.
-            IDbCommand cmd = club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX10_IA_K1               " +
-                "  where tia2_club =      @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-            cmd = club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX10_IA_1065              " +
-                "  where tia1_club =      @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
 
             CalculateReportIA(ClubName, EIN, Street, City, State, Zip, FoundingDate,
             C1, InterestIowa, InterestFederal, Income3yAgo, Income2yAgo, Income1yAgo,
@@ -528,6 +516,19 @@ namespace JalmeTro.ClubAccounting
             // CommitTran is never reached and the transaction is disposed without committing.
             using (IDisposable tran = club.DB.BeginTran())
             {
+                // The K-1 rows are deleted before the 1065 rows, so any link from K-1 rows to their
+                // return is gone before the return itself is removed.
+                IDbCommand cmd = club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX10_IA_K1               " +
+                    "  where tia2_club =      @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+                cmd = club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX10_IA_1065              " +
+                    "  where tia1_club =      @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
                 // insert 1065 into database
                 Insert1065_IA(i1065);
 
