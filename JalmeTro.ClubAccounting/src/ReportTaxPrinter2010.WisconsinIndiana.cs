@@ -259,8 +259,9 @@ public partial class ReportTaxPrinter2010 : Report
     }
 
     /// <summary>
-    /// Replaces the stored IN return: removes this club's K1 rows and the return, computes them
-    /// again, and saves them in one transaction. The K1 rows are deleted first.
+    /// Replaces the stored IN return: computes this club's K1 rows and the return again, then
+    /// removes the stored ones and saves the new ones in one transaction. The K1 rows are deleted
+    /// first.
     /// </summary>
     public void CalculateReportIN(string ClubName, string EIN, string Street, string City, string State, string Zip,
                                   DateTime ClubStartDate, int PartnershipType, bool Amended, bool Final, bool Initial,
@@ -268,21 +269,8 @@ public partial class ReportTaxPrinter2010 : Report
                                   string Phone, string County, string StateOfFormation, string FirstReturn,
                                   Hashtable ssnmembers, Hashtable residents)
     {
-        // REMOVE FROM DB ALL THE REPORTS
         C65IN i1065;
         ArrayList K1s;
-
-        IDbCommand cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX10_IN_K1 " +
-        "  where tin2_club =      @club"
-            );
-        club.DB.Param(cmd, "@club", club.ID);
-        cmd.ExecuteNonQuery();
-
-        cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX10_IN_1065 " +
-            "  where tin1_club =      @club"
-            );
-        club.DB.Param(cmd, "@club", club.ID);
-        cmd.ExecuteNonQuery();
 
         CalculateReportIN(ClubName, EIN, Street, City, State, Zip,
                           ClubStartDate, PartnershipType, Amended, Final, Initial,
@@ -290,10 +278,23 @@ public partial class ReportTaxPrinter2010 : Report
                           Phone, County, StateOfFormation, FirstReturn,
                           ssnmembers, residents, out i1065, out K1s);
 
-        // The delete above runs outside this transaction, so a failed insert leaves the club with
-        // no IN return until it is run again.
+        // The deletes run inside this transaction, so a failed insert leaves the club's stored IN
+        // return in place.
         using (club.DB.BeginTran())
         {
+            // REMOVE FROM DB ALL THE REPORTS
+            IDbCommand cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX10_IN_K1 " +
+            "  where tin2_club =      @club"
+                );
+            club.DB.Param(cmd, "@club", club.ID);
+            cmd.ExecuteNonQuery();
+
+            cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX10_IN_1065 " +
+                "  where tin1_club =      @club"
+                );
+            club.DB.Param(cmd, "@club", club.ID);
+            cmd.ExecuteNonQuery();
+
             Insert65_IN(i1065);
             foreach (CK1_IN k1 in K1s)
                 InsertK1_IN(k1);
