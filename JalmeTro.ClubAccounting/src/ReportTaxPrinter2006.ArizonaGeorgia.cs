@@ -579,8 +579,8 @@ namespace JalmeTro.ClubAccounting
 
         /// <summary>
         /// Replaces any stored returns: schedules are deleted before the parent return. The deletes
-        /// and the recalculation run outside the transaction, so if inserting fails the club is
-        /// left with no stored returns.
+        /// run inside the transaction with the inserts, so if inserting fails the club keeps its
+        /// stored returns.
         /// </summary>
         public void CalculateReportGA(string ClubName, string EIN, string Street, string City,
             string State, string Zip, string CountyCode, string County, string OldAddress, bool C1,
@@ -589,18 +589,6 @@ namespace JalmeTro.ClubAccounting
         {
             C700GA i700;
             ArrayList K1s = new ArrayList();
-            IDbCommand cmd = club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX06_GA_K1" +
-                "               where tga2_club = " +
-				"      @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-            cmd = club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX06_GA_700" +
-				"              where tga1_club = " +
-				"      @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
 
             CalculateReportGA(ClubName, EIN, Street, City, State, Zip, CountyCode, County, OldAddress, C1, C2, C3_Text, C4_Text, Books, Telephone, Amended, residents, ssnmembers, out i700, out K1s);
             IDisposable tran = null;
@@ -609,6 +597,18 @@ namespace JalmeTro.ClubAccounting
             try
             {
                 tran = club.DB.BeginTran();
+                IDbCommand cmd = club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX06_GA_K1" +
+                    "               where tga2_club = " +
+					"      @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+                cmd = club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX06_GA_700" +
+					"              where tga1_club = " +
+					"      @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
                 Insert700_GA(i700);
 
                 foreach (C700K1_GA k1 in K1s)
