@@ -653,8 +653,8 @@ values
 		}
 
 		/// <summary>
-		/// Replaces this club's stored AZ return. Both AZ tables are cleared, the overload with out
-		/// parameters does the calculation, and the results are saved together in one transaction.
+		/// Replaces this club's stored AZ return. The overload with out parameters does the
+		/// calculation, then both AZ tables are cleared and the results saved in one transaction.
 		/// </summary>
 		public void CalculateReportAZ(
 			string ClubName, 
@@ -682,21 +682,6 @@ values
 			C165AZ r165 = new C165AZ();
 			ArrayList k1s = new ArrayList();
 			
-			// puro, comienzo.  Primero borro lo que exista.
-			IDbCommand c1 = club.DB.Cmd(@"delete from " + club.DB.Prefix + @"ICA_TAX06_AZ_K1
-			where taz2_club =      @club");
-			// The deletes run outside the transaction, so if the later inserts fail the club is
-			// left with no AZ data instead of its old results.
-			club.DB.Param(c1, "@club", club.ID);
-			c1.ExecuteNonQuery();
-			
-			// K1 rows are deleted before the 165 row, which keeps any K1 rows from referring to a
-			// 165 row that is already gone.
-			c1 = club.DB.Cmd(@"delete from " + club.DB.Prefix + @"ICA_TAX06_AZ_165
-			where taz1_club =      @club");
-			club.DB.Param(c1, "@club", club.ID);
-			c1.ExecuteNonQuery();
-			
 			// otro CalculateReport que no tiene queries y sí calcula.
 			CalculateReportAZ(ClubName, EIN, Street, City, State, Zip, FoundingDate, C1, C2_Text, C3_Text, C4, C5_Text, C6, C6_Text, C7_Text, C8_Text, C9_Text, Amended, ssnmembers, residents, out r165, out k1s);
 			
@@ -706,6 +691,20 @@ values
 			// inserted. If any insert throws, CommitTran is never reached and the Dispose in the
 			// finally block ends the transaction without a commit.
 			try {
+				// puro, comienzo.  Primero borro lo que exista.
+				IDbCommand c1 = club.DB.Cmd(@"delete from " + club.DB.Prefix + @"ICA_TAX06_AZ_K1
+			where taz2_club =      @club");
+				// The deletes run inside the transaction, so if the later inserts fail the club keeps
+				// its old AZ results.
+				club.DB.Param(c1, "@club", club.ID);
+				c1.ExecuteNonQuery();
+				
+				// K1 rows are deleted before the 165 row, which keeps any K1 rows from referring to a
+				// 165 row that is already gone.
+				c1 = club.DB.Cmd(@"delete from " + club.DB.Prefix + @"ICA_TAX06_AZ_165
+			where taz1_club =      @club");
+				club.DB.Param(c1, "@club", club.ID);
+				c1.ExecuteNonQuery();
 				Insert165_AZ(r165);
 				
 				// Each item is cast to C165K1_AZ, so the overload must fill k1s with that type
