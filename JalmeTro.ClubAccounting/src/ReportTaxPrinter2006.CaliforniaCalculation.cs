@@ -87,8 +87,8 @@ namespace JalmeTro.ClubAccounting
 
         /// <summary>
         /// Recomputes and stores the CA 565, its Schedule D and one K1 per member who has something
-        /// to report. Any earlier results for the club are wiped first, so running this again
-        /// replaces them rather than adding duplicates.
+        /// to report. Any earlier results for the club are wiped in the transaction that stores the
+        /// new ones, so running this again replaces them rather than adding duplicates.
         /// </summary>
         public void CalculateReportCA(
           string ClubName,
@@ -111,53 +111,6 @@ namespace JalmeTro.ClubAccounting
           // Residents.
           Hashtable residents)
         {
-            // Delete all previously calculated reports of the club.
-
-            // Tax CA 565 (att 2)
-            IDbCommand cmd = club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX06_CA_565_ATT2 " +
-                @"where tca6_club = @club");
-            // The attachment tables are cleared before the tables they belong to, working from the
-            // K1s down to the 565 itself. Keep this order if rows in these tables refer to one
-            // another.
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
-            // Tax CA 565 (att 1)
-            cmd = club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX06_CA_565_ATT1 " +
-                @"where tca5_club = @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
-            // Tax CA Sched D (att)
-            cmd = club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX06_CA_SCHED_D_ATT " +
-                @"where tca4_club = @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
-            // Tax CA Sched D
-            cmd = club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX06_CA_SCHED_D " +
-                @"where tca3_club = @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
-            // Tax CA K1
-            cmd = club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX06_CA_K1 " +
-                @"where tca2_club = @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
-            // Tax CA 565
-            cmd = club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX06_CA_565 " +
-                @"where tca1_club = @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
             // The calculation fills these three outputs. Nothing is written until every form has
             // been computed.
             JalmeTro.ClubAccounting.ReportTaxPrinter2006.C565 i565;
@@ -176,6 +129,53 @@ namespace JalmeTro.ClubAccounting
 
             using (IDisposable dummy = club.DB.BeginTran())
             {
+                // Delete all previously calculated reports of the club.
+
+                // Tax CA 565 (att 2)
+                IDbCommand cmd = club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX06_CA_565_ATT2 " +
+                    @"where tca6_club = @club");
+                // The attachment tables are cleared before the tables they belong to, working from the
+                // K1s down to the 565 itself. Keep this order if rows in these tables refer to one
+                // another.
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
+                // Tax CA 565 (att 1)
+                cmd = club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX06_CA_565_ATT1 " +
+                    @"where tca5_club = @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
+                // Tax CA Sched D (att)
+                cmd = club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX06_CA_SCHED_D_ATT " +
+                    @"where tca4_club = @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
+                // Tax CA Sched D
+                cmd = club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX06_CA_SCHED_D " +
+                    @"where tca3_club = @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
+                // Tax CA K1
+                cmd = club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX06_CA_K1 " +
+                    @"where tca2_club = @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
+                // Tax CA 565
+                cmd = club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX06_CA_565 " +
+                    @"where tca1_club = @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
                 // All inserts share one transaction. CommitTran is reached only after the 565, its
                 // Schedule D and every K1 have been inserted.
                 Insert565_CA(i565);
