@@ -692,58 +692,9 @@ namespace JalmeTro.ClubAccounting
             double hurricane_donations,
             Hashtable ssnmembers)
         {
-            // remove the rows for this club for its unique keys and any dependants
             C1065 output1065 = new C1065();
             CSchedD outputSchedD = new CSchedD();
             ArrayList outputK1s = new ArrayList();
-
-            // The earlier results for this club are removed before new ones are calculated.
-            // Attachment tables are cleared before the form tables they hang from (ATT2 and ATT1
-            // before the 1065, SCHED_D_ATT before SCHED_D), so no detail row is left behind
-            // without its parent record.
-            IDbCommand cmd =
-                club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX06_1065_ATT2 " +
-                "       where ct6_club =      @club");
-            club.DB.Param( cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
-            cmd =
-                club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX06_1065_ATT1 " +
-                "       where ct5_club =      @club");
-            club.DB.Param( cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
-            cmd =
-                club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX06_SCHED_D_ATT " +
-                "       where ct4_club =      @club");
-            club.DB.Param( cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
-            cmd =
-                club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX06_SCHED_D " +
-                "       where ct3_club =      @club");
-            club.DB.Param( cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
-            cmd =
-                club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX06_K1 " +
-                "       where ct2_club =      @club");
-            club.DB.Param( cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
-            // The 1065 rows are deleted last because both of its attachment tables have already
-            // been emptied for this club.
-            cmd =
-                club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX06_1065 " +
-                "       where ct1_club =      @club");
-            club.DB.Param( cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
 
 			// the main business logic is separated from the actual
 			// insert stage.  This way, we can calculate the form data
@@ -786,6 +737,56 @@ namespace JalmeTro.ClubAccounting
             // only when the 1065, Schedule D and every K-1 insert have all completed without
             // throwing.
             using( club.DB.BeginTran()) {
+                // remove the rows for this club for its unique keys and any dependants
+                // The earlier results for this club are removed after the new ones are calculated,
+                // inside the transaction that inserts them.
+                // Attachment tables are cleared before the form tables they hang from (ATT2 and ATT1
+                // before the 1065, SCHED_D_ATT before SCHED_D), so no detail row is left behind
+                // without its parent record.
+                IDbCommand cmd =
+                    club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX06_1065_ATT2 " +
+                    "       where ct6_club =      @club");
+                club.DB.Param( cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
+                cmd =
+                    club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX06_1065_ATT1 " +
+                    "       where ct5_club =      @club");
+                club.DB.Param( cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
+                cmd =
+                    club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX06_SCHED_D_ATT " +
+                    "       where ct4_club =      @club");
+                club.DB.Param( cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
+                cmd =
+                    club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX06_SCHED_D " +
+                    "       where ct3_club =      @club");
+                club.DB.Param( cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
+                cmd =
+                    club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX06_K1 " +
+                    "       where ct2_club =      @club");
+                club.DB.Param( cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
+                // The 1065 rows are deleted last because both of its attachment tables have already
+                // been emptied for this club.
+                cmd =
+                    club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX06_1065 " +
+                    "       where ct1_club =      @club");
+                club.DB.Param( cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
                     // The returned id is not used here. A zero result means the 1065 attachment
                     // rows were skipped, yet the Schedule D and K-1 inserts still run.
                     this.Insert1065(output1065);
