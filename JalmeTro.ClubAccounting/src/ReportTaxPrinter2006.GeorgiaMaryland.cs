@@ -405,25 +405,13 @@ namespace JalmeTro.ClubAccounting
 
         /// <summary>
         /// Recomputes and replaces this club's stored return and member statements. Existing rows
-        /// are always deleted first, so calling it again never leaves duplicates.
+        /// are always deleted, in the transaction that inserts the new ones, so calling it again
+        /// never leaves duplicates.
         /// </summary>
         public void CalculateReportMD(string ClubName, string EIN, string Street, string City, string State, string Zip, DateTime FoundingDate, bool NewAddress, int C1, bool Amended, bool Final, string Phone, string Years, bool PassThrough, string TFInterest, string GovInterest, Hashtable ssnmembers, Hashtable residents)
         {
             C510MD i510;
 
-
-            // allways recalculate regardless
-            IDbCommand cmd = club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX06_MD_K1" +
-                "               where tmd2_club =      @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
-            cmd = club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX06_MD_510" +
-                "              where tmd1_club =      @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
 
             CalculateReportMD(ClubName, EIN, Street, City, State, Zip,
                 FoundingDate, NewAddress, C1, Amended, Final, Phone, Years, PassThrough,
@@ -434,6 +422,19 @@ namespace JalmeTro.ClubAccounting
             // CommitTran, disposing the transaction is what keeps a partial set from being stored.
             using (club.DB.BeginTran())
             {
+                // allways recalculate regardless
+                IDbCommand cmd = club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX06_MD_K1" +
+                    "               where tmd2_club =      @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
+                cmd = club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX06_MD_510" +
+                    "              where tmd1_club =      @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
                 Insert510_MD(i510);
                 // One statement row per partner, in the order they were added during calculation.
                 for (int i = 0; i < i510.getNumOfPartners(); i++)
