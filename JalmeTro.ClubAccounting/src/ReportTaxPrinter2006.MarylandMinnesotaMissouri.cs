@@ -159,19 +159,8 @@ namespace JalmeTro.ClubAccounting
             CM3MN iM3 = new CM3MN();
             ArrayList K1s = new ArrayList();
 
-            // deletes any data from previous attempts
-            IDbCommand delK1 = club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX06_MN_K1 where tmn2_club = @club");
-            club.DB.Param(delK1, "@club", club.ID);
-            delK1.ExecuteNonQuery();
-
-            IDbCommand delM3 = club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX06_MN_M3 where tmn1_club = @club");
-            club.DB.Param(delM3, "@club", club.ID);
-            delM3.ExecuteNonQuery();
-
-			// The earlier rows were deleted above, before this call, and outside the transaction
-			// that follows. Whatever this call produces replaces them.
+			// The earlier rows are deleted after this call, inside the transaction that follows.
+			// Whatever this call produces replaces them.
 			CalculateReportMN(
                 ClubName,
                 EIN,
@@ -195,6 +184,17 @@ namespace JalmeTro.ClubAccounting
             // if every insert succeeds.
             using (club.DB.BeginTran())
             {
+                // deletes any data from previous attempts
+                IDbCommand delK1 = club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX06_MN_K1 where tmn2_club = @club");
+                club.DB.Param(delK1, "@club", club.ID);
+                delK1.ExecuteNonQuery();
+
+                IDbCommand delM3 = club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX06_MN_M3 where tmn1_club = @club");
+                club.DB.Param(delM3, "@club", club.ID);
+                delM3.ExecuteNonQuery();
+
                 InsertM3_MN(iM3);
                 foreach (CKPI_MN k1 in K1s)
                 {
@@ -615,27 +615,8 @@ namespace JalmeTro.ClubAccounting
             CSchedD iSchedD = new CSchedD();
             ArrayList K1s = new ArrayList();
 
-            // deletes any data from previous attempts
-            IDbCommand delAtt = club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX06_MO_1065_ATT1 " +
-                "        where tmo3_club =     @club");
-            club.DB.Param(delAtt, "@club", club.ID);
-            delAtt.ExecuteNonQuery();
-
-            IDbCommand delK1 = club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX06_MO_K1 " +
-                "       where tmo2_club =     @club");
-            club.DB.Param(delK1, "@club", club.ID);
-            delK1.ExecuteNonQuery();
-
-            IDbCommand del1065 = club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX06_MO_1065 " +
-                "         where tmo1_club =     @club");
-            club.DB.Param(del1065, "@club", club.ID);
-            del1065.ExecuteNonQuery();
-
-            // The three tables were cleared before the calculation, so re-running replaces any
-            // earlier attempt for this club.
+            // The three tables are cleared after the calculation, inside the transaction below, so
+            // re-running replaces any earlier attempt for this club.
             CalculateReportMO(
                 ClubName,
                 EIN,
@@ -657,6 +638,25 @@ namespace JalmeTro.ClubAccounting
             // CommitTran is reached only if every insert succeeds.
             using (club.DB.BeginTran())
             {
+                // deletes any data from previous attempts
+                IDbCommand delAtt = club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX06_MO_1065_ATT1 " +
+                    "        where tmo3_club =     @club");
+                club.DB.Param(delAtt, "@club", club.ID);
+                delAtt.ExecuteNonQuery();
+
+                IDbCommand delK1 = club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX06_MO_K1 " +
+                    "       where tmo2_club =     @club");
+                club.DB.Param(delK1, "@club", club.ID);
+                delK1.ExecuteNonQuery();
+
+                IDbCommand del1065 = club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX06_MO_1065 " +
+                    "         where tmo1_club =     @club");
+                club.DB.Param(del1065, "@club", club.ID);
+                del1065.ExecuteNonQuery();
+
                 Insert1065_MO(i1065);
                 foreach (CNRP_MO k in K1s)
                 {
