@@ -222,9 +222,9 @@ namespace JalmeTro.ClubAccounting
         #region CO
 
         /// <summary>
-        /// Rebuilds the Colorado return for this club. It first removes any Colorado K-1 and 106
-        /// rows already stored for the club, then recomputes the figures and writes the new 106 row
-        /// and one K-1 row per partner. Running it again replaces the earlier results.
+        /// Rebuilds the Colorado return for this club. It recomputes the figures, then removes any
+        /// Colorado K-1 and 106 rows already stored for the club and writes the new 106 row and one
+        /// K-1 row per partner in one transaction. Running it again replaces the earlier results.
         /// </summary>
         public void CalculateReportCO(String ClubName, String EIN, String Street, String City, String State, String Zip,
                                            String ColoradoID, DateTime FoundingDate,
@@ -233,16 +233,6 @@ namespace JalmeTro.ClubAccounting
                                            Hashtable ssnmembers)
         {
             C106CO i106 = new C106CO();
-            // The K-1 rows are deleted before the 106 row, and both deletes run before the
-            // transaction below is opened.
-            IDbCommand k1Del = club.DB.Cmd(@"delete from " + club.DB.Prefix + "ICA_TAX06_CO_K1 " +
-                                           @"  where tco2_club = 	@club");
-            club.DB.Param(k1Del, "@club", club.ID);
-            k1Del.ExecuteNonQuery();
-            IDbCommand r106del = club.DB.Cmd(@"delete from " + club.DB.Prefix + "ICA_TAX06_CO_106 " +
-                                             @"  where tco1_club = 	@club");
-            club.DB.Param(r106del, "@club", club.ID);
-            r106del.ExecuteNonQuery();
             // Calls the overload that only computes. That overload reads data and fills i106 but
             // writes nothing, so every insert happens in the block below.
             CalculateReportCO(ClubName, EIN, Street, City, State, Zip,
@@ -254,6 +244,16 @@ namespace JalmeTro.ClubAccounting
             // The 106 row and all the partner K-1 rows are inserted together and committed once.
             using (club.DB.BeginTran())
             {
+                // The K-1 rows are deleted before the 106 row, and both deletes run inside this
+                // transaction.
+                IDbCommand k1Del = club.DB.Cmd(@"delete from " + club.DB.Prefix + "ICA_TAX06_CO_K1 " +
+                                               @"  where tco2_club = 	@club");
+                club.DB.Param(k1Del, "@club", club.ID);
+                k1Del.ExecuteNonQuery();
+                IDbCommand r106del = club.DB.Cmd(@"delete from " + club.DB.Prefix + "ICA_TAX06_CO_106 " +
+                                                 @"  where tco1_club = 	@club");
+                club.DB.Param(r106del, "@club", club.ID);
+                r106del.ExecuteNonQuery();
                 Insert106_CO(i106);
                 for (k1 = 0; k1 < i106.getNumOfPartners(); k1++)
                 {
@@ -562,8 +562,8 @@ namespace JalmeTro.ClubAccounting
         #region NJ
 
         /// <summary>
-        /// Rebuilds the New Jersey return. It deletes the club's stored NJ K-1 and 1065 rows,
-        /// computes the new figures through the out overload, then inserts the 1065 row and every
+        /// Rebuilds the New Jersey return. It computes the new figures through the out overload,
+        /// then deletes the club's stored NJ K-1 and 1065 rows and inserts the 1065 row and every
         /// K-1 in a single transaction.
         /// </summary>
         public void CalculateReportNJ(String ClubName, String EIN, String Street, String City, String State, String Zip,
@@ -575,16 +575,6 @@ namespace JalmeTro.ClubAccounting
         {
             C1065NJ i1065;
             ArrayList k1s = new ArrayList();
-            // The K-1 rows are removed before the 1065 row, and both deletes run outside the
-            // transaction below.
-            IDbCommand k1Del = club.DB.Cmd(@"delete from " + club.DB.Prefix + "ICA_TAX06_NJ_K1 " +
-                                           @"  where tnj2_club = 	@club");
-            club.DB.Param(k1Del, "@club", club.ID);
-            k1Del.ExecuteNonQuery();
-            IDbCommand r1065del = club.DB.Cmd(@"delete from " + club.DB.Prefix + "ICA_TAX06_NJ_1065 " +
-                                              @"  where tnj1_club = 	@club");
-            club.DB.Param(r1065del, "@club", club.ID);
-            r1065del.ExecuteNonQuery();
             // k1s is replaced by the out argument, so the list created above is not the one that
             // gets iterated.
             CalculateReportNJ(ClubName, EIN, Street, City, State, Zip, StartDate, PartnershipType,
@@ -595,6 +585,16 @@ namespace JalmeTro.ClubAccounting
             // the loop.
             using (club.DB.BeginTran())
             {
+                // The K-1 rows are removed before the 1065 row, and both deletes run inside this
+                // transaction.
+                IDbCommand k1Del = club.DB.Cmd(@"delete from " + club.DB.Prefix + "ICA_TAX06_NJ_K1 " +
+                                               @"  where tnj2_club = 	@club");
+                club.DB.Param(k1Del, "@club", club.ID);
+                k1Del.ExecuteNonQuery();
+                IDbCommand r1065del = club.DB.Cmd(@"delete from " + club.DB.Prefix + "ICA_TAX06_NJ_1065 " +
+                                                  @"  where tnj1_club = 	@club");
+                club.DB.Param(r1065del, "@club", club.ID);
+                r1065del.ExecuteNonQuery();
                 Insert1065_NJ(i1065);
                 foreach (CK1_NJ k1 in k1s)
                 {
