@@ -346,16 +346,6 @@ values(
 		{
 			C204NY i204;
 			
-			IDbCommand del = club.DB.Cmd(@"delete from " + club.DB.Prefix + @"ICA_TAX06_NY_204_ATT1
-         where tny2_club =      @club");
-			club.DB.Param(del, "@club", club.ID);
-			del.ExecuteNonQuery();
-
-			del = club.DB.Cmd(@"delete from " + club.DB.Prefix + @"ICA_TAX06_NY_204 
-         where tny1_club =      @club");
-			club.DB.Param(del, "@club", club.ID);
-			del.ExecuteNonQuery();
-
 			// This overload only fills i204 and writes nothing to the database. Saving happens in
 			// the transaction that follows.
 			CalculateReportNY(ClubName, EIN, Street,
@@ -366,6 +356,16 @@ values(
 
 			using(club.DB.BeginTran())
 			{
+				IDbCommand del = club.DB.Cmd(@"delete from " + club.DB.Prefix + @"ICA_TAX06_NY_204_ATT1
+         where tny2_club =      @club");
+				club.DB.Param(del, "@club", club.ID);
+				del.ExecuteNonQuery();
+
+				del = club.DB.Cmd(@"delete from " + club.DB.Prefix + @"ICA_TAX06_NY_204 
+         where tny1_club =      @club");
+				club.DB.Param(del, "@club", club.ID);
+				del.ExecuteNonQuery();
+
 				// The id returned by Insert204_NY is not used here. A zero id means the header was
 				// saved without its partner rows, and nothing signals that to the caller.
 				Insert204_NY(i204);
