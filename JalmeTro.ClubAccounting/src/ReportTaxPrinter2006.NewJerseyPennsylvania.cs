@@ -423,22 +423,6 @@ namespace JalmeTro.ClubAccounting
             // Both of these are given new values by the out arguments below.
             ArrayList k1list = new ArrayList();      
 
-            IDbCommand cmd;     
-
-            // Retore this report to a fresh new version...
-            cmd = club.DB.Cmd(
-            "delete from " + club.DB.Prefix + "ICA_TAX06_PA_K1 " + 
-            "             where tpa2_club =      @club");          
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
-            cmd = club.DB.Cmd(
-            "delete from " + club.DB.Prefix + "ICA_TAX06_PA_1065 " + 
-            "             where tpa1_club =      @club");          
-            club.DB.Param(cmd, "@club", club.ID);
-
-            cmd.ExecuteNonQuery();
-
 
             // The full parameter list is handed on, with the two out arguments added, to the
             // overload that works out the return and the K-1s; the fresh objects made above are
@@ -486,6 +470,22 @@ namespace JalmeTro.ClubAccounting
             // transaction uncommitted.
             using (IDisposable tr = club.DB.BeginTran())
             {
+                IDbCommand cmd;     
+
+                // Retore this report to a fresh new version...
+                cmd = club.DB.Cmd(
+                "delete from " + club.DB.Prefix + "ICA_TAX06_PA_K1 " + 
+                "             where tpa2_club =      @club");          
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
+                cmd = club.DB.Cmd(
+                "delete from " + club.DB.Prefix + "ICA_TAX06_PA_1065 " + 
+                "             where tpa1_club =      @club");          
+                club.DB.Param(cmd, "@club", club.ID);
+
+                cmd.ExecuteNonQuery();
+
                 // The 1065 is saved before the K-1s. An empty k1list still stores the return and
                 // then commits.
                 Insert1065_PA( i1065);
