@@ -577,7 +577,7 @@ namespace JalmeTro.ClubAccounting
             ArrayList k1s = new ArrayList();
             // k1s is replaced by the out argument, so the list created above is not the one that
             // gets iterated.
-            CalculateReportNJ(ClubName, EIN, Street, City, State, Zip, StartDate, PartnershipType,
+            CalculateReportNJ(ClubName, EIN, Street, City, State, Zip, ClubStartDate, PartnershipType,
                                    Amended, Final, Initial, Hedge,
                                    InterestUS, InterestNJ, Gain, Payment,
                                    ssnmembers, residents, out i1065, out k1s);

@@ -35,6 +35,18 @@ namespace JalmeTro.Tests {
             }
         }
 
+        [Fact]
+        public void NewJerseyReturn_CarriesTheClubsOwnStartDate() {
+            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
+                DesktopMember ann, bob;
+                DesktopClub club = TaxYearClub.Trading(db, 2006, out ann, out bob);
+                ReportTaxPrinter2006 rep = new ReportTaxPrinter2006(club);
+                rep.CalculateReportNJ(club.Name, EIN, "1 Main St", "Town", "NJ", "12345", new DateTime(1998, 3, 15), 1, false, false, false, false, "", "", "", "",
+                    new Hashtable(), TaxYearClub.Residents(ann));
+                Assert.Equal(new DateTime(1998, 3, 15).ToShortDateString(), rep.get1065_NJ().club_start_date);
+            }
+        }
+
         [Theory]
         [InlineData("AZ"), InlineData("CA"), InlineData("CO"), InlineData("GA"), InlineData("MA"), InlineData("MD")]
         [InlineData("MN"), InlineData("MO"), InlineData("NJ"), InlineData("NY"), InlineData("PA")]
