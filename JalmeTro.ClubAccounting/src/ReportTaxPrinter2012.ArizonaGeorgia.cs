@@ -673,21 +673,6 @@ namespace JalmeTro.ClubAccounting
             C700GA max = new C700GA();
             ArrayList k1s = new ArrayList();
 
-            //delete existing reports....
-            IDbCommand cmdDeleteGen = club.DB.Cmd
-			    (	"delete from " + club.DB.Prefix + "ICA_TAX12_GA_K1" +
-				"               where tga2_club =      @club"
-			    );
-			club.DB.Param(cmdDeleteGen, "@club", club.ID);
-			cmdDeleteGen.ExecuteNonQuery();
-
-            cmdDeleteGen = club.DB.Cmd
-			    (	"delete from " + club.DB.Prefix + "ICA_TAX12_GA_700" +
-				"              where tga1_club =      @club"
-			    );
-			club.DB.Param(cmdDeleteGen, "@club", club.ID);
-			cmdDeleteGen.ExecuteNonQuery();
-
             // This call goes to the overload with out parameters, which builds the return and K1s
             // without saving them.
             CalculateReportGA(ClubName, EIN, Street, City, State, Zip, CountyCode, County, OldAddress, OldName,
@@ -698,6 +683,21 @@ namespace JalmeTro.ClubAccounting
             // after the last K1 is inserted.
             using (club.DB.BeginTran())
             {
+                //delete existing reports....
+                IDbCommand cmdDeleteGen = club.DB.Cmd
+				    (	"delete from " + club.DB.Prefix + "ICA_TAX12_GA_K1" +
+					"               where tga2_club =      @club"
+				    );
+				club.DB.Param(cmdDeleteGen, "@club", club.ID);
+				cmdDeleteGen.ExecuteNonQuery();
+
+                cmdDeleteGen = club.DB.Cmd
+				    (	"delete from " + club.DB.Prefix + "ICA_TAX12_GA_700" +
+					"              where tga1_club =      @club"
+				    );
+				club.DB.Param(cmdDeleteGen, "@club", club.ID);
+				cmdDeleteGen.ExecuteNonQuery();
+
                 Insert700_GA(max);
 
                 foreach (C700K1_GA k1 in k1s)
