@@ -102,9 +102,9 @@ namespace JalmeTro.ClubAccounting
 		}
 
 		/// <summary>
-		/// Replaces all saved 2012 California return data for the club: existing rows are deleted
-		/// first, then the return, Schedule D and the share statements are computed and inserted
-		/// together.
+		/// Replaces all saved 2012 California return data for the club: the return, Schedule D and
+		/// the share statements are computed first, then the existing rows are deleted and the new
+		/// ones inserted together.
 		/// </summary>
 		public void CalculateReportCA(
 			string ClubName, string EIN, string Street, string City, string State, string Zip, DateTime FoundingDate,
@@ -117,61 +117,61 @@ namespace JalmeTro.ClubAccounting
 			CSchedD		schedD;
 			ArrayList	k1s;
 
-			{
-				// Deletions run from the attachment tables up to the main 565 table, so rows that
-				// may refer to the main return go before it.
-				IDbCommand cmd = club.DB.Cmd(
-					"delete from " + club.DB.Prefix + "ICA_TAX12_CA_565_ATT2 " +
-					"        where tca6_club =      @club");
-				club.DB.Param(cmd, "@club", club.ID);
-				cmd.ExecuteNonQuery();
-			}
-			{
-				IDbCommand cmd = club.DB.Cmd(
-					"delete from " + club.DB.Prefix + "ICA_TAX12_CA_565_ATT1 " +
-					"        where tca5_club =      @club");
-				club.DB.Param(cmd, "@club", club.ID);
-				cmd.ExecuteNonQuery();
-			}
-			{
-				IDbCommand cmd = club.DB.Cmd(
-					"delete from " + club.DB.Prefix + "ICA_TAX12_CA_SCHED_D_ATT " +
-					"      where tca4_club =      @club");
-				club.DB.Param(cmd, "@club", club.ID);
-				cmd.ExecuteNonQuery();
-			}
-			{
-				IDbCommand cmd = club.DB.Cmd(
-					"delete from " + club.DB.Prefix + "ICA_TAX12_CA_SCHED_D " +
-					"          where tca3_club =      @club");
-				club.DB.Param(cmd, "@club", club.ID);
-				cmd.ExecuteNonQuery();
-			}
-			{
-				IDbCommand cmd = club.DB.Cmd(
-					"delete from " + club.DB.Prefix + "ICA_TAX12_CA_K1 " +
-					"               where tca2_club =      @club");
-				club.DB.Param(cmd, "@club", club.ID);
-				cmd.ExecuteNonQuery();
-			}
-			{
-				IDbCommand cmd = club.DB.Cmd(
-					"delete from " + club.DB.Prefix + "ICA_TAX12_CA_565 " +
-					"              where tca1_club =      @club");
-				club.DB.Param(cmd, "@club", club.ID);
-				cmd.ExecuteNonQuery();
-			}
-			// The computation runs after the deletions and before the transaction opens, so a
-			// failure here leaves the club with no saved return rather than a partial one.
+			// The computation runs before the transaction opens, so a failure here leaves the
+			// saved return as it was.
 			CalculateReportCA(
 				ClubName, EIN, Street, City, State, Zip, FoundingDate, SchedB1, SchedB1Other,
 				SchedB2, SchedB3, SchedB4, SchedB5, SchedB6, SchedB7, SchedB8, SchedB9, SchedB10, SchedB11, SchedB12, SchedB13,
 				Amended, gov_interest, gov_dividend, tf_interest, tf_dividend, ssnmembers, residents,
 				out c565, out schedD, out k1s);
-			// The deletions above run outside this transaction; only the inserts commit or roll
-			// back together.
+			// The deletions and the inserts run inside this transaction and commit or roll back
+			// together.
 			using (club.DB.BeginTran())
 			{
+				{
+					// Deletions run from the attachment tables up to the main 565 table, so rows that
+					// may refer to the main return go before it.
+					IDbCommand cmd = club.DB.Cmd(
+						"delete from " + club.DB.Prefix + "ICA_TAX12_CA_565_ATT2 " +
+						"        where tca6_club =      @club");
+					club.DB.Param(cmd, "@club", club.ID);
+					cmd.ExecuteNonQuery();
+				}
+				{
+					IDbCommand cmd = club.DB.Cmd(
+						"delete from " + club.DB.Prefix + "ICA_TAX12_CA_565_ATT1 " +
+						"        where tca5_club =      @club");
+					club.DB.Param(cmd, "@club", club.ID);
+					cmd.ExecuteNonQuery();
+				}
+				{
+					IDbCommand cmd = club.DB.Cmd(
+						"delete from " + club.DB.Prefix + "ICA_TAX12_CA_SCHED_D_ATT " +
+						"      where tca4_club =      @club");
+					club.DB.Param(cmd, "@club", club.ID);
+					cmd.ExecuteNonQuery();
+				}
+				{
+					IDbCommand cmd = club.DB.Cmd(
+						"delete from " + club.DB.Prefix + "ICA_TAX12_CA_SCHED_D " +
+						"          where tca3_club =      @club");
+					club.DB.Param(cmd, "@club", club.ID);
+					cmd.ExecuteNonQuery();
+				}
+				{
+					IDbCommand cmd = club.DB.Cmd(
+						"delete from " + club.DB.Prefix + "ICA_TAX12_CA_K1 " +
+						"               where tca2_club =      @club");
+					club.DB.Param(cmd, "@club", club.ID);
+					cmd.ExecuteNonQuery();
+				}
+				{
+					IDbCommand cmd = club.DB.Cmd(
+						"delete from " + club.DB.Prefix + "ICA_TAX12_CA_565 " +
+						"              where tca1_club =      @club");
+					club.DB.Param(cmd, "@club", club.ID);
+					cmd.ExecuteNonQuery();
+				}
 				Insert565_CA(c565);
 				InsertSchedD_CA(schedD);
 				foreach(C565K1 k in k1s)
