@@ -271,22 +271,6 @@ namespace JalmeTro.ClubAccounting
         /// </summary>
         public void CalculateReportNJ(string ClubName, string EIN, string Street, string City, string State, string Zip, DateTime ClubStartDate, int PartnershipType, bool Amended, bool Final, bool Initial, bool Hedge, string InterestUS, string InterestNJ, string Gain, string Payment, string DisbandVote, string FinalWithdrawal, string GainAfterVote, Hashtable ssnmembers, Hashtable residents)
         {
-            // The old K1 rows and the old 1065 row are deleted before the new values are
-            // calculated, and outside the transaction below. If the calculation or an insert
-            // fails, these deletes are not undone with it.
-            IDbCommand cmd = club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX12_NJ_K1" +
-                "               where tnj2_club =      @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
-            // The member K1 rows are removed before the 1065 header row for the same club.
-            cmd = club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX12_NJ_1065" +
-                "             where tnj1_club =      @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
             ReportTaxPrinter2012.C1065NJ i1065;
             ArrayList allK1s;
 
@@ -298,6 +282,22 @@ namespace JalmeTro.ClubAccounting
             // An exception leaves the block without committing.
             using (club.DB.BeginTran())
             {
+                // The old K1 rows and the old 1065 row are deleted after the new values are
+                // calculated, inside this transaction. If an insert fails, these deletes are
+                // undone with it.
+                IDbCommand cmd = club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX12_NJ_K1" +
+                    "               where tnj2_club =      @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
+                // The member K1 rows are removed before the 1065 header row for the same club.
+                cmd = club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX12_NJ_1065" +
+                    "             where tnj1_club =      @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
                 Insert1065_NJ(i1065);
                 foreach (ReportTaxPrinter2012.CK1_NJ k1 in allK1s)
                     InsertK1_NJ(k1);
