@@ -30,35 +30,6 @@ namespace JalmeTro.ClubAccounting {
 			CSchedD SchedD = new CSchedD();
 			ArrayList K1s = new ArrayList();
 
-			// ---------  Delete old data
-			IDbCommand cmd;
-
-			// Attachment and detail tables are emptied before the 1065 table, so rows that point
-			// at a club return are removed before the return itself.
-			cmd = club.DB.Cmd( "delete from " + club.DB.Prefix + "ICA_TAX12_1065_ATT2        where ct6_club =      @club" );
-			club.DB.Param( cmd, "@club", club.ID );
-			cmd.ExecuteNonQuery();
-
-			cmd = club.DB.Cmd( "delete from " + club.DB.Prefix + "ICA_TAX12_1065_ATT1        where ct5_club =      @club" );
-			club.DB.Param( cmd, "@club", club.ID );
-			cmd.ExecuteNonQuery();
-
-			cmd = club.DB.Cmd( "delete from " + club.DB.Prefix + "ICA_TAX12_SCHED_D_ATT      where ct4_club =      @club" );
-			club.DB.Param( cmd, "@club", club.ID );
-			cmd.ExecuteNonQuery();
-
-			cmd = club.DB.Cmd( "delete from " + club.DB.Prefix + "ICA_TAX12_SCHED_D          where ct3_club =      @club" );
-			club.DB.Param( cmd, "@club", club.ID );
-			cmd.ExecuteNonQuery();
-
-			cmd = club.DB.Cmd( "delete from " + club.DB.Prefix + "ICA_TAX12_K1               where ct2_club =      @club" );
-			club.DB.Param( cmd, "@club", club.ID );
-			cmd.ExecuteNonQuery();
-
-			cmd = club.DB.Cmd( "delete from " + club.DB.Prefix + "ICA_TAX12_1065             where ct1_club =      @club" );
-			club.DB.Param( cmd, "@club", club.ID );
-			cmd.ExecuteNonQuery();
-
 			//
 			// -------------------------------- get the data from sql
 			//
@@ -129,10 +100,38 @@ namespace JalmeTro.ClubAccounting {
 				}
 			}
 			
-			// All inserts run in one transaction, so the return, schedule D and every partner
-			// statement are saved together or not at all; the deletes above run before it and are
-			// not part of it.
+			// The deletes and all inserts run in one transaction, so the old rows are replaced by
+			// the return, schedule D and every partner statement together or not at all.
 			using ( club.DB.BeginTran() ) {
+				// ---------  Delete old data
+				IDbCommand cmd;
+
+				// Attachment and detail tables are emptied before the 1065 table, so rows that point
+				// at a club return are removed before the return itself.
+				cmd = club.DB.Cmd( "delete from " + club.DB.Prefix + "ICA_TAX12_1065_ATT2        where ct6_club =      @club" );
+				club.DB.Param( cmd, "@club", club.ID );
+				cmd.ExecuteNonQuery();
+
+				cmd = club.DB.Cmd( "delete from " + club.DB.Prefix + "ICA_TAX12_1065_ATT1        where ct5_club =      @club" );
+				club.DB.Param( cmd, "@club", club.ID );
+				cmd.ExecuteNonQuery();
+
+				cmd = club.DB.Cmd( "delete from " + club.DB.Prefix + "ICA_TAX12_SCHED_D_ATT      where ct4_club =      @club" );
+				club.DB.Param( cmd, "@club", club.ID );
+				cmd.ExecuteNonQuery();
+
+				cmd = club.DB.Cmd( "delete from " + club.DB.Prefix + "ICA_TAX12_SCHED_D          where ct3_club =      @club" );
+				club.DB.Param( cmd, "@club", club.ID );
+				cmd.ExecuteNonQuery();
+
+				cmd = club.DB.Cmd( "delete from " + club.DB.Prefix + "ICA_TAX12_K1               where ct2_club =      @club" );
+				club.DB.Param( cmd, "@club", club.ID );
+				cmd.ExecuteNonQuery();
+
+				cmd = club.DB.Cmd( "delete from " + club.DB.Prefix + "ICA_TAX12_1065             where ct1_club =      @club" );
+				club.DB.Param( cmd, "@club", club.ID );
+				cmd.ExecuteNonQuery();
+
 				Insert1065( i1065 );
 				InsertSchedD( SchedD );
 				foreach ( C1065K1 k in K1s ) {
