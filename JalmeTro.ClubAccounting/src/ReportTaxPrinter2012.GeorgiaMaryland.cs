@@ -564,18 +564,6 @@ namespace JalmeTro.ClubAccounting
             Hashtable residents)
         {
             C510MD i510;
-            // The club's old Maryland schedules and form are deleted before the new ones are
-            // calculated. These deletes run before and outside the transaction below.
-            IDbCommand dbcmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX12_MD_K1 " +
-                        "   where tmd2_club =      @club");
-            club.DB.Param(dbcmd, "@club", club.ID);
-            dbcmd.ExecuteNonQuery();
-
-            dbcmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX12_MD_510 " +
-                        "   where tmd1_club =      @club");
-            club.DB.Param(dbcmd, "@club", club.ID);
-            dbcmd.ExecuteNonQuery();
-            
 
 
             // This overload does all the figuring. This wrapper only replaces the stored rows with
@@ -588,6 +576,18 @@ namespace JalmeTro.ClubAccounting
             // The form and all its partner rows are inserted together under one transaction.
             using (club.DB.BeginTran())
             {
+                // The club's old Maryland schedules and form are deleted after the new ones are
+                // calculated. These deletes run inside this transaction.
+                IDbCommand dbcmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX12_MD_K1 " +
+                            "   where tmd2_club =      @club");
+                club.DB.Param(dbcmd, "@club", club.ID);
+                dbcmd.ExecuteNonQuery();
+
+                dbcmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX12_MD_510 " +
+                            "   where tmd1_club =      @club");
+                club.DB.Param(dbcmd, "@club", club.ID);
+                dbcmd.ExecuteNonQuery();
+                
                 Insert510_MD(i510);
                 // One partner row is inserted for every member added by the calculation. Unlike
                 // Georgia, no member is skipped.
