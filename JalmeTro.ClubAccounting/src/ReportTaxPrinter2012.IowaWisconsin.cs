@@ -402,9 +402,9 @@ namespace JalmeTro.ClubAccounting
 
 
 		/// <summary>
-		/// Rebuilds this club's WI return and member records from the given input. Old WI rows are
-		/// deleted first, the new ones are computed by the overload with out parameters, and then
-		/// everything is inserted.
+		/// Rebuilds this club's WI return and member records from the given input. The new ones are
+		/// computed first by the overload with out parameters, and then the old WI rows are deleted
+		/// and everything is inserted.
 		/// </summary>
 		public void CalculateReportWI(
 			string ClubName,
@@ -432,20 +432,6 @@ namespace JalmeTro.ClubAccounting
 
 			ArrayList k1s = new ArrayList();
 
-			//we need to delete the old reports before we insert new ones
-			IDbCommand cmd = club.DB.Cmd(
-				"delete from " + club.DB.Prefix + "ICA_TAX12_WI_K1 " +
-				"			 where twi2_club = 	@club");
-			club.DB.Param(cmd, "@club", this.club.ID);
-			// Member rows are deleted before the return row.
-			cmd.ExecuteNonQuery();
-
-			cmd = club.DB.Cmd(
-				"delete from " + club.DB.Prefix + "ICA_TAX12_WI_1065 " +
-				"			 where twi1_club = 	@club");
-			club.DB.Param(cmd, "@club", this.club.ID);
-			cmd.ExecuteNonQuery();
-
 			//now we calculate the report based upon the users input and the chosen variables
 			CalculateReportWI(
 				ClubName,
@@ -469,11 +455,25 @@ namespace JalmeTro.ClubAccounting
 				out i1065,
 				out k1s);
 
-			// Both deletes above run before this transaction opens, so a failure while inserting
-			// the new return or member records leaves the club with no WI data at all. Only the
-			// inserts are grouped, and the return row is inserted before any member row.
+			// Both deletes run inside this transaction, so a failure while inserting the new
+			// return or member records leaves the club's old WI data in place. The return row is
+			// inserted before any member row.
 			using(club.DB.BeginTran())
 			{
+				//we need to delete the old reports before we insert new ones
+				IDbCommand cmd = club.DB.Cmd(
+					"delete from " + club.DB.Prefix + "ICA_TAX12_WI_K1 " +
+					"			 where twi2_club = 	@club");
+				club.DB.Param(cmd, "@club", this.club.ID);
+				// Member rows are deleted before the return row.
+				cmd.ExecuteNonQuery();
+
+				cmd = club.DB.Cmd(
+					"delete from " + club.DB.Prefix + "ICA_TAX12_WI_1065 " +
+					"			 where twi1_club = 	@club");
+				club.DB.Param(cmd, "@club", this.club.ID);
+				cmd.ExecuteNonQuery();
+
 				Insert1065_WI(i1065);
 				foreach(CK1_WI k1 in k1s)
 				{
