@@ -290,22 +290,6 @@ namespace JalmeTro.ClubAccounting
 			CM3MN iM3 = new CM3MN();
 			ArrayList K1s = new ArrayList();
 			
-			// Earlier MN rows for this club are removed before recalculating, so regenerating
-			// replaces the return instead of duplicating it. These deletes run outside the
-			// transaction below. If the inserts fail, the club is left with no stored MN return.
-			IDbCommand cmd = club.DB.Cmd(
-				"delete from " + club.DB.Prefix + "ICA_TAX12_MN_K1" +
-				" where tmn2_club = @club");
-			
-			club.DB.Param(cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
-			cmd = club.DB.Cmd(
-				"delete from " + club.DB.Prefix + "ICA_TAX12_MN_M3" +
-				" where tmn1_club = @club");
-			
-			club.DB.Param(cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
-
 			// This overload does only the calculation, filling iM3 and K1s without touching the
 			// database.
 			CalculateReportMN(ClubName,  EIN,  Street,  City,  State,  Zip,  FoundingDate, OldAddress,
@@ -316,6 +300,22 @@ namespace JalmeTro.ClubAccounting
 			// none of them persist.
 			using (club.DB.BeginTran())
 			{
+				// Earlier MN rows for this club are removed after recalculating, so regenerating
+				// replaces the return instead of duplicating it. These deletes run inside this
+				// transaction. If the inserts fail, the club keeps its stored MN return.
+				IDbCommand cmd = club.DB.Cmd(
+					"delete from " + club.DB.Prefix + "ICA_TAX12_MN_K1" +
+					" where tmn2_club = @club");
+				
+				club.DB.Param(cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
+				cmd = club.DB.Cmd(
+					"delete from " + club.DB.Prefix + "ICA_TAX12_MN_M3" +
+					" where tmn1_club = @club");
+				
+				club.DB.Param(cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
+
 				InsertM3_MN(iM3);
 				foreach(CKPI_MN k1 in K1s)
 				{
@@ -747,7 +747,7 @@ namespace JalmeTro.ClubAccounting
 	
 	/// <summary>
 	/// Rebuilds and stores this club's MO return and member statements. The out overload computes
-	/// them, and the old rows are cleared first.
+	/// them first, and then the old rows are cleared.
 	/// </summary>
 	public void CalculateReportMO(
 		string ClubName, 
@@ -770,30 +770,30 @@ namespace JalmeTro.ClubAccounting
 		CSchedD cSchedD  = new CSchedD();
 		ArrayList K1s = new ArrayList();
 
-		// Attachment and member rows are deleted before the main 1065 row, so child rows never
-		// outlive their parent. As with MN, this happens before and outside the insert
-		// transaction.
-		IDbCommand cmd = club.DB.Cmd(
-								"delete from " + club.DB.Prefix + "ICA_TAX12_MO_1065_ATT1 " +
-								"        where tmo3_club =      @club");
-		club.DB.Param(cmd, "@club", club.ID);
-		cmd.ExecuteNonQuery();
-		cmd = club.DB.Cmd(
-							"delete from " + club.DB.Prefix + "ICA_TAX12_MO_K1 " +
-							"       where tmo2_club =      @club");
-		club.DB.Param(cmd, "@club", club.ID);
-		cmd.ExecuteNonQuery();
-		cmd = club.DB.Cmd(
-			"delete from " + club.DB.Prefix + "ICA_TAX12_MO_1065 " +
-			"      where tmo1_club =      @club");
-		club.DB.Param(cmd, "@club", club.ID);
-		cmd.ExecuteNonQuery();
-
 		CalculateReportMO(ClubName,  EIN,  Street,  City,  State,  Zip,  NewAddress, Amended, Final, Line4,Line11, ssnmembers, residents,
 		                  out c1065, out K1s);
 
 		using (club.DB.BeginTran())
 		{
+			// Attachment and member rows are deleted before the main 1065 row, so child rows never
+			// outlive their parent. As with MN, this happens after the calculation and inside the
+			// insert transaction.
+			IDbCommand cmd = club.DB.Cmd(
+									"delete from " + club.DB.Prefix + "ICA_TAX12_MO_1065_ATT1 " +
+									"        where tmo3_club =      @club");
+			club.DB.Param(cmd, "@club", club.ID);
+			cmd.ExecuteNonQuery();
+			cmd = club.DB.Cmd(
+								"delete from " + club.DB.Prefix + "ICA_TAX12_MO_K1 " +
+								"       where tmo2_club =      @club");
+			club.DB.Param(cmd, "@club", club.ID);
+			cmd.ExecuteNonQuery();
+			cmd = club.DB.Cmd(
+				"delete from " + club.DB.Prefix + "ICA_TAX12_MO_1065 " +
+				"      where tmo1_club =      @club");
+			club.DB.Param(cmd, "@club", club.ID);
+			cmd.ExecuteNonQuery();
+
 			// The return row is inserted before the member statements inside a single transaction.
 			Insert1065_MO(c1065);
 			foreach(CNRP_MO k1 in K1s)
