@@ -577,24 +577,24 @@ namespace JalmeTro.ClubAccounting
             //declaring the object that is the COLORADO doc version
             C106CO i106; 
             
-            //delete old db records
-            IDbCommand cmd = club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX12_CO_K1               " +
-                "  where tco2_club =      @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-            cmd = club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX12_CO_106              " +
-                "  where tco1_club =      @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
             //creates and fills this with actual data.
             CalculateReportCO(ClubName, EIN, Street, City, State, Zip, ColoradoID, FoundingDate, Final, Amended, Adjustments, Line3, Line6, ExColoradoGain, ssnmembers, out i106);
             
                 //save all new records
                 using (club.DB.BeginTran())
                 {
+
+                    //delete old db records
+                    IDbCommand cmd = club.DB.Cmd(
+                        "delete from " + club.DB.Prefix + "ICA_TAX12_CO_K1               " +
+                        "  where tco2_club =      @club");
+                    club.DB.Param(cmd, "@club", club.ID);
+                    cmd.ExecuteNonQuery();
+                    cmd = club.DB.Cmd(
+                        "delete from " + club.DB.Prefix + "ICA_TAX12_CO_106              " +
+                        "  where tco1_club =      @club");
+                    club.DB.Param(cmd, "@club", club.ID);
+                    cmd.ExecuteNonQuery();
 
                     //save master record
                     Insert106_CO(i106);
