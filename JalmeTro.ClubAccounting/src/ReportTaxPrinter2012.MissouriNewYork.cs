@@ -646,29 +646,29 @@ namespace JalmeTro.ClubAccounting
 			)
 		{
 			C204NY i204;
-			// Attachment rows are deleted before the main rows so no partner row is left pointing
-			// at a removed return.
-			System.Data.IDbCommand cmd=club.DB.Cmd(
-				"delete from "+club.DB.Prefix+"ICA_TAX12_NY_204_ATT1 "+
-				"        where tny2_club = "+
-				"     @club"
-				);
-			club.DB.Param(cmd,"@club",club.ID);
-			cmd.ExecuteNonQuery();
-			cmd=club.DB.Cmd(
-				"delete from "+club.DB.Prefix+"ICA_TAX12_NY_204 "+
-				"             where tny1_club = "+
-				"     @club"
-				);
-			club.DB.Param(cmd,"@club",club.ID);
-			cmd.ExecuteNonQuery();
-			// Recalculates the return into i204 before anything is inserted. The deletes above are
-			// outside the transaction and are not undone if this step or the insert fails.
+			// Recalculates the return into i204 before anything is deleted or inserted. The deletes
+			// run inside the transaction below and are undone if the insert fails.
 			CalculateReportNY(ClubName,EIN,Street,City,State,Zip,FoundingDate,NewAddress,C1,Amended,Final,y2003,y2004,Reason,Audit,TFInterest,GovInterest,ssnmembers,residents,residents2,residents3,partner_status,out i204);
 			// The insert runs in a transaction that is committed only when Insert204_NY returns
 			// without throwing.
 			using(club.DB.BeginTran())
 			{
+				// Attachment rows are deleted before the main rows so no partner row is left pointing
+				// at a removed return.
+				System.Data.IDbCommand cmd=club.DB.Cmd(
+					"delete from "+club.DB.Prefix+"ICA_TAX12_NY_204_ATT1 "+
+					"        where tny2_club = "+
+					"     @club"
+					);
+				club.DB.Param(cmd,"@club",club.ID);
+				cmd.ExecuteNonQuery();
+				cmd=club.DB.Cmd(
+					"delete from "+club.DB.Prefix+"ICA_TAX12_NY_204 "+
+					"             where tny1_club = "+
+					"     @club"
+					);
+				club.DB.Param(cmd,"@club",club.ID);
+				cmd.ExecuteNonQuery();
 				Insert204_NY(i204);
 				club.DB.CommitTran();
 			}
