@@ -170,28 +170,28 @@ namespace JalmeTro.ClubAccounting
         }
 
         /// <summary>
-        /// Rebuilds this club's Pennsylvania return from scratch. Existing rows are deleted, the
-        /// return and member statements are computed by the overload, and the new rows are stored.
+        /// Rebuilds this club's Pennsylvania return from scratch. The return and member statements
+        /// are computed by the overload, then existing rows are deleted and the new rows are stored.
         /// </summary>
         public void CalculateReportPA(string ClubName, string EIN, string Street, string City, string State, string Zip, DateTime ClubStartDate, int PartnershipType, string AccountNum, bool Amended, bool Final, bool Initial, bool AddressChange, string InterestUS, string InterestPA, string DividendUS, string DividendPA, string Gain, bool C2, bool C3, bool C4, bool C5, bool C6, bool C7, bool C8, bool C9, bool C10, bool C11, string preparer_ssn, Hashtable ssnmembers, Hashtable residents)
         {
             C1065PA c1065pa = new C1065PA();
             ArrayList k1s = new ArrayList();
-            // Member statement rows are deleted before the return row. Both deletes run before the
-            // transaction starts below, so they are not part of it.
-            IDbCommand command = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX12_PA_K1 " + "              where tpa2_club =      @club");
-            club.DB.Param(command, "@club", club.ID);
-            command.ExecuteNonQuery();
-            command = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX12_PA_1065 " + "            where tpa1_club =      @club");
-            club.DB.Param(command, "@club", club.ID);
-            command.ExecuteNonQuery();
             // The overload fills c1065pa and k1s through out parameters. The new objects assigned
             // above are replaced and only serve to give the variables a value.
             this.CalculateReportPA(ClubName, EIN, Street, City, State, Zip, ClubStartDate, PartnershipType, AccountNum, Amended, Final, Initial, AddressChange, InterestUS, InterestPA, DividendUS, DividendPA, Gain, C2, C3, C4, C5, C6, C7, C8, C9, C10, C11, preparer_ssn, ssnmembers, residents, out c1065pa, out k1s);
-            // Only the inserts are grouped, so the return and all of its member statements are
-            // committed together.
+            // The deletes and the inserts are grouped, so the old rows are replaced by the return
+            // and all of its member statements together.
             using (club.DB.BeginTran())
             {
+                // Member statement rows are deleted before the return row. Both deletes run inside
+                // this transaction.
+                IDbCommand command = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX12_PA_K1 " + "              where tpa2_club =      @club");
+                club.DB.Param(command, "@club", club.ID);
+                command.ExecuteNonQuery();
+                command = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX12_PA_1065 " + "            where tpa1_club =      @club");
+                club.DB.Param(command, "@club", club.ID);
+                command.ExecuteNonQuery();
                 this.Insert1065_PA(c1065pa);
                 // An empty k1s stores the return with no member statements.
                 foreach (CK1_PA cpa in k1s)
