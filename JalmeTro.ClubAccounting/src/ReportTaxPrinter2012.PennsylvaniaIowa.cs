@@ -469,18 +469,6 @@ namespace JalmeTro.ClubAccounting
 		{
 			C1065IA i1065 = new C1065IA();
 			
-			// Removes the earlier state rows for this club before recalculating, so each club
-			// keeps one return and one set of member shares. These deletes run outside the
-			// transaction below, so a failure while inserting leaves the club with no rows.
-			IDbCommand cmd = club.DB.Cmd("delete from "+club.DB.Prefix+"ICA_TAX12_IA_K1 "
-				+"              where tia2_club =      @club");
-			club.DB.Param(cmd, "@club"			, club.ID);
-			cmd.ExecuteNonQuery();
-			cmd = club.DB.Cmd("delete from "+club.DB.Prefix+"ICA_TAX12_IA_1065 "
-				+"             where tia1_club =      @club");
-			club.DB.Param(cmd, "@club"			, club.ID);
-			cmd.ExecuteNonQuery();
-			
 			
 			// Overload with the out parameter: it only fills i1065 in memory. This method then
 			// stores the result.
@@ -513,6 +501,18 @@ namespace JalmeTro.ClubAccounting
 			// CommitTran is never reached and the using block ends the transaction without keeping
 			// partial rows.
 			using (club.DB.BeginTran()) {
+				// Removes the earlier state rows for this club after recalculating, so each club
+				// keeps one return and one set of member shares. These deletes run inside this
+				// transaction, so a failure while inserting leaves the earlier rows in place.
+				IDbCommand cmd = club.DB.Cmd("delete from "+club.DB.Prefix+"ICA_TAX12_IA_K1 "
+					+"              where tia2_club =      @club");
+				club.DB.Param(cmd, "@club"			, club.ID);
+				cmd.ExecuteNonQuery();
+				cmd = club.DB.Cmd("delete from "+club.DB.Prefix+"ICA_TAX12_IA_1065 "
+					+"             where tia1_club =      @club");
+				club.DB.Param(cmd, "@club"			, club.ID);
+				cmd.ExecuteNonQuery();
+				
 				// The return is inserted before the member rows, in the same order as the listing
 				// and calculation.
 				Insert1065_IA(i1065);
