@@ -269,26 +269,13 @@ namespace JalmeTro.ClubAccounting
         }
 
         /// <summary>
-        /// Old Indiana rows for this club are deleted before the calculation and outside the
-        /// transaction. If the calculation or insert fails, the club is left with no Indiana rows.
+        /// Old Indiana rows for this club are deleted after the calculation and inside the
+        /// transaction. If the calculation or insert fails, the club keeps its old Indiana rows.
         /// </summary>
         public void CalculateReportIN(string ClubName, string EIN, string Street, string City, string State, string Zip, DateTime ClubStartDate, int PartnershipType, bool Amended, bool Final, bool Initial, bool FederalExtension, bool MemberOfOtherPartnership, string InterestUS, string Phone, string County, string StateOfFormation, string FirstReturn, Hashtable ssnmembers, Hashtable residents)
         {
             C65IN i1065;
             ArrayList K1s;
-
-            // ditch old data
-            IDbCommand qryMemSearch = club.DB.Cmd(
-                  "delete from " + this.club.DB.Prefix + "ICA_TAX12_IN_K1 "
-                + "             where tin2_club =      @club");
-            club.DB.Param(qryMemSearch, "@club", club.ID);
-            qryMemSearch.ExecuteNonQuery();
-
-            qryMemSearch = club.DB.Cmd(
-                  "delete from " + this.club.DB.Prefix + "ICA_TAX12_IN_1065 "
-                + "             where tin1_club =      @club");
-            club.DB.Param(qryMemSearch, "@club", club.ID);
-            qryMemSearch.ExecuteNonQuery();
 
 
             // This calls the overload with out parameters, which only computes and stores nothing.
@@ -305,6 +292,19 @@ namespace JalmeTro.ClubAccounting
             // insert succeeds.
             using (club.DB.BeginTran())
             {
+                // ditch old data
+                IDbCommand qryMemSearch = club.DB.Cmd(
+                      "delete from " + this.club.DB.Prefix + "ICA_TAX12_IN_K1 "
+                    + "             where tin2_club =      @club");
+                club.DB.Param(qryMemSearch, "@club", club.ID);
+                qryMemSearch.ExecuteNonQuery();
+
+                qryMemSearch = club.DB.Cmd(
+                      "delete from " + this.club.DB.Prefix + "ICA_TAX12_IN_1065 "
+                    + "             where tin1_club =      @club");
+                club.DB.Param(qryMemSearch, "@club", club.ID);
+                qryMemSearch.ExecuteNonQuery();
+
                 Insert65_IN(i1065);
                 foreach (CK1_IN K1 in K1s)
                     InsertK1_IN(K1);
