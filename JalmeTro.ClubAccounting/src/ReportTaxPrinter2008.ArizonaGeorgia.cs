@@ -550,21 +550,6 @@ namespace JalmeTro.ClubAccounting
 			C700GA i700;
 			ArrayList K1s = new ArrayList();
 
-			// K1 rows are deleted before the return row, so re-running never leaves K1s from an
-			// older calculation behind.
-			IDbCommand cmdDel = club.DB.Cmd(
-				"delete " + 
-				"	from " + club.DB.Prefix + "ICA_TAX08_GA_K1" +
-				"	where tga2_club =      @club");
-			club.DB.Param(cmdDel, "@club", club.ID);
-			cmdDel.ExecuteNonQuery();
-			cmdDel = club.DB.Cmd(
-				"delete " + 
-				"	from " + club.DB.Prefix + "ICA_TAX08_GA_700" +
-				"	where tga1_club =      @club");
-			club.DB.Param(cmdDel, "@club", club.ID);
-			cmdDel.ExecuteNonQuery();
-
 			CalculateReportGA(ClubName, EIN, Street, City, State, Zip, CountyCode, County, OldAddress, C1, C2, 
 				C3_Text, C4_Text, Books, Telephone, Amended, residents, ssnmembers, out i700, out K1s);
 
@@ -572,6 +557,21 @@ namespace JalmeTro.ClubAccounting
 			// them are stored or none are.
 			using(IDisposable tran = club.DB.BeginTran())
 			{
+				// K1 rows are deleted before the return row, so re-running never leaves K1s from an
+				// older calculation behind.
+				IDbCommand cmdDel = club.DB.Cmd(
+					"delete " + 
+					"	from " + club.DB.Prefix + "ICA_TAX08_GA_K1" +
+					"	where tga2_club =      @club");
+				club.DB.Param(cmdDel, "@club", club.ID);
+				cmdDel.ExecuteNonQuery();
+				cmdDel = club.DB.Cmd(
+					"delete " + 
+					"	from " + club.DB.Prefix + "ICA_TAX08_GA_700" +
+					"	where tga1_club =      @club");
+				club.DB.Param(cmdDel, "@club", club.ID);
+				cmdDel.ExecuteNonQuery();
+
 				Insert700_GA(i700);
 				foreach(C700K1_GA k1 in K1s)
 				{
