@@ -452,9 +452,9 @@ namespace JalmeTro.ClubAccounting
     #endregion
     #region calculate report AZ
     /// <summary>
-    /// Rebuilds the AZ 165 return and its K1 schedules for this club. Any saved ones are deleted
-    /// first, the forms are recalculated by the overload with out parameters, and the results are
-    /// inserted.
+    /// Rebuilds the AZ 165 return and its K1 schedules for this club. The forms are recalculated
+    /// by the overload with out parameters; then any saved ones are deleted and the results are
+    /// inserted, in one transaction.
     /// </summary>
     public void CalculateReportAZ (
       string ClubName,                                 // (1)
@@ -478,26 +478,6 @@ namespace JalmeTro.ClubAccounting
       // read.
       ReportTaxPrinter2008.C165AZ c165Report = new ReportTaxPrinter2008.C165AZ ();
       ArrayList K1_AZ = new ArrayList ();
-
-      // --------------------------------
-      // Delete report from AZ 165
-      // --------------------------------
-      // delete K1
-      IDbCommand cmd = club.DB.Cmd (
-       " delete from " + club.DB.Prefix + "ICA_TAX08_AZ_K1 " +
-       "              where taz2_club =    " + " @club "
-      );
-      club.DB.Param (cmd, "@club", club.ID);
-      cmd.ExecuteNonQuery ();
-      // delete 165
-      cmd = club.DB.Cmd (
-       " delete from " + club.DB.Prefix + "ICA_TAX08_AZ_165 " +
-       "             where taz1_club =     " + " @club "
-      );
-      club.DB.Param (cmd, "@club", club.ID);
-      cmd.ExecuteNonQuery ();
-      // --------------------------------
-      // --------------------------------
 
       CalculateReportAZ (
         ClubName,                   // (1)
@@ -523,6 +503,26 @@ namespace JalmeTro.ClubAccounting
       // insert the reference of form
       // --------------------------------
       using (IDisposable tr = club.DB.BeginTran()) {
+        // --------------------------------
+        // Delete report from AZ 165
+        // --------------------------------
+        // delete K1
+        IDbCommand cmd = club.DB.Cmd (
+         " delete from " + club.DB.Prefix + "ICA_TAX08_AZ_K1 " +
+         "              where taz2_club =    " + " @club "
+        );
+        club.DB.Param (cmd, "@club", club.ID);
+        cmd.ExecuteNonQuery ();
+        // delete 165
+        cmd = club.DB.Cmd (
+         " delete from " + club.DB.Prefix + "ICA_TAX08_AZ_165 " +
+         "             where taz1_club =     " + " @club "
+        );
+        club.DB.Param (cmd, "@club", club.ID);
+        cmd.ExecuteNonQuery ();
+        // --------------------------------
+        // --------------------------------
+
         // The 165 row goes in before the K1 rows, and all of them go in under the same
         // transaction, committed only after the last K1 is written.
         Insert165_AZ (c165Report);
