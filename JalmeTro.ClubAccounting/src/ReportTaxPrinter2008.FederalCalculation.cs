@@ -46,31 +46,6 @@ namespace JalmeTro.ClubAccounting
 			CSchedD		SchedD = new CSchedD();
 			ArrayList	K1s = new ArrayList();
 	
-			//cleanup
-			IDbCommand cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX08_1065_ATT2		where ct6_club =	@club");	
-			club.DB.Param(cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
-
-			cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX08_1065_ATT1		where ct5_club =	@club");	
-			club.DB.Param(cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
-			
-			cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX08_SCHED_D_ATT		where ct4_club =	@club");	
-			club.DB.Param(cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
-			
-			cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX08_SCHED_D			where ct3_club =	@club");	
-			club.DB.Param(cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
-			
-			cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX08_K1				where ct2_club =	@club");	
-			club.DB.Param(cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
-
-			cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX08_1065				where ct1_club =	@club");	
-			club.DB.Param(cmd, "@club",  club.ID);
-			cmd.ExecuteNonQuery();
-			
 			
 			// This call fills the out parameters. The instances created above are replaced by it.
 			CalculateReport (	ClubName,
@@ -117,6 +92,31 @@ namespace JalmeTro.ClubAccounting
 			// an insert throws, so either the whole set is written or none of it is.
 			try
 			{
+				//cleanup
+				IDbCommand cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX08_1065_ATT2		where ct6_club =	@club");	
+				club.DB.Param(cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
+
+				cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX08_1065_ATT1		where ct5_club =	@club");	
+				club.DB.Param(cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
+			
+				cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX08_SCHED_D_ATT		where ct4_club =	@club");	
+				club.DB.Param(cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
+			
+				cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX08_SCHED_D			where ct3_club =	@club");	
+				club.DB.Param(cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
+			
+				cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX08_K1				where ct2_club =	@club");	
+				club.DB.Param(cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
+
+				cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX08_1065				where ct1_club =	@club");	
+				club.DB.Param(cmd, "@club",  club.ID);
+				cmd.ExecuteNonQuery();
+			
 				Insert1065 ( i1065 );
 				InsertSchedD ( SchedD );
 				foreach (C1065K1 xK1 in K1s)
