@@ -428,19 +428,6 @@ namespace JalmeTro.ClubAccounting {
         {
             ReportTaxPrinter2008.C510MD i510;
 
-			// Existing member rows and the form row for this club are removed before
-			// recalculating, so each club keeps one generated return. AlreadyGenerated_MD and the
-			// get methods read that single row.
-			IDbCommand cmd = club.DB.Cmd ("delete from " + club.DB.Prefix + "ICA_TAX08_MD_K1" +
-                " where tmd2_club =      @club"); 
-			club.DB.Param(cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
-
-            cmd = club.DB.Cmd ("delete from " + club.DB.Prefix + "ICA_TAX08_MD_510" +
-                " where tmd1_club =      @club"); 
-			club.DB.Param(cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
-
             // This overload does the calculation and fills i510. The outer overload only clears
             // and saves.
             CalculateReportMD (  ClubName,EIN,Street,City,State,Zip
@@ -451,6 +438,19 @@ namespace JalmeTro.ClubAccounting {
             // order. CommitTran is reached only after every insert succeeds.
             using (club.DB.BeginTran())
             {
+				// Existing member rows and the form row for this club are removed before the new
+				// ones are inserted, so each club keeps one generated return. AlreadyGenerated_MD
+				// and the get methods read that single row.
+				IDbCommand cmd = club.DB.Cmd ("delete from " + club.DB.Prefix + "ICA_TAX08_MD_K1" +
+                    " where tmd2_club =      @club"); 
+				club.DB.Param(cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
+
+                cmd = club.DB.Cmd ("delete from " + club.DB.Prefix + "ICA_TAX08_MD_510" +
+                    " where tmd1_club =      @club"); 
+				club.DB.Param(cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
+
                 Insert510_MD (i510);
 
                 for (int i = 0; i < i510.getNumOfPartners(); i++) 
