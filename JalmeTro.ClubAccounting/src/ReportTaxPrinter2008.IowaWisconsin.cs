@@ -236,21 +236,6 @@ namespace JalmeTro.ClubAccounting
 			C1065WI td1065;
 			ArrayList K1s = new ArrayList();
 
-			// Existing Wisconsin rows for the club are deleted first, so a rerun replaces the
-			// return instead of adding a second copy. The deletes run before, and outside, the
-			// insert transaction.
-			IDbCommand cmd = club.DB.Cmd(
-				"delete from "+club.DB.Prefix+"ICA_TAX08_WI_K1 " +
-				"       where twi2_club =      @club");
-			club.DB.Param(cmd,"@club",club.ID);
-			cmd.ExecuteNonQuery();
-
-			cmd = club.DB.Cmd(
-				"delete from "+club.DB.Prefix+"ICA_TAX08_WI_1065 "+
-				"       where twi1_club =      @club");
-			club.DB.Param(cmd,"@club",club.ID);
-			cmd.ExecuteNonQuery();
-			
 			CalculateReportWI(
 				ClubName,
 				EIN,
@@ -277,6 +262,21 @@ namespace JalmeTro.ClubAccounting
 			// last K-1. A failure part way leaves none of the new rows.
 			using(club.DB.BeginTran())
 			{
+				// Existing Wisconsin rows for the club are deleted first, so a rerun replaces the
+				// return instead of adding a second copy. The deletes run inside the insert
+				// transaction, so they only take effect with the commit.
+				IDbCommand cmd = club.DB.Cmd(
+					"delete from "+club.DB.Prefix+"ICA_TAX08_WI_K1 " +
+					"       where twi2_club =      @club");
+				club.DB.Param(cmd,"@club",club.ID);
+				cmd.ExecuteNonQuery();
+
+				cmd = club.DB.Cmd(
+					"delete from "+club.DB.Prefix+"ICA_TAX08_WI_1065 "+
+					"       where twi1_club =      @club");
+				club.DB.Param(cmd,"@club",club.ID);
+				cmd.ExecuteNonQuery();
+			
 				Insert1065_WI(td1065);
 				foreach(CK1_WI k1 in K1s)
 				{
