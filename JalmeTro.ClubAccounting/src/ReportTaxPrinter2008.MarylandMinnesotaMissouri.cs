@@ -143,9 +143,9 @@ namespace JalmeTro.ClubAccounting
         #region MN
 
         /// <summary>
-        /// Regenerates the Minnesota return for this club. Old schedules and the old M3 row are
-        /// deleted first, then new ones are calculated and saved. The input form's saved data is
-        /// left alone.
+        /// Regenerates the Minnesota return for this club. New schedules and a new M3 row are
+        /// calculated first, then the old ones are deleted and the new ones saved in one
+        /// transaction. The input form's saved data is left alone.
         /// </summary>
         public void CalculateReportMN(
             String ClubName, String EIN, String Street, String City, 
@@ -157,15 +157,6 @@ namespace JalmeTro.ClubAccounting
             CM3MN iM3 = new CM3MN();
             ArrayList K1s = new ArrayList();
 
-            // remove all previous reports (xmlreport for the input form don't remove)
-            IDbCommand cmd = club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX08_MN_K1 where tmn2_club = @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-            cmd = club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX08_MN_M3 where tmn1_club = @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
             // calculating
             CalculateReportMN(ClubName, EIN, Street, City, State, Zip, FoundingDate, OldAddress, 
                 MinnID, Amended, Final, LLC, TFInterest, GovInterest, ssnmembers, out iM3, out K1s);
@@ -173,6 +164,15 @@ namespace JalmeTro.ClubAccounting
             // committed together or not at all.
             using (club.DB.BeginTran())
             {
+                // remove all previous reports (xmlreport for the input form don't remove)
+                IDbCommand cmd = club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX08_MN_K1 where tmn2_club = @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+                cmd = club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX08_MN_M3 where tmn1_club = @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
                 InsertM3_MN(iM3);
                 foreach (CKPI_MN k1 in K1s)
                 {
@@ -573,8 +573,9 @@ namespace JalmeTro.ClubAccounting
         #region MO
 
         /// <summary>
-        /// Regenerates the Missouri return. Attachment rows, schedules and the 1065 row are deleted
-        /// in that order, then the new ones are calculated and saved in one transaction.
+        /// Regenerates the Missouri return. The new return and schedules are calculated first; then
+        /// attachment rows, schedules and the 1065 row are deleted in that order and the new ones
+        /// are saved, all in one transaction.
         /// </summary>
         public void CalculateReportMO(
             String ClubName, String EIN, String Street, String City, String State, String Zip,
@@ -586,31 +587,31 @@ namespace JalmeTro.ClubAccounting
             CSchedD iSchedD = new CSchedD();
             ArrayList K1nrs = new ArrayList();
 
-            // remove all previous reports (xmlreport for the input form don't remove)
-            IDbCommand cmd = club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX08_MO_1065_ATT1 " +
-                "        where tmo3_club =      @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-            
-            cmd = club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX08_MO_K1 " +
-                "       where tmo2_club =      @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
-            cmd = club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX08_MO_1065 " +
-                "      where tmo1_club =      @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
             CalculateReportMO(ClubName, EIN, Street, City, State, Zip,
                 NewAddress, Amended, Final, Line4, Line11, ssnmembers, residents, 
                 out i1065, out K1nrs);
             
             using (club.DB.BeginTran())
             {
+                // remove all previous reports (xmlreport for the input form don't remove)
+                IDbCommand cmd = club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX08_MO_1065_ATT1 " +
+                    "        where tmo3_club =      @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+            
+                cmd = club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX08_MO_K1 " +
+                    "       where tmo2_club =      @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
+                cmd = club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX08_MO_1065 " +
+                    "      where tmo1_club =      @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
                 //Insert1065_MO
                 Insert1065_MO(i1065);
                 foreach (CNRP_MO k1 in K1nrs)
