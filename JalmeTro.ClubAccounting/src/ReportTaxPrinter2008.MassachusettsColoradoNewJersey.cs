@@ -341,31 +341,31 @@ namespace JalmeTro.ClubAccounting
         }
 
         /// <summary>
-        /// Clears this club's saved Colorado rows, recomputes them and saves the return and every
-        /// partner record in one transaction.
+        /// Recomputes this club's Colorado rows, then clears the saved ones and saves the return and
+        /// every partner record in one transaction.
         /// </summary>
         public void CalculateReportCO(string ClubName, string EIN, string Street, string City, string State, string Zip, string ColoradoID, DateTime FoundingDate, bool Final, bool Amended, bool Adjustments, string Line3, string Line6, string ExColoradoGain, Hashtable ssnmembers)
         {
             C106CO i106 = new C106CO();
-
-            // Old partner rows and the old return are deleted before the new ones are written, so
-            // a rerun never leaves two returns for the club; these deletes run outside the
-            // transaction, so a failed insert leaves the club with no saved return.
-            IDbCommand cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX08_CO_K1 " +
-                                       "              where tco2_club =      @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
-            cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX08_CO_106 " +
-                                       "              where tco1_club =      @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
 
             CalculateReportCO(ClubName, EIN, Street, City, State, Zip, ColoradoID, FoundingDate, Final, Amended, Adjustments, Line3, Line6, ExColoradoGain, ssnmembers, out i106);
             // The return and all partner rows are committed together; if any insert throws,
             // CommitTran is not reached and none of them are kept.
             using (club.DB.BeginTran())
             {
+                // Old partner rows and the old return are deleted before the new ones are written,
+                // so a rerun never leaves two returns for the club; these deletes run inside the
+                // transaction, so a failed insert leaves the saved return in place.
+                IDbCommand cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX08_CO_K1 " +
+                                           "              where tco2_club =      @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
+                cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX08_CO_106 " +
+                                           "              where tco1_club =      @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
                 Insert106_CO(i106);
                 for (int i = 0; i < i106.getNumOfPartners(); i++)
                 {
@@ -724,8 +724,8 @@ namespace JalmeTro.ClubAccounting
         }
 
         /// <summary>
-        /// Same flow as the Colorado report: delete this club's saved New Jersey rows, recompute,
-        /// then insert the return and each partner schedule in one transaction.
+        /// Same flow as the Colorado report: recompute, then delete this club's saved New Jersey
+        /// rows and insert the return and each partner schedule in one transaction.
         /// </summary>
         public void CalculateReportNJ(
             string ClubName,
@@ -755,18 +755,6 @@ namespace JalmeTro.ClubAccounting
             C1065NJ i1065 = new C1065NJ();
             ArrayList partners = new ArrayList();
 
-            // These deletes run before and outside the transaction, so a failure after them leaves
-            // no saved New Jersey data for the club.
-            IDbCommand cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX08_NJ_K1 " +
-                                       "              where tnj2_club =      @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
-            cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX08_NJ_1065 " +
-                                       "            where tnj1_club =      @club");
-            club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
             CalculateReportNJ(ClubName, EIN, Street, City, State, Zip, ClubStartDate,
                 PartnershipType, Amended, Final, Initial, Hedge,
                 InterestUS, InterestNJ, Gain, Payment, DisbandVote, FinalWithdrawal, GainAfterVote, ssnmembers, residents,
@@ -774,6 +762,18 @@ namespace JalmeTro.ClubAccounting
 
             using (club.DB.BeginTran())
             {
+                // These deletes run inside the transaction, so a failure after them leaves the saved
+                // New Jersey data for the club in place.
+                IDbCommand cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX08_NJ_K1 " +
+                                           "              where tnj2_club =      @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
+                cmd = club.DB.Cmd("delete from " + club.DB.Prefix + "ICA_TAX08_NJ_1065 " +
+                                           "            where tnj1_club =      @club");
+                club.DB.Param(cmd, "@club", club.ID);
+                cmd.ExecuteNonQuery();
+
                 Insert1065_NJ(i1065);
 
                 foreach (CK1_NJ k1 in partners)
