@@ -450,20 +450,6 @@ namespace JalmeTro.ClubAccounting
 
 			IDbCommand cmd;
 
-			// Attachment rows are deleted before the main 204 row, then both are rebuilt. This
-			// leaves exactly one NY return per club each time it is recalculated.
-			cmd=club.DB.Cmd(
-				"delete from " + club.DB.Prefix +"ICA_TAX08_NY_204_ATT1 "+
-				"        where tny2_club =     @club" );
-			club.DB.Param(cmd,"@club"		,club.ID);
-			cmd.ExecuteNonQuery();
-
-			cmd=club.DB.Cmd(
-				"delete from " + club.DB.Prefix +"ICA_TAX08_NY_204 "+
-				"        where tny1_club =     @club" );
-			club.DB.Param(cmd,"@club"		,club.ID);
-			cmd.ExecuteNonQuery();
-
 			CalculateReportNY(
 				ClubName, 
 				EIN, 
@@ -489,10 +475,24 @@ namespace JalmeTro.ClubAccounting
 				partner_status,
 				out i204);
 
-			// The insert runs inside a transaction. The deletes above run outside it, so a failed
-			// insert still leaves the old rows removed.
+			// The deletes and the insert run inside a transaction, so a failed insert leaves the
+			// old rows in place.
 			using (club.DB.BeginTran())
 			{
+				// Attachment rows are deleted before the main 204 row, then both are rebuilt. This
+				// leaves exactly one NY return per club each time it is recalculated.
+				cmd=club.DB.Cmd(
+					"delete from " + club.DB.Prefix +"ICA_TAX08_NY_204_ATT1 "+
+					"        where tny2_club =     @club" );
+				club.DB.Param(cmd,"@club"		,club.ID);
+				cmd.ExecuteNonQuery();
+
+				cmd=club.DB.Cmd(
+					"delete from " + club.DB.Prefix +"ICA_TAX08_NY_204 "+
+					"        where tny1_club =     @club" );
+				club.DB.Param(cmd,"@club"		,club.ID);
+				cmd.ExecuteNonQuery();
+
 				Insert204_NY(i204);
 
 				club.DB.CommitTran();
