@@ -374,9 +374,9 @@ namespace JalmeTro.ClubAccounting {
 		
 		/// <summary>
 		/// Rebuilds the club's PA partnership return and member K-1 records from scratch. Existing
-		/// PA rows for the club are always deleted first, so calling this again replaces the old
-		/// result instead of adding duplicates. ssnmembers and residents are passed through to the
-		/// calculation unchanged.
+		/// PA rows for the club are always deleted before the new ones are inserted, so calling this
+		/// again replaces the old result instead of adding duplicates. ssnmembers and residents are
+		/// passed through to the calculation unchanged.
 		/// </summary>
 		public void CalculateReportPA (string ClubName, string EIN, string Street,
   								       string City, string State, string Zip, 
@@ -389,23 +389,6 @@ namespace JalmeTro.ClubAccounting {
 			C1065PA c1065PA = new C1065PA();
 			ArrayList ck1PAs = new ArrayList();
 			
-			// Clear current set of PA reports
-			IDbCommand cmd = club.DB.Cmd(
-				@"delete from " + club.DB.Prefix + "ICA_TAX08_PA_K1" +
-				@"              where tpa2_club =      @club"
-			);
-			club.DB.Param(cmd,"@club",club.ID);
-			cmd.ExecuteNonQuery();
-			
-			// The PA 1065 row for this club is removed next, so after the insert below the club
-			// has only the newly calculated return.
-			cmd = club.DB.Cmd(
-				@"delete from " + club.DB.Prefix + "ICA_TAX08_PA_1065" +
-				@"            where tpa1_club =      @club"
-			);
-			club.DB.Param(cmd,"@club",club.ID);
-			cmd.ExecuteNonQuery();
-
 			// Overload with out parameters. It fills the return and the K-1 list from the form
 			// values, and the two objects created above are replaced by whatever it hands back.
 			CalculateReportPA (ClubName, EIN, Street, City, State, Zip, ClubStartDate, 
@@ -414,10 +397,27 @@ namespace JalmeTro.ClubAccounting {
 							   Gain, C2, C3, C4, C5, C6, C7, C8, C9, C10, C11, ssnmembers, 
 							   residents, out c1065PA, out ck1PAs);
 			
-			// Only the inserts run inside the transaction. The two deletes above and the
-			// calculation have already happened, so if an insert fails and the transaction is
-			// rolled back, the club is left with no PA records at all.
+			// The two deletes and the inserts run inside the transaction. The calculation has
+			// already happened, so if an insert fails and the transaction is rolled back, the club
+			// keeps its saved PA records.
 			using(club.DB.BeginTran()) {
+				// Clear current set of PA reports
+				IDbCommand cmd = club.DB.Cmd(
+					@"delete from " + club.DB.Prefix + "ICA_TAX08_PA_K1" +
+					@"              where tpa2_club =      @club"
+				);
+				club.DB.Param(cmd,"@club",club.ID);
+				cmd.ExecuteNonQuery();
+			
+				// The PA 1065 row for this club is removed next, so after the insert below the club
+				// has only the newly calculated return.
+				cmd = club.DB.Cmd(
+					@"delete from " + club.DB.Prefix + "ICA_TAX08_PA_1065" +
+					@"            where tpa1_club =      @club"
+				);
+				club.DB.Param(cmd,"@club",club.ID);
+				cmd.ExecuteNonQuery();
+
 				Insert1065_PA(c1065PA);
 				foreach (CK1_PA k1PA in ck1PAs) {
 					InsertK1_PA(k1PA);
