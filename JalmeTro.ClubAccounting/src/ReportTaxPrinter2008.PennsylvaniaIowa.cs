@@ -297,23 +297,23 @@ namespace JalmeTro.ClubAccounting
 		public void CalculateReportIA(string ClubName, string EIN, string Street, string City, string State, string Zip,  DateTime FoundingDate,
 			int C1, string InterestIowa, string InterestFederal, string Income3yAgo, string Income2yAgo, string Income1yAgo, Hashtable ssnmembers, Hashtable residents) {
 			C1065IA pr = new C1065IA();
-			// The club's earlier Iowa rows are deleted before the new ones are computed, so each
-			// run replaces them and never adds to them. The schedules are removed first, then the
-			// return.
-			IDbCommand cmd = club.DB.Cmd("delete from "+ club.DB.Prefix +"ICA_TAX08_IA_K1 " +
-				" where tia2_club =      @club");
-			club.DB.Param(cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
-			cmd = club.DB.Cmd("delete from "+ club.DB.Prefix +"ICA_TAX08_IA_1065 " +
-				" where tia1_club =      @club");
-			club.DB.Param(cmd, "@club", club.ID);
-			cmd.ExecuteNonQuery();
 
 			CalculateReportIA(ClubName, EIN, Street, City, State, Zip, FoundingDate,
 				C1, InterestIowa, InterestFederal, Income3yAgo, Income2yAgo, Income1yAgo, ssnmembers, residents, out pr);
 			// The return and every schedule are written inside one transaction and committed
 			// together only after the last partner is inserted.
 			using( IDisposable tran = club.DB.BeginTran() ) {
+				// The club's earlier Iowa rows are deleted before the new ones are inserted, so each
+				// run replaces them and never adds to them. The schedules are removed first, then the
+				// return.
+				IDbCommand cmd = club.DB.Cmd("delete from "+ club.DB.Prefix +"ICA_TAX08_IA_K1 " +
+					" where tia2_club =      @club");
+				club.DB.Param(cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
+				cmd = club.DB.Cmd("delete from "+ club.DB.Prefix +"ICA_TAX08_IA_1065 " +
+					" where tia1_club =      @club");
+				club.DB.Param(cmd, "@club", club.ID);
+				cmd.ExecuteNonQuery();
 				Insert1065_IA(pr);
 				for ( int i = 0; i < pr.getNumOfPartners(); i++ ) {
 					InsertK1_IA(pr.getPartner(i));
