@@ -116,8 +116,8 @@ namespace JalmeTro.ClubAccounting
         }
 
         /// <summary>
-        /// Replaces the club's stored forms: it clears the old rows, works out the new forms, then
-        /// inserts them.
+        /// Replaces the club's stored forms: it works out the new forms, then clears the old rows
+        /// and inserts the new ones in one transaction.
         /// </summary>
         public void CalculateReportCA(String ClubName,
     String EIN,
@@ -148,39 +148,6 @@ namespace JalmeTro.ClubAccounting
     Hashtable ssnmembers,
     Hashtable residents)
         {
-            // Old rows are deleted one table at a time, attachment tables first and the main form
-            // last, so no stored row is left pointing at a form that is already gone.
-            IDbCommand delCmd = club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX08_CA_565_ATT2 " +
-                "        where tca6_club =      @club");
-            club.DB.Param(delCmd, "@club", club.ID);
-            delCmd.ExecuteNonQuery();
-            delCmd = club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX08_CA_565_ATT1 " +
-                "        where tca5_club =      @club");
-            club.DB.Param(delCmd, "@club", club.ID);
-            delCmd.ExecuteNonQuery();
-            delCmd = club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX08_CA_SCHED_D_ATT " +
-                "     where tca4_club =      @club");
-            club.DB.Param(delCmd, "@club", club.ID);
-            delCmd.ExecuteNonQuery();
-            delCmd = club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX08_CA_SCHED_D " +
-                "         where tca3_club =      @club");
-            club.DB.Param(delCmd, "@club", club.ID);
-            delCmd.ExecuteNonQuery();
-            delCmd = club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX08_CA_K1 " +
-                "              where tca2_club =      @club");
-            club.DB.Param(delCmd, "@club", club.ID);
-            delCmd.ExecuteNonQuery();
-            delCmd = club.DB.Cmd(
-                "delete from " + club.DB.Prefix + "ICA_TAX08_CA_565 " +
-                "             where tca1_club =      @club");
-            club.DB.Param(delCmd, "@club", club.ID);
-            delCmd.ExecuteNonQuery();
-
             C565 d565;
             CSchedD dD;
             ArrayList dK1s;
@@ -221,6 +188,39 @@ namespace JalmeTro.ClubAccounting
             // reached, disposing the transaction is expected to undo the inserts.
             using (club.DB.BeginTran())
             {
+                // Old rows are deleted one table at a time, attachment tables first and the main form
+                // last, so no stored row is left pointing at a form that is already gone.
+                IDbCommand delCmd = club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX08_CA_565_ATT2 " +
+                    "        where tca6_club =      @club");
+                club.DB.Param(delCmd, "@club", club.ID);
+                delCmd.ExecuteNonQuery();
+                delCmd = club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX08_CA_565_ATT1 " +
+                    "        where tca5_club =      @club");
+                club.DB.Param(delCmd, "@club", club.ID);
+                delCmd.ExecuteNonQuery();
+                delCmd = club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX08_CA_SCHED_D_ATT " +
+                    "     where tca4_club =      @club");
+                club.DB.Param(delCmd, "@club", club.ID);
+                delCmd.ExecuteNonQuery();
+                delCmd = club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX08_CA_SCHED_D " +
+                    "         where tca3_club =      @club");
+                club.DB.Param(delCmd, "@club", club.ID);
+                delCmd.ExecuteNonQuery();
+                delCmd = club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX08_CA_K1 " +
+                    "              where tca2_club =      @club");
+                club.DB.Param(delCmd, "@club", club.ID);
+                delCmd.ExecuteNonQuery();
+                delCmd = club.DB.Cmd(
+                    "delete from " + club.DB.Prefix + "ICA_TAX08_CA_565 " +
+                    "             where tca1_club =      @club");
+                club.DB.Param(delCmd, "@club", club.ID);
+                delCmd.ExecuteNonQuery();
+
                 Insert565_CA(d565);
                 InsertSchedD_CA(dD);
 
