@@ -13,8 +13,8 @@ namespace JalmeTro.ClubAccounting
 
 
 		/// <summary>
-		/// Rebuilds the stored Indiana return for the club: it deletes the old rows, computes a
-		/// fresh return and K-1s, then inserts them.
+		/// Rebuilds the stored Indiana return for the club: it computes a fresh return and K-1s,
+		/// then deletes the old rows and inserts the new ones in one transaction.
 		/// </summary>
 		public void CalculateReportIN( string ClubName, string EIN, string Street, string City, string State, string Zip, DateTime ClubStartDate, int PartnershipType, bool Amended, bool Final, bool Initial, bool FederalExtension, bool MemberOfOtherPartnership,
 			string InterestUS, string Phone, string County, string StateOfFormation, string FirstReturn,
@@ -23,24 +23,6 @@ namespace JalmeTro.ClubAccounting
 
 		{
 
-            //--------------
-	        IDbCommand cmd = club.DB.Cmd(
-	            "delete from "+club.DB.Prefix+"ICA_TAX08_IN_K1 " +
-		        "  where tin2_club =      @club");
-
-   	        // The K-1 rows are deleted before the return row and outside the transaction below. If
-   	        // a later step fails, the club is left with no Indiana rows at all.
-   	        club.DB.Param(cmd, "@club", club.ID);
-            cmd.ExecuteNonQuery();
-
-			//--------------
-	        cmd = club.DB.Cmd(
-		        "delete from "+club.DB.Prefix+"ICA_TAX08_IN_1065 " +
-		        "  where tin1_club =      @club");
-
-   	        club.DB.Param(cmd, "@club", club.ID);
-		    cmd.ExecuteNonQuery();
-		    
 		    //--------------
 		    ReportTaxPrinter2008.C65IN i1065;
 		    ArrayList K1s;
@@ -56,6 +38,24 @@ namespace JalmeTro.ClubAccounting
 			// insert succeeds, so leaving the using block early discards the partial set.
 			using( club.DB.BeginTran())
 			{
+	            //--------------
+		        IDbCommand cmd = club.DB.Cmd(
+		            "delete from "+club.DB.Prefix+"ICA_TAX08_IN_K1 " +
+			        "  where tin2_club =      @club");
+
+	   	        // The K-1 rows are deleted before the return row and inside this transaction. If a
+	   	        // later step fails, the club keeps its saved Indiana rows.
+	   	        club.DB.Param(cmd, "@club", club.ID);
+	            cmd.ExecuteNonQuery();
+
+				//--------------
+		        cmd = club.DB.Cmd(
+			        "delete from "+club.DB.Prefix+"ICA_TAX08_IN_1065 " +
+			        "  where tin1_club =      @club");
+
+	   	        club.DB.Param(cmd, "@club", club.ID);
+			    cmd.ExecuteNonQuery();
+		    
 				Insert65_IN(i1065);
 				foreach (CK1_IN K1 in K1s)	
 				    InsertK1_IN(K1);
