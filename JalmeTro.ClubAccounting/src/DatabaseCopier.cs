@@ -294,6 +294,7 @@ namespace JalmeTro.ClubAccounting {
 			_output.CashAccount.BriefName = _input.CashAccount.BriefName;
 			_output.CashAccount.FullName = _input.CashAccount.FullName;
 			_output.CashAccount.IsPettyCash = _input.CashAccount.IsPettyCash;
+			_output.CashAccount.IsInactive = _input.CashAccount.IsInactive;
 		}
 		#endregion
 

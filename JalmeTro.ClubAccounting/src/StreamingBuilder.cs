@@ -552,7 +552,7 @@ namespace JalmeTro.ClubAccounting
 			this.Club.DB.Param(cmd, "@cca_full_name", CAccount.FullNameFormat, this.CashAccount.FullName);
 			this.Club.DB.Param(cmd, "@cca_id", this.CashAccount.ID);
 			this.Club.DB.Param(cmd, "@cca_is_petty_cash", this.CashAccount.IsPettyCash);
-            this.Club.DB.Param(cmd, "@cca_is_inactive", this.CashAccount.IsPettyCash);
+            this.Club.DB.Param(cmd, "@cca_is_inactive", this.CashAccount.IsInactive);
 			
 			cmd.ExecuteNonQuery();
 		}

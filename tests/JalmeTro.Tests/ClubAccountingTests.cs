@@ -86,12 +86,18 @@ namespace JalmeTro.Tests {
                 DesktopMember ann, bob;
                 DesktopClub club = UnitsScenario(db, out ann, out bob);
                 club.EIN = "12-3456789";
+                int closed = Main.NewCashAccount(club, "Closed", "Closed", false);
+                Main.ChangeCashAccount(club, "Closed", closed, "Closed", false);
+                Main.NewCashAccount(club, "Petty", "Petty", true);
                 new DatabaseCopier(CopyOptions.IncludeTaxIDs).CopyClub(club, copies, null);
                 new DatabaseCopier(CopyOptions.Anonymize).CopyClub(club, copies, null);
 
                 DesktopClub[] copied = ClubsOf(copies);
                 Assert.Equal(2, copied.Length);
                 Assert.All(copied, copy => Assert.Equal(Books(club), Books(copy)));
+                // Each account keeps its own active flag, whatever its petty-cash flag.
+                Assert.All(copied, copy => Assert.Equal(new[] { "Bank True", "Closed False", "Petty True" },
+                    copy.loadAllAccounts(new DateTime(2011, 6, 30)).Cast<CAccount>().Select(a => a.cca_brief_name + " " + a.Active).OrderBy(s => s)));
                 Assert.Equal(new[] { "Pantera", "Lee Ann 123456789", "Ray Bob " }, Who(copied[0]));
                 Assert.Equal(new[] { "12-3456789", "" }, copied.Select(copy => copy.EIN));
                 // The anonymised copy takes its names from the word lists and leaves the SSNs out.
