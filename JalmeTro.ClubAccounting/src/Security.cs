@@ -380,8 +380,7 @@ namespace JalmeTro.ClubAccounting
             Club.DB.Param(cmd,"@cse_exchange",new StringFormat(16),Exchange);
             Club.DB.Param(cmd,"@cse_is_tax_free",tax_free);
             Club.DB.Param(cmd,"@cse_is_drip",drip);
-            // The quote ID is always written as 0 here, whatever cse_quote_id holds.
-            Club.DB.Param(cmd,"@cse_quote_id",0);
+            Club.DB.Param(cmd,"@cse_quote_id",cse_quote_id);
             Club.DB.Param(cmd,"@cse_uses_average_cost_method",uses_average_cost);
             Club.DB.Param(cmd,"@cse_club",Club.ID);
             Club.DB.Param(cmd,"@cse_id",ID);

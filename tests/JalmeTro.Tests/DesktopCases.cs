@@ -219,6 +219,19 @@ namespace JalmeTro.Tests {
         }
 
         [Fact]
+        public void AddedSecurityKeepsItsQuoteId() {
+            using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
+                DesktopClub club = NewClub(db);
+                DesktopSecurity abc = (DesktopSecurity)db.MakeSecurity(club);
+                abc.cse_symbol = "ABC";
+                abc.cse_name = "ABC Corp";
+                abc.cse_quote_id = 501;
+                club.AddSecurityData(abc);
+                Assert.Equal(501, club.GetSecurityData(abc.ID).cse_quote_id);
+            }
+        }
+
+        [Fact]
         public void WithdrawalsReadBackAsKindsNotSaved() {
             using (DesktopClubAccountingFactory db = DesktopClubAccountingFactory.OpenTemporary()) {
                 DesktopClub club = NewClub(db);
