@@ -268,13 +268,19 @@ public sealed class MemberTransactions {
 
     public static bool ChangeWithdrawal(Club club, DateTime date, int member, int account, double cash, Hashtable lots, double penalty, double fee, bool is_full, bool penalty_only_affects_cash, double units, string userRemarks, int transaction, DateTime payout_date, IProgressHandler progressDialog) {
         using (club.DB.BeginTran()) {
+            // A payout on another day stands under its own payment transaction, which goes with
+            // all its rows; RecordWithdrawal makes a new one whenever the dates differ.
+            System.Data.IDbCommand cmd = club.DB.Cmd("select cwd_payment_transaction from " + club.DB.Prefix + "ICA_WITHDRAWAL where cwd_club=@club and cwd_transaction=@transaction");
+            club.DB.Param(cmd, "@club", club.ID);
+            club.DB.Param(cmd, "@transaction", transaction);
+            object payment = cmd.ExecuteScalar();
+            if (payment != null && !(payment is DBNull)) Main.DeleteTransaction(club, Convert.ToInt32(payment), false);
             // The type is set again from the dates, so moving the payout onto the valuation date
             // turns it into a single WITHDRAWAL.
             Main.UpdateAccountTransaction(club, date == payout_date ? TAccount.WITHDRAWAL : TAccount.WITHDRAWAL_VALUE, userRemarks, date, transaction);
             Main.DeleteUnitLedger(club, transaction);
             Main.DeleteCashLedger(club, transaction);
-            // These deletes act only on the valuation transaction ID; RecordWithdrawal then makes
-            // a new payment transaction whenever the dates differ.
+            // These deletes act on the valuation transaction ID.
             Main.DeleteSecurityLedger(club, transaction);
             Main.DeleteLiabilityLedger(club, transaction);
             Main.DeleteWithdrawal(club, transaction);

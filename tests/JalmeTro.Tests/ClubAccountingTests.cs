@@ -176,6 +176,11 @@ namespace JalmeTro.Tests {
                 Assert.Equal(new[] { "Lee, Ann 1400", "Ray, Bob 2100" }, Status(club, new DateTime(2011, 7, 15)));
                 DataRow statement = new ReportsDelegate(club).GetMemberWithdrawalData(withdrawal).Tables["AllocationTable"].Rows[0];
                 Assert.Equal(new[] { -50.0, 14, 700 }, new[] { "FairValUnits", "FairValUnitPrice", "NetProceeds" }.Select(c => (double)statement[c]));
+
+                // Edited to be paid on 20 July: the payment of 15 July goes, the cash leaves once.
+                MemberTransactions.ChangeWithdrawal(club, new DateTime(2011, 7, 1), bob.ID, bank, 700, new Hashtable(),
+                    0, 0, false, false, 0, "partial", withdrawal, new DateTime(2011, 7, 20));
+                Assert.Equal(new[] { 3000.0, 3000, 2300 }, new[] { 15, 19, 20 }.Select(day => AccountingBusinessLogic.GetAccountBalance(club, bank, new DateTime(2011, 7, day), 0)));
             }
         }
 
