@@ -69,8 +69,6 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011StatePDF
                 // leaves no blank page. The 1,0,0,1,0,0 matrix is the identity, the same as
                 // placing the template at 0,0.
                 cb.addTemplate(i4, 1, 0, 0, 1, 0, 0);
-                document.newPage();
-                cb.addTemplate(i9, 1, 0, 0, 1, 0, 0);
                 cb.beginText();
                 cb.setFontAndSize(fontHelveticaBold, 10);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i1065.club_name.ToUpper(), LocationX("waiver_club_name"), LocationY("waiver_club_name"), 0);
@@ -79,6 +77,8 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2011StatePDF
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i1065.club_state.ToUpper(), LocationX("waiver_club_state"), LocationY("waiver_club_state"), 0);
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i1065.club_zip.ToUpper(), LocationX("waiver_club_zip"), LocationY("waiver_club_zip"), 0);
                 cb.endText();
+                document.newPage();
+                cb.addTemplate(i9, 1, 0, 0, 1, 0, 0);
 
                 //F3-030
                 document.newPage();

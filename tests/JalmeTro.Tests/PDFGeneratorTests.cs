@@ -293,6 +293,29 @@ namespace JalmeTro.Tests {
         }
 
         [Fact]
+        public void Wisconsin2011And2012_TheWaiverPageCarriesTheClub() {
+            using (TestClub c = new TestClub(2011)) {
+                ReportTaxPrinter2011.C1065WI i1065;
+                ArrayList k1s;
+                new ReportTaxPrinter2011(c.Club, false).CalculateReportWI(c.Club.Name, EIN, "1 Main St", "Madison", "WI", "53703", new DateTime(2011, 1, 1), 1,
+                    false, false, "0", "0", "Ann Lee", "555-1234", "", new Hashtable(), new Hashtable(), new Hashtable(), out i1065, out k1s);
+                java.io.ByteArrayOutputStream os = Output();
+                new PDF2011(c.Club).GenerateWI(i1065, k1s, ref os);
+                // The waiver is the first page, the EFT form the second.
+                new Pdf(os).At(1, "TEST CLUB", Location(typeof(PDF2011), "wi", "waiver_club_name"));
+            }
+            using (TestClub c = new TestClub(2012)) {
+                ReportTaxPrinter2012.C1065WI i1065;
+                ArrayList k1s;
+                new ReportTaxPrinter2012(c.Club, false).CalculateReportWI(c.Club.Name, EIN, "1 Main St", "Madison", "WI", "53703", new DateTime(2012, 1, 1), 1,
+                    false, false, "0", "0", "Ann Lee", "555-1234", "", new Hashtable(), new Hashtable(), new Hashtable(), out i1065, out k1s);
+                java.io.ByteArrayOutputStream os = Output();
+                new PDF2012(c.Club).GenerateWI(i1065, k1s, ref os);
+                new Pdf(os).At(1, "TEST CLUB", Location(typeof(PDF2012), "wi", "waiver_club_name"));
+            }
+        }
+
+        [Fact]
         public void Arizona2012_ReturnAndPartnerSchedules() {
             using (TestClub c = new TestClub(2012)) {
                 ReportTaxPrinter2012.C165AZ i165;
