@@ -74,9 +74,6 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 // addTemplate(page, 0, 0).
                 cb.addTemplate(page8, 1, 0, 0, 1, 0, 0);
 
-                document.newPage();
-                cb.addTemplate(pageEft, 1, 0, 0, 1, 0, 0);
-
                 //FEDERAL WAIVER
                 cb.beginText();
                 // This text block is drawn on the page opened just above. club_name, club_address,
@@ -91,6 +88,9 @@ namespace JalmeTro.ClubAccounting.TaxPrinter2012StatePDF
                 cb.showTextAligned(PdfContentByte.ALIGN_LEFT, i1065.club_zip.ToUpper(), LocationX("waiver_club_zip"), LocationY("waiver_club_zip"), 0);
                 
                 cb.endText(); 
+
+                document.newPage();
+                cb.addTemplate(pageEft, 1, 0, 0, 1, 0, 0);
 
                 document.newPage();
                 cb.addTemplate(page7, 1, 0, 0, 1, 0, 0);
